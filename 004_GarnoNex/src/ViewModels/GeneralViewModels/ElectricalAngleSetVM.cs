@@ -1,0 +1,36 @@
+using GarnoNex.ViewModels.VariantViewModels;
+using MCDatabaseController.Extensions;
+using MCDatabaseController.Models;
+using MCDatabaseController.Models.Attributes;
+using MCDatabaseController.Models.Legends;
+using MCDatabaseController.Models.Products;
+using MCDatabaseController.Models.ValueAdditions;
+using MCDatabaseController.Models.Variants;
+using MCDatabaseController.Services.EventHandler;
+
+namespace GarnoNex.ViewModels.GeneralViewModels
+{
+    /// <summary>
+    /// Shared base for electrical fitting angle sets. The type parameters only constrain the
+    /// product and variant kinds.
+    /// </summary>
+    public abstract class ElectricalAngleSetVM<ProductT, VariantT> : AngleSetVMBase
+        where ProductT : ElectricalFittingProductBase
+        where VariantT : Variant
+    {
+        protected ElectricalAngleSetVM(IAngleSetParent parent, short angleSet)
+            : base(angleSet, parent)
+        {
+        }
+
+        /// <summary>
+        /// The error flag is set before the summary is recomputed, so the summary includes this
+        /// angle set's result.
+        /// </summary>
+        public override void HandleValidation(bool hasAngleSetErrors)
+        {
+            Parent.AngleSetHasValidationErrors = hasAngleSetErrors;
+            Parent.CheckSummaryValidationErrors();
+        }
+    }
+}

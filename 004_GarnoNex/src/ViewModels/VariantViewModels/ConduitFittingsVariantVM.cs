@@ -1,0 +1,26 @@
+namespace GarnoNex.ViewModels.VariantViewModels
+{
+    using MCDatabaseController.Models.Products;
+    using MCDatabaseController.Models.Variants;
+    using MCDatabaseController.Serializer;
+    using MCDatabaseController.ValidationRules;
+    using ViewModels.GeneralViewModels;
+    using ViewModels.ProductViewModels;
+    using static ViewModels.GeneralViewModels.ExtensionMethods;
+
+    public class ConduitFittingsVariantVM : ElectricalFittingsVariantVMBase<ConduitFittingsProduct, CableTrayAndConduitFittingsVariant, ConduitAngleSetVM>
+    {
+        public ConduitFittingsVariantVM(ProductVM productVM, MainVM mainVM)
+            : base(productVM, mainVM)
+        {
+        }
+
+        /// <summary>
+        /// Creates an angle set tied to this variant. The angle defaults to 0.
+        /// </summary>
+        public override ConduitAngleSetVM CreateNew(short angle = 0)
+        {
+            return new ConduitAngleSetVM(this, angle);
+        }
+    }
+}

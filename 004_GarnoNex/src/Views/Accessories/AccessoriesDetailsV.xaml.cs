@@ -1,0 +1,13 @@
+namespace GarnoNex.Views.Accessories
+{
+    using System.Windows;
+    using System.Windows.Controls;
+
+    public partial class AccessoriesDetailsV : UserControl
+    {
+        public AccessoriesDetailsV()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

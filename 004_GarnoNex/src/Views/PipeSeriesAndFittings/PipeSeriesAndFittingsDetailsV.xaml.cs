@@ -1,0 +1,21 @@
+using System.Windows.Controls;
+using GarnoNex.Parameters;
+using GarnoNex.ViewModels.GeneralViewModels;
+using GarnoNex.ViewModels.VariantViewModels;
+
+namespace GarnoNex.Views.PipeSeriesAndFittings
+{
+    /// <summary>
+    /// Interaction logic for PipeSeriesAndFittingsDetailsV.xaml
+    /// </summary>
+    public partial class PipeSeriesAndFittingsDetailsV : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML; the Technical data tab is declared empty in the markup.
+        /// </summary>
+        public PipeSeriesAndFittingsDetailsV()
+        {
+            InitializeComponent();
+        }
+    }
+}
