@@ -1,0 +1,11 @@
+namespace TorviLix
+{
+    /// <summary>
+    /// Part class a product search is limited to. Codes follow declaration order from 0, so never
+    /// reorder or insert.
+    /// </summary>
+    public enum partClassId
+    {
+        pcNone
+    }
+}
