@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+
+namespace QProductBrowse
+{
+    /// <summary>
+    /// What the product browser shows: the folder of product databases it opens in and the attribute
+    /// values the products are to have.
+    /// </summary>
+    public class CQproductBrowserSettings
+    {
+        private readonly List<KeyValuePair<int, string>> attributeFilters = new List<KeyValuePair<int, string>>();
+
+        /// <summary>
+        /// Settings for a browser that opens in the given folder of product databases.
+        /// </summary>
+        public CQproductBrowserSettings(string productFolder)
+        {
+            ProductFolder = productFolder;
+        }
+
+        /// <summary>
+        /// Folder of product databases the browser opens in.
+        /// </summary>
+        public string ProductFolder { get; }
+
+        /// <summary>
+        /// Attribute filters as (attribute id, value), in the order added.
+        /// </summary>
+        public IReadOnlyList<KeyValuePair<int, string>> AttributeFilters
+        {
+            get { return attributeFilters; }
+        }
+
+        /// <summary>
+        /// Limits the browser to products whose attribute has the given value.
+        /// </summary>
+        public void addAttributeFilter(int attributeId, string value)
+        {
+            attributeFilters.Add(new KeyValuePair<int, string>(attributeId, value));
+        }
+    }
+}
