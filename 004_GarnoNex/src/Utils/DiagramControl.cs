@@ -300,7 +300,7 @@ namespace GarnoNex.Utils
                     if (!isTotalPressureDropInUse)
                     {
                         float dpStMin = 0.0f;
-                        this.currentFlowProductCalculator.dpTotToDpSt(processId.PI_VENTILATION, clickRealX, dpLimitMin, out dpStMin);
+                        this.currentFlowProductCalculator.dpTotToDpSt(processId.PI_VENTILATION, clickRealX, dpLimitMin, ref dpStMin);
                         // A converted value of zero or below is ignored and the total-pressure
                         // limit is kept, so the lower bound never falls to zero or below through
                         // conversion.
@@ -310,7 +310,7 @@ namespace GarnoNex.Utils
                         }
 
                         float dpStMax = 0.0f;
-                        this.currentFlowProductCalculator.dpTotToDpSt(processId.PI_VENTILATION, clickRealX, dpLimitMax, out dpStMax);
+                        this.currentFlowProductCalculator.dpTotToDpSt(processId.PI_VENTILATION, clickRealX, dpLimitMax, ref dpStMax);
                         if (dpStMax > 0f)
                         {
                             dpLimitMax = dpStMax;
@@ -361,7 +361,7 @@ namespace GarnoNex.Utils
 
             // If conversion fails, proIds stays empty, so only the diagrams are cleared below and
             // no image is set.
-            if (productSearch.getAsFlowProduct(ref searchItem, out currentFlowProductCalculator))
+            if (productSearch.getAsFlowProduct(ref searchItem, ref currentFlowProductCalculator))
             {
                 currentFlowProductCalculator.getProcessIdsForDiagram(out proIds);
             }
