@@ -1,4 +1,3 @@
-using MagiCreate.Properties;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -11,9 +10,7 @@ using MCDatabaseController.Models;
 using System.IO;
 using Qdraw;
 using System.Drawing;
-using MoreLinq;
 using System.Linq;
-using Magnum.Collections;
 
 namespace GarnoNex.Utils
 {

@@ -1,16 +1,9 @@
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.Variants;
 using MCDatabaseController.Utils;
-using MCDatabaseElementLib;
-using MCDatabaseValidator;
-using MCDatabaseValidator.Models;
-using DalneNex.API.Domain.Model.Ahu.Archive;
-using DalneNex.API.Domain.Model.Piping;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 using TorviLix;
-using Microsoft.Solver.Foundation.LocalSearch;
-using MTLib;
 using System.Data;
 using System.Drawing.Imaging;
 using System.IO;

@@ -19,8 +19,6 @@ using System.Globalization;
 using System.Windows.Threading;
 using System.Collections.Concurrent;
 using System.Windows.Media.Animation;
-using System.ServiceModel;
-using System.ServiceModel.Channels;
 using System.Runtime.ConstrainedExecution;
 using MCDatabaseController;
 using GarnoNex.ViewModels.GeneralViewModels;

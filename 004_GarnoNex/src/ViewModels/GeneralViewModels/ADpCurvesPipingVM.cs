@@ -1,5 +1,4 @@
 #pragma warning disable CS0105
-using MagiCreate.GeneralHelpers;
 using GarnoNex.Interfaces;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.VariantViewModels;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-using log4net;
 
-using Magnum.Extensions;
 
 using MCDatabaseController.Models.OverridedMagiQpd;
 
@@ -13,7 +11,6 @@ using GarnoNex.ViewModels.ProductViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 using GarnoNex.ViewModels;
 
-using MagiCloud.API.Domain.Interfaces.Products;
 
 using GarnoNex.Interfaces;
 

@@ -1,7 +1,6 @@
 using GarnoNex.ViewModels.VariantViewModels;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.OverridedMagiQpd;
-using MoreLinq;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MagiCreate.SqlAccess;
 using GarnoNex.ViewModels.VariantViewModels;
 using MCDatabaseController.Models.OverridedMagiQpd;
 

@@ -3,19 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-using log4net;
 
-using Magnum.Extensions;
 
 
 
 using MCDatabaseController.Models.OverridedMagiQpd;
 using GarnoNex.ViewModels.ProductViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
-using MagiCloud.API.Domain.Interfaces.Products;
 
 
-using MagiCreate.Commands;
 
 namespace GarnoNex.ViewModels.GeneralViewModels
 {

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using log4net;
 
 using MCDatabaseController.Models.OverridedMagiQpd;
 using GarnoNex.ViewModels.VariantViewModels;
 
-using Magnum.Extensions;
 
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using MagiCreate.Constants;
 using GarnoNex.ViewModels.BaseViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 using MCDatabaseController.Models;

@@ -3,17 +3,12 @@ using System.ComponentModel;
 using System.Linq;
 using System.Globalization;
 using System.Windows;
-using MagiCreate.NotificationMessages;
 using MCDatabaseController.Models;
 using MCDatabaseController.Services.DataServiceProviders;
 using MCDatabaseController.Types;
-using MagiTelemetry.Lib;
 using GarnoNex.Interfaces;
-using Newtonsoft.Json;
 using MCDatabaseController.Models.QueryParameters;
 using GarnoNex.ViewModels.VariantViewModels;
-using MCDatabaseValidator.ValidatorEnums;
-using MCDatabaseValidator.Validators;
 
 namespace GarnoNex.ViewModels.GeneralViewModels
 {

@@ -1,8 +1,6 @@
 using System.Globalization;
 using System.Text;
 using MCDatabaseController.Models;
-using MagiCreate.CommonEnums;
-using MagiCreate.CommonInterfaces;
 using GarnoNex.Interfaces;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.VariantViewModels;
@@ -10,8 +8,6 @@ using MCDatabaseController.Models.OverridedMagiQpd;
 using OverridedMagiQpd = MCDatabaseController.Models.OverridedMagiQpd;
 using MCDatabaseValidator.Validators;
 using MCDatabaseValidator;
-using MCDatabaseValidator.ValidatorEnums;
-using MCTelemetryFramework.Telemetry;
 
 namespace GarnoNex.ViewModels.GeneralViewModels
 {

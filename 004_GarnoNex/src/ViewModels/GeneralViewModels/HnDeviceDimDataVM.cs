@@ -1,11 +1,9 @@
 using GarnoNex.Interfaces;
-using MagiCreate.NotificationMessages;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.QueryParameters;
 using MCDatabaseController.Services.BusinessServiceProviders;
 using MCDatabaseController.Services.DataServiceProviders;
 using MCDatabaseValidator.Validators;
-using MoreLinq.Extensions;
 using System.Globalization;
 using System.Linq;
 using GarnoNex.ViewModels.VariantViewModels;

@@ -5,7 +5,6 @@ using GarnoNex.Views.UserControls;
 using MCDatabaseController.Helpers;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.Variants;
-using MCDatabaseValidator.Validators;
 using System;
 using System.Linq;
 

@@ -2,15 +2,12 @@ using System;
 using System.Globalization;
 using System.Linq;
 using MCDatabaseController.Current;
-using MagiCloud.API.Domain.Resources.TSKR;
 using MCDatabaseController.Models;
-using MagiCreate.Factories;
 using GarnoNex.Interfaces;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using OverridedMagiQpd = MCDatabaseController.Models.OverridedMagiQpd;
 using MCDatabaseValidator.Validators;
 using GarnoNex.Utils;
-using MCDatabaseValidator;
 using MCDatabaseValidator.ValidatorEnums;
 
 namespace GarnoNex.ViewModels.GeneralViewModels

@@ -1,4 +1,3 @@
-using MagiCreate.NotificationMessages;
 using MCDatabaseController.Models;
 
 namespace GarnoNex.ViewModels.GeneralViewModels

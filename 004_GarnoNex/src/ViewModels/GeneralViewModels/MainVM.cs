@@ -1,6 +1,5 @@
 #region Namespaces
 using GarnoNex.Models;
-using MagiCreate.Properties;
 using GarnoNex.Utils;
 using GarnoNex.Views.ProductWindowViews;
 using MagiCreate.Contracts;
@@ -14,10 +13,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using MCDatabaseController.Models.Products.FanProduct;
-using MagiCreate.Parsing;
 using MCDatabaseController.Models.Products.BundleProduct.BundleComponents;
-using MagiCreate.Services;
-using MagiQpdBrowser.Controllers;
 using MCDatabaseController.Models.Products.SingleTypeProduct;
 using MCDatabaseController.Models.Products.ducts.insertProductDuctDevice;
 using MCDatabaseController.Models.Products.RadiatorValveProduct;
@@ -44,11 +40,6 @@ using MCDatabaseController.Models.Support;
 using MCDatabaseController.Models.Tables;
 using MCDatabaseController.Models.Tables.FrontViewModel;
 using MCDatabaseController.Utils;
-using MCDatabaseExcelTransferManager;
-using MCDatabaseExcelTransferManager.Controllers;
-using MCDatabaseExcelTransferManager.Models;
-using MoreLinq;
-using Newtonsoft.Json;
 using System;
 using System.Runtime.Remoting.Contexts;
 using MCDatabaseController.Models.Products.ducts.insertProductDuctDevice.BendDuctConnectiveSpecifications;
@@ -99,7 +90,6 @@ using MCDatabaseController.Models.Products.SingleTypeProduct.AdditionalDataAbout
 using MCDatabaseController.Models.Products.SingleTypeProduct.AdditionalDataAboutProduct.PipeProduct.ConnectConductionSourceOjbec.ConnectFlangeSourceObj;
 using MCDatabaseController.Models.Products.SingleTypeProduct.AdditionalDataAboutProduct.PipeProduct.ConnectConductionSourceOjbec.ConnectThreeSourceObj;
 using MCDatabaseController.Models.Products.SingleTypeProduct.AdditionalDataAboutProduct.Sleeve.SleeveConductionAttribute;
-using MoreLinq;
 using MCDatabaseController.ControllerContracts.DataControllersInterfaces;
 using MCDatabaseController.Controllers.Products.ClimateProduct;
 using static MCDatabaseController.Models.Products.ducts.AdditionalFunctionClass;
@@ -115,7 +105,6 @@ using MCDatabaseController.Models.Products.SingleTypeProduct.AdditionalDataAbout
 
 using GarnoNex.Views.ProductWindowViews.SewerageProductViews.GasValveProductViews.SingleGasValveProductSubViews;
 using MCDatabaseController.Models.Products.SingleTypeProduct.AdditionalDataAboutProduct.PipeProduct.InsertPipeProductData.CapDuctConnectionAttribute;
-using MagiCreate.Controllers;
 using MCDatabaseController.Models.Products.ducts.insertProductDuctDevice.BendDuctConnectiveSpecifications.Properties;
 using MCDatabaseController.Models.Products.SleeveProduct;
 using MCDatabaseController.Models.Products.SleeveProduct.SleeveDocument;

@@ -7,7 +7,6 @@ using MCDatabaseController.Models;
 using System;
 using GarnoNex.Utils;
 using System.Windows;
-using System.ServiceModel.Configuration;
 using MCDatabaseController;
 using MCDatabaseValidator.Validators;
 

@@ -5,14 +5,11 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
 using MCDatabaseController.Models;
-using MagiCreate.KoordsysPittogrammi;
 using MCDatabaseController.Enums;
 using MCDatabaseController.Models.Interfaces;
 using MCDatabaseController.Models.TypeConverter;
 using MCDatabaseController.Services.EventHandler;
 using MCDatabaseController.Models.Variants;
-using MagiCreate.GraphicViewModels;
-using MagiCreate.KoordsysPittogrammi.ConnectionPoints;
 using GarnoNex.ViewModels.VariantViewModels;
 
 namespace GarnoNex.ViewModels.GeneralViewModels

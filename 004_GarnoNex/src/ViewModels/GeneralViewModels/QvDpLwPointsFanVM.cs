@@ -7,7 +7,6 @@ using System.ComponentModel;
 using GarnoNex.Interfaces;
 using System.Linq;
 using MCDatabaseValidator.Validators;
-using MCDatabaseValidator.Models;
 using System.Windows.Threading;
 using MCDatabaseValidator.ValidatorEnums;
 

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using MCDatabaseValidator.Validators;
-using MCDatabaseValidator.Models;
 using System.Windows.Threading;
 using MCDatabaseValidator.ValidatorEnums;
 

@@ -1,4 +1,3 @@
-using log4net;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using GarnoNex.ViewModels.VariantViewModels;

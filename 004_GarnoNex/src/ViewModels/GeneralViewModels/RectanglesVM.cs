@@ -1,4 +1,3 @@
-using log4net;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.VariantViewModels;
 using MCDatabaseController.Models;

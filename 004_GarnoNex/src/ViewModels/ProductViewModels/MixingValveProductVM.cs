@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Windows.Media.Media3D;
-using MagiCommon.Files;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.Views;

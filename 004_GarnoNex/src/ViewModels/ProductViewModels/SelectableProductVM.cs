@@ -4,7 +4,6 @@ using MCDatabaseController.Utils;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 using System.Collections.ObjectModel;
-using Magnum.Collections;
 
 namespace GarnoNex.ViewModels.ProductViewModels
 {

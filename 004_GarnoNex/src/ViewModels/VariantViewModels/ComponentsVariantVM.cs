@@ -13,9 +13,6 @@ namespace GarnoNex.ViewModels.VariantViewModels
   using MCDatabaseController.Models.Variants;
   using MCDatabaseController.Qbase;
   using MCDatabaseController.QbaseHandlers;
-  using MagiCreate.ComponentCalculations;
-  using MagiCreate.ComponentCalculations.Components;
-  using MagiCreate.Logging;
   using GarnoNex.Utils;
   using GarnoNex.ViewModels.GeneralViewModels;
   using GarnoNex.ViewModels.GeneralViewModels.AdditionalRequirements;

@@ -11,7 +11,6 @@ namespace GarnoNex.ViewModels.VariantViewModels
   using MCDatabaseController.Models.Variants;
   using MCDatabaseController.Qbase;
   using MCDatabaseController.QbaseHandlers;
-  using MagiCreate.Logging;
   using GarnoNex.Utils;
   using GarnoNex.ViewModels.GeneralViewModels;
   using GarnoNex.Views.GeneralViews;

@@ -1,10 +1,8 @@
 using GarnoNex.Enums;
 using System;
 using System.Collections.Generic;
-using log4net;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.OverridedMagiQpd;
-using Magnum;
 using GarnoNex.Resources.DistinctionControl;
 using GarnoNex.ConstantFiles;
 using GarnoNex.Utils;

@@ -1,5 +1,4 @@
 using GarnoNex.Interfaces;
-using MagiCreate.Services;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.GeneralViewModels;
 using MCDatabaseController;

@@ -12,7 +12,6 @@ using System.Collections.ObjectModel;
 using Microsoft.SolverFoundation.Services;
 using System.Collections.Generic;
 using Magnum.Extensions;
-using MoreLinq;
 
 namespace GarnoNex.ViewModels.VariantViewModels
 {

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 using GarnoNex.Views.GeneralViews;
-using TorviLix;
 using ConfirmQuestion = GarnoNex.Utils.ConfirmQuestion;
 
 namespace GarnoNex.Views.ClimateBeams;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using GarnoNex.ViewModels.SystemViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
-using TorviLix;
 
 namespace GarnoNex.Views.Fan;
 

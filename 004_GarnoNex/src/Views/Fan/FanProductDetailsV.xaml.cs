@@ -5,7 +5,6 @@ using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.SystemViewModels;
 
 using GarnoNex.ViewModels.VariantViewModels;
-using TorviLix;
 using GarnoNex.Common;
 using GarnoNex.ViewModels.HvacViewModels;
 using GarnoNex.ViewModels.VariantViewModels.Catalog;

@@ -6,7 +6,6 @@ using System.Windows.Media;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.GeneralViewModels;
 using System.Collections.ObjectModel;
-using log4net;
 
 namespace GarnoNex.Views.GeneralViews
 {

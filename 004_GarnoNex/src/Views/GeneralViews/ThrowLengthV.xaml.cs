@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
 using GarnoNex.ViewModels.GeneralViewModels;
-using MagiCreate.Controllers;
 
 namespace GarnoNex.Views.GeneralViews
 {

@@ -3,7 +3,6 @@ using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 using GarnoNex.Views.GeneralDataForAllVariants;
 using MCDatabaseController.Models.OverridedMagiQpd;
-using MoreLinq;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -7,7 +7,6 @@ using GarnoNex.Utils;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 using GarnoNex.Views.GeneralViews;
-using MagiTelemetry;
 
 namespace GarnoNex.Views.Radiators
 {
