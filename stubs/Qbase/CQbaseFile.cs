@@ -118,6 +118,14 @@ namespace Qbase
         #region Members
 
         /// <summary>
+        /// The ids of the classes that have members.
+        /// </summary>
+        public uint[] getClassIds()
+        {
+            return document?.Root.Elements("class").Select(c => (uint)c.Attribute("id")).ToArray() ?? new uint[0];
+        }
+
+        /// <summary>
         /// Moves the cursor to the first member of the class.
         /// </summary>
         public bool fetchFirstMember(uint classId)

@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+
+namespace MCDatabaseController.Models.Products
+{
+    /// <summary>
+    /// A fan or air handling unit (class 4277825). Product XML names its values as in
+    /// <see cref="AIDToElemNames"/>; a fan is valid when the mandatory attributes have values
+    /// and the version id and nominal air flow pass the special validation.
+    /// </summary>
+    public class FanProduct : Product
+    {
+        #region Fields
+
+        private static readonly Dictionary<short, string> fanElemNames = CreateFanElemNames();
+
+        #endregion
+
+        #region Types
+
+        /// <summary>
+        /// The fan's function in the air system.
+        /// </summary>
+        public enum DeviceType
+        {
+            SUPPLYOUTDOOR,
+            EXTRACT,
+            DUCTFAN,
+            TypeFanOneSystem,
+            TypeFanSupply,
+            TypeFanExtract
+        }
+
+        /// <summary>
+        /// The kind of fan as the user picks it.
+        /// </summary>
+        public enum UserDeviceType
+        {
+            None,
+            AxialFan,
+            CentrifugalFan
+        }
+
+        /// <summary>
+        /// The fan type code stored in FanTypeCode.
+        /// </summary>
+        public enum fanTypeCode
+        {
+            StandardFan,
+            PlugFan,
+            BackDraftFan
+        }
+
+        #endregion
+
+        #region Properties
+
+        protected override Dictionary<short, string> AIDToElemNames
+        {
+            get { return fanElemNames; }
+        }
+
+        protected override List<short> MandatoryAttributes
+        {
+            get
+            {
+                return new List<short>
+                {
+                    (short)QbaseInternalAttributeID.ProductMainmanufacturer,
+                    (short)QbaseInternalAttributeID.ProductCodeALL,
+                    (short)QbaseInternalAttributeID.VersionID,
+                    (short)QbaseInternalAttributeID.FanTypeCode,
+                    (short)QbaseInternalAttributeID.FanNominalAirflow,
+                    (short)QbaseInternalAttributeID.FanMaxTotalPressure
+                };
+            }
+        }
+
+        protected override List<short> MandatoryAttributesWithSpecialValidation
+        {
+            get
+            {
+                return new List<short>
+                {
+                    (short)QbaseInternalAttributeID.VersionID,
+                    (short)QbaseInternalAttributeID.FanNominalAirflow
+                };
+            }
+        }
+
+        #endregion
+
+        #region Methods
+
+        private static Dictionary<short, string> CreateFanElemNames()
+        {
+            var names = new Dictionary<short, string>(CommonElemNames)
+            {
+                { (short)QbaseInternalAttributeID.FanTypeCode, "fanType" },
+                { (short)QbaseInternalAttributeID.FanNominalAirflow, "nominalAirflow" },
+                { (short)QbaseInternalAttributeID.FanMaxTotalPressure, "maxTotalPressure" },
+                { (short)QbaseInternalAttributeID.FanMotorPower, "motorPower" },
+                { (short)QbaseInternalAttributeID.FanSpeed, "speed" }
+            };
+            return names;
+        }
+
+        #endregion
+    }
+}

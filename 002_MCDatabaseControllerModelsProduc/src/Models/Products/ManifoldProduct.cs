@@ -1,0 +1,172 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using MCDatabaseController.Models.OverridedMagiQpd;
+using MCDatabaseController.QbaseHandlers;
+using MCDatabaseController.Utils;
+
+namespace MCDatabaseController.Models.Products
+{
+    /// <summary>
+    /// A heating or cooling manifold (class 4607304). Its qmodel parameters give the lengths of
+    /// the manifold bars: MP for a one-way manifold, SMP and RMP for the supply and return bars
+    /// of a two-way one (MP1, SMP1 ... for further sections). A manifold with balancing valves
+    /// keeps a pressure-loss curve per branch in ADDITIONAL_LENGTH_LIST, edited as
+    /// <see cref="ADpCurvesPipingList"/>.
+    /// </summary>
+    public class ManifoldProduct : Product
+    {
+        #region Types
+
+        /// <summary>
+        /// The valves of the manifold's branches.
+        /// </summary>
+        public enum ValveTypes
+        {
+            NONE,
+            STOP,
+            BALANCING
+        }
+
+        /// <summary>
+        /// The bar the valves sit on.
+        /// </summary>
+        public enum ValvePositions
+        {
+            SUPPLY,
+            RETURN
+        }
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// The branch valves (the ManifoldValveType attribute).
+        /// </summary>
+        public ValveTypes ValveType
+        {
+            get { return (ValveTypes)GetShort(CommonUtils.GetName(new { QbaseInternalAttributeID.ManifoldValveType })); }
+            set { SetShort(CommonUtils.GetName(new { QbaseInternalAttributeID.ManifoldValveType }), (short)value); }
+        }
+
+        /// <summary>
+        /// The bar of the valves (the ManifoldValvePosition attribute).
+        /// </summary>
+        public ValvePositions ValvePosition
+        {
+            get { return (ValvePositions)GetShort(CommonUtils.GetName(new { QbaseInternalAttributeID.ManifoldValvePosition })); }
+            set { SetShort(CommonUtils.GetName(new { QbaseInternalAttributeID.ManifoldValvePosition }), (short)value); }
+        }
+
+        public bool IsBalancingValve
+        {
+            get { return ValveType == ValveTypes.BALANCING; }
+        }
+
+        public bool IsStopValve
+        {
+            get { return ValveType == ValveTypes.STOP; }
+        }
+
+        /// <summary>
+        /// The pressure-loss curve of each branch's balancing valve.
+        /// </summary>
+        public List<ADpCurvesPiping> ADpCurvesPipingList { get; set; } = new List<ADpCurvesPiping>();
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// True when the qmodel has a single bar (MP) and not a supply and a return bar.
+        /// </summary>
+        public bool IsOneWayManifold()
+        {
+            List<string> names = ParameterNames();
+            return names.Contains("MP") && !IsTwoWayManifold();
+        }
+
+        /// <summary>
+        /// True when the qmodel has a supply bar (SMP) and a return bar (RMP).
+        /// </summary>
+        public bool IsTwoWayManifold()
+        {
+            List<string> names = ParameterNames();
+            return names.Contains("SMP") && names.Contains("RMP");
+        }
+
+        /// <summary>
+        /// Sets QPD_SUBTYPE_CODE: first 1 for a one-way and 2 for a two-way manifold, then 1 for
+        /// the manifold family.
+        /// </summary>
+        public void UpdateQpdSubTypeCode()
+        {
+            AddAttribute((short)QpdAttrConstants.QPD_SUBTYPE_CODE, typeof(List<short>), CommonUtils.GetName(new { QpdAttrConstants.QPD_SUBTYPE_CODE }), null)
+                .SetValue(new List<short> { (short)(IsTwoWayManifold() ? 2 : 1), 1 });
+        }
+
+        /// <summary>
+        /// Makes <see cref="ADpCurvesPipingList"/> the branch curves held in the attribute's
+        /// array; other array items are no branch curves and are left out.
+        /// </summary>
+        public void ADpCurvesManifoldArrayToList(ProductAttribute arrayAttribute)
+        {
+            ADpCurvesPipingList.Clear();
+            ADpCurvesPipingList.AddRange(arrayAttribute?.GetValue<object[]>()?.OfType<ADpCurvesPiping>() ?? Enumerable.Empty<ADpCurvesPiping>());
+        }
+
+        public override void ProductUpdateAfterRead(uint classId, QbaseController qbaseController, bool isCreateMissingQmodelParams = true)
+        {
+            base.ProductUpdateAfterRead(classId, qbaseController, isCreateMissingQmodelParams);
+            UpdateDimensionsFromQmodelParams(isCreateMissingQmodelParams);
+            TryGetAttribute(CommonUtils.GetName(new { ProductCustomAttrConstants.ADDITIONAL_LENGTH_LIST }), out ProductAttribute branchCurves);
+            ADpCurvesManifoldArrayToList(IsBalancingValve ? branchCurves : null);
+        }
+
+        /// <summary>
+        /// Writes the dimensions back into the qmodel parameters and works out from them the bar
+        /// lengths (PIPING_LENGTH_ARRAY); a manifold with balancing valves stores its branch
+        /// curves in ADDITIONAL_LENGTH_LIST.
+        /// </summary>
+        public override void ProductUpdateBeforeSave(bool isUpdate = true)
+        {
+            UpdateQmodelParamsFromDimensions();
+            List<object> lengths = QmodelParams.Parse(QmodelParams.GetQmodelParams(this)?.GetValue<string>())
+                .Where(pair => Regex.IsMatch(pair.Key, "^[SR]?MP[0-9]*$") && float.TryParse(pair.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out _))
+                .Select(pair => (object)float.Parse(pair.Value, CultureInfo.InvariantCulture))
+                .ToList();
+            AddAttribute((short)ProductCustomAttrConstants.PIPING_LENGTH_ARRAY, typeof(object[]), CommonUtils.GetName(new { ProductCustomAttrConstants.PIPING_LENGTH_ARRAY }), null)
+                .SetValue(lengths.ToArray());
+            if (IsBalancingValve)
+            {
+                AddAttribute((short)ProductCustomAttrConstants.ADDITIONAL_LENGTH_LIST, typeof(object[]), CommonUtils.GetName(new { ProductCustomAttrConstants.ADDITIONAL_LENGTH_LIST }), null)
+                    .SetValue(ADpCurvesPipingList.Cast<object>().ToArray());
+            }
+            UpdateQpdSubTypeCode();
+            base.ProductUpdateBeforeSave(isUpdate);
+        }
+
+        private List<string> ParameterNames()
+        {
+            return QmodelParams.Parse(QmodelParams.GetQmodelParams(this)?.GetValue<string>()).Select(pair => pair.Key).ToList();
+        }
+
+        private short GetShort(string name)
+        {
+            TryGetAttribute(name, out ProductAttribute attribute);
+            return attribute?.GetValue<short>() ?? 0;
+        }
+
+        private void SetShort(string name, short value)
+        {
+            if (TryGetAttribute(name, out ProductAttribute attribute))
+            {
+                attribute.SetValue(value);
+            }
+        }
+
+        #endregion
+    }
+}
