@@ -1,7 +1,6 @@
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 using MCDatabaseController.Utils;
-using MCDatabaseController.Rule;
 using MCDatabaseController;
 using Qdraw;
 

@@ -316,7 +316,9 @@ namespace Qbase
                 XDocument content = new XDocument();
                 using (var writer = content.CreateWriter())
                 {
-                    new XmlSerializer(type).Serialize(writer, value);
+                    var noNamespaces = new XmlSerializerNamespaces();
+                    noNamespaces.Add(string.Empty, string.Empty);
+                    new XmlSerializer(type).Serialize(writer, value, noNamespaces);
                 }
                 element.Add(content.Root);
             }
