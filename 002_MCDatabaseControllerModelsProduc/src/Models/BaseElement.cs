@@ -147,6 +147,17 @@ namespace MCDatabaseController.Models
         }
 
         /// <summary>
+        /// Removes the named attribute's value; an element without the attribute is left as it is.
+        /// </summary>
+        public void ClearAttributeSafe(string name)
+        {
+            if (TryGetAttribute(name, out ProductAttribute attribute))
+            {
+                attribute.Clear();
+            }
+        }
+
+        /// <summary>
         /// Sets the named attribute from text, converted to the attribute's type.
         /// </summary>
         public void SetAttributeValueAccordingToAttributeType(string name, string value)

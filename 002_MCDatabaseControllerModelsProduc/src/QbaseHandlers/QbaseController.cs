@@ -406,7 +406,9 @@ namespace MCDatabaseController.QbaseHandlers
                 foreach (Product product in products)
                 {
                     Product whole = factory.GetProductTemplate(product.ClassID);
-                    target.CreateProduct(ReadProduct(product.ClassID, product.ID, whole, false) ? whole : product, false);
+                    bool isStored = CurrentQBaseFile.fetchMember(product.ClassID, QbaseObjectType.Product, product.ID)
+                        && ReadProduct(product.ClassID, product.ID, whole, false);
+                    target.CreateProduct(isStored ? whole : product, false);
                 }
             }
             return products.Count;
