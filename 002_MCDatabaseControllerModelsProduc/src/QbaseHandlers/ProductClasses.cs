@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MCDatabaseController.Models;
+using MCDatabaseController.Models.OverridedMagiQpd;
 using MCDatabaseController.Models.Products;
 using MCDatabaseController.Models.Variants;
 
@@ -156,7 +157,7 @@ namespace MCDatabaseController.QbaseHandlers
             A(ProductCustomAttrConstants.PIPING_LENGTH_ARRAY, typeof(object[]), Dataset.Tec),
             A(ProductCustomAttrConstants.ADDITIONAL_LENGTH_LIST, typeof(object[]), Dataset.Tec),
             A(QpdAttrConstants.QPD_SUBTYPE_CODE, typeof(List<short>)),
-            A(QbaseInternalAttributeID.HvacHmGTDeviceDimData, typeof(object), Dataset.Tec),
+            A(QbaseInternalAttributeID.HvacHmGTDeviceDimData, typeof(HnDeviceDimData), Dataset.Tec),
             A(QbaseInternalAttributeID.ManifoldValveType, typeof(short)),
             A(QbaseInternalAttributeID.ManifoldValvePosition, typeof(short))
         };
