@@ -2,7 +2,6 @@ using MagiCreate.Properties;
 using GarnoNex.ViewModels.VariantViewModels;
 using MCDatabaseController.Models;
 using MCDatabaseController.Utils;
-using MCDatabaseValidator.Utils;
 using TorviLix;
 using System.IO;
 

@@ -6,7 +6,6 @@ using MCDatabaseController.Models.ProductsGenericParts;
 using MCDatabaseController.Models.Variants;
 using MCDatabaseController.QbaseHandlers;
 using MCDatabaseController.Validators;
-using MCDatabaseValidator.Validation.Comparators;
 using GarnoNex.Interfaces;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.GeneralViewModels;
