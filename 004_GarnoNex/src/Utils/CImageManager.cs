@@ -1,4 +1,3 @@
-using MagiCreate.Properties;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

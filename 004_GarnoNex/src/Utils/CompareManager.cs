@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Windows;
-using MagiCreate.Properties;
 using System.Collections.Generic;
 using System.Linq;
 using GarnoNex.Views.GeneralViews;

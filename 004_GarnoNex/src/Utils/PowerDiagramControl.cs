@@ -1,4 +1,4 @@
-using MagiCreate.Properties;
+using GarnoNex.Properties;
 using GarnoNex.ViewModels.VariantViewModels;
 using MCDatabaseController.Models;
 using MCDatabaseController.Utils;

@@ -2,16 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace GarnoNex.ViewModels.GeneralViewModels
 {
     /// <summary>
-    /// Base of the program's view models: change notification, a property store keyed by property
-    /// name, and validation through <see cref="IDataErrorInfo"/>, which WPF bindings query with the
+    /// Base of the program's view models: change notification, a property store, and validation through <see cref="IDataErrorInfo"/>, which WPF bindings query with the
     /// bound property's name and which answers through <see cref="OnValidate"/>.
     /// </summary>
     /// <remarks>
+    /// The store keeps a value per property. A property named by an expression (<c>() => Name</c>)
+    /// is stored under its declaring class and name, so a property that hides an inherited one
+    /// with <c>new</c> keeps its own value (RectanglePreviewVM.ShapeVMs beside
+    /// ShapePreviewVM.ShapeVMs); a property named by a string (or by the calling member) is stored
+    /// under its name. Each property uses one of the two forms.
     /// The store raises PropertyChanged itself when a stored value changes. PropertyChanged.Fody
     /// (FodyWeavers.xml) also weaves the subclasses' setters: it returns early from a setter when the
     /// getter already returns the new value, and calls <see cref="NotifyPropertyChanged(string)"/>
@@ -43,7 +48,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         protected void NotifyPropertyChanged<T>(Expression<Func<T>> property)
         {
-            NotifyPropertyChanged(GetPropertyName(property));
+            NotifyPropertyChanged(GetMember(property).Name);
         }
 
         /// <summary>
@@ -65,7 +70,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         protected T PropertyValue<T>(Expression<Func<T>> property)
         {
-            return PropertyValue<T>(GetPropertyName(property));
+            return StoredValue<T>(GetStoreKey(property));
         }
 
         /// <summary>
@@ -74,8 +79,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         protected T PropertyValue<T>([CallerMemberName] string propertyName = null)
         {
-            object value;
-            return propertyValues.TryGetValue(propertyName, out value) ? (T)value : default(T);
+            return StoredValue<T>(propertyName);
         }
 
         /// <summary>
@@ -84,7 +88,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         protected void SetPropertyValue<T>(Expression<Func<T>> property, T value)
         {
-            SetPropertyValue(GetPropertyName(property), value);
+            if (StoreValue(GetStoreKey(property), value))
+            {
+                NotifyPropertyChanged(GetMember(property).Name);
+            }
         }
 
         /// <summary>
@@ -134,30 +141,48 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         #endregion
 
         /// <summary>
-        /// Stores the value; true if it differs from the value stored before.
+        /// The value stored under the key, or default(T) if none was stored.
         /// </summary>
-        private bool StoreValue(string propertyName, object value)
+        private T StoredValue<T>(string key)
+        {
+            object value;
+            return propertyValues.TryGetValue(key, out value) ? (T)value : default(T);
+        }
+
+        /// <summary>
+        /// Stores the value under the key; true if it differs from the value stored before.
+        /// </summary>
+        private bool StoreValue(string key, object value)
         {
             object oldValue;
-            if (propertyValues.TryGetValue(propertyName, out oldValue) && Equals(oldValue, value))
+            if (propertyValues.TryGetValue(key, out oldValue) && Equals(oldValue, value))
             {
                 return false;
             }
-            propertyValues[propertyName] = value;
+            propertyValues[key] = value;
             return true;
         }
 
         /// <summary>
-        /// The name of the property in an expression such as <c>() => Name</c>.
+        /// The store key of the property in an expression: its declaring class and name.
         /// </summary>
-        private static string GetPropertyName<T>(Expression<Func<T>> property)
+        private static string GetStoreKey<T>(Expression<Func<T>> property)
+        {
+            MemberInfo member = GetMember(property);
+            return member.DeclaringType.FullName + "." + member.Name;
+        }
+
+        /// <summary>
+        /// The property in an expression such as <c>() => Name</c>.
+        /// </summary>
+        private static MemberInfo GetMember<T>(Expression<Func<T>> property)
         {
             Expression body = property.Body;
             if (body is UnaryExpression unary)
             {
                 body = unary.Operand;
             }
-            return ((MemberExpression)body).Member.Name;
+            return ((MemberExpression)body).Member;
         }
     }
 }

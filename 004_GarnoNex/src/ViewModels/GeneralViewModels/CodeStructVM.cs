@@ -9,6 +9,7 @@ using MCDatabaseController.Utils;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.ProductViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
+using MagiCreate = GarnoNex; // the former name of the root namespace, still written in this file
 
 namespace GarnoNex.ViewModels.GeneralViewModels
 {

@@ -1,9 +1,8 @@
 #region Namespaces
 using GarnoNex.Models;
-using MagiCreate.Properties;
 using GarnoNex.Utils;
 using GarnoNex.Views.ProductWindowViews;
-using MagiCreate.Contracts;
+using GarnoNex.Contracts;
 using GarnoNex.ViewModels.ProductViewModels;
 using GarnoNex.Views.ProductWindowViews.VariantSubWindowViews;
 using MCDatabaseController.ControllerContracts;
@@ -29,7 +28,6 @@ using MCDatabaseController.Models.Products.SingleTypeProduct.AdditionalDataAbout
 using MCDatabaseController.Models.Products.SingleTypeProduct.AdditionalDataAboutProduct.Duct.TDataDuctData;
 using MCDatabaseController.Models.ProductTree;
 using MCDatabaseController.Models.ProductTree.Additional;
-using static MagiCreate.App;
 using MCDatabaseController.Models.Products;
 using MCDatabaseController.Models.Products.GasProduct;
 using GarnoNex.Views.ProductWindowViews.GasProductViews;

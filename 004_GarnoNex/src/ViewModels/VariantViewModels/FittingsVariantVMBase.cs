@@ -5,7 +5,6 @@ using GarnoNex.ViewModels.ProductViewModels;
 using MCDatabaseController.Models.Enumerations;
 using System.Collections.ObjectModel;
 using static MCDatabaseController.Models.Shared;
-using MagiCreate.Properties;
 using System;
 using System.Linq;
 using MCDatabaseController.Models.Variants;

@@ -1,4 +1,3 @@
-using MagiCreate.Properties;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.ProductViewModels;

@@ -1,0 +1,109 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using GarnoNex.Utils;
+using GarnoNex.ViewModels.GeneralViewModels;
+using GarnoNex.Views.GeneralViews;
+
+namespace GarnoNex
+{
+    /// <summary>
+    /// The program: its start, its interface strings and the facts about the running program that
+    /// the rest of the code reads.
+    /// </summary>
+    public partial class App : Application
+    {
+        /// <summary>
+        /// The program's name, as shown in titles and written into the database header.
+        /// </summary>
+        public static string Name { get; } = "GarnoNex";
+
+        /// <summary>
+        /// The program's version, from the assembly version (for example "2026.1.0.0").
+        /// </summary>
+        public static string MagiCreateVersion { get; } = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+
+        /// <summary>
+        /// The database version of this build (see GetDataBaseVersion), written into the header of
+        /// the databases it saves and compared with the version of the databases it opens.
+        /// </summary>
+        public static string DatabaseVersionId { get; } = GetDataBaseVersion(MagiCreateVersion);
+
+        /// <summary>
+        /// The registry key, below HKEY_CURRENT_USER, under which the program keeps its
+        /// preferences (recent files, languages, window placement ...).
+        /// </summary>
+        public static string RegistryFolder { get; } = @"Software\GarnoNex";
+
+        /// <summary>
+        /// The folder of the program's data files (the database definition MagiQpd.ddq): the
+        /// program folder.
+        /// </summary>
+        public static string PluginDataFolder { get; } = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\');
+
+        /// <summary>
+        /// Whether the user belongs to the organisation's own Windows domain, named by the
+        /// InternalDomain setting in GarnoNex.exe.config; such users open password-protected
+        /// databases without the password. Nobody is, while the setting is empty (the default).
+        /// </summary>
+        public static bool IsDomainUser { get; } = GarnoNex.Properties.Settings.Default.InternalDomain != string.Empty
+            && string.Equals(Environment.UserDomainName, GarnoNex.Properties.Settings.Default.InternalDomain, StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// The program's error handler.
+        /// </summary>
+        public static MCErrorHandler ErrorH { get; } = new MCErrorHandler();
+
+        /// <summary>
+        /// The interface text for the key, from the string dictionary that App.xaml merges
+        /// (Resources/Strings.xaml).
+        /// </summary>
+        public static string LocalStr(string key)
+        {
+            return (string)Current.FindResource(key);
+        }
+
+        /// <summary>
+        /// The database version for a program version: the year, the minor number as two digits and
+        /// the patch number (0 when there is none), so "2021.6" gives "2021060" and "2020.10.2"
+        /// gives "2020102". Only the digits at the start of the minor and patch parts count, so a
+        /// suffix such as "beta" or " beta23" is ignored.
+        /// </summary>
+        public static string GetDataBaseVersion(string version)
+        {
+            string[] parts = version.Split('.');
+            string minor = LeadingDigits(parts[1]).PadLeft(2, '0');
+            string patch = parts.Length > 2 ? LeadingDigits(parts[2]) : string.Empty;
+            return parts[0] + minor + (patch == string.Empty ? "0" : patch);
+        }
+
+        /// <summary>
+        /// Opens the start dialog, where a database is created or opened; once one is open the
+        /// main window shows it and the program ends when that window closes. If the dialog is
+        /// closed without a database, the program ends.
+        /// </summary>
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+
+            MainVM.Instance.Mode = "MultipleProducts";
+            new StartDialogV(new StartDialogVM(new QpdFileHandler(MainVM.Instance))).ShowDialog();
+
+            if (string.IsNullOrEmpty(MainVM.Instance.QbasePath))
+            {
+                Shutdown();
+                return;
+            }
+
+            MainWindow = new MainV();
+            ShutdownMode = ShutdownMode.OnMainWindowClose;
+            MainWindow.Show();
+        }
+
+        private static string LeadingDigits(string text)
+        {
+            return new string(text.TakeWhile(char.IsDigit).ToArray());
+        }
+    }
+}
