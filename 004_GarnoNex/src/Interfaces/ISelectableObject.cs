@@ -1,4 +1,3 @@
-using MagiCreate.StaticData;
 using GarnoNex.ViewModels.VariantViewModels;
 
 namespace GarnoNex.Interfaces

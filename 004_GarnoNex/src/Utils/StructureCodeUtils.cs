@@ -1,21 +1,5 @@
 namespace GarnoNex.Utils
 {
-    public enum CodeStructVariableType
-    {
-        NONE,
-        INT,
-        TEXT,
-        CHECK
-    }
-
-    public enum CodeStructUnit
-    {
-        NONE,
-        CHAR,
-        MM
-    }
-
-
     /// <summary>
     /// Mapped to the "MANDAT" structure type string, used for mandatory code items with type, unit
     /// and digit count.

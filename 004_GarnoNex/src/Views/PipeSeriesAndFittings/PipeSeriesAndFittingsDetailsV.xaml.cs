@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using GarnoNex.Parameters;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 
