@@ -10,9 +10,7 @@ using MCDatabaseController.Models;
 using System.IO;
 using Qdraw;
 using System.Drawing;
-using MoreLinq;
 using System.Linq;
-using Magnum.Collections;
 
 namespace GarnoNex.Utils
 {

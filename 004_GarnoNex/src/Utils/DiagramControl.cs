@@ -1,16 +1,9 @@
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.Variants;
 using MCDatabaseController.Utils;
-using MCDatabaseElementLib;
-using MCDatabaseValidator;
-using MCDatabaseValidator.Models;
-using DalneNex.API.Domain.Model.Ahu.Archive;
-using DalneNex.API.Domain.Model.Piping;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 using TorviLix;
-using Microsoft.Solver.Foundation.LocalSearch;
-using MTLib;
 using System.Data;
 using System.Drawing.Imaging;
 using System.IO;
@@ -300,7 +293,7 @@ namespace GarnoNex.Utils
                     if (!isTotalPressureDropInUse)
                     {
                         float dpStMin = 0.0f;
-                        this.currentFlowProductCalculator.dpTotToDpSt(processId.PI_VENTILATION, clickRealX, dpLimitMin, out dpStMin);
+                        this.currentFlowProductCalculator.dpTotToDpSt(processId.PI_VENTILATION, clickRealX, dpLimitMin, ref dpStMin);
                         // A converted value of zero or below is ignored and the total-pressure
                         // limit is kept, so the lower bound never falls to zero or below through
                         // conversion.
@@ -310,7 +303,7 @@ namespace GarnoNex.Utils
                         }
 
                         float dpStMax = 0.0f;
-                        this.currentFlowProductCalculator.dpTotToDpSt(processId.PI_VENTILATION, clickRealX, dpLimitMax, out dpStMax);
+                        this.currentFlowProductCalculator.dpTotToDpSt(processId.PI_VENTILATION, clickRealX, dpLimitMax, ref dpStMax);
                         if (dpStMax > 0f)
                         {
                             dpLimitMax = dpStMax;
@@ -361,7 +354,7 @@ namespace GarnoNex.Utils
 
             // If conversion fails, proIds stays empty, so only the diagrams are cleared below and
             // no image is set.
-            if (productSearch.getAsFlowProduct(ref searchItem, out currentFlowProductCalculator))
+            if (productSearch.getAsFlowProduct(ref searchItem, ref currentFlowProductCalculator))
             {
                 currentFlowProductCalculator.getProcessIdsForDiagram(out proIds);
             }
