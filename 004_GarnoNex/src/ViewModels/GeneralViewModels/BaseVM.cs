@@ -8,8 +8,9 @@ using System.Runtime.CompilerServices;
 namespace GarnoNex.ViewModels.GeneralViewModels
 {
     /// <summary>
-    /// Base of the program's view models: change notification, a property store, and validation through <see cref="IDataErrorInfo"/>, which WPF bindings query with the
-    /// bound property's name and which answers through <see cref="OnValidate"/>.
+    /// Base of the program's view models: change notification, a property store, and validation
+    /// through <see cref="IDataErrorInfo"/>, which WPF bindings query with the bound property's name
+    /// and which answers through <see cref="OnValidate"/>.
     /// </summary>
     /// <remarks>
     /// The store keeps a value per property. A property named by an expression (<c>() => Name</c>)
@@ -17,12 +18,12 @@ namespace GarnoNex.ViewModels.GeneralViewModels
     /// with <c>new</c> keeps its own value (RectanglePreviewVM.ShapeVMs beside
     /// ShapePreviewVM.ShapeVMs); a property named by a string (or by the calling member) is stored
     /// under its name. Each property uses one of the two forms.
-    /// The store raises PropertyChanged itself when a stored value changes. PropertyChanged.Fody
+    /// <para>The store raises PropertyChanged itself when a stored value changes. PropertyChanged.Fody
     /// (FodyWeavers.xml) also weaves the subclasses' setters: it returns early from a setter when the
     /// getter already returns the new value, and calls <see cref="NotifyPropertyChanged(string)"/>
     /// (found by its name) at the end of each setter that does not notify its own name itself. A
     /// store-backed setter that changes its value therefore raises twice; bindings re-read and the
-    /// row view models' validation handlers queue one more pass.
+    /// row view models' validation handlers queue one more pass.</para>
     /// </remarks>
     public class BaseVM : INotifyPropertyChanged, IDataErrorInfo
     {
