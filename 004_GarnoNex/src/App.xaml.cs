@@ -43,12 +43,11 @@ namespace GarnoNex
         public static string PluginDataFolder { get; } = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\');
 
         /// <summary>
-        /// Whether the user belongs to the organisation's own Windows domain, named by the
-        /// InternalDomain setting in GarnoNex.exe.config; such users open password-protected
-        /// databases without the password. Nobody is, while the setting is empty (the default).
+        /// Whether the user is one of the program maker's own staff, who open password-protected
+        /// databases without the password. This build knows no such staff domain, so no user is
+        /// one and database passwords are always asked for.
         /// </summary>
-        public static bool IsDomainUser { get; } = GarnoNex.Properties.Settings.Default.InternalDomain != string.Empty
-            && string.Equals(Environment.UserDomainName, GarnoNex.Properties.Settings.Default.InternalDomain, StringComparison.OrdinalIgnoreCase);
+        public static bool IsDomainUser { get; } = false;
 
         /// <summary>
         /// The program's error handler.

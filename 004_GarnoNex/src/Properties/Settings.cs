@@ -34,16 +34,5 @@ namespace GarnoNex.Properties
         {
             get { return (bool)this[nameof(IsConnId19Enabled)]; }
         }
-
-        /// <summary>
-        /// The Windows domain of the organisation's own users (App.IsDomainUser); empty, the
-        /// default, names none.
-        /// </summary>
-        [ApplicationScopedSetting]
-        [DefaultSettingValue("")]
-        public string InternalDomain
-        {
-            get { return (string)this[nameof(InternalDomain)]; }
-        }
     }
 }
