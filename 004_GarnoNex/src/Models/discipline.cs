@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using GarnoNex.ViewModels.GeneralViewModels;
 using System.Windows.Media.Imaging;
 using MCDatabaseController.QbaseHandlers;
-using QbaseValue = MCDatabaseController.QbaseHandlers.QbaseValue;
 using System.Windows;
 using MoreLinq;
 

@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GarnoNex.Views.GeneralViews;
 using GarnoNex.Views;
-using GarnoNex.ViewModels.ViewModelUtils;
 using System.Windows.Forms;
-using litera;
 using Qbase;
 using MCDatabaseController.Utils;
 using MCDatabaseController.QbaseHandlers;
@@ -16,7 +14,6 @@ using MCDatabaseController.Models;
 using GarnoNex.Utils.Models;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using QbaseShortTerm;
 using GarnoNex.Utils.Exporters;
 using GarnoNex.ViewModels.GeneralViewModels;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using GarnoNex.ViewModels.BaseViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.OverridedMagiQpd;

@@ -4,10 +4,7 @@ using System.Linq;
 using System.Globalization;
 using System.Windows;
 using MCDatabaseController.Models;
-using MCDatabaseController.Services.DataServiceProviders;
-using MCDatabaseController.Types;
 using GarnoNex.Interfaces;
-using MCDatabaseController.Models.QueryParameters;
 using GarnoNex.ViewModels.VariantViewModels;
 
 namespace GarnoNex.ViewModels.GeneralViewModels

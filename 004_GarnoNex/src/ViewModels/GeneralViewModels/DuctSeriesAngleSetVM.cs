@@ -1,11 +1,6 @@
 using GarnoNex.ViewModels.VariantViewModels;
-using MCDatabaseController.Extensions;
-using MCDatabaseController.Models.Attributes;
-using MCDatabaseController.Models.Legends;
 using MCDatabaseController.Models.Products;
-using MCDatabaseController.Models.ValueAdditions;
 using MCDatabaseController.Models.Variants;
-using MCDatabaseController.Services.EventHandler;
 
 namespace GarnoNex.ViewModels.GeneralViewModels
 {

@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using GarnoNex.Interfaces;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.VariantViewModels;
-using MCDatabaseController.Models.Common;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using MCDatabaseValidator.Validators;
 

@@ -1,8 +1,5 @@
 using GarnoNex.Interfaces;
 using MCDatabaseController.Models;
-using MCDatabaseController.Models.QueryParameters;
-using MCDatabaseController.Services.BusinessServiceProviders;
-using MCDatabaseController.Services.DataServiceProviders;
 using MCDatabaseValidator.Validators;
 using System.Globalization;
 using System.Linq;

@@ -1,7 +1,6 @@
 using GarnoNex.Models;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.VariantViewModels;
-using GarnoNex.Views.UserControls;
 using MCDatabaseController.Helpers;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.Variants;

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using MCDatabaseController.Current;
 using MCDatabaseController.Models;
 using GarnoNex.Interfaces;
 using MCDatabaseController.Models.OverridedMagiQpd;

@@ -6,9 +6,6 @@ using System.Linq.Expressions;
 using System.Windows;
 using MCDatabaseController.Models;
 using MCDatabaseController.Enums;
-using MCDatabaseController.Models.Interfaces;
-using MCDatabaseController.Models.TypeConverter;
-using MCDatabaseController.Services.EventHandler;
 using MCDatabaseController.Models.Variants;
 using GarnoNex.ViewModels.VariantViewModels;
 

@@ -1,4 +1,3 @@
-using GarnoNex.Elements;
 using GarnoNex.ViewModels.VariantViewModels;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using System;

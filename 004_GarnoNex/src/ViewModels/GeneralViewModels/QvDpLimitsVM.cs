@@ -1,10 +1,7 @@
 using System;
 using System.Globalization;
-using GarnoNex.ViewModels.ProductCollections;
 using GarnoNex.ViewModels.VariantViewModels;
-using GarnoNex.Views.GridElements;
 using MCDatabaseController.Models;
-using MCDatabaseController.Models.MetaModels;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using MCDatabaseController.Models.Products;
 using MCDatabaseController.Models.Variants;

@@ -1,4 +1,3 @@
-using GarnoNex.Attributes;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.VariantViewModels;
 using System.Collections.Generic;

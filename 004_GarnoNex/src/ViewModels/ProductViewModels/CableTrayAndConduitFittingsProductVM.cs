@@ -3,7 +3,6 @@ using MCDatabaseController.Models.Products;
 using GarnoNex.Utils;
 using System.Collections.Generic;
 using System.Windows;
-using GarnoNex.Views.ProductViews;
 using GarnoNex.ViewModels.GeneralViewModels;
 
 namespace GarnoNex.ViewModels.ProductViewModels

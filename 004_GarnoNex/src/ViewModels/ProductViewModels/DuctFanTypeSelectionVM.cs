@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using GarnoNex.ViewModels.GeneralViewModels;
 using MCDatabaseController.Models.Products;
 using GarnoNex.Utils;
-using MCDatabaseController.Models.CategoryTypes;
 
 namespace GarnoNex.ViewModels.ProductViewModels
 {

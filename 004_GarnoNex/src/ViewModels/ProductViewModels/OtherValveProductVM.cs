@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using GarnoNex.Interfaces;
 using System.Linq;
-using MCDatabaseController.Models.Product_ViewModels;
 using MCDatabaseController.Utils;
 using GarnoNex.Utils.Models;
 using GarnoNex.ViewModels.GeneralViewModels;

@@ -1,19 +1,14 @@
 using GarnoNex.ViewModels.VariantViewModels;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.Products;
-using MCDatabaseController.Models.Product_ViewModels;
 using System;
 using System.Linq;
-using MCDatabaseController.Models.Variant_ViewModels;
 using System.Windows.Controls.Primitives;
 using MCDatabaseController.Utils;
-using GarnoNex.COM;
 using System.Data;
 using MCDatabaseController.Models.Variants;
-using GarnoNex.Views.ModelSpaceViews;
 using System.Windows;
 using GarnoNex.ViewModels.GeneralViewModels;
-using static MCDatabaseController.Utils.Enums;
 using GarnoNex.Views.GeneralViews;
 
 namespace GarnoNex.ViewModels.ProductViewModels

@@ -2,19 +2,12 @@ namespace GarnoNex.ViewModels.VariantViewModels
 {
   using MCDatabaseController;
   using MCDatabaseController.Models;
-  using MCDatabaseController.Models.Backups;
-  using MCDatabaseController.Models.Constants;
-  using MCDatabaseController.Models.BoundAatos;
-  using MCDatabaseController.Models.Helpers;
-  using MCDatabaseController.Models.Layers;
   using MCDatabaseController.Models.OverridedMagiQpd;
   using MCDatabaseController.Models.Products;
   using MCDatabaseController.Models.Variants;
-  using MCDatabaseController.Qbase;
   using MCDatabaseController.QbaseHandlers;
   using GarnoNex.Utils;
   using GarnoNex.ViewModels.GeneralViewModels;
-  using GarnoNex.ViewModels.GeneralViewModels.AdditionalRequirements;
   using GarnoNex.ViewModels.ProductViewModels;
   using GarnoNex.Views.GeneralViews;
   using System;

@@ -3,10 +3,8 @@ using MCDatabaseController.Models.Products;
 using MCDatabaseController.Models.Variants;
 using GarnoNex.ViewModels.GeneralViewModels;
 using System.Collections.ObjectModel;
-using static MCDatabaseController.Models.Shared;
 using System.Windows;
 using System.Windows.Threading;
-using MCDatabaseController.Models.Enumerations;
 
 namespace GarnoNex.ViewModels.VariantViewModels
 {

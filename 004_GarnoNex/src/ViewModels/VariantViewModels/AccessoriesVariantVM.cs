@@ -4,8 +4,6 @@ namespace GarnoNex.ViewModels.VariantViewModels
     using MCDatabaseController.Models.Products;
     using MCDatabaseController.Models.Variants;
     using MCDatabaseController.QbaseHandlers;
-    using MCDatabaseController.Serializer;
-    using MCDatabaseController.ValidationRules;
     using ViewModels.GeneralViewModels;
     using ViewModels.ProductViewModels;
 

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using MCDatabaseController.Models.Products;
-using MCDatabaseController.Models.Products.Controls;
 using MCDatabaseController.Models.Variants;
 using GarnoNex.Interfaces;
 using GarnoNex.Utils;

@@ -11,8 +11,6 @@ using GarnoNex.ViewModels.ProductViewModels;
 using GarnoNex.Views;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.Variants;
-using MCDatabaseController.Utilities;
-using MCDatabaseController.Managers;
 
 #endregion
 

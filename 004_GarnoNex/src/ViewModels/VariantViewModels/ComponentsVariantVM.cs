@@ -2,20 +2,12 @@ namespace GarnoNex.ViewModels.VariantViewModels
 {
   using MCDatabaseController;
   using MCDatabaseController.Models;
-  using MCDatabaseController.Models.Attributes;
-  using MCDatabaseController.Models.Attributes.ValueTypes;
-  using MCDatabaseController.Models.Backups;
-  using MCDatabaseController.Models.Constants;
-  using MCDatabaseController.Models.Helpers;
-  using MCDatabaseController.Models.Layers;
   using MCDatabaseController.Models.OverridedMagiQpd;
   using MCDatabaseController.Models.Products;
   using MCDatabaseController.Models.Variants;
-  using MCDatabaseController.Qbase;
   using MCDatabaseController.QbaseHandlers;
   using GarnoNex.Utils;
   using GarnoNex.ViewModels.GeneralViewModels;
-  using GarnoNex.ViewModels.GeneralViewModels.AdditionalRequirements;
   using GarnoNex.Views.GeneralViews;
   using System;
   using System.Runtime.CompilerServices;

@@ -2,11 +2,8 @@ namespace GarnoNex.ViewModels.VariantViewModels
 {
     using MCDatabaseController.Models.Products;
     using MCDatabaseController.Models.Variants;
-    using MCDatabaseController.Serializer;
-    using MCDatabaseController.ValidationRules;
     using ViewModels.GeneralViewModels;
     using ViewModels.ProductViewModels;
-    using static ViewModels.GeneralViewModels.ExtensionMethods;
 
     public class ConduitFittingsVariantVM : ElectricalFittingsVariantVMBase<ConduitFittingsProduct, CableTrayAndConduitFittingsVariant, ConduitAngleSetVM>
     {

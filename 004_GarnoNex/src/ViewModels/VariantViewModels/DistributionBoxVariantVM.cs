@@ -2,14 +2,9 @@ namespace GarnoNex.ViewModels.VariantViewModels
 {
   using MCDatabaseController;
   using MCDatabaseController.Models;
-  using MCDatabaseController.Models.Attributes;
-  using MCDatabaseController.Models.Attributes.ValueTypes;
-  using MCDatabaseController.Models.Helpers;
-  using MCDatabaseController.Models.Layers;
   using MCDatabaseController.Models.OverridedMagiQpd;
   using MCDatabaseController.Models.Products;
   using MCDatabaseController.Models.Variants;
-  using MCDatabaseController.Qbase;
   using MCDatabaseController.QbaseHandlers;
   using GarnoNex.Utils;
   using GarnoNex.ViewModels.GeneralViewModels;

@@ -1,5 +1,4 @@
 using MCDatabaseController.Models;
-using MCDatabaseController.ManagerHelpers;
 using MCDatabaseController.QbaseHandlers;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.ProductViewModels;

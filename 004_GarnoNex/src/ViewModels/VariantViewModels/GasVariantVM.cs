@@ -1,8 +1,6 @@
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.Products;
 using MCDatabaseController.QbaseHandlers;
-using MCDatabaseController.QpdAPI;
-using GarnoNex.UserControls.GeneralUsercontrols.DimensionLineControl;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.ProductViewModels;
 using PropertyChanged;

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using static GarnoNex.ViewModels.VariantViewModels.CodeStructVariantVM;
-using static MCDatabaseController.Enumerables.ProductEnums;
-using static MCDatabaseController.Enumerables.QpdpPowerCalculationTypeEnum;
 
 namespace GarnoNex.ViewModels.VariantViewModels
 {

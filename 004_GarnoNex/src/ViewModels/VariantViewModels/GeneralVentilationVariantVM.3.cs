@@ -1,10 +1,7 @@
-using GarnoNex.Enums;
 using System;
 using System.Collections.Generic;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.OverridedMagiQpd;
-using GarnoNex.Resources.DistinctionControl;
-using GarnoNex.ConstantFiles;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.ProductViewModels;
 using GarnoNex.ViewModels.GeneralViewModels;

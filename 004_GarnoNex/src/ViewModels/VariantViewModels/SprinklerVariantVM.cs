@@ -6,9 +6,7 @@ using MCDatabaseController.Models.Products;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.ProductViewModels;
-using MCDatabaseController.ManagerHelpers;
 using MCDatabaseController.QbaseHandlers;
-using MCDatabaseController.Models.CDSolver;
 using System.Collections.ObjectModel;
 using System.Windows;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Input;
-using GarnoNex.ViewModels.SystemViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 
 namespace GarnoNex.Views.Fan;

@@ -1,13 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using GarnoNex.ViewModels.CommandViewModels;
 using GarnoNex.ViewModels.GeneralViewModels;
-using GarnoNex.ViewModels.SystemViewModels;
 
 using GarnoNex.ViewModels.VariantViewModels;
-using GarnoNex.Common;
-using GarnoNex.ViewModels.HvacViewModels;
-using GarnoNex.ViewModels.VariantViewModels.Catalog;
 
 namespace GarnoNex.Views.Fan;
 

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using TorviLix;
 using GarnoNex.ViewModels.VariantViewModels;
 using System.Windows;
-using GarnoNex.Views.MainViews;
 using GarnoNex.ViewModels.GeneralViewModels;
 
 

@@ -5,8 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shapes;
 using System.Windows.Interop;
-using MagiCreate.Controllers;
-using GarnoNex.Views.MainViews;
 using GarnoNex.Utils;
 
 namespace GarnoNex.Views.GeneralViews

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using GarnoNex.Parameters;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 using DataGrid = System.Windows.Controls.DataGrid;

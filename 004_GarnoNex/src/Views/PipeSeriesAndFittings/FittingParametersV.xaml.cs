@@ -1,7 +1,6 @@
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
-using GarnoNex.Views.GeneralDataForAllVariants;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using System;
 using System.Collections.ObjectModel;

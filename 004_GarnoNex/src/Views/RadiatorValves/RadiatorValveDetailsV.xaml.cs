@@ -1,8 +1,6 @@
 using GarnoNex.Interfaces;
-using GarnoNex.Models.GeneralModels.EtaInfoModels;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.GeneralViewModels;
-using GarnoNex.ViewModels.PropertyViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 using System.ComponentModel;
 using System.Windows;

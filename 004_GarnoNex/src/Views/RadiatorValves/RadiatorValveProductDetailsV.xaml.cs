@@ -1,6 +1,5 @@
 using GarnoNex.Interfaces;
 using GarnoNex.ViewModels.GeneralViewModels;
-using GarnoNex.ViewModels.PropertyViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 using System.Windows;
 using System.Windows.Controls;
