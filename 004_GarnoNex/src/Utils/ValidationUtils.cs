@@ -58,7 +58,7 @@ namespace GarnoNex.Utils
         /// The texts of the errors the validation found, one per line and each once (errors of the
         /// value first, then those of its rows); empty when it found none.
         /// </summary>
-        public static string GetValidationError(ValidationItem validationItem)
+        public static string GetValidationError(this ValidationItem validationItem)
         {
             string result = string.Empty;
             if (validationItem == null || !validationItem.HasErrors)

@@ -172,6 +172,43 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
         }
 
+        /// <summary>
+        /// Compares the edited pressure points with speed (and the plain points mirrored from
+        /// them) with their originals, records the result and redraws the diagram.
+        /// </summary>
+        public void CheckQvDpRpmPointsChangesPump()
+        {
+            if (MainVM.CurrentProductVM == null || MainVM.CurrentProductVM.CurrentVariantVM == null)
+                return;
+
+            var thisProduct = MainVM.CurrentProductVM.CurrentVariantVM as PumpVariantVM;
+            var changesHaveBeenMade = false;
+            if (thisProduct != null)
+            {
+                changesHaveBeenMade = IsListChanged(thisProduct.PumpVariant.QvDpPointsPumpList, OriginalQvDpRpmPointsList)
+                    || IsListChanged(thisProduct.PumpVariant.QvDpPointsList, OriginalQvDpPointsList);
+            }
+
+            IsQvDpPointsModified = changesHaveBeenMade;
+
+            IsDisableChangeChecking = true;
+            MainVM.DiagramControl.DrawDiagram(MainVM.CurrentProductVM.CurrentVariantVM);
+            IsDisableChangeChecking = false;
+        }
+
+        /// <summary>
+        /// Whether the points differ from the originals in number or in any point.
+        /// </summary>
+        private static bool IsListChanged<T>(IEnumerable<T> current, List<T> original)
+        {
+            if (current == null)
+            {
+                return false;
+            }
+            List<T> points = current.ToList();
+            return original == null || points.Count != original.Count || points.Where((point, i) => point == null || !point.Equals(original[i])).Any();
+        }
+
         public void CheckADpCurvesPipingChanges()
         {
             if (MainVM.CurrentProductVM == null || MainVM.CurrentProductVM.CurrentVariantVM == null)

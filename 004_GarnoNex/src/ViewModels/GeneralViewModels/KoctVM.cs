@@ -1,5 +1,6 @@
 using GarnoNex.Interfaces;
 using GarnoNex.Utils;
+using GarnoNex.ViewModels.VariantViewModels;
 using GarnoNex.Views;
 using System.Linq;
 using System.Windows;
@@ -24,6 +25,13 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 	/// </summary>
 	public class KoctVM : BaseVM, IDataGridValidator
 	{
+        #region Fields
+
+        private KoctGeneral koctGeneral;
+        private CheckChanges checkChanges;
+
+        #endregion
+
         #region Constructors
 
         public KoctVM(KoctGeneral koctGeneral, VariantVM variantVM, CheckChanges checkChanges, FanVariantVM.StructTypes qvdpType)

@@ -437,6 +437,15 @@ namespace GarnoNex.ViewModels.VariantViewModels
         }
 
         /// <summary>
+        /// The sound power spectrum at the operating point clicked in the diagram.
+        /// </summary>
+        public BitmapImage CurrentSoundLevels
+        {
+            get => PropertyValue(() => CurrentSoundLevels);
+            set => SetPropertyValue(() => CurrentSoundLevels, value);
+        }
+
+        /// <summary>
         /// The text shown with the sound level picture.
         /// </summary>
         public string SoundLevelImageText
