@@ -3,7 +3,8 @@ namespace MCDatabaseController.Models
     // The attribute-name holders. Each member's name is an attribute's key in
     // BaseElement.Attributes (CommonUtils.GetName(new { Holder.NAME }) gives "NAME") and its value
     // is the attribute's id in the database. The attribute sets of the product classes are in
-    // QbaseHandlers.ProductClasses.
+    // QbaseHandlers.ProductClasses; other names the program uses for the same attributes are in
+    // ProductClasses.AttributeAliases.
 
     /// <summary>
     /// Attribute ids of the database.
@@ -22,6 +23,13 @@ namespace MCDatabaseController.Models
         McrUpdateQParams = 1014,
         VersionID = 1504,
 
+        // Shape codes of a product (first entry: the device's shape), the mapping of the
+        // product's sizes to qmodel parameters, the device type and the installation directions.
+        Shape = 1110,
+        McrQMDParamsMapping = 1111,
+        deviceType = 1112,
+        InstallationDef = 1113,
+
         ElectricalLampsockeltype = 3101,
         ElectricalProductEOT_ELTypeCode = 3102,
         IPClass = 3103,
@@ -29,9 +37,82 @@ namespace MCDatabaseController.Models
 
         CodeStruct = 3201,
         CodeStructALL = 3202,
-        Shape = 3203,
-        DistinctShape = 3204,
+        McrShapes = 3203,
+        McrDistinctShapes = 3204,
         RectangleRange = 3205,
+
+        // Fittings: sub type, connection types per connection and the angle set.
+        qpdSubTypeCode = 1303,
+        connectionTypeId = 1304,
+        angleSet = 1305,
+        GuidedVanes = 1306,
+        Rin = 1307,
+        RperD = 1308,
+        FlexibleDuctP = 1309,
+        ThermalConductivity = 1310,
+        kHazenWilliams = 1311,
+        kRoughness = 1312,
+        materialCode = 1313,
+        TubeSeries = 1314,
+        FlexiblePipe = 1315,
+        EquivalentLength = 1316,
+        Zeta_Value = 1317,
+        FittingParameters = 1318,
+
+        // Air devices.
+        SafetyDistanceRect = 1302,
+        SafetyDistanceRound = 1365,
+        CnDeviceDimData = 1648,
+        HnDeviceDimData = 1649,
+        AirDeviceDimData = 1650,
+        QvDpPoints = 1651,
+        aDpCurves = 1652,
+        QvDpPoints66 = 1653,
+        dLw = 1654,
+        AdLw = 1655,
+        DpCurve = 1656,
+        QvDpLwPoints = 1657,
+        QvDpCurveAX = 1658,
+        QvL02Points = 1659,
+        kQvL02Points = 1660,
+        L02Limits = 1661,
+        Coanda = 1662,
+        tempDiff_C = 1663,
+        kLwcorr = 1664,
+        qpdAirDpExponent = 1665,
+        dptoLwTable = 1666,
+        QvL02PointsExp = 1667,
+        qpdHnDpExponent = 1668,
+        qpdCnDpExponent = 1669,
+        ConnectionPortSizes = 1670,
+        SystemVolume = 1671,
+        IsAdjustable = 1672,
+        IsUsingFlow = 1673,
+        IsConstantQvDamper = 1674,
+        IsTotalPressureDrop = 1675,
+        HnDpCurve = 1679,
+        CnDpCurve = 1680,
+        FncList = 1676,
+        KoctRecommedArry = 1677,
+        InvCode = 1678,
+        CoolingDependentData = 1632,
+        qpdElectConnDimData = 1694,
+        ElectricalPhase = 1695,
+
+        // Fans: sound and Koct data per air stream, and the supply/extract sound data flag.
+        McrUseKoct = 6600,
+        McrUseSupExtrSData = 6601,
+        McrKoctSupply = 6602,
+        McrKoctExtract = 6603,
+        McrKoctExhaust = 6604,
+        McrKoctOutdoor = 6605,
+        McrSoundPointsSupply = 6606,
+        QvDpLwPointsSupply = 6607,
+        QvDpLwPointsExtract = 6608,
+        QvDpLwPointsExhaust = 6609,
+        QvDpLwPointsOutdoor = 6610,
+        QvDpPointsSupply = 6611,
+        QvDpPointsExtract = 6612,
 
         FanTypeCode = 4001,
         FanNominalAirflow = 4002,
@@ -49,6 +130,36 @@ namespace MCDatabaseController.Models
         HvacHmGTDeviceDimData = 4604,
         ManifoldValveType = 4605,
         ManifoldValvePosition = 4606,
+
+        // Hydronic devices.
+        qpdVendorParams = 4701,
+        QvDpLimits = 4702,
+        PressureRange = 4703,
+        ConstPressureValve = 4704,
+        QvDpPointsPump = 4705,
+        HnDevicePush = 4706,
+        RadiatorValveType = 4707,
+        InterpolationAllowed = 4708,
+        IntegratedValve = 4709,
+        qpdPipeConnectionInfo = 4710,
+        WnDpCurve = 4711,
+        WnDeviceDimData = 4712,
+        AutomaticFilterBasket = 4713,
+        SelectedFilterBasket = 4714,
+        DistanceToOutlet_mm = 4715,
+        deviceFlow = 4716,
+        NomReleaseTemperature = 4717,
+        ResponseClass = 4718,
+
+        // Radiators.
+        Params = 4801,
+        volumeParams = 4802,
+        EffectiveArea = 4803,
+        McrWaterVolumes = 4804,
+        McrThermalOutputs = 4805,
+        ThermalOutputEN422 = 4806,
+        VolumeForSeparateHeights = 4807,
+        VolumeForSeparateSizes = 4808,
 
         // The block of market-area web links in product XML (not an attribute of its own).
         MarketAreaWebLinks = 20006
@@ -95,11 +206,11 @@ namespace MCDatabaseController.Models
     }
 
     /// <summary>
-    /// Attributes of the product data exchange.
+    /// Attributes of the product data exchange; QPD_SUBTYPE_CODE is the attribute qpdSubTypeCode.
     /// </summary>
     public enum QpdAttrConstants : short
     {
-        QPD_SUBTYPE_CODE = 1302
+        QPD_SUBTYPE_CODE = 1303
     }
 
     /// <summary>
@@ -110,5 +221,23 @@ namespace MCDatabaseController.Models
         PRESSURE_LOSS_ARRAY = 4601,
         PIPING_LENGTH_ARRAY = 4602,
         ADDITIONAL_LENGTH_LIST = 4603
+    }
+
+    /// <summary>
+    /// Attributes of external wells: SelectProduct is the well's sizing mode (0 one size, 2 a
+    /// variant per size).
+    /// </summary>
+    public enum ExternalWellAttributes : short
+    {
+        SelectProduct = 1201
+    }
+
+    /// <summary>
+    /// Attributes of other pipe components: ScopeShape holds the shape code of a third-party
+    /// component.
+    /// </summary>
+    public enum OtherPipeCompponetVariantVMAttributes : short
+    {
+        ScopeShape = 5702
     }
 }

@@ -22,6 +22,8 @@ namespace MCDatabaseController.Models
         /// </summary>
         protected static readonly Dictionary<short, string> CommonElemNames = CreateCommonElemNames();
 
+        private string name;
+
         #endregion
 
         #region Properties
@@ -37,14 +39,26 @@ namespace MCDatabaseController.Models
         public string ID { get; set; }
 
         /// <summary>
-        /// The element's name.
+        /// The element's name; classes that edit the name as an attribute (named "Name") keep it
+        /// there too.
         /// </summary>
-        public string Name { get; set; }
+        public string Name
+        {
+            get { return Attributes.TryGetValue(nameof(Name), out ProductAttribute attribute) ? attribute.GetValue<string>() : name; }
+            set
+            {
+                name = value;
+                if (Attributes.TryGetValue(nameof(Name), out ProductAttribute attribute))
+                {
+                    attribute.SetValue(value);
+                }
+            }
+        }
 
         /// <summary>
         /// The attributes, keyed by attribute name.
         /// </summary>
-        public Dictionary<string, ProductAttribute> Attributes { get; } = new Dictionary<string, ProductAttribute>();
+        public Dictionary<string, ProductAttribute> Attributes { get; set; } = new Dictionary<string, ProductAttribute>();
 
         /// <summary>
         /// The descriptions, one per language.
@@ -88,6 +102,24 @@ namespace MCDatabaseController.Models
         }
 
         /// <summary>
+        /// The names of the element's family attributes (dataset Attribute), whose values reports
+        /// show.
+        /// </summary>
+        public List<string> BasicAttributes
+        {
+            get { return AttributeNamesOf(Dataset.Attribute); }
+        }
+
+        /// <summary>
+        /// The names of the element's other non-technical attributes (datasets ProductAttribute and
+        /// VariantAttribute), whose values reports show as well.
+        /// </summary>
+        public List<string> ForcedAttributes
+        {
+            get { return AttributeNamesOf(Dataset.ProductAttribute).Concat(AttributeNamesOf(Dataset.VariantAttribute)).ToList(); }
+        }
+
+        /// <summary>
         /// The qmodel parameters that the element's own parameters complete; none by default.
         /// </summary>
         protected virtual string QmodelParamsDefaults
@@ -100,11 +132,40 @@ namespace MCDatabaseController.Models
         #region Attributes
 
         /// <summary>
-        /// Finds an attribute by name.
+        /// Finds an attribute by name, or by another name the program uses for it (see
+        /// ProductClasses.AttributeAliases).
         /// </summary>
         public bool TryGetAttribute(string name, out ProductAttribute attribute)
         {
-            return Attributes.TryGetValue(name, out attribute);
+            if (name == null)
+            {
+                attribute = null;
+                return false;
+            }
+            if (Attributes.TryGetValue(name, out attribute))
+            {
+                return true;
+            }
+            if (QbaseHandlers.ProductClasses.AttributeAliases.TryGetValue(name, out string[] otherNames))
+            {
+                foreach (string otherName in otherNames)
+                {
+                    if (Attributes.TryGetValue(otherName, out attribute))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Finds an attribute by its database id.
+        /// </summary>
+        public bool TryGetAttribute(int attributeId, out ProductAttribute attribute)
+        {
+            attribute = GetAttribute((short)attributeId);
+            return attribute != null;
         }
 
         /// <summary>
@@ -120,7 +181,7 @@ namespace MCDatabaseController.Models
         /// </summary>
         public ProductAttribute AddAttribute(int attributeId, Type type, string name, string structureType)
         {
-            if (!Attributes.TryGetValue(name, out ProductAttribute attribute))
+            if (!TryGetAttribute(name, out ProductAttribute attribute))
             {
                 attribute = new ProductAttribute { AttributeID = (short)attributeId, Type = type, AttributeName = name, StructureType = structureType };
                 Attributes.Add(name, attribute);
@@ -134,7 +195,7 @@ namespace MCDatabaseController.Models
         /// </summary>
         public void SetAttribute<T>(string name, ProductAttribute attribute)
         {
-            if (Attributes.TryGetValue(name, out ProductAttribute own))
+            if (TryGetAttribute(name, out ProductAttribute own))
             {
                 own.SetValue<T>(attribute.GetValue<T>());
             }
@@ -167,12 +228,89 @@ namespace MCDatabaseController.Models
         }
 
         /// <summary>
+        /// Sets the named attribute to the value, converted to the attribute's type.
+        /// </summary>
+        public void SetAttributeValueAccordingToAttributeType(string name, object value)
+        {
+            TryGetAttribute(name, out ProductAttribute attribute);
+            attribute.SetValueAccordingToType(value);
+        }
+
+        /// <summary>
         /// Sets the attribute with this id from text, converted to the attribute's type.
         /// </summary>
         public void SetAttributeValueAccordingToAttributeType(int attributeId, string value)
         {
             ProductAttribute attribute = GetAttribute((short)attributeId);
             attribute.SetValue(ConvertText(value, attribute.Type));
+        }
+
+        /// <summary>
+        /// The value of the named attribute as T; default(T) when the element has no such
+        /// attribute or no value.
+        /// </summary>
+        protected T GetAttributeValue<T>(string name)
+        {
+            return TryGetAttribute(name, out ProductAttribute attribute) ? attribute.GetValue<T>() : default(T);
+        }
+
+        /// <summary>
+        /// Sets the value of the named attribute; an element without the attribute is left as it
+        /// is.
+        /// </summary>
+        protected void SetAttributeValue<T>(string name, T value)
+        {
+            if (TryGetAttribute(name, out ProductAttribute attribute))
+            {
+                attribute.SetValue(value);
+            }
+        }
+
+        /// <summary>
+        /// The items of the array held in the named attribute, of type T; an empty list when the
+        /// attribute is missing or empty.
+        /// </summary>
+        protected List<T> GetAttributeItems<T>(string name)
+        {
+            return (GetAttributeValue<object>(name) as System.Collections.IEnumerable)?.OfType<T>().ToList() ?? new List<T>();
+        }
+
+        /// <summary>
+        /// Writes the items into the named attribute as an array of T.
+        /// </summary>
+        protected void SetAttributeItems<T>(string name, IEnumerable<T> items)
+        {
+            SetAttributeValue(name, items?.ToArray());
+        }
+
+        /// <summary>
+        /// The qmodel parameter mapped to the key in the qmodel parameter mapping
+        /// (McrQMDParamsMapping, "KEY=PARAMETER;..."); null when not mapped.
+        /// </summary>
+        protected string GetQmodelParameterMapping(string key)
+        {
+            return QmodelParams.Parse(GetAttributeValue<string>(CommonUtils.GetName(new { QbaseInternalAttributeID.McrQMDParamsMapping })))
+                .FirstOrDefault(pair => pair.Key == key).Value;
+        }
+
+        /// <summary>
+        /// Maps the key to the qmodel parameter in the qmodel parameter mapping; an empty
+        /// parameter removes the key.
+        /// </summary>
+        protected void SetQmodelParameterMapping(string key, string parameter)
+        {
+            string name = CommonUtils.GetName(new { QbaseInternalAttributeID.McrQMDParamsMapping });
+            List<KeyValuePair<string, string>> mapping = QmodelParams.Parse(GetAttributeValue<string>(name)).Where(pair => pair.Key != key).ToList();
+            if (!string.IsNullOrEmpty(parameter))
+            {
+                mapping.Add(new KeyValuePair<string, string>(key, parameter));
+            }
+            SetAttributeValue(name, QmodelParams.Format(mapping));
+        }
+
+        private List<string> AttributeNamesOf(Dataset dataset)
+        {
+            return Attributes.Values.Where(attribute => attribute.Dataset == dataset).Select(attribute => attribute.AttributeName).ToList();
         }
 
         private static object ConvertText(string text, Type type)

@@ -41,6 +41,44 @@ namespace MCDatabaseController.Models
                 TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.McrCodeStruct }), out ProductAttribute attribute);
                 return attribute?.GetValue<string>();
             }
+            set
+            {
+                if (TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.McrCodeStruct }), out ProductAttribute attribute))
+                {
+                    attribute.SetValue(value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// True while the product may be edited: the program's editors change a product's code
+        /// structure only then.
+        /// </summary>
+        public bool IsEditEnabled { get; set; } = true;
+
+        /// <summary>
+        /// True for a product of rectangular ducts: its qmodel has a width (B) and a height (H).
+        /// </summary>
+        public bool IsRectangleDuct
+        {
+            get
+            {
+                List<string> names = QmodelParameterNames();
+                return (names.Contains("B") && names.Contains("H")) || (names.Contains("B1") && names.Contains("H1"));
+            }
+        }
+
+        /// <summary>
+        /// True for a product of round ducts: its qmodel has a diameter (D) and no width and
+        /// height.
+        /// </summary>
+        public bool IsRoundDuct
+        {
+            get
+            {
+                List<string> names = QmodelParameterNames();
+                return (names.Contains("D") || names.Contains("D1")) && !IsRectangleDuct;
+            }
         }
 
         /// <summary>
@@ -74,7 +112,8 @@ namespace MCDatabaseController.Models
         #region Sizing mode
 
         /// <summary>
-        /// The sizing mode; -1 when the product has none.
+        /// The sizing mode; -1 when the product has none. The attribute is QMODEL_SIZING_MODE;
+        /// code-structure classes name it SizingMode (see ProductClasses.AttributeAliases).
         /// </summary>
         public short GetSizingMode()
         {
@@ -88,10 +127,28 @@ namespace MCDatabaseController.Models
         /// </summary>
         public virtual void SetSizingMode()
         {
-            if (TryGetAttribute(CommonUtils.GetName(new { ProductQmodelAttrConstants.QMODEL_SIZING_MODE }), out ProductAttribute attribute)
-                && !SizingModes.Contains(GetSizingMode()))
+            if (!SizingModes.Contains(GetSizingMode()))
             {
-                attribute.SetValue<short>(SizingModes[0]);
+                WriteSizingMode(SizingModes[0]);
+            }
+        }
+
+        /// <summary>
+        /// Converts the product to sizing mode 2 (a variant per size) and saves it with its
+        /// variants; the product is then read again from the class.
+        /// </summary>
+        public void ConvertToSizingMode2(uint classId, QbaseController qbaseController)
+        {
+            WriteSizingMode(2);
+            qbaseController.SaveProduct(this, true, true);
+            qbaseController.ReadProduct(classId, ID, this, true);
+        }
+
+        private void WriteSizingMode(short mode)
+        {
+            if (TryGetAttribute(CommonUtils.GetName(new { ProductQmodelAttrConstants.QMODEL_SIZING_MODE }), out ProductAttribute attribute))
+            {
+                attribute.SetValue(mode);
             }
         }
 
@@ -135,6 +192,16 @@ namespace MCDatabaseController.Models
         /// </summary>
         public virtual void ClassSpecificInitialization()
         {
+        }
+
+        /// <summary>
+        /// Set-up when a product is made in its class, new or copied from another class: the
+        /// sizing mode and the exclude value are brought in line with the class.
+        /// </summary>
+        public virtual void ProductSpecificInitializationOnCreate(bool isNewProduct, QbaseController qbaseController)
+        {
+            SetSizingMode();
+            HandleExcludeApplication(string.Empty);
         }
 
         /// <summary>
@@ -201,6 +268,50 @@ namespace MCDatabaseController.Models
                 ProductAttribute attribute = target.AddAttribute((short)VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS, typeof(string), name, null);
                 attribute.SetValue(QmodelParams.Format(QmodelParams.Merge(QmodelParamsText, attribute.GetValue<string>())));
             }
+        }
+
+        /// <summary>
+        /// The qmodel dimensions (without descriptions) for a model: the parameters of the
+        /// directory attribute with the values of the dimensions text ("NAME=VALUE;...") put in.
+        /// </summary>
+        public List<Dimension> UpdateDimensionsWithoutDescs(ProductAttribute directoryAttribute, string dimensions)
+        {
+            return QmodelParams.Merge(directoryAttribute?.GetValue<string>(), dimensions)
+                .Select(pair => new Dimension { Name = pair.Key, Value = pair.Value, OriginalValue = pair.Value })
+                .ToList();
+        }
+
+        /// <summary>
+        /// The names the product gives its qmodel's connectors: each entry of the qmodel
+        /// parameter mapping whose key is a connection id gives that connector the mapped
+        /// parameter's name and the description of the dimension of that name.
+        /// </summary>
+        public void GetMappedParameterNamesOfQmdConnectors(ref Dictionary<int, (string name, string description)> mappedConnectors)
+        {
+            TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.McrQMDParamsMapping }), out ProductAttribute mapping);
+            foreach (KeyValuePair<string, string> pair in QmodelParams.Parse(mapping?.GetValue<string>()))
+            {
+                if (int.TryParse(pair.Key, out int connectionId))
+                {
+                    string description = Dimensions.FirstOrDefault(d => d.Name == pair.Value)?.Description ?? string.Empty;
+                    mappedConnectors[connectionId] = (pair.Value, description);
+                }
+            }
+        }
+
+        /// <summary>
+        /// True for a product of another manufacturer's catalogue that has no qmodel of its own
+        /// (no render id): its connectors are described by data only.
+        /// </summary>
+        public bool IsThirdPartyProduct()
+        {
+            TryGetAttribute(CommonUtils.GetName(new { HVAC_PARAMETER.QMODEL_RENDER_ID }), out ProductAttribute renderId);
+            return string.IsNullOrEmpty(renderId?.GetValue<string>());
+        }
+
+        private List<string> QmodelParameterNames()
+        {
+            return QmodelParams.Parse(QmodelParamsText).Select(pair => pair.Key).ToList();
         }
 
         #endregion

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using MCDatabaseController.Models.OverridedMagiQpd;
 using MCDatabaseController.QbaseHandlers;
+using MCDatabaseController.Utils;
 
 namespace MCDatabaseController.Models
 {
@@ -15,6 +18,44 @@ namespace MCDatabaseController.Models
         /// The product the variant belongs to.
         /// </summary>
         public Product Parent { get; set; }
+
+        /// <summary>
+        /// The first and last id of the qmodel's electrical connection points.
+        /// </summary>
+        private const short FirstElectricalConnectionId = 401;
+        private const short LastElectricalConnectionId = 499;
+
+        private bool isTotalPressureDrop;
+
+        /// <summary>
+        /// True when the variant's pressure drops are total pressures (else static ones); kept in
+        /// the IsTotalPressureDrop attribute when the class has it.
+        /// </summary>
+        public bool IsTotalPressureDrop
+        {
+            get
+            {
+                return TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.IsTotalPressureDrop }), out ProductAttribute attribute)
+                    ? attribute.GetValue<bool>()
+                    : isTotalPressureDrop;
+            }
+            set
+            {
+                isTotalPressureDrop = value;
+                if (TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.IsTotalPressureDrop }), out ProductAttribute attribute))
+                {
+                    attribute.SetValue(value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// True when the variant's qmodel has an electrical connection point.
+        /// </summary>
+        public bool HasElectricalConnection
+        {
+            get { return ElectricalConnectionId() != null; }
+        }
 
         /// <summary>
         /// A variant's qmodel parameters complete its product's ones.
@@ -47,6 +88,62 @@ namespace MCDatabaseController.Models
         public virtual void VariantUpdateBeforeSave()
         {
             UpdateQmodelParamsFromDimensions();
+        }
+
+        /// <summary>
+        /// The connection points of the variant's qmodel (the ConnectionPortSizes attribute).
+        /// </summary>
+        public List<CConnectionPortSizes> GetConnectionPortSizeList()
+        {
+            TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.ConnectionPortSizes }), out ProductAttribute attribute);
+            return (attribute?.GetValue<object[]>() ?? new object[0]).OfType<CConnectionPortSizes>().ToList();
+        }
+
+        /// <summary>
+        /// Ties the electrical connection data to the qmodel's electrical connection point: data
+        /// is made for a variant whose qmodel has one, and existing data gets that point's id.
+        /// </summary>
+        public void GetConnectionPortIdFromModelForQpdElectConnDimData()
+        {
+            short? connectionId = ElectricalConnectionId();
+            if (connectionId != null && TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.qpdElectConnDimData }), out ProductAttribute attribute))
+            {
+                QpdElectConnDimData data = attribute.GetValue<object>() as QpdElectConnDimData ?? new QpdElectConnDimData();
+                data.connId = connectionId.Value;
+                attribute.SetValue<object>(data);
+            }
+        }
+
+        /// <summary>
+        /// Removes the electrical connection data and the phase.
+        /// </summary>
+        public void ClearElectConnDimData()
+        {
+            ClearAttributeSafe(CommonUtils.GetName(new { QbaseInternalAttributeID.qpdElectConnDimData }));
+            ClearAttributeSafe(CommonUtils.GetName(new { QbaseInternalAttributeID.ElectricalPhase }));
+        }
+
+        /// <summary>
+        /// The nominal diameter of a piped variant: the DN of its hydronic device data, else the
+        /// qmodel's DN or D parameter; -999 when none is known.
+        /// </summary>
+        protected double PipeDiameter()
+        {
+            if (GetAttributeValue<object>(CommonUtils.GetName(new { QbaseInternalAttributeID.HnDeviceDimData })) is HnDeviceDimData data && data.DN > 0)
+            {
+                return data.DN;
+            }
+            Dimension dimension = Dimensions.FirstOrDefault(d => d.Name == "DN") ?? Dimensions.FirstOrDefault(d => d.Name == "D");
+            return dimension != null && double.TryParse(dimension.Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double diameter)
+                ? diameter
+                : -999d;
+        }
+
+        private short? ElectricalConnectionId()
+        {
+            return GetConnectionPortSizeList()
+                .Select(port => (short?)port.connectionpointID)
+                .FirstOrDefault(id => id >= FirstElectricalConnectionId && id <= LastElectricalConnectionId);
         }
 
         /// <summary>

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 namespace MCDatabaseController.Models.Products
 {
     /// <summary>
-    /// A chilled beam (class 4342595); each variant is one length. Product XML names its values
-    /// as in <see cref="AIDToElemNames"/>.
+    /// A chilled beam (class 4342595), an air-side device; each variant is one length. Product
+    /// XML names its values as in <see cref="AIDToElemNames"/>.
     /// </summary>
-    public class ClimateBeamsProduct : Product
+    public class ClimateBeamsProduct : GeneralVentilationProduct
     {
         private static readonly Dictionary<short, string> climateBeamElemNames = new Dictionary<short, string>(CommonElemNames)
         {
@@ -16,6 +16,14 @@ namespace MCDatabaseController.Models.Products
         protected override Dictionary<short, string> AIDToElemNames
         {
             get { return climateBeamElemNames; }
+        }
+
+        /// <summary>
+        /// A chilled beam has a variant per length by default.
+        /// </summary>
+        protected override short[] SizingModes
+        {
+            get { return new short[] { 2, 3, 4, 5 }; }
         }
 
         protected override List<short> MandatoryAttributes

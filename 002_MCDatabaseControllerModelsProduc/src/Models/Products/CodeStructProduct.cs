@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using MCDatabaseController.Models.OverridedMagiQpd;
+using MCDatabaseController.QbaseHandlers;
 using MCDatabaseController.Utils;
 
 namespace MCDatabaseController.Models.Products
@@ -8,9 +9,10 @@ namespace MCDatabaseController.Models.Products
     /// <summary>
     /// A product whose sizes come from a code structure (sizing modes 3 to 5): its shapes
     /// (cylinders in mode 4, rectangles in modes 3 and 5), the distinct rectangles and the
-    /// rectangle ranges. They are stored as object arrays in the attributes Shape, DistinctShape
-    /// and RectangleRange and edited as lists; the *ArrayToList methods read the arrays, the
-    /// *ListToArray methods write the lists back.
+    /// rectangle ranges. They are stored as object arrays in the attributes McrShapes,
+    /// McrDistinctShapes and RectangleRange and edited as lists; the *ArrayToList methods read the
+    /// arrays, the *ListToArray methods write the lists back. The lists are read after a read and
+    /// written back before a save.
     /// </summary>
     public class CodeStructProduct : Product
     {
@@ -40,19 +42,48 @@ namespace MCDatabaseController.Models.Products
 
         #region Methods
 
+        /// <summary>
+        /// Reads the dimensions and the size lists: the sizes are cylinders in mode 4 and
+        /// rectangles in modes 3 and 5.
+        /// </summary>
+        public override void ProductUpdateAfterRead(uint classId, QbaseController qbaseController, bool isCreateMissingQmodelParams = true)
+        {
+            base.ProductUpdateAfterRead(classId, qbaseController, isCreateMissingQmodelParams);
+            UpdateDimensionsFromQmodelParams(isCreateMissingQmodelParams);
+            ShapeList = IsSizingMode4() ? CylinderArrayToList().ToList<Shape>() : RectanglesArrayToList().ToList<Shape>();
+            DistinctShapeList = ArrayOf(CommonUtils.GetName(new { QbaseInternalAttributeID.McrDistinctShapes })).OfType<Shape>().ToList();
+            RectangleRangeList = RectangleRangeArrayToList();
+        }
+
+        /// <summary>
+        /// Writes the dimensions back into the qmodel parameters and, in modes 3 to 5, the size
+        /// lists into their attributes.
+        /// </summary>
+        public override void ProductUpdateBeforeSave(bool andUpdateMainAttributes = true)
+        {
+            UpdateQmodelParamsFromDimensions();
+            if (IsSizingMode3Or4Or5())
+            {
+                ShapeListToArray();
+                DistinctShapeListToArray();
+                RectangleRangeListToArray();
+            }
+            base.ProductUpdateBeforeSave(andUpdateMainAttributes);
+        }
+
         public List<Cylinder> CylinderArrayToList()
         {
-            return ArrayOf(CommonUtils.GetName(new { QbaseInternalAttributeID.Shape })).OfType<Cylinder>().ToList();
+            return ArrayOf(CommonUtils.GetName(new { QbaseInternalAttributeID.McrShapes })).OfType<Cylinder>().ToList();
         }
 
         public List<Rectangles> RectanglesArrayToList()
         {
-            return ArrayOf(CommonUtils.GetName(new { QbaseInternalAttributeID.Shape })).OfType<Rectangles>().ToList();
+            return ArrayOf(CommonUtils.GetName(new { QbaseInternalAttributeID.McrShapes })).OfType<Rectangles>().ToList();
         }
 
         public List<Shape> DistinctRectanglesArrayToList()
         {
-            return ArrayOf(CommonUtils.GetName(new { QbaseInternalAttributeID.DistinctShape })).OfType<Rectangles>().ToList<Shape>();
+            return ArrayOf(CommonUtils.GetName(new { QbaseInternalAttributeID.McrDistinctShapes })).OfType<Rectangles>().ToList<Shape>();
         }
 
         public List<RectangleRange> RectangleRangeArrayToList()
@@ -62,12 +93,12 @@ namespace MCDatabaseController.Models.Products
 
         public void ShapeListToArray()
         {
-            SetArray(CommonUtils.GetName(new { QbaseInternalAttributeID.Shape }), ShapeList);
+            SetArray(CommonUtils.GetName(new { QbaseInternalAttributeID.McrShapes }), ShapeList);
         }
 
         public void DistinctShapeListToArray()
         {
-            SetArray(CommonUtils.GetName(new { QbaseInternalAttributeID.DistinctShape }), DistinctShapeList);
+            SetArray(CommonUtils.GetName(new { QbaseInternalAttributeID.McrDistinctShapes }), DistinctShapeList);
         }
 
         public void RectangleRangeListToArray()
@@ -91,13 +122,19 @@ namespace MCDatabaseController.Models.Products
             return ShapeList.OfType<Rectangles>().ToList();
         }
 
-        private object[] ArrayOf(string name)
+        /// <summary>
+        /// The items of the object array in the named attribute; none when it's missing.
+        /// </summary>
+        protected object[] ArrayOf(string name)
         {
             TryGetAttribute(name, out ProductAttribute attribute);
             return attribute?.GetValue<object[]>() ?? new object[0];
         }
 
-        private void SetArray<T>(string name, List<T> list)
+        /// <summary>
+        /// Writes the list into the named attribute as an object array.
+        /// </summary>
+        protected void SetArray<T>(string name, List<T> list)
         {
             if (TryGetAttribute(name, out ProductAttribute attribute))
             {

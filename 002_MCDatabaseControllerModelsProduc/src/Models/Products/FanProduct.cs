@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using MCDatabaseController.Utils;
 
 namespace MCDatabaseController.Models.Products
 {
@@ -53,6 +55,21 @@ namespace MCDatabaseController.Models.Products
         #endregion
 
         #region Properties
+
+        /// <summary>
+        /// The fan's function (the deviceType attribute, by name); a fan without one supplies
+        /// outdoor air.
+        /// </summary>
+        public DeviceType FanDeviceType
+        {
+            get
+            {
+                return Enum.TryParse(GetAttributeValue<string>(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType })), out DeviceType deviceType)
+                    ? deviceType
+                    : DeviceType.SUPPLYOUTDOOR;
+            }
+            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType }), value.ToString()); }
+        }
 
         protected override Dictionary<short, string> AIDToElemNames
         {

@@ -75,6 +75,31 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public List<ADpCurvesPiping> ADpCurvesPipingList { get; set; } = new List<ADpCurvesPiping>();
 
+        /// <summary>
+        /// The stored branch curves (ADDITIONAL_LENGTH_LIST).
+        /// </summary>
+        public object[] BranchPressureLossInstance
+        {
+            get { return GetAttributeValue<object[]>(CommonUtils.GetName(new { ProductCustomAttrConstants.ADDITIONAL_LENGTH_LIST })); }
+        }
+
+        /// <summary>
+        /// The pressure-loss curve of the manifold with stop valves (PRESSURE_LOSS_ARRAY).
+        /// </summary>
+        public DpCurve DpCurvesManifoldArray
+        {
+            get { return GetAttributeValue<object>(CommonUtils.GetName(new { ProductCustomAttrConstants.PRESSURE_LOSS_ARRAY })) as DpCurve; }
+        }
+
+        /// <summary>
+        /// The manifold's hydronic device data; its function is 10 with stop valves and 20 with
+        /// balancing valves.
+        /// </summary>
+        public HnDeviceDimData HvacHmGTDeviceDimData
+        {
+            get { return GetAttributeValue<object>(CommonUtils.GetName(new { QbaseInternalAttributeID.HvacHmGTDeviceDimData })) as HnDeviceDimData; }
+        }
+
         #endregion
 
         #region Methods
@@ -103,8 +128,36 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public void UpdateQpdSubTypeCode()
         {
-            AddAttribute((short)QpdAttrConstants.QPD_SUBTYPE_CODE, typeof(List<short>), CommonUtils.GetName(new { QpdAttrConstants.QPD_SUBTYPE_CODE }), null)
+            AddAttribute((short)QbaseInternalAttributeID.qpdSubTypeCode, typeof(List<short>), CommonUtils.GetName(new { QbaseInternalAttributeID.qpdSubTypeCode }), null)
                 .SetValue(new List<short> { (short)(IsTwoWayManifold() ? 2 : 1), 1 });
+        }
+
+        /// <summary>
+        /// The diameter of the branch pipes: the qmodel's branch diameter parameter (BD); -999
+        /// when the qmodel has none.
+        /// </summary>
+        public double GetBranchPipeDiameter()
+        {
+            Dimension diameter = Dimensions.Find(dimension => dimension.Name == "BD");
+            return diameter != null && double.TryParse(diameter.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double value)
+                ? value
+                : -999d;
+        }
+
+        /// <summary>
+        /// Sets up the branch curves again after the qmodel's dimensions changed: a manifold with
+        /// balancing valves reads them from the stored branch curves, and every curve point gets
+        /// the branch pipe diameter.
+        /// </summary>
+        public void InitializeADpCurvesManifoldList()
+        {
+            if (IsBalancingValve && ADpCurvesPipingList.Count == 0)
+            {
+                TryGetAttribute(CommonUtils.GetName(new { ProductCustomAttrConstants.ADDITIONAL_LENGTH_LIST }), out ProductAttribute branchCurves);
+                ADpCurvesManifoldArrayToList(branchCurves);
+            }
+            double diameter = GetBranchPipeDiameter();
+            ADpCurvesPipingList.ForEach(point => point.Diameter = diameter);
         }
 
         /// <summary>

@@ -1,13 +1,68 @@
 using System.Collections.Generic;
+using MCDatabaseController.Models.OverridedMagiQpd;
+using MCDatabaseController.QbaseHandlers;
+using MCDatabaseController.Utils;
 
 namespace MCDatabaseController.Models.Products
 {
     /// <summary>
-    /// A pipe series or pipe fitting (bends, tees, reducers ...). These are kept from every
-    /// version of MC and from the Revit application (MRV) before the class's version.
+    /// A pipe series or pipe fitting (bends, tees, reducers ...), sized by a code structure. These
+    /// are kept from every version of MC and from the Revit application (MRV) before the class's
+    /// version. Its tube series, flexible pipes, equivalent lengths, zeta values and fitting
+    /// parameters are kept as arrays in attributes and edited as lists.
     /// </summary>
-    public class PipeSeriesAndFittingsProduct : Product
+    public class PipeSeriesAndFittingsProduct : CodeStructProduct
     {
+        /// <summary>
+        /// The tube series (attribute TubeSeries).
+        /// </summary>
+        public List<TubeSeries> TubeSeries { get; set; } = new List<TubeSeries>();
+
+        /// <summary>
+        /// The flexible pipes (attribute FlexiblePipe).
+        /// </summary>
+        public List<FlexiblePipe> FlexiblePipes { get; set; } = new List<FlexiblePipe>();
+
+        /// <summary>
+        /// The equivalent lengths (attribute EquivalentLength).
+        /// </summary>
+        public List<EquivalentLength> EquivalentLengths { get; set; } = new List<EquivalentLength>();
+
+        /// <summary>
+        /// The zeta values (attribute Zeta_Value).
+        /// </summary>
+        public List<ZetaValue> ZetaValues { get; set; } = new List<ZetaValue>();
+
+        /// <summary>
+        /// The fitting parameters (attribute FittingParameters).
+        /// </summary>
+        public List<FittingParameters> FittingParameters { get; set; } = new List<FittingParameters>();
+
+        public override void ProductUpdateAfterRead(uint classId, QbaseController qbaseController, bool isCreateMissingQmodelParams = true)
+        {
+            base.ProductUpdateAfterRead(classId, qbaseController, isCreateMissingQmodelParams);
+            TubeSeries = GetAttributeItems<TubeSeries>(CommonUtils.GetName(new { QbaseInternalAttributeID.TubeSeries }));
+            FlexiblePipes = GetAttributeItems<FlexiblePipe>(CommonUtils.GetName(new { QbaseInternalAttributeID.FlexiblePipe }));
+            EquivalentLengths = GetAttributeItems<EquivalentLength>(CommonUtils.GetName(new { QbaseInternalAttributeID.EquivalentLength }));
+            ZetaValues = GetAttributeItems<ZetaValue>(CommonUtils.GetName(new { QbaseInternalAttributeID.Zeta_Value }));
+            FittingParameters = GetAttributeItems<FittingParameters>(CommonUtils.GetName(new { QbaseInternalAttributeID.FittingParameters }));
+        }
+
+        public override void ProductUpdateBeforeSave(bool andUpdateMainAttributes = true)
+        {
+            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.TubeSeries }), TubeSeries);
+            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.FlexiblePipe }), FlexiblePipes);
+            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.EquivalentLength }), EquivalentLengths);
+            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.Zeta_Value }), ZetaValues);
+            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.FittingParameters }), FittingParameters);
+            base.ProductUpdateBeforeSave(andUpdateMainAttributes);
+        }
+
+        private void Write<T>(string name, List<T> list)
+        {
+            SetAttributeItems(name, list?.Count > 0 ? list : null);
+        }
+
         /// <summary>
         /// The classes that need a later Revit application version than the minimum; an empty
         /// version keeps the class from every version.

@@ -7,7 +7,7 @@ namespace MCDatabaseController.Models.Variants
     /// One length of a chilled beam, with its capacities. Variant XML names its values as in
     /// <see cref="AIDToElemNames"/>.
     /// </summary>
-    public class ClimateBeamsVariant : Variant
+    public class ClimateBeamsVariant : GeneralVentilationVariant
     {
         private static readonly Dictionary<short, string> climateBeamVariantElemNames = CommonElemNames
             .Where(pair => pair.Key == (short)QbaseInternalAttributeID.ElementID
