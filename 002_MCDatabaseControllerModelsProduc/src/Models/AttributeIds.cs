@@ -23,6 +23,9 @@ namespace MCDatabaseController.Models
         McrUpdateQParams = 1014,
         VersionID = 1504,
 
+        // The market areas the element is sold in, their codes joined by commas.
+        MarketArea = 1102,
+
         // Shape codes of a product (first entry: the device's shape), the mapping of the
         // product's sizes to qmodel parameters, the device type and the installation directions.
         Shape = 1110,

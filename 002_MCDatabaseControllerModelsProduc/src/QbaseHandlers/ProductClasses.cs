@@ -111,14 +111,16 @@ namespace MCDatabaseController.QbaseHandlers
             A(VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS, typeof(string), Dataset.Attribute),
             A(HVAC_PARAMETER.QMODEL_RENDER_ID, typeof(string), Dataset.Attribute),
             A(QbaseInternalAttributeID.McrCodeStruct, typeof(string), Dataset.Attribute),
-            A(QbaseInternalAttributeID.qpdRfaFileName, typeof(string), Dataset.Attribute)
+            A(QbaseInternalAttributeID.qpdRfaFileName, typeof(string), Dataset.Attribute),
+            A(QbaseInternalAttributeID.MarketArea, typeof(string), Dataset.Attribute)
         };
 
         private static readonly AttributeDefinition[] commonVariantAttributes =
         {
             A(QbaseInternalAttributeID.ProductCodeALL, typeof(string), Dataset.Attribute, true),
             A(VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS, typeof(string), Dataset.Attribute),
-            A(QbaseInternalAttributeID.McrUpdateQParams, typeof(byte), Dataset.Attribute)
+            A(QbaseInternalAttributeID.McrUpdateQParams, typeof(byte), Dataset.Attribute),
+            A(QbaseInternalAttributeID.MarketArea, typeof(string), Dataset.Attribute)
         };
 
         /// <summary>
