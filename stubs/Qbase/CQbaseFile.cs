@@ -3,10 +3,13 @@
 // plain XML file of its own: classes, their members (products, variants, groups, attachments,
 // told apart by an object type number) and each member's attributes by id. Every value carries
 // its type name; lists and arrays are stored item by item, byte arrays (3D models and other
-// streams) as base64, other objects through XmlSerializer. The dictionary file (.ddq) that the
-// real engine reads is not needed here.
+// streams) as base64, other objects through XmlSerializer. Every CQbaseFile opened on the same
+// file works on the same data, as the engine's callers expect (a change made through one is seen
+// through the others); the file is read again when something else has written it. The dictionary
+// file (.ddq) that the real engine reads is not needed here.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -23,9 +26,52 @@ namespace Qbase
     {
         #region Fields
 
-        private XDocument document;
-        private string filePath;
+        /// <summary>
+        /// The open database files by full path.
+        /// </summary>
+        private static readonly Dictionary<string, SharedFile> openFiles = new Dictionary<string, SharedFile>(StringComparer.OrdinalIgnoreCase);
+
+        private SharedFile file;
         private XElement member;
+
+        #endregion
+
+        #region Types
+
+        /// <summary>
+        /// The data of one database file, shared by every CQbaseFile that has it open, with the
+        /// time and size the file had when last read or written.
+        /// </summary>
+        private class SharedFile
+        {
+            public XDocument Document;
+            public string Path;
+            public int Users;
+            public DateTime WriteTime;
+            public long Length;
+
+            public bool IsChangedOnDisk()
+            {
+                var info = new FileInfo(Path);
+                return info.LastWriteTimeUtc != WriteTime || info.Length != Length;
+            }
+
+            public void Stamp()
+            {
+                var info = new FileInfo(Path);
+                WriteTime = info.LastWriteTimeUtc;
+                Length = info.Length;
+            }
+        }
+
+        #endregion
+
+        #region Properties
+
+        private XDocument document
+        {
+            get { return file?.Document; }
+        }
 
         #endregion
 
@@ -39,13 +85,33 @@ namespace Qbase
             closeDatabase();
             try
             {
-                document = create ? new XDocument(new XElement("qbase")) : XDocument.Load(qpdPath);
-                filePath = qpdPath;
-                return !create || saveDatabase();
+                string path = Path.GetFullPath(qpdPath);
+                lock (openFiles)
+                {
+                    if (!openFiles.TryGetValue(path, out SharedFile shared))
+                    {
+                        shared = new SharedFile { Path = path };
+                    }
+                    if (create)
+                    {
+                        shared.Document = new XDocument(new XElement("qbase"));
+                        shared.Document.Save(path);
+                        shared.Stamp();
+                    }
+                    else if (shared.Document == null || shared.IsChangedOnDisk())
+                    {
+                        shared.Document = XDocument.Load(path);
+                        shared.Stamp();
+                    }
+                    shared.Users++;
+                    openFiles[path] = shared;
+                    file = shared;
+                }
+                return true;
             }
             catch (Exception)
             {
-                document = null;
+                file = null;
                 return false;
             }
         }
@@ -75,21 +141,31 @@ namespace Qbase
         /// </summary>
         public bool saveDatabase()
         {
-            if (document == null || filePath == null)
+            if (document == null || file.Path == null)
             {
                 return false;
             }
-            document.Save(filePath);
+            document.Save(file.Path);
+            file.Stamp();
             return true;
         }
 
         /// <summary>
-        /// Closes the database; unsaved changes are dropped.
+        /// Closes the database; unsaved changes are dropped once no other CQbaseFile has it open.
         /// </summary>
         public void closeDatabase()
         {
-            document = null;
-            filePath = null;
+            if (file?.Path != null)
+            {
+                lock (openFiles)
+                {
+                    if (--file.Users == 0)
+                    {
+                        openFiles.Remove(file.Path);
+                    }
+                }
+            }
+            file = null;
             member = null;
         }
 
@@ -103,12 +179,12 @@ namespace Qbase
             closeDatabase();
             try
             {
-                document = XDocument.Load(stream);
+                file = new SharedFile { Document = XDocument.Load(stream) };
                 return true;
             }
             catch (Exception)
             {
-                document = null;
+                file = null;
                 return false;
             }
         }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Reflection;
+using MCDatabaseController.Models;
 using Qdraw;
 
 namespace MCDatabaseController.Utils
@@ -58,16 +60,25 @@ namespace MCDatabaseController.Utils
         #region Names
 
         /// <summary>
-        /// The name of an enum value, or of the single property of an anonymous object:
-        /// GetName(new { Holder.NAME }) gives "NAME".
+        /// The name of an enum value, of an attribute key, or of the attribute whose id the single
+        /// property of an anonymous object holds: GetName(new { Holder.NAME }) gives the name of
+        /// the attribute with the id Holder.NAME, which is "NAME" unless Holder only gives another
+        /// name to an attribute (see eaid.GetMCName). A property holding anything but a short or a
+        /// holder member gives its own name.
         /// </summary>
         public static string GetName<T>(T item)
         {
-            if (item is Enum)
+            if (item is Enum || item is AttributeKey<short>)
             {
                 return item.ToString();
             }
-            return typeof(T).GetProperties()[0].Name;
+            PropertyInfo property = typeof(T).GetProperties()[0];
+            object value = property.GetValue(item);
+            if (value is short || (value is Enum && Enum.GetUnderlyingType(value.GetType()) == typeof(short)))
+            {
+                return eaid.GetMCName(Convert.ToInt16(value));
+            }
+            return property.Name;
         }
 
         /// <summary>
