@@ -13,9 +13,11 @@ namespace MCDatabaseController.QbaseHandlers
     /// Products and variants are members of their class, told apart by
     /// <see cref="QbaseObjectType"/>; a variant keeps its product's id in the attribute ParentID
     /// and an element's name in ElementName. Every other attribute is stored under its id, and
-    /// descriptions and web links under their language and market-area ids.
+    /// descriptions and web links under their language and market-area ids. The other jobs (groups,
+    /// 3D model attachments, the file header and whole-database work) are in the other parts of
+    /// this class.
     /// </summary>
-    public class QbaseController
+    public partial class QbaseController
     {
         #region Fields
 
@@ -108,6 +110,7 @@ namespace MCDatabaseController.QbaseHandlers
         public IEnumerable<Product> ReadLightProducts(uint classId)
         {
             var products = new List<Product>();
+            var variantIds = new Dictionary<string, List<string>>();
             var factory = new ProductFactory();
             for (bool found = CurrentQBaseFile.fetchFirstMember(classId); found; found = CurrentQBaseFile.fetchNextMember())
             {
@@ -118,7 +121,17 @@ namespace MCDatabaseController.QbaseHandlers
                     ReadMember(product);
                     products.Add(product);
                 }
+                else if (CurrentQBaseFile.getObjectType() == QbaseObjectType.Variant
+                    && CurrentQBaseFile.getValue((short)QbaseInternalAttributeID.ParentID) is string parentId)
+                {
+                    if (!variantIds.ContainsKey(parentId))
+                    {
+                        variantIds.Add(parentId, new List<string>());
+                    }
+                    variantIds[parentId].Add(CurrentQBaseFile.getId());
+                }
             }
+            products.ForEach(product => SetVariantList(product, variantIds.ContainsKey(product.ID) ? variantIds[product.ID] : new List<string>()));
             return products;
         }
 
@@ -140,6 +153,20 @@ namespace MCDatabaseController.QbaseHandlers
         /// </summary>
         public bool ReadProduct(uint classId, string id, Product product, bool isUpdateAfterRead = true)
         {
+            return ReadWholeProduct(classId, id, product, isUpdateAfterRead, false);
+        }
+
+        /// <summary>
+        /// Reads the whole product as <see cref="ReadProduct"/> does, without ProductUpdateAfterRead,
+        /// and its variants with their ids and names only.
+        /// </summary>
+        public bool ReadProductWithLightVariants(uint classId, string id, Product product)
+        {
+            return ReadWholeProduct(classId, id, product, false, true);
+        }
+
+        private bool ReadWholeProduct(uint classId, string id, Product product, bool isUpdateAfterRead, bool isLightVariants)
+        {
             if (!CurrentQBaseFile.fetchMember(classId, QbaseObjectType.Product, id))
             {
                 ReportError("Product " + id + " of class " + classId + " isn't in the database.");
@@ -160,10 +187,18 @@ namespace MCDatabaseController.QbaseHandlers
                 {
                     Variant variant = factory.GetVariantTemplate(classId, product);
                     variant.ID = CurrentQBaseFile.getId();
-                    ReadMember(variant);
+                    if (isLightVariants)
+                    {
+                        variant.Name = CurrentQBaseFile.getValue((short)QbaseInternalAttributeID.ElementName) as string;
+                    }
+                    else
+                    {
+                        ReadMember(variant);
+                    }
                     product.Variants.Add(variant);
                 }
             }
+            SetVariantList(product, product.Variants.Select(variant => variant.ID).ToList());
 
             if (isUpdateAfterRead)
             {
@@ -204,6 +239,18 @@ namespace MCDatabaseController.QbaseHandlers
                 {
                     element.GetMarketAreaWebLink(area.WeblinkId).MarketAreaInUse = (bool)value;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Gives a product that has the attribute Variants the ids of its variants.
+        /// </summary>
+        private static void SetVariantList(Product product, List<string> variantIds)
+        {
+            if (product.TryGetAttribute(nameof(ProductAttributeId.Variants), out ProductAttribute variants))
+            {
+                variants.SetValue(variantIds);
+                variants.SetOriginalValue<object>();
             }
         }
 
@@ -314,13 +361,13 @@ namespace MCDatabaseController.QbaseHandlers
 
         /// <summary>
         /// Writes the element to the member under the cursor: its name, attributes (an attribute
-        /// without a value is removed), descriptions and web links. Attributes without an id are
-        /// not stored.
+        /// without a value is removed), descriptions and web links. Attributes without an id and
+        /// a product's variant list (which the variants give) are not stored.
         /// </summary>
         private void WriteMember(BaseElement element)
         {
             CurrentQBaseFile.setValue((short)QbaseInternalAttributeID.ElementName, element.Name);
-            foreach (ProductAttribute attribute in element.Attributes.Values.Where(attribute => attribute.AttributeID > 0))
+            foreach (ProductAttribute attribute in element.Attributes.Values.Where(attribute => attribute.AttributeID > 0 && attribute.AttributeID != (short)ProductAttributeId.Variants))
             {
                 CurrentQBaseFile.setValue(attribute.AttributeID, attribute.Value);
                 attribute.SetOriginalValue<object>();

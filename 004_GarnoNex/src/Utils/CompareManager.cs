@@ -218,7 +218,7 @@ namespace GarnoNex.Utils
             bool curUse3D = false;
             string curVersionID = string.Empty;
 
-            currentQbaseController.ReadFileHeader(ref curManu, ref curMNA, ref curPwd, ref curWeb, ref curExpFile, ref curUse3D, ref curVersionID);
+            currentQbaseController.ReadFileHeader(ref curManu, ref curMNA, ref curWeb, ref curPwd, ref curExpFile, out curUse3D, ref curVersionID);
 
             string extManu = string.Empty;
             string extMNA = string.Empty;
@@ -227,7 +227,7 @@ namespace GarnoNex.Utils
             string extExpFile = string.Empty;
             string extVersionID = string.Empty;
 
-            externalQbaseController.ReadFileHeader(ref extManu, ref extMNA, ref extPwd, ref extWeb, ref extExpFile, ref curUse3D, ref extVersionID);
+            externalQbaseController.ReadFileHeader(ref extManu, ref extMNA, ref extWeb, ref extPwd, ref extExpFile, out curUse3D, ref extVersionID);
 
             var classCompareModel = new ClassCompareModel(EstabConst.HeaderQCls);
             classCompareModel.ItemCompareModels = new List<ItemCompareModel>();

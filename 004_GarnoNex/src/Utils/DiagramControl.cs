@@ -54,7 +54,9 @@ namespace GarnoNex.Utils
                 ProductAttribute heatingAttribute, coolingAttribute, dependentAttribute;
                 // Fills productSearch and searchItem, which every draw path below passes on to the
                 // calculators.
-                this.searchItemRetriver.GetSearchItem(variant, out CProductSearch productSearch, out CProductSearchItem searchItem, false, true);
+                CProductSearch productSearch = null;
+                CProductSearchItem searchItem = null;
+                this.searchItemRetriver.GetSearchItem(variant, ref productSearch, ref searchItem, false, true);
 
                 bool drawHeating = true;
                 bool drawCooling = true;
