@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using MCDatabaseController.Models;
+using MCDatabaseController.Models.Products;
+using MCDatabaseController.QbaseHandlers;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using Qbase;
+
+namespace MCDatabaseControllerTest
+{
+    /// <summary>
+    /// The database jobs of the program's menu and dialogs: groups, 3D models copied from another
+    /// file, the purges of unused models and orphan variants, and a new database with its header.
+    /// Generic.qpd has the used model FC-CASSETTE (of FC-CASSETTE-600), the unused FC-CASSETTE-OLD
+    /// and the variant FCC-400-2P of a product it doesn't have.
+    /// </summary>
+    [TestClass]
+    public class DatabaseJobsTests : BaseTestClass
+    {
+        private const uint groupClass = 4673584;
+
+        [TestMethod]
+        public void Test_Groups_SaveAndReadBack()
+        {
+            var factory = new GroupFactory();
+            Group parent = factory.GetGroupTemplate();
+            parent.IDNumber = QbaseController.FindFirstFreeGroupNumber();
+            parent.Name = "Air terminals";
+            Assert.IsTrue(QbaseController.CreateGroup(parent));
+
+            Group child = factory.GetGroupTemplate();
+            child.IDNumber = QbaseController.FindFirstFreeGroupNumber();
+            Assert.AreNotEqual(parent.IDNumber, child.IDNumber);
+            child.ParentGroupIDNumber = parent.IDNumber;
+            child.LocalizedDescriptions.First(d => d.LanguageCodeShort == 2001).Description = "Ceiling diffusers";
+            Assert.IsTrue(QbaseController.CreateGroup(child));
+            Assert.IsFalse(QbaseController.CreateGroup(child));
+            child.Name = "Ceiling";
+            Assert.IsTrue(QbaseController.SaveGroup(child));
+
+            Reopen();
+            Dictionary<string, uint> ids = QbaseController.ReadAllIDs(groupClass, null);
+            Assert.IsTrue(ids.ContainsKey(parent.ID) && ids.ContainsKey(child.ID));
+            Group read = factory.GetGroupTemplate();
+            Assert.IsTrue(QbaseController.ReadGroup(groupClass, child.ID, read));
+            Assert.AreEqual("Ceiling", read.Name);
+            Assert.AreEqual(parent.IDNumber, read.Attributes["qpdOwnerGroupID"].GetValue<long>());
+            Assert.AreEqual("Ceiling diffusers", read.LocalizedDescriptions.First(d => d.LanguageCodeShort == 2001).Description);
+        }
+
+        [TestMethod]
+        public void Test_Attachments_CopyFromAnotherFile()
+        {
+            string sourcePath = Path.Combine(Path.GetTempPath(), "AttachmentSource.qpd");
+            var source = new QbaseController(sourcePath, true, null, null);
+            Product fan = new ProductFactory().GetProductTemplate(4277825);
+            fan.ID = "SOURCE-FAN";
+            fan.Attributes["QMODEL_RENDER_ID"].SetValue("SOURCE-FAN-MODEL");
+            Assert.IsTrue(source.CreateProduct(fan, false));
+            byte[] model = { 1, 2, 3, 4 };
+            source.SetAttachment((uint)CONSTANS.PRODUCT_ATTACH_OBJ_TYPE.QMODEL, "SOURCE-FAN-MODEL", new MemoryStream(model));
+            source.SetAttachment((uint)CONSTANS.PRODUCT_ATTACH_OBJ_TYPE.QMODEL, "SOURCE-OTHER-MODEL", new MemoryStream(new byte[] { 9 }));
+
+            int copied = QbaseController.CopyAttachmentsFrom(source.CurrentQBaseFile, 4277825, FanProduct.UserDeviceType.AxialFan, false);
+            source.CloseQbaseFile();
+
+            Assert.AreEqual(1, copied);
+            MemoryStream stream = null;
+            Assert.IsTrue(QbaseController.Get3DGeometry("SOURCE-FAN-MODEL", ref stream));
+            CollectionAssert.AreEqual(model, stream.ToArray());
+            Assert.IsFalse(QbaseController.Get3DGeometry("SOURCE-OTHER-MODEL", ref stream));
+            var axialFanModels = new List<string>();
+            QbaseController.ReadQmodelAttachments(axialFanModels, 4277825, FanProduct.UserDeviceType.AxialFan);
+            var otherFanModels = new List<string>();
+            QbaseController.ReadQmodelAttachments(otherFanModels, 4277825, FanProduct.UserDeviceType.CentrifugalFan);
+            CollectionAssert.AreEqual(new[] { "SOURCE-FAN-MODEL" }, axialFanModels);
+            Assert.AreEqual(0, otherFanModels.Count);
+        }
+
+        [TestMethod]
+        public void Test_PurgeUnusedModels()
+        {
+            var used = new SortedSet<string>();
+            var unused = new SortedSet<string>();
+            var missing = new SortedSet<string>();
+            QbaseController.CheckQmodleAttachments(used, unused, missing);
+            CollectionAssert.AreEqual(new[] { "FC-CASSETTE" }, used.ToList());
+            CollectionAssert.AreEqual(new[] { "FC-CASSETTE-OLD" }, unused.ToList());
+            Assert.AreEqual(0, missing.Count);
+            Assert.AreEqual(1, QbaseController.RemoveUnusedAttachments(unused));
+
+            // The purge then copies all data into a new file, which replaces the database.
+            string compactPath = Path.Combine(Path.GetTempPath(), "CompactDatabase.qpd");
+            var compact = new QbaseController(compactPath, true, null, null);
+            compact.CopyAllDataFrom(QbaseController.CurrentQBaseFile);
+            compact.CloseQbaseFile();
+            compact = new QbaseController(compactPath);
+            used.Clear();
+            unused.Clear();
+            compact.CheckQmodleAttachments(used, unused, null);
+            int compactProducts = compact.ReadLightProducts(4408899).Count();
+            compact.CloseQbaseFile();
+
+            CollectionAssert.AreEqual(new[] { "FC-CASSETTE" }, used.ToList());
+            Assert.AreEqual(0, unused.Count);
+            Assert.AreEqual(QbaseController.ReadLightProducts(4408899).Count(), compactProducts);
+        }
+
+        [TestMethod]
+        public void Test_PurgeOrphanVariants()
+        {
+            Dictionary<string, uint> orphans = QbaseController.FindVariantsWithoutParent();
+            Assert.AreEqual(1, orphans.Count);
+            Assert.AreEqual(4408899u, orphans["FCC-400-2P"]);
+            Assert.AreEqual(1, QbaseController.PurgeVariantsWithoutParent());
+
+            Reopen();
+            Assert.AreEqual(0, QbaseController.FindVariantsWithoutParent().Count);
+            Product cassette = new ProductFactory().GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-CASSETTE-600", cassette, false);
+            Assert.AreEqual(2, cassette.Variants.Count);
+        }
+
+        [TestMethod]
+        public void Test_NewDatabaseWithHeader()
+        {
+            // As the program makes a new database: a controller makes the file, the program opens
+            // it, the first controller writes the new database and closes, the program writes the
+            // header.
+            string path = Path.Combine(Path.GetTempPath(), "NewDatabase.qpd");
+            var creator = new QbaseController(path, true, null, null);
+            Assert.IsTrue(creator.IsInitialized);
+            var program = new QbaseController(path, false, null, null);
+            Assert.IsTrue(creator.CreateNewDabase());
+            creator.CloseQbaseFile();
+            string manufacturer = "-", abbreviation = "-", weblink = "-", password = "-", location = "-", version = "-";
+            Assert.IsTrue(program.ReadFileHeader(ref manufacturer, ref abbreviation, ref weblink, ref password, ref location, out bool isLocal, ref version));
+            Assert.AreEqual(string.Empty, manufacturer);
+            var header = new MCDatabaseHeader { ProductInfo = "GarnoNex 1.0", VersionID = "2021060", Manufacturer = "Acme", ManufacturerABBR = "ACM", Weblink = "www.acme.example", DatabasePassword = "secret" };
+            Assert.IsTrue(program.UpdateFileHeader(header));
+            program.CloseQbaseFile();
+
+            // Read back as the database defaults are.
+            var file = new CQbaseFile();
+            file.openDatabase(null, path, false);
+            var reader = new QbaseController(file, null);
+            Assert.IsFalse(reader.IsProjectQPD());
+            Assert.IsTrue(reader.ReadFileHeader(ref manufacturer, ref abbreviation, ref weblink, ref password, ref location, out isLocal, ref version));
+            int products = reader.ReadLightProducts().Count();
+            file.closeDatabase();
+
+            Assert.AreEqual("Acme|ACM|www.acme.example|secret|2021060", string.Join("|", manufacturer, abbreviation, weblink, password, version));
+            Assert.AreEqual(0, products);
+        }
+
+        /// <summary>
+        /// Closes the test database and opens it again, so that what a job wrote is read from the
+        /// file.
+        /// </summary>
+        private void Reopen()
+        {
+            QbaseController.CloseQbaseFile();
+            QbaseController = new QbaseController(AppDomain.CurrentDomain.BaseDirectory + @"\..\..\..\Databases\TestDatabase.qpd", false, null, null);
+        }
+    }
+}
