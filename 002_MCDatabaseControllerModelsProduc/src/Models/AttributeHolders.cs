@@ -1,32 +1,32 @@
 namespace MCDatabaseController.Models
 {
     // More attribute-name holders, beside those of AttributeIds.cs and in the same form: a
-    // member's value is the attribute's id in the database. Some holders name attributes that
-    // AttributeIds.cs already has (AProduct.SizingMode, ProductAttributes.GS_*, AVariant.Name);
-    // they carry the same ids, and CommonUtils.GetName(new { Holder.NAME }) gives the name that
-    // goes with the id (see eaid.GetMCName). Members named in several variant holders have one id.
+    // member's name is a name of an attribute and its value is the attribute's id in the
+    // database. Most of them give other names to attributes of AttributeIds.cs and carry their
+    // ids; BaseElement.TryGetAttribute finds an attribute by any of its names
+    // (ProductClasses.AttributeAliases).
 
     /// <summary>
     /// Attributes of the air-side variants: pressure, sound, Koct and safety-distance data.
     /// </summary>
     public enum CVariant : short
     {
-        ADpCurves = 7001,
-        AdLw = 7002,
-        CoandaFunctionFlag = 7003,
-        dLw = 7004,
-        DLwList = 7005,
-        dptoLwTable = 7006,
-        KoctSupplyList = 7007,
-        McrUseKoct = 7008,
-        McrUseSupExtrSData = 7009,
-        QvDpLwPoints = 7010,
-        QvDpPoints = 7011,
-        QvDpPoints66 = 7012,
-        QvL02PointsExp = 7013,
-        SafetyDistanceRect = 7014,
-        SafetyDistanceRound = 7015,
-        TempDiffCoolHot_C = 7016
+        ADpCurves = (short)QbaseInternalAttributeID.aDpCurves,
+        AdLw = (short)QbaseInternalAttributeID.AdLw,
+        CoandaFunctionFlag = (short)QbaseInternalAttributeID.Coanda,
+        dLw = (short)QbaseInternalAttributeID.dLw,
+        DLwList = (short)QbaseInternalAttributeID.McrSoundPointsSupply,
+        dptoLwTable = (short)QbaseInternalAttributeID.dptoLwTable,
+        KoctSupplyList = (short)QbaseInternalAttributeID.McrKoctSupply,
+        McrUseKoct = (short)QbaseInternalAttributeID.McrUseKoct,
+        McrUseSupExtrSData = (short)QbaseInternalAttributeID.McrUseSupExtrSData,
+        QvDpLwPoints = (short)QbaseInternalAttributeID.QvDpLwPoints,
+        QvDpPoints = (short)QbaseInternalAttributeID.QvDpPoints,
+        QvDpPoints66 = (short)QbaseInternalAttributeID.QvDpPoints66,
+        QvL02PointsExp = (short)QbaseInternalAttributeID.QvL02PointsExp,
+        SafetyDistanceRect = (short)QbaseInternalAttributeID.SafetyDistanceRect,
+        SafetyDistanceRound = (short)QbaseInternalAttributeID.SafetyDistanceRound,
+        TempDiffCoolHot_C = (short)QbaseInternalAttributeID.tempDiff_C
     }
 
     /// <summary>
@@ -41,7 +41,7 @@ namespace MCDatabaseController.Models
         QvDpPoints = (short)CVariant.QvDpPoints,
         SafetyDistanceRect = (short)CVariant.SafetyDistanceRect,
         SafetyDistanceRound = (short)CVariant.SafetyDistanceRound,
-        Qmin_Qmax_dpmin_dpmax = 7017
+        Qmin_Qmax_dpmin_dpmax = (short)QbaseInternalAttributeID.AirDeviceDimData
     }
 
     /// <summary>
@@ -54,7 +54,7 @@ namespace MCDatabaseController.Models
         dLw = (short)CVariant.dLw,
         QvDpLwPoints = (short)CVariant.QvDpLwPoints,
         QvDpPoints66 = (short)CVariant.QvDpPoints66,
-        QpdElectConnDimData = 7018
+        QpdElectConnDimData = (short)QbaseInternalAttributeID.qpdElectConnDimData
     }
 
     /// <summary>
@@ -63,7 +63,7 @@ namespace MCDatabaseController.Models
     public enum AVariant : short
     {
         Name = (short)QbaseInternalAttributeID.ElementName,
-        InvCode = 7019
+        InvCode = (short)QbaseInternalAttributeID.InvCode
     }
 
     /// <summary>
@@ -72,8 +72,8 @@ namespace MCDatabaseController.Models
     public enum AProduct : short
     {
         SizingMode = (short)ProductQmodelAttrConstants.QMODEL_SIZING_MODE,
-        FncList = 7101,
-        KoctRecommedArry = 7102
+        FncList = (short)QbaseInternalAttributeID.FncList,
+        KoctRecommedArry = (short)QbaseInternalAttributeID.KoctRecommedArry
     }
 
     /// <summary>
@@ -106,11 +106,12 @@ namespace MCDatabaseController.Models
     }
 
     /// <summary>
-    /// Product attributes that editors name with nameof.
+    /// Product attributes that editors name with nameof (other names of attributes of
+    /// AttributeIds.cs).
     /// </summary>
     public enum ProductAttributeName : short
     {
-        IsSizingMode2 = 7301
+        IsSizingMode2 = (short)ProductQmodelAttrConstants.QMODEL_SIZING_MODE
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MCDatabaseController.QbaseHandlers;
 
 namespace MCDatabaseController.Models
 {
@@ -14,32 +15,31 @@ namespace MCDatabaseController.Models
         /// </summary>
         public const short SM_Mode = (short)ProductQmodelAttrConstants.QMODEL_SIZING_MODE;
 
-        /// <summary>
-        /// The holders that give further names to attributes that other holders name.
-        /// </summary>
-        private static readonly Type[] aliasHolders = { typeof(AProduct), typeof(AVariant), typeof(ProductAttributes), typeof(GroupAttributeID) };
-
-        private static readonly Lazy<Dictionary<short, string>> names = new Lazy<Dictionary<short, string>>(CreateNames);
+        private static readonly Lazy<Dictionary<short, string>> holderNames = new Lazy<Dictionary<short, string>>(CreateHolderNames);
 
         /// <summary>
         /// The name of the attribute with this id, the key of the attribute in an element's
-        /// attributes; an id that no holder names gives its number as text.
+        /// attributes: its name in the attribute sets of the classes, else its name in the
+        /// attribute-name holders; an id that neither names gives its number as text.
         /// </summary>
         public static string GetMCName(short attributeId)
         {
-            return names.Value.TryGetValue(attributeId, out string name) ? name : attributeId.ToString();
+            if (ProductClasses.TryGetAttributeName(attributeId, out string name) || holderNames.Value.TryGetValue(attributeId, out name))
+            {
+                return name;
+            }
+            return attributeId.ToString();
         }
 
         /// <summary>
         /// Maps every id of the attribute-name holders (the enums of this namespace with short
-        /// values) to its name; where holders disagree, the holders that aren't aliases win.
+        /// values, in the order of their names) to its first name.
         /// </summary>
-        private static Dictionary<short, string> CreateNames()
+        private static Dictionary<short, string> CreateHolderNames()
         {
             var holders = typeof(eaid).Assembly.GetTypes()
                 .Where(type => type.IsEnum && type.Namespace == typeof(eaid).Namespace && Enum.GetUnderlyingType(type) == typeof(short))
-                .OrderBy(type => aliasHolders.Contains(type))
-                .ThenBy(type => type.Name);
+                .OrderBy(type => type.Name);
             var result = new Dictionary<short, string>();
             foreach (Type holder in holders)
             {

@@ -60,11 +60,10 @@ namespace MCDatabaseController.Utils
         #region Names
 
         /// <summary>
-        /// The name of an enum value, of an attribute key, or of the attribute whose id the single
-        /// property of an anonymous object holds: GetName(new { Holder.NAME }) gives the name of
-        /// the attribute with the id Holder.NAME, which is "NAME" unless Holder only gives another
-        /// name to an attribute (see eaid.GetMCName). A property holding anything but a short or a
-        /// holder member gives its own name.
+        /// The name of an enum value, of an attribute key (the name of its attribute), or of the
+        /// single property of an anonymous object: GetName(new { Holder.NAME }) gives "NAME". A
+        /// property holding a plain short id gives the name of the attribute with that id:
+        /// GetName(new { PAR1649 = (short)1649 }) gives the name of attribute 1649.
         /// </summary>
         public static string GetName<T>(T item)
         {
@@ -73,10 +72,9 @@ namespace MCDatabaseController.Utils
                 return item.ToString();
             }
             PropertyInfo property = typeof(T).GetProperties()[0];
-            object value = property.GetValue(item);
-            if (value is short || (value is Enum && Enum.GetUnderlyingType(value.GetType()) == typeof(short)))
+            if (property.GetValue(item) is short attributeId)
             {
-                return eaid.GetMCName(Convert.ToInt16(value));
+                return eaid.GetMCName(attributeId);
             }
             return property.Name;
         }

@@ -10,8 +10,8 @@ namespace MCDatabaseController.Utils
 {
     /// <summary>
     /// Turns a variant's or product's technical data into a product search item, from which the
-    /// calculation library makes its calculators and diagrams. Every list value of the element's
-    /// attributes is read by the kind of its rows: pressure and
+    /// calculation library makes its calculators and diagrams. The values of the element's
+    /// attributes (each item of a list value) are read by their kind: pressure and
     /// sound rows are ventilation curves (by fan speed or adjustment position), piping and water
     /// curves heating or cooling curves, throw lengths throw-length curves, and a radiator's
     /// thermal outputs and water volume factors its radiator data.
@@ -86,13 +86,12 @@ namespace MCDatabaseController.Utils
         }
 
         /// <summary>
-        /// The rows of the list values of the attributes.
+        /// The rows of the attributes' values: each item of a list value, and each single value.
         /// </summary>
         private static IEnumerable<object> Rows(IEnumerable<ProductAttribute> attributes)
         {
             return attributes.Select(attribute => attribute.Value)
-                .Where(value => value is IEnumerable && !(value is string) && !(value is byte[]))
-                .SelectMany(value => ((IEnumerable)value).Cast<object>())
+                .SelectMany(value => value is IEnumerable list && !(value is string) ? list.Cast<object>() : new[] { value })
                 .Where(row => row != null);
         }
 
