@@ -112,12 +112,19 @@ namespace MCDatabaseController.QbaseHandlers
             A(HVAC_PARAMETER.QMODEL_RENDER_ID, typeof(string), Dataset.Attribute),
             A(QbaseInternalAttributeID.McrCodeStruct, typeof(string), Dataset.Attribute),
             A(QbaseInternalAttributeID.qpdRfaFileName, typeof(string), Dataset.Attribute),
-            A(QbaseInternalAttributeID.MarketArea, typeof(string), Dataset.Attribute)
+            A(QbaseInternalAttributeID.MarketArea, typeof(string), Dataset.Attribute),
+            A(ProductAttributeId.ManufacturerABBR, typeof(string), Dataset.Attribute),
+            A(ProductAttributeId.FrontView, typeof(string), Dataset.Attribute, true),
+            A(ProductAttributeId.IsometricMesh, typeof(string), Dataset.Attribute, true),
+            A(ProductAttributeId.Dimensions, typeof(string), Dataset.Attribute, true),
+            A(ProductAttributeId.DirectoryPN, typeof(string), Dataset.Attribute, true),
+            A(ProductAttributeId.Variants, typeof(List<string>), Dataset.Attribute, true)
         };
 
         private static readonly AttributeDefinition[] commonVariantAttributes =
         {
             A(QbaseInternalAttributeID.ProductCodeALL, typeof(string), Dataset.Attribute, true),
+            A(ProductAttributeId.DirectoryPN, typeof(string), Dataset.Attribute),
             A(VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS, typeof(string), Dataset.Attribute),
             A(QbaseInternalAttributeID.McrUpdateQParams, typeof(byte), Dataset.Attribute),
             A(QbaseInternalAttributeID.MarketArea, typeof(string), Dataset.Attribute)
