@@ -50,6 +50,16 @@ namespace MCDatabaseController.Models
         }
 
         /// <summary>
+        /// The phase of the variant's electrical connection (the ElectricalPhase attribute);
+        /// Undefined when none is set.
+        /// </summary>
+        public ElectricalPhase Phase
+        {
+            get { return (ElectricalPhase)GetAttributeValue<short>(CommonUtils.GetName(new { QbaseInternalAttributeID.ElectricalPhase })); }
+            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.ElectricalPhase }), (short)value); }
+        }
+
+        /// <summary>
         /// True when the variant's qmodel has an electrical connection point.
         /// </summary>
         public bool HasElectricalConnection
