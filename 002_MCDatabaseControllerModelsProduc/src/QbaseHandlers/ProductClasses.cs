@@ -555,6 +555,7 @@ namespace MCDatabaseController.QbaseHandlers
             Register("otherValves", () => new OtherValveProduct(), () => new OtherValveVariant(), pipeComponentAttributes, pipeComponentVariantAttributes, 6248008);
             Register("threeWayValves", () => new ThreePortValveProduct(), () => new ThreePortValveVariant(), pipeComponentAttributes, pipeComponentVariantAttributes, 5649224);
             Register("mixingValves", () => new MixingValveProduct(), () => new MixingValveVariant(), pipeComponentAttributes, pipeComponentVariantAttributes, 5655895);
+            Register("filters", () => new Product(), () => new Filter(), pipeComponentAttributes, filterVariantAttributes, CDataInfo.Filter.ClassID);
             Register("balancingValves", () => new BalancingValveProduct(), () => new BalancingValveVariant(), valveProductAttributes, valveVariantAttributes, 5920328);
             Register("radiatorValves", () => new RadiatorValveProduct(), () => new RadiatorValveVariant(), radiatorValveAttributes, valveVariantAttributes, 4411976, 5396040);
             Register("venturiValves", () => new Product(), () => new VenturiValveVariant(), pumpAttributes, venturiValveVariantAttributes, 5527126);
