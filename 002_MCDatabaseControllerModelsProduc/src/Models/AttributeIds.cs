@@ -201,11 +201,15 @@ namespace MCDatabaseController.Models
     }
 
     /// <summary>
-    /// Attributes that tie products to the database's groups.
+    /// Attributes that tie products to the database's groups and to their 3D models:
+    /// fanQmodelAttrId is the product's qmodel (QMODEL_RENDER_ID), fanBackDraftQmodelId the
+    /// qmodel of a fan's back-draft damper.
     /// </summary>
     public enum QpdAttributesNames : short
     {
-        qpdOwnerGroupId = 1301
+        qpdOwnerGroupId = 1301,
+        fanQmodelAttrId = (short)HVAC_PARAMETER.QMODEL_RENDER_ID,
+        fanBackDraftQmodelId = 4006
     }
 
     /// <summary>

@@ -24,6 +24,8 @@ namespace MCDatabaseController.Models
 
         private string name;
 
+        private string className;
+
         #endregion
 
         #region Properties
@@ -53,6 +55,16 @@ namespace MCDatabaseController.Models
                     attribute.SetValue(value);
                 }
             }
+        }
+
+        /// <summary>
+        /// The name of the element's class: the one given, else the class's name in the
+        /// database.
+        /// </summary>
+        public string ClassName
+        {
+            get { return className ?? ecid.GetClassName(ClassID); }
+            set { className = value; }
         }
 
         /// <summary>

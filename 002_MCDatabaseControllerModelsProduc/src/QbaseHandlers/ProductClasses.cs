@@ -13,7 +13,7 @@ namespace MCDatabaseController.QbaseHandlers
     /// One attribute of a class's attribute set: its id and name (taken from an attribute-name
     /// holder member), value type, dataset, and whether light templates carry it.
     /// </summary>
-    public class AttributeDefinition
+    internal class AttributeDefinition
     {
         public AttributeDefinition(Enum key, Type type, Dataset dataset, bool isLight)
             : this(Convert.ToInt16(key), key.ToString(), type, dataset, isLight)
@@ -47,7 +47,7 @@ namespace MCDatabaseController.QbaseHandlers
     /// A database class: its name, the types of its products and variants, and their attribute
     /// sets.
     /// </summary>
-    public class ProductClass
+    internal class ProductClass
     {
         public ProductClass(string name, Func<Product> newProduct, Func<Variant> newVariant, IEnumerable<AttributeDefinition> productAttributes, IEnumerable<AttributeDefinition> variantAttributes)
         {
@@ -253,7 +253,8 @@ namespace MCDatabaseController.QbaseHandlers
             A(QbaseInternalAttributeID.FanMaxTotalPressure, typeof(float), Dataset.Tec),
             A(QbaseInternalAttributeID.FanMotorPower, typeof(float), Dataset.Tec),
             A(QbaseInternalAttributeID.FanSpeed, typeof(float), Dataset.Tec),
-            A(QbaseInternalAttributeID.deviceType, typeof(string))
+            A(QbaseInternalAttributeID.deviceType, typeof(string)),
+            A(QpdAttributesNames.fanBackDraftQmodelId, typeof(string), Dataset.Attribute)
         };
 
         private static readonly AttributeDefinition[] fanVariantAttributes = electricalConnectionAttributes.Concat(new[]
@@ -492,6 +493,7 @@ namespace MCDatabaseController.QbaseHandlers
         private static readonly string[][] attributeNameGroups =
         {
             new[] { "QMODEL_SIZING_MODE", "SizingMode", "SelectProduct", "IsSizingMode2" },
+            new[] { "QMODEL_RENDER_ID", "fanQmodelAttrId" },
             new[] { "Name", "ElementName" },
             new[] { "AirDeviceDimData", "Qmin_Qmax_dpmin_dpmax", "SODimensioning" },
             new[] { "qpdElectConnDimData", "QpdElectConnDimData" },
@@ -507,7 +509,7 @@ namespace MCDatabaseController.QbaseHandlers
             new[] { "CodeStruct", "GS_CODESTRUCT" },
             new[] { "CodeStructALL", "GS_ALLCODESTRUCT" },
             new[] { "McrCodeStruct", "GS_MCRCODESTRUCT" },
-            new[] { "ProductCodeALL", "GS_PRODUCTCODE_ALL" }
+            new[] { "ProductCodeALL", "GS_PRODUCTCODE_ALL", "CodProdArt" }
         };
 
         /// <summary>
@@ -587,7 +589,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// The class with this id; a class not listed gets plain products and variants with the
         /// common attributes.
         /// </summary>
-        public static ProductClass Get(uint classId)
+        internal static ProductClass Get(uint classId)
         {
             return classes.TryGetValue(classId, out ProductClass productClass)
                 ? productClass
