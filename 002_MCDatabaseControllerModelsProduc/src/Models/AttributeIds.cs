@@ -26,6 +26,10 @@ namespace MCDatabaseController.Models
         // The market areas the element is sold in, their codes joined by commas.
         MarketArea = 1102,
 
+        // The material colours of the element's qmodel and the element's weight (kg).
+        qmdMaterialProperties = 1103,
+        Weight = 1104,
+
         // Shape codes of a product (first entry: the device's shape), the mapping of the
         // product's sizes to qmodel parameters, the device type and the installation directions.
         Shape = 1110,

@@ -118,7 +118,8 @@ namespace MCDatabaseController.QbaseHandlers
             A(ProductAttributeId.IsometricMesh, typeof(string), Dataset.Attribute, true),
             A(ProductAttributeId.Dimensions, typeof(string), Dataset.Attribute, true),
             A(ProductAttributeId.DirectoryPN, typeof(string), Dataset.Attribute, true),
-            A(ProductAttributeId.Variants, typeof(List<string>), Dataset.Attribute, true)
+            A(ProductAttributeId.Variants, typeof(List<string>), Dataset.Attribute, true),
+            A(QbaseInternalAttributeID.qmdMaterialProperties, typeof(CqmdMaterialProperties[]), Dataset.Attribute)
         };
 
         private static readonly AttributeDefinition[] commonVariantAttributes =
@@ -127,7 +128,9 @@ namespace MCDatabaseController.QbaseHandlers
             A(ProductAttributeId.DirectoryPN, typeof(string), Dataset.Attribute),
             A(VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS, typeof(string), Dataset.Attribute),
             A(QbaseInternalAttributeID.McrUpdateQParams, typeof(byte), Dataset.Attribute),
-            A(QbaseInternalAttributeID.MarketArea, typeof(string), Dataset.Attribute)
+            A(QbaseInternalAttributeID.MarketArea, typeof(string), Dataset.Attribute),
+            A(QbaseInternalAttributeID.qmdMaterialProperties, typeof(CqmdMaterialProperties[]), Dataset.Attribute),
+            A(QbaseInternalAttributeID.Weight, typeof(float), Dataset.VariantAttribute)
         };
 
         /// <summary>
