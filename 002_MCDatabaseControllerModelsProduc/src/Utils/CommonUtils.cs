@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using MCDatabaseController.Models;
+using MCDatabaseController.Models.OverridedMagiQpd;
 using Qdraw;
 
 namespace MCDatabaseController.Utils
@@ -53,6 +55,81 @@ namespace MCDatabaseController.Utils
         public static IEnumerable<short> WeblinkCodes()
         {
             return MarketAreas.Select(area => area.WeblinkId);
+        }
+
+        /// <summary>
+        /// The description language (culture name) of each country code that spreadsheets use
+        /// for description columns: the language's region ("FI" gives "fi-FI"), and "USA" for
+        /// English.
+        /// </summary>
+        public static readonly Dictionary<string, string> CountryCodeLanguage = Languages.Values
+            .Select(culture => new KeyValuePair<string, string>(culture.Substring(culture.IndexOf('-') + 1), culture))
+            .Concat(new[] { new KeyValuePair<string, string>("USA", "en-GB") })
+            .ToDictionary(pair => pair.Key, pair => pair.Value);
+
+        /// <summary>
+        /// The languages the program's user interface can be set to: culture name and the
+        /// language's English name.
+        /// </summary>
+        public static Dictionary<string, string> UILanguages()
+        {
+            return Languages.Values.ToDictionary(culture => culture, culture => new CultureInfo(culture).Parent.EnglishName);
+        }
+
+        #endregion
+
+        #region Values
+
+        /// <summary>
+        /// Runs the action on each item.
+        /// </summary>
+        public static void ForEach<T>(IEnumerable<T> items, Action<T> action)
+        {
+            foreach (T item in items)
+            {
+                action(item);
+            }
+        }
+
+        /// <summary>
+        /// The bytes of a fixed-width text field without its trailing padding (zero bytes).
+        /// </summary>
+        public static byte[] TrimEnd(byte[] field)
+        {
+            int length = field?.Length ?? 0;
+            while (length > 0 && field[length - 1] == 0)
+            {
+                length--;
+            }
+            byte[] trimmed = new byte[length];
+            Array.Copy(field ?? trimmed, trimmed, length);
+            return trimmed;
+        }
+
+        /// <summary>
+        /// Widens min and max to the adjustment positions of the curve rows that have one
+        /// (not -999), counting those rows in notEmptyRows.
+        /// </summary>
+        public static void DefineMaxAndMinPressureAdjustment(ref float min, ref float max, ref int notEmptyRows, IEnumerable<ADpCurves> curves)
+        {
+            foreach (ADpCurves row in curves ?? Enumerable.Empty<ADpCurves>())
+            {
+                if (row.a != -999f)
+                {
+                    min = Math.Min(min, row.a);
+                    max = Math.Max(max, row.a);
+                    notEmptyRows++;
+                }
+            }
+        }
+
+        /// <summary>
+        /// True for a 3D model of the old format: only those keep a format version (attribute
+        /// 1204 of their model member), so any version above 0 marks one.
+        /// </summary>
+        public static bool IsOldQmodel(int version)
+        {
+            return version > 0;
         }
 
         #endregion
