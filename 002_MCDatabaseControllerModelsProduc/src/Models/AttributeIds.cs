@@ -23,6 +23,13 @@ namespace MCDatabaseController.Models
         McrUpdateQParams = 1014,
         VersionID = 1504,
 
+        // The market areas the element is sold in, their codes joined by commas.
+        MarketArea = 1102,
+
+        // The material colours of the element's qmodel and the element's weight (kg).
+        qmdMaterialProperties = 1103,
+        Weight = 1104,
+
         // Shape codes of a product (first entry: the device's shape), the mapping of the
         // product's sizes to qmodel parameters, the device type and the installation directions.
         Shape = 1110,
@@ -198,11 +205,15 @@ namespace MCDatabaseController.Models
     }
 
     /// <summary>
-    /// Attributes that tie products to the database's groups.
+    /// Attributes that tie products to the database's groups and to their 3D models:
+    /// fanQmodelAttrId is the product's qmodel (QMODEL_RENDER_ID), fanBackDraftQmodelId the
+    /// qmodel of a fan's back-draft damper.
     /// </summary>
     public enum QpdAttributesNames : short
     {
-        qpdOwnerGroupId = 1301
+        qpdOwnerGroupId = 1301,
+        fanQmodelAttrId = (short)HVAC_PARAMETER.QMODEL_RENDER_ID,
+        fanBackDraftQmodelId = 4006
     }
 
     /// <summary>

@@ -13,7 +13,7 @@ namespace MCDatabaseController.QbaseHandlers
     /// One attribute of a class's attribute set: its id and name (taken from an attribute-name
     /// holder member), value type, dataset, and whether light templates carry it.
     /// </summary>
-    public class AttributeDefinition
+    internal class AttributeDefinition
     {
         public AttributeDefinition(Enum key, Type type, Dataset dataset, bool isLight)
             : this(Convert.ToInt16(key), key.ToString(), type, dataset, isLight)
@@ -47,7 +47,7 @@ namespace MCDatabaseController.QbaseHandlers
     /// A database class: its name, the types of its products and variants, and their attribute
     /// sets.
     /// </summary>
-    public class ProductClass
+    internal class ProductClass
     {
         public ProductClass(string name, Func<Product> newProduct, Func<Variant> newVariant, IEnumerable<AttributeDefinition> productAttributes, IEnumerable<AttributeDefinition> variantAttributes)
         {
@@ -111,14 +111,26 @@ namespace MCDatabaseController.QbaseHandlers
             A(VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS, typeof(string), Dataset.Attribute),
             A(HVAC_PARAMETER.QMODEL_RENDER_ID, typeof(string), Dataset.Attribute),
             A(QbaseInternalAttributeID.McrCodeStruct, typeof(string), Dataset.Attribute),
-            A(QbaseInternalAttributeID.qpdRfaFileName, typeof(string), Dataset.Attribute)
+            A(QbaseInternalAttributeID.qpdRfaFileName, typeof(string), Dataset.Attribute),
+            A(QbaseInternalAttributeID.MarketArea, typeof(string), Dataset.Attribute),
+            A(ProductAttributeId.ManufacturerABBR, typeof(string), Dataset.Attribute),
+            A(ProductAttributeId.FrontView, typeof(string), Dataset.Attribute, true),
+            A(ProductAttributeId.IsometricMesh, typeof(string), Dataset.Attribute, true),
+            A(ProductAttributeId.Dimensions, typeof(string), Dataset.Attribute, true),
+            A(ProductAttributeId.DirectoryPN, typeof(string), Dataset.Attribute, true),
+            A(ProductAttributeId.Variants, typeof(List<string>), Dataset.Attribute, true),
+            A(QbaseInternalAttributeID.qmdMaterialProperties, typeof(CqmdMaterialProperties[]), Dataset.Attribute)
         };
 
         private static readonly AttributeDefinition[] commonVariantAttributes =
         {
             A(QbaseInternalAttributeID.ProductCodeALL, typeof(string), Dataset.Attribute, true),
+            A(ProductAttributeId.DirectoryPN, typeof(string), Dataset.Attribute),
             A(VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS, typeof(string), Dataset.Attribute),
-            A(QbaseInternalAttributeID.McrUpdateQParams, typeof(byte), Dataset.Attribute)
+            A(QbaseInternalAttributeID.McrUpdateQParams, typeof(byte), Dataset.Attribute),
+            A(QbaseInternalAttributeID.MarketArea, typeof(string), Dataset.Attribute),
+            A(QbaseInternalAttributeID.qmdMaterialProperties, typeof(CqmdMaterialProperties[]), Dataset.Attribute),
+            A(QbaseInternalAttributeID.Weight, typeof(float), Dataset.VariantAttribute)
         };
 
         /// <summary>
@@ -244,7 +256,8 @@ namespace MCDatabaseController.QbaseHandlers
             A(QbaseInternalAttributeID.FanMaxTotalPressure, typeof(float), Dataset.Tec),
             A(QbaseInternalAttributeID.FanMotorPower, typeof(float), Dataset.Tec),
             A(QbaseInternalAttributeID.FanSpeed, typeof(float), Dataset.Tec),
-            A(QbaseInternalAttributeID.deviceType, typeof(string))
+            A(QbaseInternalAttributeID.deviceType, typeof(string)),
+            A(QpdAttributesNames.fanBackDraftQmodelId, typeof(string), Dataset.Attribute)
         };
 
         private static readonly AttributeDefinition[] fanVariantAttributes = electricalConnectionAttributes.Concat(new[]
@@ -483,6 +496,7 @@ namespace MCDatabaseController.QbaseHandlers
         private static readonly string[][] attributeNameGroups =
         {
             new[] { "QMODEL_SIZING_MODE", "SizingMode", "SelectProduct", "IsSizingMode2" },
+            new[] { "QMODEL_RENDER_ID", "fanQmodelAttrId" },
             new[] { "Name", "ElementName" },
             new[] { "AirDeviceDimData", "Qmin_Qmax_dpmin_dpmax", "SODimensioning" },
             new[] { "qpdElectConnDimData", "QpdElectConnDimData" },
@@ -498,7 +512,7 @@ namespace MCDatabaseController.QbaseHandlers
             new[] { "CodeStruct", "GS_CODESTRUCT" },
             new[] { "CodeStructALL", "GS_ALLCODESTRUCT" },
             new[] { "McrCodeStruct", "GS_MCRCODESTRUCT" },
-            new[] { "ProductCodeALL", "GS_PRODUCTCODE_ALL" }
+            new[] { "ProductCodeALL", "GS_PRODUCTCODE_ALL", "CodProdArt" }
         };
 
         /// <summary>
@@ -546,6 +560,7 @@ namespace MCDatabaseController.QbaseHandlers
             Register("otherValves", () => new OtherValveProduct(), () => new OtherValveVariant(), pipeComponentAttributes, pipeComponentVariantAttributes, 6248008);
             Register("threeWayValves", () => new ThreePortValveProduct(), () => new ThreePortValveVariant(), pipeComponentAttributes, pipeComponentVariantAttributes, 5649224);
             Register("mixingValves", () => new MixingValveProduct(), () => new MixingValveVariant(), pipeComponentAttributes, pipeComponentVariantAttributes, 5655895);
+            Register("filters", () => new Product(), () => new Filter(), pipeComponentAttributes, filterVariantAttributes, CDataInfo.Filter.ClassID);
             Register("balancingValves", () => new BalancingValveProduct(), () => new BalancingValveVariant(), valveProductAttributes, valveVariantAttributes, 5920328);
             Register("radiatorValves", () => new RadiatorValveProduct(), () => new RadiatorValveVariant(), radiatorValveAttributes, valveVariantAttributes, 4411976, 5396040);
             Register("venturiValves", () => new Product(), () => new VenturiValveVariant(), pumpAttributes, venturiValveVariantAttributes, 5527126);
@@ -577,7 +592,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// The class with this id; a class not listed gets plain products and variants with the
         /// common attributes.
         /// </summary>
-        public static ProductClass Get(uint classId)
+        internal static ProductClass Get(uint classId)
         {
             return classes.TryGetValue(classId, out ProductClass productClass)
                 ? productClass
