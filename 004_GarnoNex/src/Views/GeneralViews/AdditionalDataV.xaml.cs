@@ -119,7 +119,7 @@ namespace GarnoNex.Views.GeneralViews
         {
             // DoDragDrop passes the source control as its data, so the format is that control's
             // full type name. A drag from any other source gives null here.
-            MultiSelectionListView sourceListView = (MultiSelectionListView)e.Data.GetData("MagiCreate.Utils.MultiSelectionListView");
+            MultiSelectionListView sourceListView = (MultiSelectionListView)e.Data.GetData(typeof(MultiSelectionListView));
             if (sourceListView == null || !sourceListView.Name.Equals("AvailablePropertyTypes"))
                 return;
             AdditionalDataVM dataContext = (AdditionalDataVM)this.DataContext;
@@ -129,7 +129,7 @@ namespace GarnoNex.Views.GeneralViews
 
         private void AvailablePropertyUIElement_OnDrop(object sender, DragEventArgs e)
         {
-            DataGrid sourceDataGrid = (DataGrid)e.Data.GetData("MagiCreate.Utils.MultiSelectionDataGrid");
+            DataGrid sourceDataGrid = (DataGrid)e.Data.GetData(typeof(MultiSelectionDataGrid));
             if (sourceDataGrid == null || !sourceDataGrid.Name.Equals("ProductPropertyTypes"))
                 return;
             AdditionalDataVM dataContext = (AdditionalDataVM)this.DataContext;
