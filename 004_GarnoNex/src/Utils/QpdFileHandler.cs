@@ -251,7 +251,7 @@ namespace GarnoNex.Utils
 
             if ( mainVM.DatabaseDefaultsDialogVM.IsProjectQPD )
             {
-                ConfirmRemoveDialogV dialog = new ConfirmRemoveDialogV( ConfirmQuestion.CANNOT_EDIT_MAGICAD_PROJECT_FILES, true );
+                ConfirmRemoveDialogV dialog = new ConfirmRemoveDialogV( ConfirmQuestion.CANNOT_EDIT_BELVILIX_PROJECT_FILES, true );
                 mainVM.PositionDialog( dialog );
                 dialog.ShowDialog();
                 return -1;
@@ -460,8 +460,8 @@ namespace GarnoNex.Utils
                 dialog.ConfirmBlock.Inlines.Add( new Italic( new Run( debugStr ) ) );
             }
 
-            dialog.ShowDialog();
             mainVM.PositionDialog( dialog );
+            dialog.ShowDialog();
             if ( dialog.DialogResult == true && unusedAttachments.Count > 0 )
             {
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
