@@ -1,4 +1,4 @@
-using MagiCreate;
+using GarnoNex;
 using GarnoNex.ViewModels;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.ProductViewModels;

@@ -2,7 +2,6 @@ using GarnoNex.Models;
 using GarnoNex.ViewModels.ProductViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
 using MCDatabaseController.Models;
-using MCDatabaseController.Objects;
 using MCDatabaseController.QbaseHandlers;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MCDatabaseController.Models.OverridedMagiQpd;

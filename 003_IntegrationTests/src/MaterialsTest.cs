@@ -1,13 +1,11 @@
 using System;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using MCDatabaseController.QbaseHandlers;
-using MCDatabaseController.Objects;
 using System.Linq;
 using GarnoNex.ViewModels.ProductViewModels;
 using GarnoNex.Models;
 using GarnoNex.ViewModels;
 using MCDatabaseController.Helpers;
-using MCDatabaseController.Helpers.LODStructHelpers;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using GarnoNex.ViewModels.VariantViewModels;
