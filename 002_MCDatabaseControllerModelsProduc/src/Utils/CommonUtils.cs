@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Reflection;
+using MCDatabaseController.Models;
 using Qdraw;
 
 namespace MCDatabaseController.Utils
@@ -58,16 +60,23 @@ namespace MCDatabaseController.Utils
         #region Names
 
         /// <summary>
-        /// The name of an enum value, or of the single property of an anonymous object:
-        /// GetName(new { Holder.NAME }) gives "NAME".
+        /// The name of an enum value, of an attribute key (the name of its attribute), or of the
+        /// single property of an anonymous object: GetName(new { Holder.NAME }) gives "NAME". A
+        /// property holding a plain short id gives the name of the attribute with that id:
+        /// GetName(new { PAR1649 = (short)1649 }) gives the name of attribute 1649.
         /// </summary>
         public static string GetName<T>(T item)
         {
-            if (item is Enum)
+            if (item is Enum || item is AttributeKey<short>)
             {
                 return item.ToString();
             }
-            return typeof(T).GetProperties()[0].Name;
+            PropertyInfo property = typeof(T).GetProperties()[0];
+            if (property.GetValue(item) is short attributeId)
+            {
+                return eaid.GetMCName(attributeId);
+            }
+            return property.Name;
         }
 
         /// <summary>
