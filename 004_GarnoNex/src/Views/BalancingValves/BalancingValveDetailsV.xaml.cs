@@ -137,7 +137,7 @@ namespace GarnoNex.Views.BalancingValves
                         {
                             // While a cell is being edited, Delete is left to the cell editor and
                             // no row is removed.
-                            var isEditingItem = BalancingValveDpCurvesGrid.Items.IsEditingItem;
+                            var isEditingItem = ((System.ComponentModel.IEditableCollectionView)BalancingValveDpCurvesGrid.Items).IsEditingItem;
                             if (isEditingItem == false)
                             {
                                 reducerVariant.RemoveADpCurvesRow.Execute(null);

@@ -139,7 +139,7 @@ namespace GarnoNex.Views.GeneralViews
                         QvDpLwPointsVentilationVM selectedInfo = QvDpLwPointsDataGrid.SelectedItem as QvDpLwPointsVentilationVM;
                         if (selectedInfo != null)
                         {
-                            var editableItems = QvDpLwPointsDataGrid.Items;
+                            System.ComponentModel.IEditableCollectionView editableItems = QvDpLwPointsDataGrid.Items;
                             // Skipped while a row is being edited, so Delete inside a cell editor
                             // removes text instead of the row.
                             if (!editableItems.IsEditingItem)

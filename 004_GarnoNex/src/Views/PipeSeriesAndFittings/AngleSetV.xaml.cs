@@ -84,7 +84,7 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
                         {
                             // Delete removes the row only outside edit mode, so inside a cell
                             // editor it still deletes text.
-                            if (!AngleSetDataGrid.Items.IsEditingItem)
+                            if (!((System.ComponentModel.IEditableCollectionView)AngleSetDataGrid.Items).IsEditingItem)
                             {
                                 selectedAngleSet.Parent?.RemoveAngleSetRow((AngleSetVMBase)AngleSetDataGrid.SelectedItem);
                                 selectedAngleSet.Parent?.RemoveAngleSetRow((AngleSetVMBase)AngleSetDataGrid.SelectedItem);

@@ -74,7 +74,7 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
                             EquivalentLengthVM angleRowVM = EquivalentLengthsDataGrid.SelectedItem as EquivalentLengthVM;
                         if (angleRowVM != null)
                             {
-                                var collectionView = EquivalentLengthsDataGrid.Items;
+                                System.ComponentModel.IEditableCollectionView collectionView = EquivalentLengthsDataGrid.Items;
                                 // declines the suppression of delete key if the datagrid is in editing mode (while editing a cell)
                                 if (!collectionView.IsEditingItem)
                                 {

@@ -86,7 +86,7 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
         private void RemoveAngleSetRow_OnClick(object sender, RoutedEventArgs e)
         {
             ((PipeSeriesAndFittingsVariantVM) ((MainVM) DataContext).CurrentProductVM?.CurrentVariantVM)?
-                .RemoveAngleSetRow((AngleSetVM) AngleSetDataGrid.SelectedItem);
+                .RemoveAngleSetRow((AngleSetVMBase) AngleSetDataGrid.SelectedItem);
             // Focus goes back to the grid so Delete and the remove button keep working on the next
             // row.
             AngleSetDataGrid.Focus();
@@ -133,13 +133,13 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
 
         private void AngleSetDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            AngleSetVM selectedItem = null;
+            PipeSeriesAngleSetVM selectedItem = null;
             // Only the first added item is used; when nothing was added the selection is cleared
             // to null.
             var list = (IList<object>) e.AddedItems;
             if (list.Count > 0)
             {
-                selectedItem = (AngleSetVM) list[0];
+                selectedItem = list[0] as PipeSeriesAngleSetVM;
             }
             
             if (DataContext is MainVM mainVM)

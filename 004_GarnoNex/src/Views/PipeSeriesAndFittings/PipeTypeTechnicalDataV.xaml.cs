@@ -70,7 +70,7 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
                         TubeSeriesVM? selectedSerie = TubeSeriesDataGrid.SelectedItem as TubeSeriesVM;
                         if (selectedSerie != null)
                         {
-                            if (!TubeSeriesDataGrid.Items.IsEditingItem)
+                            if (!((System.ComponentModel.IEditableCollectionView)TubeSeriesDataGrid.Items).IsEditingItem)
                             {
                                 // The row is removed through its own VariantVM, which must be set
                                 // because it is not null-checked.
@@ -163,7 +163,7 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
                         FlexiblePipeVM? selectedPipeFlexible = FlexiblePipeDataGrid.SelectedItem as FlexiblePipeVM;
                         if (selectedPipeFlexible != null)
                         {
-                            if (!FlexiblePipeDataGrid.Items.IsEditingItem)
+                            if (!((System.ComponentModel.IEditableCollectionView)FlexiblePipeDataGrid.Items).IsEditingItem)
                             {
                                 // Each FlexiblePipeVM must have its VariantVM set, because it is
                                 // not null-checked.
