@@ -1050,7 +1050,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// Shows the current product's code as its header in the list and the variant's.
+        /// Shows the current product's and variant's codes again in the lists, after an edit.
         /// </summary>
         public void UpdateProductVariantHeaderData()
         {
@@ -1060,10 +1060,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 return;
             }
 
-            if (productVM.Product.TryGetAttribute("ProductCodeALL", out ProductAttribute productCode))
-            {
-                productVM.ListHeader = productCode.GetValue<string>();
-            }
+            productVM.NotifyProperties();
             productVM.CurrentVariantVM?.NotifyListHeader();
             productVM.CurrentVariantLightVM?.NotifyListHeader();
         }
@@ -1734,7 +1731,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 foreach (VariantLightVM variantLightVM in variants)
                 {
                     QbController.RemoveProduct(variantLightVM.Variant);
-                    productVM.Product.Variants.Remove(variantLightVM.Variant);
+                    productVM.Product.Variants.Remove((Variant)variantLightVM.Variant);
                     productVM.VariantLightVMs.Remove(variantLightVM);
                     productVM.VariantVMs.Where(x => x.Variant == variantLightVM.Variant).ToList().ForEach(x => productVM.VariantVMs.Remove(x));
                 }
