@@ -37,6 +37,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         private readonly MainVM mainVM;
         private List<Product> classProducts;
         private string groupFilterString = string.Empty;
+        private HashSet<long> groupNumbers = new HashSet<long>();
         #endregion Fields
 
         #region Constructors
@@ -183,7 +184,6 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         public void DefineGroupProducts()
         {
             List<GroupVM> selectedGroups = AllGroupVMs().Where(g => g.IsSelected).ToList();
-            HashSet<long> groupNumbers = new HashSet<long>(AllGroupVMs().Select(g => g.DatabaseGroup.IDNumber));
             GroupProducts = new ObservableCollection<Product>(classProducts.Where(product =>
             {
                 long groupNumber = GetGroupNumber(product);
@@ -271,6 +271,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             group.Name = App.LocalStr("Grouping_NewGroup");
             group.ParentGroupIDNumber = parentVM == GroupVMs[0] ? 0 : parentVM.DatabaseGroup.IDNumber;
             mainVM.QbController.CreateGroup(group);
+            groupNumbers.Add(group.IDNumber);
 
             GroupVM groupVM = new GroupVM(group, parentVM, this);
             // The product list stays the root's last child.
@@ -311,6 +312,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 }
             }
 
+            groupNumbers = new HashSet<long>(groups.Select(g => g.IDNumber));
             Group rootGroup = new Group { ClassID = GroupClassID, IDNumber = RootGroupNumber, Name = App.LocalStr("Grouping_AllProducts") };
             GroupVM rootVM = new GroupVM(rootGroup, null, this);
             AddChildren(rootVM, groups.Where(g => g.IDNumber != ProductListGroupNumber
