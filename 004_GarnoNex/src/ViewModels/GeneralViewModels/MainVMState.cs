@@ -288,6 +288,31 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         public ProductClass StartingClass { get; set; }
 
         /// <summary>
+        /// The duct series and fittings category of the last tree Disciplines built.
+        /// </summary>
+        public Category DuctSeriesAndFittingsCategory { get; set; }
+
+        /// <summary>
+        /// The pipe series and fittings category of the last tree Disciplines built.
+        /// </summary>
+        public Category PipeSeriesAndFittingsCategory { get; set; }
+
+        /// <summary>
+        /// The electrical category of the last tree Disciplines built.
+        /// </summary>
+        public Category ElecCategory { get; set; }
+
+        /// <summary>
+        /// The tele, data and building automation category of the last tree Disciplines built.
+        /// </summary>
+        public Category TeleCategory { get; set; }
+
+        /// <summary>
+        /// The accessories category of the last tree Disciplines built.
+        /// </summary>
+        public Category AccessoryCategory { get; set; }
+
+        /// <summary>
         /// The id of the class whose products are loaded; 0 when none is.
         /// </summary>
         public uint PreviousClass { get; set; }
