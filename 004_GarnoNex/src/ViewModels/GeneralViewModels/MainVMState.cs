@@ -1175,7 +1175,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 return GetVariantViewModelForProduct(productVM);
             }
-            return CreateVariantViewModel(productVM, variant, true);
+            return CreateVariantViewModel(productVM, variant);
         }
 
         /// <summary>
@@ -1184,15 +1184,22 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         public VariantVM GetVariantViewModelForProduct(ProductVM productVM)
         {
-            return CreateVariantViewModel(productVM, FirstVariant(productVM.Product), false);
+            return CreateVariantViewModel(productVM, null);
         }
 
         /// <summary>
-        /// The product's first variant; a product without one gets one from the class's template.
+        /// The variant handed in or, for a product edited as one variant, the product's first
+        /// variant; a product without one gets one from the class's template.
         /// </summary>
-        private static Variant FirstVariant(Product product)
+        private static Variant OwnVariant(ProductVM productVM, Variant variant)
         {
-            Variant variant = product.Variants.FirstOrDefault();
+            if (variant != null)
+            {
+                return variant;
+            }
+
+            Product product = productVM.Product;
+            variant = product.Variants.FirstOrDefault();
             if (variant == null)
             {
                 variant = new VariantFactory().GetVariantTemplate(product.ClassID, product);
@@ -1202,22 +1209,27 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             return variant;
         }
 
-        private VariantVM CreateVariantViewModel(ProductVM productVM, Variant variant, bool isOwnVariant)
+        /// <summary>
+        /// The variant view model that fits the product's class: of the variant handed in, or
+        /// (variant null) of the product's data.
+        /// </summary>
+        private VariantVM CreateVariantViewModel(ProductVM productVM, Variant variant)
         {
+            bool isOwnVariant = variant != null;
             switch (productVM.Product.ClassID)
             {
                 case uint id when AirTerminalDeviceClassIds.Contains(id):
-                    return new ATDVariantVM(productVM, (AirTerminalDevicesVariant)variant, this);
+                    return new ATDVariantVM(productVM, (AirTerminalDevicesVariant)OwnVariant(productVM, variant), this);
                 case uint id when DuctComponentClassIds.Contains(id):
-                    return new ComponentsVariantVM(productVM, (ComponentsVariant)variant, this);
+                    return new ComponentsVariantVM(productVM, (ComponentsVariant)OwnVariant(productVM, variant), this);
                 case 4342595:
-                    return new ClimateBeamsVariantVM(productVM, (ClimateBeamsVariant)variant, this);
+                    return new ClimateBeamsVariantVM(productVM, (ClimateBeamsVariant)OwnVariant(productVM, variant), this);
                 case 4408899:
-                    return new FanCoilVariantVM(productVM, (FanCoilVariant)variant, this);
+                    return new FanCoilVariantVM(productVM, (FanCoilVariant)OwnVariant(productVM, variant), this);
                 case 4277825:
-                    return new FanVariantVM(productVM, (FanVariant)variant, this);
+                    return new FanVariantVM(productVM, (FanVariant)OwnVariant(productVM, variant), this);
                 case 4408129:
-                    return new AccessPanelVariantVM((AccessPanelVariant)variant, this);
+                    return new AccessPanelVariantVM((AccessPanelVariant)OwnVariant(productVM, variant), this);
                 case 4342852:
                     return new DistributionBoxVariantVM(productVM, this);
                 case uint id when DuctSeriesClassIds.Contains(id):
@@ -1233,36 +1245,36 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     return new RadiatorsVariantVM(productVM, this, productVM.Product.ClassID);
                 case 4411976:
                 case 5396040:
-                    return new RadiatorValveVariantVM((RadiatorValveVariant)variant, this);
+                    return new RadiatorValveVariantVM((RadiatorValveVariant)OwnVariant(productVM, variant), this);
                 case 5920328:
-                    return new BalancingValveVariantVM((BalancingValveVariant)variant, this);
+                    return new BalancingValveVariantVM((BalancingValveVariant)OwnVariant(productVM, variant), this);
                 case 4607304:
                     return new ManifoldVariantVM(productVM, this);
                 case 5591112:
-                    return new PumpVariantVM((PumpVariant)variant, this);
+                    return new PumpVariantVM((PumpVariant)OwnVariant(productVM, variant), this);
                 case 5461576:
-                    return new PipeComponentVariantVM(productVM, this, (PipeComponentVariant)variant);
+                    return new PipeComponentVariantVM(productVM, this, (PipeComponentVariant)OwnVariant(productVM, variant));
                 case 5649224:
-                    return new ThreePortValveVariantVM((ThreePortValveVariant)variant, this);
+                    return new ThreePortValveVariantVM((ThreePortValveVariant)OwnVariant(productVM, variant), this);
                 case 5655895:
-                    return new MixingValveVariantVM((MixingValveVariant)variant, this);
+                    return new MixingValveVariantVM((MixingValveVariant)OwnVariant(productVM, variant), this);
                 case 5724232:
-                    return new OtherPipeComponentVariantVM((OtherPipeComponentVariant)variant, this);
+                    return new OtherPipeComponentVariantVM((OtherPipeComponentVariant)OwnVariant(productVM, variant), this);
                 case 6248008:
-                    return new OtherValveVariantVM((OtherValveVariant)variant, this);
+                    return new OtherValveVariantVM((OtherValveVariant)OwnVariant(productVM, variant), this);
                 case 5527126:
-                    return new VenturiValveVariantVM((VenturiValveVariant)variant, this);
+                    return new VenturiValveVariantVM((VenturiValveVariant)OwnVariant(productVM, variant), this);
                 case 4409160:
                 case 5457736:
                     return new GasVariantVM(productVM, this);
                 case 5654344:
-                    return new GasValveVariantVM((GasValveVariant)variant, this);
+                    return new GasValveVariantVM((GasValveVariant)OwnVariant(productVM, variant), this);
                 case 4479048:
                     return new OtherDeviceVariantVM(productVM, this);
                 case 5719635:
                     return new SewerDeviceVariantVM(productVM, this);
                 case 5724243:
-                    return new SewerComponentVariantVM((SewerComponentVariant)variant, this);
+                    return new SewerComponentVariantVM((SewerComponentVariant)OwnVariant(productVM, variant), this);
                 case 5264215:
                     return new SprinklerVariantVM(productVM, this);
                 case 5460808:
@@ -1276,11 +1288,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 case 5526342:
                     return isOwnVariant ? new FireSealVariantVM((FireSealVariant)variant, this) : new FireSealVariantVM(productVM, this);
                 case uint id when ElectricalClassIds.Contains(id):
-                    return new ElectricalVariantVM((ElectricalVariant)variant, this);
+                    return new ElectricalVariantVM((ElectricalVariant)OwnVariant(productVM, variant), this);
                 case uint id when BuildingAutomationClassIds.Contains(id):
-                    return new GeneralElectricalVariantVM((GeneralElectricalVariant)variant, this);
+                    return new GeneralElectricalVariantVM((GeneralElectricalVariant)OwnVariant(productVM, variant), this);
                 default:
-                    return new VariantVM(variant, this);
+                    return new VariantVM(OwnVariant(productVM, variant), this);
             }
         }
 
