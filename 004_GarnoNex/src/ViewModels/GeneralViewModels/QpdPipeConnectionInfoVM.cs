@@ -503,12 +503,24 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
         }
         /// <summary>
+        /// The stored connection with this row's id: in the substation's variant or the shunt's
+        /// product; null when there is none.
+        /// </summary>
+        private QpdPipeConnectionInfo StoredConnection()
+        {
+            MCDatabaseController.Models.BaseElement element = substationVariantVM != null ? substationVariantVM.Variant : shuntVariantVM?.Product;
+            return element != null && element.TryGetAttribute("qpdPipeConnectionInfo", out var attribute) && attribute.GetValue<object>() is object[] connections
+                ? connections.OfType<QpdPipeConnectionInfo>().FirstOrDefault(p => p.connId == ConnID)
+                : null;
+        }
+        /// <summary>
         /// Writes the parsed value into the variant's connection array entry whose connId matches
         /// ConnID. If parsing fails, nothing is stored, but change checking, the clear check and
         /// the notification still run.
         /// </summary>
         public string QvRef
         {
+            get => StoredConnection()?.qvRef.ToString(CultureInfo.InvariantCulture) ?? string.Empty;
             set
             {
                 bool result = float.TryParse(value.Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out float res);
@@ -541,6 +553,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         public string DpRef
         {
+            get => StoredConnection()?.dpRef.ToString(CultureInfo.InvariantCulture) ?? string.Empty;
             set
             {
                 bool result = float.TryParse(value.Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out float res);
