@@ -1,7 +1,10 @@
-namespace GarnoNex.Utils
+using GarnoNex.Utils;
+
+namespace GarnoNex
 {
     /// <summary>
-    /// Text helpers used as extension methods.
+    /// Text helpers used as extension methods; in the program's root namespace, so every view
+    /// model reaches them.
     /// </summary>
     public static class CoreUtils
     {

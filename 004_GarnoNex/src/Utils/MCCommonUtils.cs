@@ -100,7 +100,7 @@ namespace GarnoNex.Utils
         /// </summary>
         public static string GetName<T>(Expression<Func<T>> expression)
         {
-            Expression body = expression.Body is UnaryExpression unary ? unary.Operand : expression.Body;
+            System.Linq.Expressions.Expression body = expression.Body is UnaryExpression unary ? unary.Operand : expression.Body;
             return ((MemberExpression)body).Member.Name;
         }
 
@@ -255,7 +255,7 @@ namespace GarnoNex.Utils
         /// <summary>
         /// Whether the text is null, empty or only white space.
         /// </summary>
-        public static bool IsNullOrEmpty(string text)
+        public static bool IsNullOrEmpty(this string text)
         {
             return string.IsNullOrWhiteSpace(text);
         }
@@ -324,7 +324,7 @@ namespace GarnoNex.Utils
         public static void HandleDeleteKeyInDatagrid(KeyEventArgs e)
         {
             DataGrid dataGrid = e.Source as DataGrid ?? FindParent<DataGrid>(e.OriginalSource as DependencyObject);
-            if (dataGrid != null && !dataGrid.Items.IsEditingItem)
+            if (dataGrid != null && !((System.ComponentModel.IEditableCollectionView)dataGrid.Items).IsEditingItem)
             {
                 e.Handled = true;
             }

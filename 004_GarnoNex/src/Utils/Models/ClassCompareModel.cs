@@ -9,7 +9,7 @@ namespace GarnoNex.Utils.Models
     /// </summary>
     public class ClassCompareModel
     {
-        public ClassCompareModel(uint qbaseClass, BaseElement product, List<ItemCompareModel> itemsOnlyInCurrentDatabase, List<ItemCompareModel> itemsOnlyInExternalDatabase)
+        public ClassCompareModel(uint qbaseClass, BaseElement product = null, List<ItemCompareModel> itemsOnlyInCurrentDatabase = null, List<ItemCompareModel> itemsOnlyInExternalDatabase = null)
         {
             QbaseClass = qbaseClass;
             // The display name is resolved once, at construction.

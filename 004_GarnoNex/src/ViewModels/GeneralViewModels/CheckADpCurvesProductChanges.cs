@@ -177,7 +177,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
         }
 
-        public override void CheckOverallChanges(bool isChildModified)
+        public override void CheckOverallChanges(bool isChildModified = false)
         {
             // The isChildModified argument is ignored; only this class's own flag is passed to the
             // base.

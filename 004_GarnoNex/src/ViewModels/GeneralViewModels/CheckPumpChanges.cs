@@ -295,7 +295,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
         }
 
-        public override void CheckOverallChanges(bool isChildModified)
+        public override void CheckOverallChanges(bool isChildModified = false)
         {
             bool allChildChanges = (IsQvDpPointsModified || IsADpCurvesModified);
             base.CheckOverallChanges(allChildChanges);

@@ -315,7 +315,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
         }
 
-        public override void CheckOverallChanges(bool isChildModified)
+        public override void CheckOverallChanges(bool isChildModified = false)
         {
             // The result is true if any of the three tables has changed; the passed-in argument is
             // not used.

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using MCDatabaseController.Models;
+using OverridedMagiQpd = MCDatabaseController.Models.OverridedMagiQpd;
 using MCDatabaseValidator;
 using MCDatabaseValidator.Validators;
 using GarnoNex.Interfaces;

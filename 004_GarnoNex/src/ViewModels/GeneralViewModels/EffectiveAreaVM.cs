@@ -34,7 +34,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         public string IndependentRowError
         {
             get { return PropertyValue<string>(); }
-            set { SetPropertyValue<string>(value); }
+            set { SetPropertyValue(value); }
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             // Drawing stays disabled for the whole rebuild and is enabled again only at the end of
             // the method; an exception in between leaves it disabled and may leave the wait cursor
             // showing.
-            MainVM.CurrentProductVM.CheckChanges.IsDrawDisabled = true; 
+            ((CheckVentilationChanges)MainVM.CurrentProductVM.CheckChanges).IsDrawDisabled = true; 
             
             // The wait cursor is shown only for large shape sets, more than 200 shapes; it is
             // reset to the default at the end in every case.
@@ -318,7 +318,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 MainVM.CurrentProductVM.CurrentVariantLightVM = MainVM.CurrentProductVM.VariantLightVMs[0];
             }
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default; 
-            MainVM.CurrentProductVM.CheckChanges.IsDrawDisabled = false;
+            ((CheckVentilationChanges)MainVM.CurrentProductVM.CheckChanges).IsDrawDisabled = false;
         }
 
         private void RemoveVariantThrowLengthData(Variant variant, bool isWithExponent)
