@@ -197,9 +197,12 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         public MessageParams MessageParams { get; set; }
 
         /// <summary>
-        /// The unit in which code structures give sizes.
+        /// The units in which code structures can give sizes (mm, cm, dm).
         /// </summary>
-        public CodeStructUnit Units { get; set; }
+        public IEnumerable<string> Units
+        {
+            get { return Enum.GetNames(typeof(CodeStructUnit)); }
+        }
 
         #endregion
 
@@ -1288,7 +1291,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 case 5526342:
                     return isOwnVariant ? new FireSealVariantVM((FireSealVariant)variant, this) : new FireSealVariantVM(productVM, this);
                 case uint id when ElectricalClassIds.Contains(id):
-                    return new ElectricalVariantVM((ElectricalVariant)OwnVariant(productVM, variant), this);
+                    return new ElectricalVariantVM((GeneralElectricalVariant)OwnVariant(productVM, variant), this);
                 case uint id when BuildingAutomationClassIds.Contains(id):
                     return new GeneralElectricalVariantVM((GeneralElectricalVariant)OwnVariant(productVM, variant), this);
                 default:
