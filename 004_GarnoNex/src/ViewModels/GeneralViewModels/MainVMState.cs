@@ -1639,7 +1639,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     var sizingModeDialog = new SizingModeSelectionDialogV();
                     PositionDialog(sizingModeDialog);
                     bool isSizeRange = sizingModeDialog.ShowDialog() == true;
-                    product.Attributes[CommonUtils.GetName(new { ProductQmodelAttrConstants.QMODEL_SIZING_MODE })].SetValue<short>(isSizeRange ? (short)5 : (short)2);
+                    if (product.TryGetAttribute(CommonUtils.GetName(new { ProductQmodelAttrConstants.QMODEL_SIZING_MODE }), out ProductAttribute sizingMode))
+                    {
+                        sizingMode.SetValue<short>(isSizeRange ? (short)5 : (short)2);
+                    }
                     return true;
 
                 default:
