@@ -945,12 +945,17 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// Selects the product in the main window's list, which opens it.
+        /// Selects the product in the main window's list (clearing a filter that hides it), which
+        /// opens it.
         /// </summary>
         private void SelectProduct(ProductVM productVM)
         {
             if (MainV != null)
             {
+                if (!FilteredProductVMs.Contains(productVM))
+                {
+                    MainV.Filter.Text = string.Empty;
+                }
                 MainV.ProductDgd.SelectedItem = productVM;
                 MainV.ProductDgd.ScrollIntoView(productVM);
             }
@@ -994,14 +999,6 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     CurrentDiscipline = discipline;
                     CurrentCategory = category;
                     CurrentClass = productClass;
-                    if (MainV != null)
-                    {
-                        MainV.Filter.Text = string.Empty;
-                    }
-                    else
-                    {
-                        FilterString = string.Empty;
-                    }
 
                     ProductVM productVM = ProductVMs.FirstOrDefault(x => x.Product.ID == product.ID);
                     if (productVM != null)
