@@ -17,6 +17,7 @@ namespace Qdraw
         private readonly Dictionary<string, string> parameterValues = new Dictionary<string, string>();
         private Color backgroundColor = Color.White;
         private bool isDefaultViewDirection;
+        private readonly List<CQmdMaterialColor> materialColors = new List<CQmdMaterialColor>();
 
         /// <summary>
         /// Sets the background colour of the pictures drawn.
@@ -56,6 +57,24 @@ namespace Qdraw
 
             parameterValues[name] = value;
             return true;
+        }
+
+        /// <summary>
+        /// The material colours of the model: those set on it, as the stand-in reads no materials
+        /// from the model itself.
+        /// </summary>
+        public CQmdMaterialColor[] getMaterialColors()
+        {
+            return materialColors.ToArray();
+        }
+
+        /// <summary>
+        /// Sets a material's colour, replacing the colour of the material with the same id.
+        /// </summary>
+        public void setMaterialColor(CQmdMaterialColor color)
+        {
+            materialColors.RemoveAll(existing => existing.id == color.id);
+            materialColors.Add(color);
         }
 
         /// <summary>

@@ -21,6 +21,11 @@ namespace MCDatabaseController.Models
         public short LanguageCodeShort { get; set; }
 
         /// <summary>
+        /// True when the variant's description is the one its product hands down.
+        /// </summary>
+        public bool IsAtProductLevel { get; set; }
+
+        /// <summary>
         /// True when the description and the language are the same.
         /// </summary>
         public bool IsValueEqual(LocalizedDescription other)

@@ -20,6 +20,22 @@ namespace MCDatabaseController.Models
         }
 
         /// <summary>
+        /// Copies the product's qmodel calculation parameters to the variant: the variant keeps
+        /// its parameters and takes the product's values for those the product holds.
+        /// </summary>
+        public static void CopyQmodelParams(Product product, Variant variant)
+        {
+            ProductAttribute source = GetQmodelParams(product);
+            if (source == null || variant == null)
+            {
+                return;
+            }
+            string name = CommonUtils.GetName(new { VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS });
+            ProductAttribute target = variant.AddAttribute((short)VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS, typeof(string), name, null);
+            target.SetValue(Format(Merge(target.GetValue<string>(), source.GetValue<string>())));
+        }
+
+        /// <summary>
         /// The parameters in their order; parts without "=" are skipped.
         /// </summary>
         public static List<KeyValuePair<string, string>> Parse(string parameters)

@@ -83,7 +83,7 @@ namespace MCDatabaseController.Utils
         /// <summary>
         /// Runs the action on each item.
         /// </summary>
-        public static void ForEach<T>(IEnumerable<T> items, Action<T> action)
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {
             foreach (T item in items)
             {

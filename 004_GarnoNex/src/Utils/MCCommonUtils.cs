@@ -13,6 +13,7 @@ using GarnoNex.Interfaces;
 using GarnoNex.Models;
 using GarnoNex.ViewModels.GeneralViewModels;
 using MCDatabaseController.Models;
+using MCDatabaseController.Utils;
 
 namespace GarnoNex.Utils
 {
@@ -92,7 +93,7 @@ namespace GarnoNex.Utils
             {
                 return GetAttributeName(Convert.ToInt64(item));
             }
-            return typeof(T).GetProperties()[0].Name;
+            return CommonUtils.GetName(item);
         }
 
         /// <summary>

@@ -38,12 +38,12 @@ namespace MCDatabaseController.Models.OverridedMagiQpd
         /// <summary>
         /// Coefficient of a 90° bend.
         /// </summary>
-        public int W90;
+        public float W90;
 
         /// <summary>
         /// Coefficient of a 45° bend.
         /// </summary>
-        public int W45;
+        public float W45;
 
         /// <summary>
         /// T-branch coefficient TA.
