@@ -197,9 +197,12 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         public MessageParams MessageParams { get; set; }
 
         /// <summary>
-        /// The unit in which code structures give sizes.
+        /// The units in which code structures can give sizes (mm, cm, dm).
         /// </summary>
-        public CodeStructUnit Units { get; set; }
+        public IEnumerable<string> Units
+        {
+            get { return Enum.GetNames(typeof(CodeStructUnit)); }
+        }
 
         #endregion
 
@@ -942,12 +945,17 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// Selects the product in the main window's list, which opens it.
+        /// Selects the product in the main window's list (clearing a filter that hides it), which
+        /// opens it.
         /// </summary>
         private void SelectProduct(ProductVM productVM)
         {
             if (MainV != null)
             {
+                if (!FilteredProductVMs.Contains(productVM))
+                {
+                    MainV.Filter.Text = string.Empty;
+                }
                 MainV.ProductDgd.SelectedItem = productVM;
                 MainV.ProductDgd.ScrollIntoView(productVM);
             }
@@ -991,14 +999,6 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     CurrentDiscipline = discipline;
                     CurrentCategory = category;
                     CurrentClass = productClass;
-                    if (MainV != null)
-                    {
-                        MainV.Filter.Text = string.Empty;
-                    }
-                    else
-                    {
-                        FilterString = string.Empty;
-                    }
 
                     ProductVM productVM = ProductVMs.FirstOrDefault(x => x.Product.ID == product.ID);
                     if (productVM != null)
@@ -1288,7 +1288,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 case 5526342:
                     return isOwnVariant ? new FireSealVariantVM((FireSealVariant)variant, this) : new FireSealVariantVM(productVM, this);
                 case uint id when ElectricalClassIds.Contains(id):
-                    return new ElectricalVariantVM((ElectricalVariant)OwnVariant(productVM, variant), this);
+                    return new ElectricalVariantVM((GeneralElectricalVariant)OwnVariant(productVM, variant), this);
                 case uint id when BuildingAutomationClassIds.Contains(id):
                     return new GeneralElectricalVariantVM((GeneralElectricalVariant)OwnVariant(productVM, variant), this);
                 default:
@@ -1636,7 +1636,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     var sizingModeDialog = new SizingModeSelectionDialogV();
                     PositionDialog(sizingModeDialog);
                     bool isSizeRange = sizingModeDialog.ShowDialog() == true;
-                    product.Attributes[CommonUtils.GetName(new { ProductQmodelAttrConstants.QMODEL_SIZING_MODE })].SetValue<short>(isSizeRange ? (short)5 : (short)2);
+                    if (product.TryGetAttribute(CommonUtils.GetName(new { ProductQmodelAttrConstants.QMODEL_SIZING_MODE }), out ProductAttribute sizingMode))
+                    {
+                        sizingMode.SetValue<short>(isSizeRange ? (short)5 : (short)2);
+                    }
                     return true;
 
                 default:
