@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using MCDatabaseController.Models;
+using MCDatabaseController;
 using MCDatabaseController.Models.Products;
 using MCDatabaseController.QbaseHandlers;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -153,6 +154,74 @@ namespace MCDatabaseControllerTest
 
             Assert.AreEqual("Acme|ACM|www.acme.example|secret|2021060", string.Join("|", manufacturer, abbreviation, weblink, password, version));
             Assert.AreEqual(0, products);
+        }
+
+        [TestMethod]
+        public void Test_CopyProduct_IntoAnotherClass()
+        {
+            var factory = new ProductFactory();
+            Product valve = factory.GetProductTemplate(5461576);
+            valve.ID = "STOP-VALVE-15";
+            valve.Name = "STOP-VALVE-15";
+            Variant size = new VariantFactory().GetVariantTemplate(5461576, valve);
+            size.ID = "SV-15";
+            size.Name = "SV-15";
+            valve.Variants.Add(size);
+            Assert.IsTrue(QbaseController.CreateProduct(valve, true));
+
+            // As the copy dialog copies a stop valve into the other valves: the product is read
+            // whole, cloned into the class without its technical data, set up for the class and
+            // created beside the original.
+            Product original = factory.GetProductTemplate(5461576);
+            QbaseController.ReadProduct(5461576, valve.ID, original, true);
+            Product copy = original.Clone(null, 6248008, new List<Dataset> { Dataset.Tec, Dataset.VariantAttribute });
+            copy.ProductSpecificInitializationOnCreate(false, QbaseController);
+            Assert.IsTrue(QbaseController.CreateProduct(copy, true));
+
+            Reopen();
+            Product read = QbaseController.ReadLightProducts(6248008).Single();
+            Assert.IsInstanceOfType(read, typeof(OtherValveProduct));
+            Assert.AreNotEqual(valve.ID, read.ID);
+            Assert.AreEqual("STOP-VALVE-15", read.Name);
+            QbaseController.ReadProduct(6248008, read.ID, read, true);
+            Assert.AreEqual("SV-15", read.Variants.Single().Name);
+            Assert.AreNotEqual("SV-15", read.Variants.Single().ID);
+            QbaseController.ReadProduct(5461576, valve.ID, original, true);
+            Assert.AreEqual("SV-15", original.Variants.Single().ID);
+        }
+
+        [TestMethod]
+        public void Test_Choose3DGeometry()
+        {
+            // The program names the product's model by the setting AttributeID_Model_Attachement.
+            Product duct = new ProductFactory().GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-DUCT-900", duct, true);
+            Assert.IsTrue(duct.TryGetAttribute("AttributeID_Model_Attachement", out ProductAttribute model));
+            model.SetValue("FC-CASSETTE-OLD");
+            Assert.IsTrue(QbaseController.SaveProduct(duct, true, true));
+
+            Reopen();
+            Product read = QbaseController.ReadLightProducts(4408899).Single(p => p.ID == "FC-DUCT-900");
+            Assert.AreEqual("FC-CASSETTE-OLD", read.Attributes["QMODEL_RENDER_ID"].GetValue<string>());
+        }
+
+        [TestMethod]
+        public void Test_Replace3DGeometry_AcrossProducts()
+        {
+            // As the update of 3D geometry: the light products naming the old model get the new one.
+            string renderId = nameof(HVAC_PARAMETER.QMODEL_RENDER_ID);
+            List<Product> users = QbaseController.ReadLightProducts()
+                .Where(p => "FC-CASSETTE".Equals(p.Attributes[renderId].GetValue<string>())).ToList();
+            Assert.AreEqual("FC-CASSETTE-600", users.Single().ID);
+            users[0].Attributes[renderId].SetValue("FC-CASSETTE-OLD");
+            Assert.IsTrue(QbaseController.SaveAttribute(users[0], new List<string> { renderId }));
+
+            Reopen();
+            var used = new SortedSet<string>();
+            var unused = new SortedSet<string>();
+            QbaseController.CheckQmodleAttachments(used, unused, null);
+            CollectionAssert.AreEqual(new[] { "FC-CASSETTE-OLD" }, used.ToList());
+            CollectionAssert.AreEqual(new[] { "FC-CASSETTE" }, unused.ToList());
         }
 
         /// <summary>

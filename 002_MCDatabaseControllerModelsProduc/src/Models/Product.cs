@@ -327,9 +327,9 @@ namespace MCDatabaseController.Models
         }
 
         /// <summary>
-        /// A copy of the product with its variants, of the same class or of cloneClassID; the
-        /// attributes of the datasets listed are left out, and selectedAttributes (when given)
-        /// replace the copied values.
+        /// A copy of the product with its variants, of the same class or of cloneClassID, with new
+        /// ids (so it can be created beside the original); the attributes of the datasets listed
+        /// are left out, and selectedAttributes (when given) replace the copied values.
         /// </summary>
         public virtual Product? Clone(Dictionary<string, ProductAttribute>? selectedAttributes = null, uint? cloneClassID = null, List<Dataset>? selectedDatasets = null)
         {
@@ -344,14 +344,14 @@ namespace MCDatabaseController.Models
         {
             uint classId = cloneClassID ?? ClassID;
             Product clone = new ProductFactory().GetProductTemplate(classId, classId == ClassID && typeof(T) != typeof(Product) ? new T() : null);
-            clone.ID = ID;
+            clone.ID = Guid.NewGuid().ToString("N").Substring(0, 30);
             clone.Name = Name;
             clone.IsAdminRights = IsAdminRights;
             clone.ExcludeApplication = ExcludeApplication;
             CopyContentTo(clone, selectedAttributes, selectedDatasets);
             foreach (Variant variant in Variants)
             {
-                Variant variantClone = variant.Clone(null, classId, selectedDatasets, false);
+                Variant variantClone = variant.Clone(null, classId, selectedDatasets, true);
                 variantClone.Parent = clone;
                 clone.Variants.Add(variantClone);
             }

@@ -109,7 +109,7 @@ namespace MCDatabaseController.QbaseHandlers
             A(ProductQmodelAttrConstants.QMODEL_SIZING_MODE, typeof(short), Dataset.Attribute, true),
             A(QpdAttributesNames.qpdOwnerGroupId, typeof(long), Dataset.Attribute, true),
             A(VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS, typeof(string), Dataset.Attribute),
-            A(HVAC_PARAMETER.QMODEL_RENDER_ID, typeof(string), Dataset.Attribute),
+            A(HVAC_PARAMETER.QMODEL_RENDER_ID, typeof(string), Dataset.Attribute, true),
             A(QbaseInternalAttributeID.McrCodeStruct, typeof(string), Dataset.Attribute),
             A(QbaseInternalAttributeID.qpdRfaFileName, typeof(string), Dataset.Attribute),
             A(QbaseInternalAttributeID.MarketArea, typeof(string), Dataset.Attribute),
@@ -496,7 +496,7 @@ namespace MCDatabaseController.QbaseHandlers
         private static readonly string[][] attributeNameGroups =
         {
             new[] { "QMODEL_SIZING_MODE", "SizingMode", "SelectProduct", "IsSizingMode2" },
-            new[] { "QMODEL_RENDER_ID", "fanQmodelAttrId" },
+            new[] { "QMODEL_RENDER_ID", "fanQmodelAttrId", "AttributeID_Model_Attachement" },
             new[] { "Name", "ElementName" },
             new[] { "AirDeviceDimData", "Qmin_Qmax_dpmin_dpmax", "SODimensioning" },
             new[] { "qpdElectConnDimData", "QpdElectConnDimData" },
