@@ -1,10 +1,14 @@
 // Stand-in for the outside Qdraw 3D model renderer, which can't be had: it keeps the model and its
 // parameter values it is handed and draws a blank picture of the requested size in the background
-// colour.
+// colour. Its model format is its own: a text whose lines
+// "material <id> <name> <red> <green> <blue> <shininess> <transparency>" give the model's materials;
+// other lines (and a model that is no such text) carry none.
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Text;
 
 namespace Qdraw
 {
@@ -42,6 +46,11 @@ namespace Qdraw
         {
             model = buffer == null ? null : buffer.ToArray();
             parameterValues.Clear();
+            materialColors.Clear();
+            if (model != null)
+            {
+                materialColors.AddRange(ReadMaterials(model));
+            }
             return model != null && model.Length > 0;
         }
 
@@ -60,8 +69,7 @@ namespace Qdraw
         }
 
         /// <summary>
-        /// The material colours of the model: those set on it, as the stand-in reads no materials
-        /// from the model itself.
+        /// The material colours of the model: those the model defines, with the colours set since.
         /// </summary>
         public CQmdMaterialColor[] getMaterialColors()
         {
@@ -73,8 +81,52 @@ namespace Qdraw
         /// </summary>
         public void setMaterialColor(CQmdMaterialColor color)
         {
-            materialColors.RemoveAll(existing => existing.id == color.id);
-            materialColors.Add(color);
+            int index = materialColors.FindIndex(existing => existing.id == color.id);
+            if (index >= 0)
+            {
+                materialColors[index] = color;
+            }
+            else
+            {
+                materialColors.Add(color);
+            }
+        }
+
+        /// <summary>
+        /// The materials of the model's "material" lines, in their order.
+        /// </summary>
+        private static List<CQmdMaterialColor> ReadMaterials(byte[] model)
+        {
+            var materials = new List<CQmdMaterialColor>();
+            foreach (string line in Encoding.UTF8.GetString(model).Split('\n'))
+            {
+                string[] parts = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (parts.Length < 8 || parts[0] != "material")
+                {
+                    continue;
+                }
+
+                int last = parts.Length - 1;
+                if (short.TryParse(parts[1], out short id)
+                    && short.TryParse(parts[last - 4], out short red)
+                    && short.TryParse(parts[last - 3], out short green)
+                    && short.TryParse(parts[last - 2], out short blue)
+                    && short.TryParse(parts[last - 1], out short shininess)
+                    && short.TryParse(parts[last], out short transparency))
+                {
+                    materials.Add(new CQmdMaterialColor
+                    {
+                        id = id,
+                        name = string.Join(" ", parts, 2, last - 6),
+                        red = red,
+                        green = green,
+                        blue = blue,
+                        shininess = shininess,
+                        transparency = transparency
+                    });
+                }
+            }
+            return materials;
         }
 
         /// <summary>
