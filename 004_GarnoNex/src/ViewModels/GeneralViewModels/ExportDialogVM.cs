@@ -88,6 +88,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             SendExportEvent("OK");
             ConfirmRemoveDialogV completeDialog = new ConfirmRemoveDialogV(ConfirmQuestion.EXPORT_COMPLETE, false);
             completeDialog.ConfirmBlock.Text = App.LocalStr("Message_ExportComplete");
+            completeDialog.OkButton.Content = App.LocalStr("Message_OK");
             ShowMessage(completeDialog);
             return true;
         }

@@ -101,6 +101,14 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             CreateProduct = new CRelayCommand(param => CreateProductCmdExecute());
             CreateVariant = new CRelayCommand(param => CreateVariantCmdExecute());
             RemoveCurrentProduct = new CRelayCommand(param => RemoveCurrentProductCmdExecute());
+            CopyProducts = new CRelayCommand(param => CopyProductsCmdExecute());
+            CopyVariant = new CRelayCommand(param => CopyVariantCmdExecute());
+            ExportProducts = new CRelayCommand(param => ExportProductsCmdExecute());
+            Grouping = new CRelayCommand(param => GroupingCmdExecute());
+            Update3DGeometry = new CRelayCommand(param => Update3DGeometryCmdExecute());
+            OpenAdditionalData = new CRelayCommand(param => OpenAdditionalDataCmdExecute());
+            OpenProductDescriptions = new CRelayCommand(param => OpenDescriptionsCmdExecute(false));
+            OpenVariantDescriptions = new CRelayCommand(param => OpenDescriptionsCmdExecute(true));
         }
 
         #endregion
@@ -518,11 +526,19 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         public ViewLoader ViewLoader { get; private set; }
 
         /// <summary>
-        /// The 3D view of the current product.
+        /// The 3D view of the current product, whose 3D geometry is chosen there.
         /// </summary>
         public Product3DGeometryV Prod3DGeometryV
         {
-            get { return prod3DGeometryV ?? (prod3DGeometryV = new Product3DGeometryV(this, true, true)); }
+            get
+            {
+                if (prod3DGeometryV == null)
+                {
+                    prod3DGeometryV = new Product3DGeometryV(this, true, true);
+                    prod3DGeometryV.Product3DGeometryVM.IsSelect3DShown = true;
+                }
+                return prod3DGeometryV;
+            }
         }
 
         /// <summary>
@@ -589,6 +605,48 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         public CRelayCommand CreateProduct { get; set; }
         public CRelayCommand CreateVariant { get; set; }
         public CRelayCommand RemoveCurrentProduct { get; set; }
+
+        /// <summary>
+        /// Copies the selected products (the product list's menu).
+        /// </summary>
+        public CRelayCommand CopyProducts { get; set; }
+
+        /// <summary>
+        /// Copies the current variant (the variant list's menu).
+        /// </summary>
+        public CRelayCommand CopyVariant { get; set; }
+
+        /// <summary>
+        /// Exports the selected products to a spreadsheet (the product list's menu).
+        /// </summary>
+        public CRelayCommand ExportProducts { get; set; }
+
+        /// <summary>
+        /// Shows the database's product groups with the products of the current class (the product
+        /// list's menu).
+        /// </summary>
+        public CRelayCommand Grouping { get; set; }
+
+        /// <summary>
+        /// Replaces a 3D geometry by another across products (the product list's menu).
+        /// </summary>
+        public CRelayCommand Update3DGeometry { get; set; }
+
+        /// <summary>
+        /// Shows the additional data of the current product or variant (the additional-data
+        /// button).
+        /// </summary>
+        public CRelayCommand OpenAdditionalData { get; set; }
+
+        /// <summary>
+        /// Shows the current product's descriptions, market-area codes and web links.
+        /// </summary>
+        public CRelayCommand OpenProductDescriptions { get; set; }
+
+        /// <summary>
+        /// Shows the current variant's descriptions.
+        /// </summary>
+        public CRelayCommand OpenVariantDescriptions { get; set; }
 
         #endregion
 
@@ -1804,6 +1862,181 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             IsMultipleProductsSelected = false;
             SelectedProductVMs = new List<ProductVM>();
             NotifyProductCount(true);
+        }
+
+        #endregion
+
+        #region Product jobs
+
+        /// <summary>
+        /// The products the product list's jobs act on: the selected ones, or the current one.
+        /// </summary>
+        private List<ProductVM> ProductsToActOn()
+        {
+            return IsMultipleProductsSelected ? SelectedProductVMs.ToList()
+                : CurrentProductVM != null ? new List<ProductVM> { CurrentProductVM } : new List<ProductVM>();
+        }
+
+        /// <summary>
+        /// Copies the selected products as many times as the copy dialog says, within their class
+        /// or (for the classes that allow it) into another class. The last copy made in the
+        /// current class is opened.
+        /// </summary>
+        private void CopyProductsCmdExecute()
+        {
+            List<ProductVM> products = ProductsToActOn();
+            if (products.Count == 0 || QbController == null)
+            {
+                return;
+            }
+
+            AskForSave();
+            var copyDialogVM = new CopyDialogVM(products[0], products.Count == 1);
+            var dialog = new CopyDialogV(copyDialogVM);
+            PositionDialog(dialog);
+            if (dialog.ShowDialog() != true)
+            {
+                return;
+            }
+
+            ProductVM lastCopy = null;
+            for (int i = 0; i < dialog.NumberOfCopies; i++)
+            {
+                foreach (ProductVM productVM in products)
+                {
+                    lastCopy = CopyManager.Instance.CopySingleProduct(productVM, copyDialogVM) ?? lastCopy;
+                }
+            }
+            isDraftPending = true;
+            NotifyProductCount(true);
+            if (lastCopy != null && ProductVMs.Contains(lastCopy))
+            {
+                SelectProduct(lastCopy);
+            }
+        }
+
+        /// <summary>
+        /// Copies the current variant into its product (in sizing mode 2; the product of another
+        /// mode is copied whole) and opens the copy.
+        /// </summary>
+        private void CopyVariantCmdExecute()
+        {
+            ProductVM productVM = CurrentProductVM;
+            if (productVM?.CurrentVariantVM == null)
+            {
+                return;
+            }
+
+            AskForSave();
+            VariantLightVM copy = CopyManager.Instance.CopySingleVariant(productVM);
+            isDraftPending = true;
+            if (copy != null)
+            {
+                productVM.CurrentVariantLightVM = copy;
+            }
+            else
+            {
+                NotifyProductCount(true);
+            }
+        }
+
+        /// <summary>
+        /// Exports the selected products to a spreadsheet with the datasets the user picks.
+        /// </summary>
+        private void ExportProductsCmdExecute()
+        {
+            if (QbController == null)
+            {
+                return;
+            }
+
+            AskForSave();
+            var exportDialogVM = new ExportDialogVM(this, ProductsToActOn().Select(x => x.Product).ToList());
+            var dialog = new ExportDialogV(exportDialogVM);
+            PositionDialog(dialog);
+            if (dialog.ShowDialog() == true)
+            {
+                exportDialogVM.Export(dialog.NumberOfEmptyRows);
+            }
+        }
+
+        /// <summary>
+        /// Shows the database's product groups; the dialog saves each change at once, so the
+        /// products of the current class, whose groups may have changed, are read again.
+        /// </summary>
+        private void GroupingCmdExecute()
+        {
+            if (CurrentClass == null || QbController == null)
+            {
+                return;
+            }
+
+            AskForSave();
+            var dialog = new GroupingDialogV(new GroupingDialogVM(this));
+            PositionDialog(dialog);
+            dialog.ShowDialog();
+            ReloadCurrentClass();
+        }
+
+        /// <summary>
+        /// Replaces a 3D geometry of the current class by another in the products chosen; the
+        /// products are then read again.
+        /// </summary>
+        private void Update3DGeometryCmdExecute()
+        {
+            if (CurrentClass == null || QbController == null)
+            {
+                return;
+            }
+
+            AskForSave();
+            var dialog = new Update3DGeometryV(new Update3DGeometryVM(this));
+            PositionDialog(dialog);
+            if (dialog.ShowDialog() == true)
+            {
+                ReloadCurrentClass();
+            }
+        }
+
+        /// <summary>
+        /// Shows the additional data of the variant shown (of a product in sizing mode 2) or else
+        /// of the current product.
+        /// </summary>
+        private void OpenAdditionalDataCmdExecute()
+        {
+            ProductVM productVM = CurrentProductVM;
+            if (productVM == null)
+            {
+                return;
+            }
+
+            BaseElement element = productVM.Product.IsSModeTwo() && productVM.CurrentVariantVM != null
+                ? (BaseElement)productVM.CurrentVariantVM.Variant
+                : productVM.Product;
+            var dialog = new AdditionalDataV(new AdditionalDataVM(this, element));
+            PositionDialog(dialog);
+            dialog.ShowDialog();
+        }
+
+        /// <summary>
+        /// Shows the descriptions (and for the product the market-area codes and web links) of
+        /// the current product or variant; they are edited in place and saved with the product's
+        /// other edits. Cancel drops the edits made in the dialog.
+        /// </summary>
+        private void OpenDescriptionsCmdExecute(bool isVariant)
+        {
+            if (CurrentProductVM == null || (isVariant && CurrentProductVM.CurrentVariantVM == null))
+            {
+                return;
+            }
+
+            AskForSave();
+            Window dialog = isVariant ? new VariantDescriptionsV(this) : (Window)new ProductMarketAreaCodesWeblinksV(this);
+            PositionDialog(dialog);
+            if (dialog.ShowDialog() != true)
+            {
+                CancelCmdExecute();
+            }
         }
 
         #endregion
