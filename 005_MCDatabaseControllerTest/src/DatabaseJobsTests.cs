@@ -82,11 +82,18 @@ namespace MCDatabaseControllerTest
         [TestMethod]
         public void Test_PurgeUnusedModels()
         {
+            // A fan names its back-draft damper's model apart from its own.
+            Product fan = new ProductFactory().GetProductTemplate(4277825);
+            fan.ID = "PURGE-FAN";
+            fan.Attributes["fanBackDraftQmodelId"].SetValue("FAN-BACKDRAFT");
+            Assert.IsTrue(QbaseController.CreateProduct(fan, false));
+            QbaseController.SetAttachment((uint)CONSTANS.PRODUCT_ATTACH_OBJ_TYPE.QMODEL, "FAN-BACKDRAFT", new MemoryStream(new byte[] { 1 }));
+
             var used = new SortedSet<string>();
             var unused = new SortedSet<string>();
             var missing = new SortedSet<string>();
             QbaseController.CheckQmodleAttachments(used, unused, missing);
-            CollectionAssert.AreEqual(new[] { "FC-CASSETTE" }, used.ToList());
+            CollectionAssert.AreEqual(new[] { "FAN-BACKDRAFT", "FC-CASSETTE" }, used.ToList());
             CollectionAssert.AreEqual(new[] { "FC-CASSETTE-OLD" }, unused.ToList());
             Assert.AreEqual(0, missing.Count);
             Assert.AreEqual(1, QbaseController.RemoveUnusedAttachments(unused));
@@ -103,7 +110,7 @@ namespace MCDatabaseControllerTest
             int compactProducts = compact.ReadLightProducts(4408899).Count();
             compact.CloseQbaseFile();
 
-            CollectionAssert.AreEqual(new[] { "FC-CASSETTE" }, used.ToList());
+            CollectionAssert.AreEqual(new[] { "FAN-BACKDRAFT", "FC-CASSETTE" }, used.ToList());
             Assert.AreEqual(0, unused.Count);
             Assert.AreEqual(QbaseController.ReadLightProducts(4408899).Count(), compactProducts);
         }

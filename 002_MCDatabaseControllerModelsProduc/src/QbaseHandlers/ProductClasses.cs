@@ -109,7 +109,7 @@ namespace MCDatabaseController.QbaseHandlers
             A(ProductQmodelAttrConstants.QMODEL_SIZING_MODE, typeof(short), Dataset.Attribute, true),
             A(QpdAttributesNames.qpdOwnerGroupId, typeof(long), Dataset.Attribute, true),
             A(VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS, typeof(string), Dataset.Attribute),
-            A(HVAC_PARAMETER.QMODEL_RENDER_ID, typeof(string), Dataset.Attribute),
+            A(HVAC_PARAMETER.QMODEL_RENDER_ID, typeof(string), Dataset.Attribute, true),
             A(QbaseInternalAttributeID.McrCodeStruct, typeof(string), Dataset.Attribute),
             A(QbaseInternalAttributeID.qpdRfaFileName, typeof(string), Dataset.Attribute),
             A(QbaseInternalAttributeID.MarketArea, typeof(string), Dataset.Attribute),
@@ -257,7 +257,7 @@ namespace MCDatabaseController.QbaseHandlers
             A(QbaseInternalAttributeID.FanMotorPower, typeof(float), Dataset.Tec),
             A(QbaseInternalAttributeID.FanSpeed, typeof(float), Dataset.Tec),
             A(QbaseInternalAttributeID.deviceType, typeof(string)),
-            A(QpdAttributesNames.fanBackDraftQmodelId, typeof(string), Dataset.Attribute)
+            A(QpdAttributesNames.fanBackDraftQmodelId, typeof(string), Dataset.Attribute, true)
         };
 
         private static readonly AttributeDefinition[] fanVariantAttributes = electricalConnectionAttributes.Concat(new[]

@@ -19,13 +19,15 @@ namespace MCDatabaseController.QbaseHandlers
         #region Fields
 
         /// <summary>
-        /// The attributes that name 3D models.
+        /// The attributes that name 3D models (a fan's own model, fanQmodelAttrId, is
+        /// QMODEL_RENDER_ID; its back-draft damper's is fanBackDraftQmodelId).
         /// </summary>
         private static readonly short[] qmodelReferenceIds =
         {
             (short)HVAC_PARAMETER.QMODEL_RENDER_ID,
             (short)ProductAttributeId.FrontView,
-            (short)ProductAttributeId.IsometricMesh
+            (short)ProductAttributeId.IsometricMesh,
+            (short)QpdAttributesNames.fanBackDraftQmodelId
         };
 
         #endregion
