@@ -181,11 +181,21 @@ namespace GarnoNex.Utils
         }
 
         /// <summary>
-        /// The shown name of the class: its name in the product tree, or the data library's class
-        /// name for a class the program does not edit.
+        /// The shown name of the class: the database header, the product groups and the 3D models
+        /// by their own names, a product class by its name in the product tree, or the data
+        /// library's class name for a class the program does not edit.
         /// </summary>
         public static string GetQbaseClassName(uint qbaseClass)
         {
+            switch (qbaseClass)
+            {
+                case EstabConst.HeaderQCls:
+                    return App.LocalStr("Class_QpdHeader");
+                case Ecid.ecidLSymbol:
+                    return App.LocalStr("Class_ProductGroups");
+                case Ecid.ecid3DModel:
+                    return App.LocalStr("Class_3DModels");
+            }
             ProductClass productClass = ProgramClasses.FirstOrDefault(c => c.QbaseClass == qbaseClass);
             return productClass != null ? productClass.ShortText : ecid.GetClassName(qbaseClass);
         }

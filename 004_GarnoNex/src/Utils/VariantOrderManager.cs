@@ -9,13 +9,13 @@ namespace GarnoNex.Utils
 {
     /// <summary>
     /// Brings the variant order of a database written by an old version (before 2018.10) up to
-    /// date: each product's list of variant ids is rewritten in the order of the variants' codes.
+    /// date: each product's variants are put in the order of their codes.
     /// </summary>
     public class VariantOrderManager
     {
         /// <summary>
-        /// Rewrites the variant list of every product of the program's classes in the database and
-        /// then enables the main view again (the caller disables it first).
+        /// Puts the variants of every product of the program's classes in the database in the order
+        /// of their codes and then enables the main view again (the caller disables it first).
         /// </summary>
         public void VariantOrderStart(QbaseController qbController, MainVM mainVM)
         {
@@ -43,27 +43,25 @@ namespace GarnoNex.Utils
         }
 
         /// <summary>
-        /// Reads the product with its variants and stores its variant ids in the order of the
-        /// variants' codes.
+        /// Reads the product with its variants and, when they are not in the order of their codes,
+        /// stores them again in that order: the database lists a product's variants in the order
+        /// they were stored.
         /// </summary>
         private static void OrderVariants(QbaseController qbController, Product product)
         {
-            string variantsName = nameof(ProductAttributeId.Variants);
             qbController.ReadProduct(product.ClassID, product.ID, product, false);
-            if (product.Variants.Count == 0 || !product.TryGetAttribute(variantsName, out ProductAttribute variantsAttribute))
+            List<Variant> orderedVariants = product.Variants
+                .OrderBy(variant => GetCode(variant), StringComparer.OrdinalIgnoreCase)
+                .ToList();
+            if (orderedVariants.SequenceEqual(product.Variants))
             {
                 return;
             }
 
-            List<string> orderedIds = product.Variants
-                .OrderBy(variant => GetCode(variant), StringComparer.OrdinalIgnoreCase)
-                .Select(variant => variant.ID)
-                .ToList();
-            List<string> storedIds = variantsAttribute.GetValue<List<string>>();
-            if (storedIds == null || !storedIds.SequenceEqual(orderedIds))
+            foreach (Variant variant in orderedVariants)
             {
-                variantsAttribute.SetValue(orderedIds);
-                qbController.SaveAttribute(product, new List<string> { variantsName });
+                qbController.RemoveProduct(variant);
+                qbController.SaveVariant(variant, false);
             }
         }
 

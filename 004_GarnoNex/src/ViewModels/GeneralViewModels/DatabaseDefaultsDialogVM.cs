@@ -5,6 +5,7 @@ using MCDatabaseController.QbaseHandlers;
 using MCDatabaseController.Utils;
 using Qbase;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GarnoNex.ViewModels.GeneralViewModels
 {
@@ -146,7 +147,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             SelectedDatabaseLocation = appDataFolderPath;
 
             mainViewModel.DescriptionString = "Description (" + descLanguage + ")";
-            mainViewModel.SelectedDescriptionLanguage = descLanguage;
+            // The descriptions are kept by culture name ("en-GB"); the registry keeps the
+            // language's name ("English").
+            mainViewModel.SelectedDescriptionLanguage = CommonUtils.UILanguages().FirstOrDefault(x => x.Value == descLanguage).Key ?? descLanguage;
             // Throws KeyNotFoundException when the stored location is not a key of
             // DatabaseLocations.
             mainViewModel.SelectedDatabaseLocation = DatabaseLocations[appDataFolderPath];

@@ -49,8 +49,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         private const int MaximumNumberOfVariants = 932;
 
-        private const string InstructionsAddress = "https://www.product.example/instructions";
-        private const string ReleaseNotesAddress = "https://www.product.example/release-notes";
+        /// <summary>
+        /// The program's website, as the start dialog links to it. The code names no other address
+        /// for the instructions or the release notes, so both open this one.
+        /// </summary>
+        private const string WebsiteAddress = "https://www.product.example";
 
         private readonly QpdFileHandler qpdFileHandler;
         private MainV mainV;
@@ -93,8 +96,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             MergeDatabase = new CRelayCommand(param => MergeDatabaseCmdExecute(param));
             CompareDatabases = new CRelayCommand(param => CompareDatabasesCmdExecute(param));
             FindProducts = new CRelayCommand(param => FindProductsCmdExecute(param));
-            OpenInstructions = new CRelayCommand(param => OpenAddress(InstructionsAddress));
-            OpenReleaseNotes = new CRelayCommand(param => OpenAddress(ReleaseNotesAddress));
+            OpenInstructions = new CRelayCommand(param => OpenAddress(WebsiteAddress));
+            OpenReleaseNotes = new CRelayCommand(param => OpenAddress(WebsiteAddress));
             SaveChanges = new CRelayCommand(param => SaveChangesCmdExecute(param));
             Cancel = new CRelayCommand(param => CancelCmdExecute());
             Defaults = new CRelayCommand(param => DefaultsCmdExecute());
@@ -604,9 +607,16 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             qpdFileHandler.CreateNewQpdExecute();
         }
 
+        /// <summary>
+        /// Asks for a database and opens it. A file that is refused has had its header read into
+        /// the database defaults, so those of the open database are read back.
+        /// </summary>
         private void OpenQpdCmdExecute()
         {
-            qpdFileHandler.OpenQpdCmdExecute();
+            if (qpdFileHandler.OpenQpdCmdExecute() != 0 && !string.IsNullOrEmpty(QbasePath))
+            {
+                DatabaseDefaultsDialogVM.ReadDefaults(QbasePath, this);
+            }
         }
 
         private void SaveQpdAsNewNameCmdExecute()
@@ -687,6 +697,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         private void DefaultsCmdExecute()
         {
+            AskForSave();
             DatabaseDefaultsDialogVM.ReadDefaults(QbasePath, this);
             var dialog = new DatabaseDefaultsDialogV(DatabaseDefaultsDialogVM);
             PositionDialog(dialog);
@@ -714,6 +725,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
             NotifyPropertyChanged(() => DescriptionStringLocalized);
             NotifyPropertyChanged(() => DescriptionStringLocalizedVariant);
+            // The products read before hold the manufacturer they had then.
+            ReloadCurrentClass();
             NotifyProductCount(true);
         }
 
