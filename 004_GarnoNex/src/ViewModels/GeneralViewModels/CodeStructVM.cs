@@ -9,7 +9,6 @@ using MCDatabaseController.Utils;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.ProductViewModels;
 using GarnoNex.ViewModels.VariantViewModels;
-using MagiCreate = GarnoNex; // the former name of the root namespace, still written in this file
 
 namespace GarnoNex.ViewModels.GeneralViewModels
 {
@@ -414,21 +413,21 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 					codeStructItem = SetMandatoryCodeItemAttributes(structVariable, item, index);
 					// Radiators show this dimension as length, other products as width.
 					// EncodeCodeStructString finds it again by either label.
-					splitRawString[i] = isRadiator ? MagiCreate.App.LocalStr("CodeStruct_Length") : MagiCreate.App.LocalStr("CodeStruct_Width");
+					splitRawString[i] = isRadiator ? App.LocalStr("CodeStruct_Length") : App.LocalStr("CodeStruct_Width");
 				}
 				else if (checkMaskItem(item, "H"))
 				{
 					CodeStructVariableType structVariable = CodeStructVariableType.Height;
 					int index = GetIndexOfTypeIn(structVariable, codeStruct);
 					codeStructItem = SetMandatoryCodeItemAttributes(structVariable, item, index);
-					splitRawString[i] = MagiCreate.App.LocalStr("CodeStruct_Height");
+					splitRawString[i] = App.LocalStr("CodeStruct_Height");
 				}
 				else if (checkMaskItem(item, "D"))
 				{
 					CodeStructVariableType structVariable = CodeStructVariableType.Diameter;
 					int index = GetIndexOfTypeIn(structVariable, codeStruct);
 					codeStructItem = SetMandatoryCodeItemAttributes(structVariable, item, index);
-					splitRawString[i] = MagiCreate.App.LocalStr("CodeStruct_Diameter");
+					splitRawString[i] = App.LocalStr("CodeStruct_Diameter");
 				}
 				else if (item.Equals("C"))
 				{
@@ -484,7 +483,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 			{
 				if (CodeStructTableStrings[i] is MandatoryCodeStructItem mandatoryCodeStructItem)
 				{
-					if (mainTempStrings[i].Contains(MagiCreate.App.LocalStr("CodeStruct_Length")) || mainTempStrings[i].Contains(MagiCreate.App.LocalStr("CodeStruct_Width")))
+					if (mainTempStrings[i].Contains(App.LocalStr("CodeStruct_Length")) || mainTempStrings[i].Contains(App.LocalStr("CodeStruct_Width")))
 					{
 						// Radiators have their own length units. For other products width shares
 						// the height unit selector.
@@ -515,7 +514,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 						mainTempStrings[i] = mainStr;
 					}
 
-					if (mainTempStrings[i].Contains(MagiCreate.App.LocalStr("CodeStruct_Height")))
+					if (mainTempStrings[i].Contains(App.LocalStr("CodeStruct_Height")))
 					{
 						string mcrStr;
 						string mainStr;
@@ -539,7 +538,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 						mainTempStrings[i] = mainStr;
 					}
 
-					if (mainTempStrings[i].Contains(MagiCreate.App.LocalStr("CodeStruct_Diameter")))
+					if (mainTempStrings[i].Contains(App.LocalStr("CodeStruct_Diameter")))
 					{
 						string mcrStr;
 						string mainStr;
@@ -681,7 +680,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 				if (diameterCount > _codeStructDiametersIndex + 1)
 				{
 					List<CodeStructItem> items =
-						CodeStructTableStrings.Where(x => x.ContentText.Contains(MagiCreate.App.LocalStr("CodeStruct_Diameter")))
+						CodeStructTableStrings.Where(x => x.ContentText.Contains(App.LocalStr("CodeStruct_Diameter")))
 											  .OrderBy(x => x.ContentText)
 											  .ToList();
 
@@ -723,7 +722,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 							new MandatoryCodeStructItem
 							{
 								VariableType = CodeStructVariableType.Diameter,
-								ContentText = MagiCreate.App.LocalStr("CodeStruct_Diameter"),
+								ContentText = App.LocalStr("CodeStruct_Diameter"),
 								ItemIndex = i,
 								RawString = string.Format("D{0}", i)
 							});
@@ -737,7 +736,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 				if (heightCount > _codeStructDiametersIndex + 1)
 				{
 					List<CodeStructItem> items =
-						CodeStructTableStrings.Where(x => x.ContentText.Contains(MagiCreate.App.LocalStr("CodeStruct_Width")))
+						CodeStructTableStrings.Where(x => x.ContentText.Contains(App.LocalStr("CodeStruct_Width")))
 											  .OrderBy(x => x.ContentText)
 											  .ToList();
 
@@ -786,7 +785,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 							new MandatoryCodeStructItem
 							{
 								VariableType = CodeStructVariableType.Height,
-								ContentText = MagiCreate.App.LocalStr("CodeStruct_Height"),
+								ContentText = App.LocalStr("CodeStruct_Height"),
 								ItemIndex = i
 							});
 						CodeStructTableStrings.Add(
@@ -798,7 +797,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 							new MandatoryCodeStructItem
 							{
 								VariableType = CodeStructVariableType.Length,
-								ContentText = MagiCreate.App.LocalStr("CodeStruct_Width"),
+								ContentText = App.LocalStr("CodeStruct_Width"),
 								ItemIndex = i
 							});
 					}
@@ -1000,7 +999,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 			switch (variableType)
 			{
 				case CodeStructVariableType.Length:
-					item.ContentText = _isRadiator ? MagiCreate.App.LocalStr("CodeStruct_Length") : MagiCreate.App.LocalStr("CodeStruct_Width");
+					item.ContentText = _isRadiator ? App.LocalStr("CodeStruct_Length") : App.LocalStr("CodeStruct_Width");
 					// The item index is kept only when more than one diameter slot is chosen, so
 					// single-slot tokens stay unnumbered.
 					if (itemIndex > 0 && _codeStructDiametersIndex != 0)
@@ -1014,7 +1013,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 					item.VariableType = CodeStructVariableType.Length;
 					break;
 				case CodeStructVariableType.Height:
-					item.ContentText = MagiCreate.App.LocalStr("CodeStruct_Height");
+					item.ContentText = App.LocalStr("CodeStruct_Height");
 					if (itemIndex > 0 && _codeStructDiametersIndex != 0)
 					{
 						item.ItemIndex = itemIndex;
@@ -1027,7 +1026,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 					item.VariableType = CodeStructVariableType.Height;
 					break;
 				case CodeStructVariableType.Diameter:
-					item.ContentText = MagiCreate.App.LocalStr("CodeStruct_Diameter");
+					item.ContentText = App.LocalStr("CodeStruct_Diameter");
 					if (itemIndex > 0 && _codeStructDiametersIndex != 0)
 					{
 						item.ItemIndex = itemIndex;
