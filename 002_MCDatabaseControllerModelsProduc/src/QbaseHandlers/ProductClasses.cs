@@ -257,7 +257,7 @@ namespace MCDatabaseController.QbaseHandlers
             A(QbaseInternalAttributeID.FanMotorPower, typeof(float), Dataset.Tec),
             A(QbaseInternalAttributeID.FanSpeed, typeof(float), Dataset.Tec),
             A(QbaseInternalAttributeID.deviceType, typeof(string)),
-            A(QpdAttributesNames.fanBackDraftQmodelId, typeof(string), Dataset.Attribute)
+            A(QpdAttributesNames.fanBackDraftQmodelId, typeof(string), Dataset.Attribute, true)
         };
 
         private static readonly AttributeDefinition[] fanVariantAttributes = electricalConnectionAttributes.Concat(new[]
