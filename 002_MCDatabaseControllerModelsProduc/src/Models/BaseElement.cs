@@ -390,7 +390,7 @@ namespace MCDatabaseController.Models
             LocalizedDescription description = LocalizedDescriptions.FirstOrDefault(d => d.LanguageCodeShort == languageCode);
             if (description == null)
             {
-                description = new LocalizedDescription { LanguageCodeShort = languageCode, Language = CommonUtils.LanguageName(languageCode) };
+                description = new LocalizedDescription { LanguageCodeShort = languageCode, Language = CommonUtils.Languages[languageCode] };
                 LocalizedDescriptions.Add(description);
             }
             return description;

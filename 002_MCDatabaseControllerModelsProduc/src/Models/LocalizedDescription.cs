@@ -11,7 +11,7 @@ namespace MCDatabaseController.Models
         public string Description { get; set; }
 
         /// <summary>
-        /// The name of the language, such as "English" (see CommonUtils.LanguageName).
+        /// The culture name of the language, such as "en-GB".
         /// </summary>
         public string Language { get; set; }
 

@@ -58,23 +58,14 @@ namespace MCDatabaseController.Utils
         }
 
         /// <summary>
-        /// The description language (its name, see <see cref="LanguageName"/>) of each country
-        /// code that spreadsheets use for description columns: the language's region ("FI" gives
-        /// "Finnish"), and "USA" for English.
+        /// The description language (culture name) of each country code that spreadsheets use
+        /// for description columns: the language's region ("FI" gives "fi-FI"), and "USA" for
+        /// English.
         /// </summary>
-        public static readonly Dictionary<string, string> CountryCodeLanguage = Languages
-            .Select(language => new KeyValuePair<string, string>(language.Value.Substring(language.Value.IndexOf('-') + 1), LanguageName(language.Key)))
-            .Concat(new[] { new KeyValuePair<string, string>("USA", LanguageName(2001)) })
+        public static readonly Dictionary<string, string> CountryCodeLanguage = Languages.Values
+            .Select(culture => new KeyValuePair<string, string>(culture.Substring(culture.IndexOf('-') + 1), culture))
+            .Concat(new[] { new KeyValuePair<string, string>("USA", "en-GB") })
             .ToDictionary(pair => pair.Key, pair => pair.Value);
-
-        /// <summary>
-        /// The English name of the description language with this attribute id, such as
-        /// "English": descriptions are shown, and their language chosen, by this name.
-        /// </summary>
-        public static string LanguageName(short languageCode)
-        {
-            return new CultureInfo(Languages[languageCode]).Parent.EnglishName;
-        }
 
         /// <summary>
         /// The languages the program's user interface can be set to: culture name and the
