@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.Products;
 using MCDatabaseController.QbaseHandlers;
@@ -12,7 +13,8 @@ namespace MCDatabaseControllerTest
 {
     /// <summary>
     /// The database jobs of the program's menu and dialogs: groups, 3D models copied from another
-    /// file, the purges of unused models and orphan variants, and a new database with its header.
+    /// file, the purges of unused models and orphan variants, a new database with its header, and
+    /// products merged from another file.
     /// Generic.qpd has the used model FC-CASSETTE (of FC-CASSETTE-600), the unused FC-CASSETTE-OLD
     /// and the variant FCC-400-2P of a product it doesn't have.
     /// </summary>
@@ -153,6 +155,77 @@ namespace MCDatabaseControllerTest
 
             Assert.AreEqual("Acme|ACM|www.acme.example|secret|2021060", string.Join("|", manufacturer, abbreviation, weblink, password, version));
             Assert.AreEqual(0, products);
+        }
+
+        [TestMethod]
+        public void Test_MergeProductsFromAnotherFile()
+        {
+            // The other database: a newer FC-CASSETTE-600 with one variant of its own, and a
+            // product the test database doesn't have.
+            string externalPath = Path.Combine(Path.GetTempPath(), "MergeSource.qpd");
+            var source = new QbaseController(externalPath, true, null, null);
+            source.CreateProduct(NewFanCoil("FC-CASSETTE-600", "Cassette fan coil 600 (2021)", "FCC-600-EXT"), false);
+            source.CreateProduct(NewFanCoil("FC-WALL-500", "Wall fan coil 500", "FCW-500-1"), false);
+            source.CloseQbaseFile();
+
+            // As MergeManager does: both files opened through CQbaseFile beside the program's own
+            // controller, the conflicting product replaced and the other created on a worker
+            // thread, each saved through the program's controller.
+            var currentFile = new CQbaseFile();
+            currentFile.openDatabase(null, AppDomain.CurrentDomain.BaseDirectory + @"\..\..\..\Databases\TestDatabase.qpd", false);
+            var current = new QbaseController(currentFile, null);
+            var externalFile = new CQbaseFile();
+            externalFile.openDatabase(null, externalPath, false);
+            var external = new QbaseController(externalFile, null);
+            List<Product> currentProducts = current.ReadLightProducts(4408899).ToList();
+            List<Product> selected = external.ReadLightProducts(4408899).ToList();
+            Task.Run(() =>
+            {
+                foreach (Product product in selected)
+                {
+                    if (currentProducts.Any(x => x.ID == product.ID))
+                    {
+                        current.ReadProductWithLightVariants(product.ClassID, product.ID, product);
+                        product.Variants.ForEach(variant => current.RemoveProduct(variant));
+                        external.ReadProduct(product.ClassID, product.ID, product);
+                    }
+                    else
+                    {
+                        external.ReadProduct(product.ClassID, product.ID, product);
+                        current.CreateProduct(product, false);
+                    }
+                    QbaseController.SaveProduct(product, false, true);
+                }
+            }).Wait();
+            externalFile.closeDatabase();
+            currentFile.closeDatabase();
+
+            Reopen();
+            CollectionAssert.AreEquivalent(new[] { "FC-CASSETTE-600", "FC-DUCT-900", "FC-WALL-500" }, QbaseController.ReadLightProducts(4408899).Select(x => x.ID).ToList());
+            Product cassette = new ProductFactory().GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-CASSETTE-600", cassette, false);
+            Assert.AreEqual("Cassette fan coil 600 (2021)", cassette.Name);
+            CollectionAssert.AreEqual(new[] { "FCC-600-EXT" }, cassette.Variants.Select(x => x.ID).ToList());
+            Product wall = new ProductFactory().GetProductTemplate(4408899);
+            Assert.IsTrue(QbaseController.ReadProduct(4408899, "FC-WALL-500", wall, false));
+            CollectionAssert.AreEqual(new[] { "FCW-500-1" }, wall.Variants.Select(x => x.ID).ToList());
+        }
+
+        /// <summary>
+        /// A fan coil in sizing mode 2 with one variant.
+        /// </summary>
+        private static Product NewFanCoil(string id, string name, string variantId)
+        {
+            Product product = new ProductFactory().GetProductTemplate(4408899);
+            product.ID = id;
+            product.Name = name;
+            product.TryGetAttribute("QMODEL_SIZING_MODE", out ProductAttribute sizingMode);
+            sizingMode.SetValue((short)2);
+            Variant variant = new VariantFactory().GetVariantTemplate(4408899, product);
+            variant.ID = variantId;
+            variant.Name = variantId;
+            product.Variants.Add(variant);
+            return product;
         }
 
         /// <summary>

@@ -5,8 +5,8 @@
 // its type name; lists and arrays are stored item by item, byte arrays (3D models and other
 // streams) as base64, other objects through XmlSerializer. Every CQbaseFile opened on the same
 // file works on the same data, as the engine's callers expect (a change made through one is seen
-// through the others); the file is read again when something else has written it. The dictionary
-// file (.ddq) that the real engine reads is not needed here.
+// through the others); the file is read again when something else has written it. Each thread
+// has its own cursor. The dictionary file (.ddq) that the real engine reads is not needed here.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,6 +14,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 
@@ -32,7 +33,13 @@ namespace Qbase
         private static readonly Dictionary<string, SharedFile> openFiles = new Dictionary<string, SharedFile>(StringComparer.OrdinalIgnoreCase);
 
         private SharedFile file;
-        private XElement member;
+
+        /// <summary>
+        /// The cursor, one per thread: the product list's pictures are read on a background
+        /// thread through the same CQbaseFile as the window's reads, and neither moves the
+        /// other's cursor.
+        /// </summary>
+        private readonly ThreadLocal<XElement> cursor = new ThreadLocal<XElement>();
 
         #endregion
 
@@ -71,6 +78,15 @@ namespace Qbase
         private XDocument document
         {
             get { return file?.Document; }
+        }
+
+        /// <summary>
+        /// The member under this thread's cursor.
+        /// </summary>
+        private XElement member
+        {
+            get { return cursor.Value; }
+            set { cursor.Value = value; }
         }
 
         #endregion
