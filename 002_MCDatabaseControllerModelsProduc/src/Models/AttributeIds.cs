@@ -21,6 +21,10 @@ namespace MCDatabaseController.Models
         McrCodeStruct = 1012,
         qpdRfaFileName = 1013,
         McrUpdateQParams = 1014,
+
+        // The second product code of chilled beams (Constants.C_Q_PRODUCT_CODE_HC), which the
+        // program keeps across the update it makes before drawing their diagrams.
+        ProductCodeHC = 1015,
         VersionID = 1504,
 
         // The market areas the element is sold in, their codes joined by commas.

@@ -280,7 +280,8 @@ namespace MCDatabaseController.QbaseHandlers
 
         private static readonly AttributeDefinition[] climateBeamAttributes = airProductAttributes.Concat(new[]
         {
-            A(QbaseInternalAttributeID.ClimateBeamType, typeof(short))
+            A(QbaseInternalAttributeID.ClimateBeamType, typeof(short)),
+            A(QbaseInternalAttributeID.ProductCodeHC, typeof(string), Dataset.Attribute)
         }).ToArray();
 
         private static readonly AttributeDefinition[] climateBeamVariantAttributes = airVariantAttributes.Concat(new[]
