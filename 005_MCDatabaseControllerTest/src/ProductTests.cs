@@ -167,6 +167,34 @@ namespace MCDatabaseControllerTest
         }
 
         /// <summary>
+        /// An accessory in sizing mode 0 is edited as one variant: the editor shows the product's
+        /// dimensions, writes a changed one into the qmodel parameters and saves the product.
+        /// </summary>
+        [TestMethod()]
+        public void Test_ProductDimensionsEditedAndSaved()
+        {
+            Product accessory = new ProductFactory().GetProductTemplate(5522241);
+            accessory.ID = "ACC-HANGER";
+            accessory.Name = "Hanger";
+            accessory.TryGetAttribute(CommonUtils.GetName(new { ProductQmodelAttrConstants.QMODEL_SIZING_MODE }), out ProductAttribute sizingMode);
+            sizingMode.SetValue((short)0);
+            accessory.TryGetAttribute(CommonUtils.GetName(new { VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS }), out ProductAttribute parameters);
+            parameters.SetValue("L=100;D=50;");
+            Assert.IsTrue(QbaseController.CreateProduct(accessory, false));
+
+            Product read = new ProductFactory().GetProductTemplate(5522241);
+            QbaseController.ReadProduct(5522241, "ACC-HANGER", read, true);
+            Assert.AreEqual("L=100|D=50", string.Join("|", read.Dimensions.Select(d => d.Name + "=" + d.Value)));
+            read.Dimensions.First(d => d.Name == "L").Value = "120";
+            read.UpdateQmodelParamsFromDimensions();
+            QbaseController.SaveProduct(read, true, true);
+
+            Product saved = new ProductFactory().GetProductTemplate(5522241);
+            QbaseController.ReadProduct(5522241, "ACC-HANGER", saved, true);
+            Assert.AreEqual("120", saved.Dimensions.First(d => d.Name == "L").Value);
+        }
+
+        /// <summary>
         /// Builds "s2:s3:s1": admin, then admin with a "Generic" manufacturer, then non-admin,
         /// while the order of the calls is non-admin, admin, Generic.
         /// </summary>

@@ -205,14 +205,15 @@ namespace MCDatabaseController.Models
         }
 
         /// <summary>
-        /// Sets what is derived from the stored attributes after a read: the exclude value, and
-        /// the same for each variant.
+        /// Sets what is derived from the stored attributes after a read: the exclude value, the
+        /// dimensions (which a product edited as one variant shows), and the same for each variant.
         /// </summary>
         public virtual void ProductUpdateAfterRead(uint classId, QbaseController qbaseController, bool isCreateMissingQmodelParams = true)
         {
             ClassID = classId;
             TryGetAttribute(CommonUtils.GetName(new { ProductGeneralAttrConstants.EXCLUDE_APPLICATION }), out ProductAttribute exclude);
             ExcludeApplication = exclude?.GetValue<string>();
+            UpdateDimensionsFromQmodelParams(isCreateMissingQmodelParams);
             Variants.ForEach(variant => variant.VariantUpdateAfterRead());
         }
 
