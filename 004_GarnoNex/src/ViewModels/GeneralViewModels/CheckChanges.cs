@@ -163,7 +163,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                         {
                             VariantLightVM variantVM1 = new VariantLightVM(mainVM.CurrentProductVM.Product, this.MainVM);
                             mainVM.CurrentProductVM.VariantLightVMs.Clear();
-                            mainVM.CurrentProductVM.VariantLightVMs.Clear();
+                            mainVM.CurrentProductVM.VariantVMs.Clear();
                             mainVM.CurrentProductVM.VariantLightVMs.Add(variantVM1);
                         }
                     }
