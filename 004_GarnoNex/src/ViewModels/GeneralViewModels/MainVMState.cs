@@ -1450,6 +1450,13 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 return;
             }
 
+            // A pump's new type is written first (after confirmation when its data goes); declined,
+            // nothing is saved.
+            if (CheckChanges.IsPumpTypeModified && productVM is PumpProductVM pumpProductVM && !pumpProductVM.SavePumpType())
+            {
+                return;
+            }
+
             Product product = productVM.Product;
             CheckChanges.IsDisableChangeChecking = true;
             if (saveChanges is GarnoNex.ViewModels.GeneralViewModels.SaveChanges kind && kind == GarnoNex.ViewModels.GeneralViewModels.SaveChanges.Attributes)

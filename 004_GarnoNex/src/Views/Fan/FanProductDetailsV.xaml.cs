@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using GarnoNex.ViewModels.GeneralViewModels;
+using GarnoNex.ViewModels.ProductViewModels;
 
 using GarnoNex.ViewModels.VariantViewModels;
 
@@ -19,5 +20,16 @@ public partial class FanProductDetailsV
     {
         InitializeComponent();
         DataContext = mainVM;
+    }
+
+    /// <summary>
+    /// A fan stored as a duct fan is converted, after confirmation, to a one-system fan.
+    /// </summary>
+    private void ConvertDeviceType_Click(object sender, RoutedEventArgs e)
+    {
+        if (DataContext is MainVM mainVM && mainVM.CurrentProductVM is FanProductVM fanProductVM)
+        {
+            fanProductVM.ConvertDeviceType();
+        }
     }
 }
