@@ -304,6 +304,24 @@ namespace MCDatabaseControllerTest
             CollectionAssert.AreEqual(new[] { "FC-CASSETTE" }, unused.ToList());
         }
 
+        [TestMethod]
+        public void Test_ProductDescription_EditAndSave()
+        {
+            // A language without a stored description is there to be typed into (empty, not
+            // null), and what is typed is saved with the product.
+            Product duct = new ProductFactory().GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-DUCT-900", duct, true);
+            LocalizedDescription finnish = duct.LocalizedDescriptions.Single(d => d.LanguageCodeShort == 2002);
+            Assert.AreEqual(string.Empty, finnish.Description);
+            finnish.Description = "Kanavapuhallinkonvektori";
+            Assert.IsTrue(QbaseController.SaveProduct(duct, true, true));
+
+            Reopen();
+            Product read = new ProductFactory().GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-DUCT-900", read, true);
+            Assert.AreEqual("Kanavapuhallinkonvektori", read.LocalizedDescriptions.Single(d => d.LanguageCodeShort == 2002).Description);
+        }
+
         /// <summary>
         /// Closes the test database and opens it again, so that what a job wrote is read from the
         /// file.

@@ -383,14 +383,15 @@ namespace MCDatabaseController.Models
         #region Descriptions and web links
 
         /// <summary>
-        /// The description of the language with this attribute id, made when missing.
+        /// The description of the language with this attribute id, made (with an empty text) when
+        /// missing.
         /// </summary>
         internal LocalizedDescription GetLocalizedDescription(short languageCode)
         {
             LocalizedDescription description = LocalizedDescriptions.FirstOrDefault(d => d.LanguageCodeShort == languageCode);
             if (description == null)
             {
-                description = new LocalizedDescription { LanguageCodeShort = languageCode, Language = CommonUtils.Languages[languageCode] };
+                description = new LocalizedDescription { LanguageCodeShort = languageCode, Language = CommonUtils.Languages[languageCode], Description = string.Empty };
                 LocalizedDescriptions.Add(description);
             }
             return description;

@@ -245,7 +245,7 @@ namespace MCDatabaseController.QbaseHandlers
                 attribute.Clear();
                 attribute.SetOriginalValue<object>();
             }
-            variant.LocalizedDescriptions.ForEach(description => description.Description = null);
+            variant.LocalizedDescriptions.ForEach(description => description.Description = string.Empty);
             ReadMember(variant);
             if (isUpdateAfterRead)
             {
