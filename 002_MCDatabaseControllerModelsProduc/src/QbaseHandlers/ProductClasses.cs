@@ -497,7 +497,7 @@ namespace MCDatabaseController.QbaseHandlers
         private static readonly string[][] attributeNameGroups =
         {
             new[] { "QMODEL_SIZING_MODE", "SizingMode", "SelectProduct", "IsSizingMode2" },
-            new[] { "QMODEL_RENDER_ID", "fanQmodelAttrId" },
+            new[] { "QMODEL_RENDER_ID", "fanQmodelAttrId", "AttributeID_Model_Attachement" },
             new[] { "Name", "ElementName" },
             new[] { "AirDeviceDimData", "Qmin_Qmax_dpmin_dpmax", "SODimensioning" },
             new[] { "qpdElectConnDimData", "QpdElectConnDimData" },
