@@ -10,7 +10,7 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
     public partial class PipeSeriesAndFittingsDetailsV : UserControl
     {
         /// <summary>
-        /// Only loads the XAML; the Technical data tab is declared empty in the markup.
+        /// Only loads the XAML.
         /// </summary>
         public PipeSeriesAndFittingsDetailsV()
         {
