@@ -67,6 +67,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 checkChanges.CheckAttributeChanges();
             }
+            // The valve's clear button follows whether a limit is entered.
+            (variantVM as VariantViewModels.BalancingValveVariantVM)?.CheckIfClearPressureDropWorkAreaEnabled();
+            (variantVM as VariantViewModels.RadiatorValveVariantVM)?.CheckIfClearPressureDropWorkAreaEnabled();
         }
 
         /// <summary>

@@ -47,10 +47,12 @@ namespace GarnoNex.ViewModels.VariantViewModels
 
             ClearADpCurvesRows = new CRelayCommand(param => ClearADpCurvesRowsCmdExecute());
             RemoveADpCurvesRow = new CRelayCommand(param => RemoveADpCurvesRowCmdExecute());
+            ClearPressureDropWorkArea = new CRelayCommand(param => ClearPressureDropWorkAreaExecute());
 
             IsValidationAllowed = true;
 
             CheckIfADpCurvesButtonsEnabled();
+            CheckIfClearPressureDropWorkAreaEnabled();
 
             if (this.mainVM.IsThirdPartyProduct)
             {
@@ -195,6 +197,10 @@ namespace GarnoNex.ViewModels.VariantViewModels
 
         public CRelayCommand RemoveADpCurvesRow { get; set; }
         public CRelayCommand ClearADpCurvesRows { get; set; }
+        /// <summary>
+        /// Clears the pressure drop limits of the working area.
+        /// </summary>
+        public CRelayCommand ClearPressureDropWorkArea { get; set; }
 
         #region Method
         /// <summary>
