@@ -42,6 +42,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 }
                 return flow;
             }
+            set => SetDimValue(value, (data, number) => data.qvmin = number, nameof(Qvmin));
         }
 
         public string Qvmax
@@ -56,6 +57,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 }
                 return flow;
             }
+            set => SetDimValue(value, (data, number) => data.qvmax = number, nameof(Qvmax));
         }
 
         public string Dpmin
@@ -70,6 +72,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 }
                 return pressure;
             }
+            set => SetDimValue(value, (data, number) => data.dpmin = number, nameof(Dpmin));
         }
 
         public string Dpmax
@@ -84,6 +87,27 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 }
                 return pressure;
             }
+            set => SetDimValue(value, (data, number) => data.dpmax = number, nameof(Dpmax));
+        }
+
+        /// <summary>
+        /// Stores a typed number in the variant's AirDeviceDimData (a text that is no number
+        /// stores nothing), checks the change and shows the stored value again.
+        /// </summary>
+        private void SetDimValue(string text, Action<AirDeviceDimData, float> store, string propertyName)
+        {
+            AirDeviceDimData cAirDeviceDimData = variant.Attributes["AirDeviceDimData"].GetValue<object>() as AirDeviceDimData;
+            float number;
+            if (cAirDeviceDimData != null && float.TryParse((text ?? string.Empty).Replace(",", "."), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out number))
+            {
+                store(cAirDeviceDimData, number);
+                variant.Attributes["AirDeviceDimData"].SetValue<object>(cAirDeviceDimData);
+                if (!checkChanges.IsDisableChangeChecking)
+                {
+                    checkChanges.CheckAttributeChanges();
+                }
+            }
+            NotifyPropertyChanged(propertyName);
         }
 
         public string ValidateFlow(string propertyName)

@@ -76,6 +76,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
                 return result;
             }
+            set => SetLimit(value, (limits, number) => limits.L02Min = number, nameof(L02Min));
         }
 
         /// <summary>
@@ -105,6 +106,27 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
                 return result;
             }
+            set => SetLimit(value, (limits, number) => limits.L02Max = number, nameof(L02Max));
+        }
+
+        /// <summary>
+        /// Stores a typed number in the variant's L02Limits (a text that is no number stores
+        /// nothing), checks the change and shows the stored value again.
+        /// </summary>
+        private void SetLimit(string text, Action<OverridedMagiQpd.L02Limits, float> store, string propertyName)
+        {
+            float number;
+            if (variant.Attributes.ContainsKey("L02Limits") && float.TryParse((text ?? string.Empty).Replace(",", "."), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out number))
+            {
+                OverridedMagiQpd.L02Limits limits = variant.Attributes["L02Limits"].GetValue<object>() as OverridedMagiQpd.L02Limits ?? new OverridedMagiQpd.L02Limits();
+                store(limits, number);
+                variant.Attributes["L02Limits"].SetValue<object>(limits);
+                if (!mainVM.CheckChanges.IsDisableChangeChecking)
+                {
+                    mainVM.CheckChanges.CheckAttributeChanges();
+                }
+            }
+            NotifyPropertyChanged(propertyName);
         }
 
         public string TempDiff_C

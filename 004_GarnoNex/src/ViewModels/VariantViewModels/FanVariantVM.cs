@@ -73,6 +73,8 @@ namespace GarnoNex.ViewModels.VariantViewModels
             RemoveQvDpRow = new CRelayCommand(param => RemoveQvDpRowCmdExecute());
             RemoveQvDpLwRow = new CRelayCommand(param => RemoveQvDpLwRowCmdExecute());
             RemoveKoctRow = new CRelayCommand(param => RemoveKoctRowCmdExecute());
+            ClearQvDpRows = new CRelayCommand(param => ClearQvDpRowsCmdExecute());
+            ClearQvDpLwRows = new CRelayCommand(param => ClearQvDpLwRowsCmdExecute());
             IsSoundSupplyTabSelected = true;
             SetVariantViewModels();
             PowerSupplyVM = new PowerSupplyVM(this);
@@ -215,6 +217,8 @@ namespace GarnoNex.ViewModels.VariantViewModels
         public CRelayCommand RemoveQvDpRow { get; set; }
         public CRelayCommand RemoveQvDpLwRow { get; set; }
         public CRelayCommand RemoveKoctRow { get; set; }
+        public CRelayCommand ClearQvDpRows { get; set; }
+        public CRelayCommand ClearQvDpLwRows { get; set; }
 
         #endregion
 
@@ -760,6 +764,33 @@ namespace GarnoNex.ViewModels.VariantViewModels
             SelectedQvDpRow = QvDpPointsCurrentVMs.Count > index ? QvDpPointsCurrentVMs[index] : QvDpPointsCurrentVMs.LastOrDefault();
             CheckIfQvDpButtonsEnabled();
             CheckIfQvDpLwButtonsEnabled();
+        }
+
+        /// <summary>
+        /// Empties the pressure points of the edited stream.
+        /// </summary>
+        private void ClearQvDpRowsCmdExecute()
+        {
+            GetQvDpPointsList(CurrentPressureStructType).Clear();
+            QvDpPointsCurrentVMs.Clear();
+            CheckFanChanges.CheckQvDpPointsChangesFan(CurrentPressureStructType);
+            IsQvdpValidationErrors = false;
+            CheckIfQvDpButtonsEnabled();
+            CheckIfQvDpLwButtonsEnabled();
+            CheckSummaryValidationErrors();
+        }
+
+        /// <summary>
+        /// Empties the sound generation rows of the edited stream.
+        /// </summary>
+        private void ClearQvDpLwRowsCmdExecute()
+        {
+            GetQvDpLwPointsList(CurrentStructType).Clear();
+            QvDpLwPointsVMs.Clear();
+            CheckFanChanges.CheckQvDpLwPointsChangesFan(CurrentStructType);
+            IsQvdplwValidationErrors = false;
+            CheckIfQvDpLwButtonsEnabled();
+            CheckSummaryValidationErrors();
         }
 
         private void RemoveQvDpLwRowCmdExecute()
