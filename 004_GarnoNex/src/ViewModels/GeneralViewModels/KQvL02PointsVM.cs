@@ -131,6 +131,15 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 }
                 return qv;
             }
+            set
+            {
+                kQvL02Points.Qv = ToValue(value);
+                if (!checkVentilationChanges.IsDisableChangeChecking)
+                {
+                    checkVentilationChanges.CheckAL02PointsChanges();
+                }
+                NotifyPropertyChanged("Qv");
+            }
         }
 
         public string L02
@@ -147,6 +156,25 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 }
                 return l02;
             }
+            set
+            {
+                kQvL02Points.L02 = ToValue(value);
+                if (!checkVentilationChanges.IsDisableChangeChecking)
+                {
+                    checkVentilationChanges.CheckAL02PointsChanges();
+                }
+                NotifyPropertyChanged("L02");
+            }
+        }
+
+        /// <summary>
+        /// A typed number (comma or dot as separator); -999, the empty marker, for a text that is
+        /// no number.
+        /// </summary>
+        private static float ToValue(string text)
+        {
+            float number;
+            return float.TryParse((text ?? string.Empty).Replace(',', '.'), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out number) ? number : -999;
         }
         #endregion
 

@@ -8,6 +8,7 @@ using MCDatabaseValidator.ValidatorEnums;
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -82,6 +83,15 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 }
                 return qv;
             }
+            set
+            {
+                qvL02Points.Qv = ToValue(value);
+                if (!checkVentilationChanges.IsDisableChangeChecking)
+                {
+                    checkVentilationChanges.CheckQvL02PointsChanges();
+                }
+                NotifyPropertyChanged("Qv");
+            }
         }
 
         public string L02
@@ -98,6 +108,25 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 }
                 return l02;
             }
+            set
+            {
+                qvL02Points.L02 = ToValue(value);
+                if (!checkVentilationChanges.IsDisableChangeChecking)
+                {
+                    checkVentilationChanges.CheckQvL02PointsChanges();
+                }
+                NotifyPropertyChanged("L02");
+            }
+        }
+
+        /// <summary>
+        /// A typed number (comma or dot as separator); -999, the empty marker, for a text that is
+        /// no number.
+        /// </summary>
+        private static float ToValue(string text)
+        {
+            float number;
+            return float.TryParse((text ?? string.Empty).Replace(',', '.'), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out number) ? number : -999;
         }
         #endregion
 
