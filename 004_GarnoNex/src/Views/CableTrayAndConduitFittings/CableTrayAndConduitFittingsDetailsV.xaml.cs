@@ -22,7 +22,7 @@ namespace GarnoNex.Views.CableTrayAndConduitFittings
         {
             if (e.OriginalSource is TabControl tabControl)
             {
-                if (tabControl.Name.Equals("TabControlCableTrayAndConduitSeries"))
+                if (tabControl.Name.Equals("TabControlDuctSeries"))
                 {
                     // Marks the event handled so this tab control's SelectionChanged stops
                     // bubbling to ancestor controls.
