@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 
 namespace TorviLix
 {
@@ -13,15 +12,9 @@ namespace TorviLix
     /// point of its supply and extract loops, and the charts drawn from them. The outdoor loop shares
     /// the supply loop's operating point and the exhaust loop the extract loop's.
     /// </summary>
-    public class CAHUCalculator
+    public class CAHUCalculator : CCalculator
     {
-        private CProductSearchItem item = new CProductSearchItem();
         private readonly Dictionary<systemTypeId, PointF> operationPoints = new Dictionary<systemTypeId, PointF>();
-
-        internal void setItem(CProductSearchItem item)
-        {
-            this.item = item ?? new CProductSearchItem();
-        }
 
         /// <summary>
         /// Sets the operating point of a loop: flow and total pressure.
@@ -53,10 +46,6 @@ namespace TorviLix
                 return false;
             }
 
-            List<KeyValuePair<string, List<PointF>>> curves = curveSet.getCurves()
-                .Select(c => new KeyValuePair<string, List<PointF>>(c.Key.ToString("0.##", CultureInfo.InvariantCulture), c.Value))
-                .ToList();
-
             PointF? operationPoint = null;
             string pointText = string.Empty;
             if (operationPoints.TryGetValue(baseLoop(system), out PointF point))
@@ -65,7 +54,8 @@ namespace TorviLix
                 pointText = point.X.ToString("0.##", CultureInfo.InvariantCulture) + " / " + point.Y.ToString("0", CultureInfo.InvariantCulture);
             }
 
-            png = CChart.drawCurves(diagram, width, height, loopName(system), "Flow", "Total pressure", curves, operationPoint, pointText);
+            png = CChart.drawCurves(diagram, width, height, loopName(system), "Flow", "Total pressure", curveSet.getNamedCurves(),
+                operationPoint, pointText);
             return true;
         }
 
@@ -78,21 +68,9 @@ namespace TorviLix
             short minLevel, short width, short height)
         {
             png = null;
-            if (!operationPoints.TryGetValue(baseLoop(system), out PointF point))
-            {
-                return false;
-            }
-
-            float[] sound = fanCurves().soundAt(point.X, point.Y);
-            if (sound == null)
-            {
-                return false;
-            }
-
-            float[] levels = sound.Select(l => l + levelCorrection).ToArray();
-            png = CChart.drawSpectrum(width, height, loopName(system) + ": sound power level [dB], total "
-                + CCurveSet.totalLevel(levels).ToString("0", CultureInfo.InvariantCulture) + " dB", levels, bandMask, minLevel);
-            return true;
+            return operationPoints.TryGetValue(baseLoop(system), out PointF point)
+                && CChart.drawSoundSpectrum(out png, fanCurves(), point, loopName(system) + ": sound power level [dB]",
+                    bandMask, levelCorrection, minLevel, width, height);
         }
 
         private CCurveSet fanCurves()

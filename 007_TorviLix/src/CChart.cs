@@ -107,11 +107,23 @@ namespace TorviLix
         }
 
         /// <summary>
-        /// Draws the octave-band levels as bars, only the bands whose bit is set in bandMask (bit 0 is
-        /// 63 Hz). The level axis starts at minLevel, or below the lowest band when minLevel is 0.
+        /// Draws the sound spectrum measured nearest to the operating point as bars, each band raised
+        /// by levelCorrection dB, only the bands whose bit is set in bandMask (bit 0 is 63 Hz), with
+        /// the total level after the title. The level axis starts at minLevel, or below the lowest band
+        /// when minLevel is 0. False when no sound was measured.
         /// </summary>
-        internal static MemoryStream drawSpectrum(short width, short height, string title, float[] levels, byte bandMask, float minLevel)
+        internal static bool drawSoundSpectrum(out MemoryStream png, CCurveSet curveSet, PointF point, string title,
+            byte bandMask, short levelCorrection, float minLevel, short width, short height)
         {
+            png = null;
+            float[] sound = curveSet.soundAt(point.X, point.Y);
+            if (sound == null)
+            {
+                return false;
+            }
+
+            float[] levels = sound.Select(l => l + levelCorrection).ToArray();
+            title += ", total " + CCurveSet.totalLevel(levels).ToString("0", CultureInfo.InvariantCulture) + " dB";
             List<int> bands = Enumerable.Range(0, Math.Min(levels.Length, octaveBands.Length))
                 .Where(b => (bandMask & (1 << b)) != 0).ToList();
             float low = minLevel != 0f ? minLevel : (float)Math.Floor(bands.Select(b => levels[b]).DefaultIfEmpty(0f).Min() / 10f) * 10f - 10f;
@@ -143,7 +155,8 @@ namespace TorviLix
                     graphics.DrawString(octaveBands[band], font, Brushes.Black, x + slot * 0.3f, bottom + 2);
                 }
 
-                return toPng(bitmap);
+                png = toPng(bitmap);
+                return true;
             }
         }
 

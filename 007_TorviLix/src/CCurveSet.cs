@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 
 namespace TorviLix
@@ -39,11 +40,13 @@ namespace TorviLix
         }
 
         /// <summary>
-        /// The curves by parameter, lowest parameter first.
+        /// The curves named by their parameter, lowest parameter first.
         /// </summary>
-        internal SortedDictionary<float, List<PointF>> getCurves()
+        internal List<KeyValuePair<string, List<PointF>>> getNamedCurves()
         {
-            return curves;
+            return curves
+                .Select(c => new KeyValuePair<string, List<PointF>>(c.Key.ToString("0.##", CultureInfo.InvariantCulture), c.Value))
+                .ToList();
         }
 
         /// <summary>

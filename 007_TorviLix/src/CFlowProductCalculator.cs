@@ -13,23 +13,17 @@ namespace TorviLix
     /// Calculator of a product that a flow passes through (air device, chilled beam, heater ...): its
     /// curves per process, its operating points and the charts drawn from them.
     /// </summary>
-    public class CFlowProductCalculator
+    public class CFlowProductCalculator : CCalculator
     {
         /// <summary>
         /// Density of air in kg/m³.
         /// </summary>
         private const double AirDensity = 1.2d;
 
-        private CProductSearchItem item = new CProductSearchItem();
         private CConnectionSize connectionSize;
         private bool isStaticPressureDiagram;
         private string soundValueLabel = string.Empty;
         private readonly Dictionary<processId, PointF> operationPoints = new Dictionary<processId, PointF>();
-
-        internal void setItem(CProductSearchItem item)
-        {
-            this.item = item ?? new CProductSearchItem();
-        }
 
         /// <summary>
         /// Gives the processes the product has curves for, one diagram each.
@@ -130,8 +124,8 @@ namespace TorviLix
             }
 
             bool isStatic = process == processId.PI_VENTILATION && isStaticPressureDiagram;
-            List<KeyValuePair<string, List<PointF>>> curves = curveSet.getCurves()
-                .Select(c => new KeyValuePair<string, List<PointF>>(c.Key.ToString("0.##", CultureInfo.InvariantCulture),
+            List<KeyValuePair<string, List<PointF>>> curves = curveSet.getNamedCurves()
+                .Select(c => new KeyValuePair<string, List<PointF>>(c.Key,
                     c.Value.Select(p => isStatic ? new PointF(p.X, p.Y - dynamicPressure(p.X)) : p).ToList()))
                 .ToList();
 
@@ -170,21 +164,9 @@ namespace TorviLix
         {
             process = resolve(process);
             png = null;
-            if (!operationPoints.TryGetValue(process, out PointF point))
-            {
-                return false;
-            }
-
-            float[] sound = item.getCurveSet(process).soundAt(point.X, point.Y);
-            if (sound == null)
-            {
-                return false;
-            }
-
-            float[] levels = sound.Select(l => l + levelCorrection).ToArray();
-            png = CChart.drawSpectrum(width, height, "Sound power level [dB], total "
-                + CCurveSet.totalLevel(levels).ToString("0", CultureInfo.InvariantCulture) + " dB", levels, bandMask, minLevel);
-            return true;
+            return operationPoints.TryGetValue(process, out PointF point)
+                && CChart.drawSoundSpectrum(out png, item.getCurveSet(process), point, "Sound power level [dB]",
+                    bandMask, levelCorrection, minLevel, width, height);
         }
 
         private processId resolve(processId process)

@@ -14,15 +14,12 @@ namespace TorviLix
         private static string selectedProductId;
         private static byte[] selectedDatabase;
 
-        private string descriptionLanguage = string.Empty;
-        private partClassId partClass;
-
         /// <summary>
         /// Sets the language product descriptions are given in, e.g. "English".
         /// </summary>
         public void setDescriptionLng(string language)
         {
-            this.descriptionLanguage = language;
+            // The stand-in gives no descriptions.
         }
 
         /// <summary>
@@ -30,7 +27,7 @@ namespace TorviLix
         /// </summary>
         public void setPc(partClassId pc)
         {
-            this.partClass = pc;
+            // The stand-in searches nothing: it is handed its items.
         }
 
         /// <summary>

@@ -1,25 +1,14 @@
 // Stand-in for the outside calculation and diagram engine, which can't be had: it draws the pump curves
 // of the search item it was made from as a plain PNG chart.
-using System.Collections.Generic;
-using System.Drawing;
-using System.Globalization;
 using System.IO;
-using System.Linq;
 
 namespace TorviLix
 {
     /// <summary>
     /// Calculator of a pump: its head curves, one per speed, and the chart drawn from them.
     /// </summary>
-    public class CPumpCalculator
+    public class CPumpCalculator : CCalculator
     {
-        private CProductSearchItem item = new CProductSearchItem();
-
-        internal void setItem(CProductSearchItem item)
-        {
-            this.item = item ?? new CProductSearchItem();
-        }
-
         /// <summary>
         /// Draws the pump curves. False when the item has none.
         /// </summary>
@@ -33,10 +22,7 @@ namespace TorviLix
                 return false;
             }
 
-            List<KeyValuePair<string, List<PointF>>> curves = curveSet.getCurves()
-                .Select(c => new KeyValuePair<string, List<PointF>>(c.Key.ToString("0.##", CultureInfo.InvariantCulture), c.Value))
-                .ToList();
-            png = CChart.drawCurves(diagram, width, height, "Pump", "Flow", "Head", curves, null, string.Empty);
+            png = CChart.drawCurves(diagram, width, height, "Pump", "Flow", "Head", curveSet.getNamedCurves(), null, string.Empty);
             return true;
         }
     }

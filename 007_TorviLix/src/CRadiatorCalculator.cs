@@ -11,21 +11,15 @@ namespace TorviLix
     /// <summary>
     /// Calculator of a radiator series at one active size (length and height in mm).
     /// </summary>
-    public class CRadiatorCalculator
+    public class CRadiatorCalculator : CCalculator
     {
         /// <summary>
         /// Excess temperature in K at which the thermal outputs are given.
         /// </summary>
         private const double NominalExcessTemperature = 50d;
 
-        private CProductSearchItem item = new CProductSearchItem();
         private short length;
         private short height;
-
-        internal void setItem(CProductSearchItem item)
-        {
-            this.item = item ?? new CProductSearchItem();
-        }
 
         /// <summary>
         /// Sets the size calculated for: length and height in mm.
