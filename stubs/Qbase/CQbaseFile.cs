@@ -283,14 +283,6 @@ namespace Qbase
             return (string)member.Attribute("id");
         }
 
-        /// <summary>
-        /// Gives the member under the cursor a new id.
-        /// </summary>
-        public void setId(string id)
-        {
-            member.SetAttributeValue("id", id);
-        }
-
         private XElement GetClass(uint classId, bool create)
         {
             XElement root = document?.Root;
@@ -348,7 +340,7 @@ namespace Qbase
         /// </summary>
         public bool getLong(short attributeId, ref int value)
         {
-            object stored = member == null ? null : getValue(attributeId);
+            object stored = getValue(attributeId);
             if (stored == null)
             {
                 return false;

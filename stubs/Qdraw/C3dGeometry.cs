@@ -1,6 +1,6 @@
-// Stand-in for the outside Qdraw 3D model renderer, which can't be had: it keeps the model and its
-// parameter values it is handed and draws a blank picture of the requested size in the background
-// colour. Its model format is its own: a text whose lines
+// Stand-in for the outside Qdraw 3D model renderer, which can't be had: it keeps the model it is
+// handed and draws a blank picture of the requested size in the background colour. Its model format
+// is its own: a text whose lines
 // "material <id> <name> <red> <green> <blue> <shininess> <transparency>" give the model's materials;
 // other lines (and a model that is no such text) carry none.
 using System;
@@ -18,9 +18,7 @@ namespace Qdraw
     public class C3dGeometry
     {
         private byte[] model;
-        private readonly Dictionary<string, string> parameterValues = new Dictionary<string, string>();
         private Color backgroundColor = Color.White;
-        private bool isDefaultViewDirection;
         private readonly List<CQmdMaterialColor> materialColors = new List<CQmdMaterialColor>();
 
         /// <summary>
@@ -36,7 +34,7 @@ namespace Qdraw
         /// </summary>
         public void setDefaultViewDirection()
         {
-            isDefaultViewDirection = true;
+            // The blank picture has no view direction.
         }
 
         /// <summary>
@@ -45,7 +43,6 @@ namespace Qdraw
         public bool setQModel(ref MemoryStream buffer)
         {
             model = buffer == null ? null : buffer.ToArray();
-            parameterValues.Clear();
             materialColors.Clear();
             if (model != null)
             {
@@ -55,17 +52,12 @@ namespace Qdraw
         }
 
         /// <summary>
-        /// Sets the value of a model parameter (a dimension). False without a model or a name.
+        /// Sets the value of a model parameter (a dimension); the blank picture doesn't show it.
+        /// False without a model or a name.
         /// </summary>
         public bool setQmodelParameterValue(string name, string value)
         {
-            if (model == null || string.IsNullOrEmpty(name))
-            {
-                return false;
-            }
-
-            parameterValues[name] = value;
-            return true;
+            return model != null && !string.IsNullOrEmpty(name);
         }
 
         /// <summary>

@@ -10,17 +10,12 @@ namespace Microsoft.SolverFoundation.Services
         private double value;
 
         /// <summary>
-        /// An unknown with the given domain and name.
+        /// An unknown with the given domain and name. The minimiser knows only real numbers and
+        /// doesn't need the name.
         /// </summary>
         public Decision(Domain domain, string name)
         {
-            Domain = domain;
-            Name = name;
         }
-
-        internal Domain Domain { get; }
-
-        internal string Name { get; }
 
         /// <summary>
         /// Position of the decision in its model's list of unknowns.

@@ -1,6 +1,5 @@
 // Stand-in for the sound attenuation rules of the outside MCDatabaseValidator library, which can't be had.
 using System.Collections.Generic;
-using System.Linq;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using MCDatabaseValidator.Models;
 using MCDatabaseValidator.ValidatorEnums;
@@ -18,15 +17,7 @@ namespace MCDatabaseValidator.Validators
         /// </summary>
         public static ValidationItem ValidateForSoundLevelOutOfRange(List<QvDpLwPointsGeneral> rows)
         {
-            var item = new ValidationItem();
-            for (int i = 0; i < rows.Count; i++)
-            {
-                if (QvDpLwPointsValidator.Bands(rows[i]).Any(value => ValueCheck.IsSet(value) && (value < -99 || value > 99)))
-                {
-                    item.AddRow(i, ErrorMessage.ValueForSoundLevelOutOfRange99);
-                }
-            }
-            return item;
+            return QvDpLwPointsValidator.ValidateBandRange(rows, -99, 99, ErrorMessage.ValueForSoundLevelOutOfRange99);
         }
     }
 }

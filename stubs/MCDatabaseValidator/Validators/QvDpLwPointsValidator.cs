@@ -183,15 +183,7 @@ namespace MCDatabaseValidator.Validators
         /// </summary>
         public static ValidationItem ValidateForSoundLevelOutOfRange(List<QvDpLwPointsGeneral> rows)
         {
-            var item = new ValidationItem();
-            for (int i = 0; i < rows.Count; i++)
-            {
-                if (Bands(rows[i]).Any(level => ValueCheck.IsSet(level) && (level < 0 || level > 200)))
-                {
-                    item.AddRow(i, ErrorMessage.ValueForSoundLevelOutOfRange200);
-                }
-            }
-            return item;
+            return ValidateBandRange(rows, 0, 200, ErrorMessage.ValueForSoundLevelOutOfRange200);
         }
 
         /// <summary>
@@ -214,6 +206,23 @@ namespace MCDatabaseValidator.Validators
             if (!SameFlow(flows.Max(), dimData.qvmax))
             {
                 item.Add(ErrorMessage.QV_MAX_VALUE_SHOULD_BE_HIGHEST_FLOW);
+            }
+            return item;
+        }
+
+        /// <summary>
+        /// The error, keyed by row index, for every row with an entered band value outside low to
+        /// high.
+        /// </summary>
+        internal static ValidationItem ValidateBandRange(List<QvDpLwPointsGeneral> rows, double low, double high, ErrorMessage error)
+        {
+            var item = new ValidationItem();
+            for (int i = 0; i < rows.Count; i++)
+            {
+                if (Bands(rows[i]).Any(value => ValueCheck.IsSet(value) && (value < low || value > high)))
+                {
+                    item.AddRow(i, error);
+                }
             }
             return item;
         }
@@ -276,7 +285,7 @@ namespace MCDatabaseValidator.Validators
         /// <summary>
         /// The eight octave band levels of a row, 63 Hz to 8000 Hz.
         /// </summary>
-        internal static IEnumerable<double> Bands(QvDpLwPointsGeneral row)
+        private static IEnumerable<double> Bands(QvDpLwPointsGeneral row)
         {
             return new double[] { row.Lw63AsLong, row.Lw125AsLong, row.Lw250AsLong, row.Lw500AsLong, row.Lw1000AsLong, row.Lw2000AsLong, row.Lw4000AsLong, row.Lw8000AsLong };
         }
