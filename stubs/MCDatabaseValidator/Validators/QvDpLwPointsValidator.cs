@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MCDatabaseController.Models.OverridedMagiQpd;
+using MCDatabaseController.Utils;
 using MCDatabaseValidator.Models;
 using MCDatabaseValidator.ValidatorEnums;
 
@@ -95,17 +96,18 @@ namespace MCDatabaseValidator.Validators
 
         /// <summary>
         /// Within each fan speed, ordered by flow (or by pressure for the target
-        /// QvDpLwPointsVentilationPressure), the total sound level of a row must be higher than
-        /// that of the row with the next lower flow (pressure); LwValuesMustIncrease11 on each row
-        /// where it isn't.
+        /// QvDpLwPointsVentilationPressure), the total sound level of a row (as the sound rows show
+        /// it) must be higher than that of the row with the next lower flow (pressure);
+        /// LwValuesMustIncrease11 on each row where it isn't.
         /// </summary>
         public static ValidationItem ValidateForIncreasingLw(List<QvDpLwPointsGeneral> rows, ValidationTarget target)
         {
             var item = new ValidationItem { AttributeName = target.ToString() };
             bool byPressure = target == ValidationTarget.QvDpLwPointsVentilationPressure;
             var measured = Enumerable.Range(0, rows.Count)
-                .Select(i => new { Index = i, Row = rows[i], Key = byPressure ? rows[i].DpAsFloat : rows[i].QvAsFloat, Level = TotalLevel(rows[i]) })
-                .Where(x => ValueCheck.IsSet(x.Key) && !double.IsNaN(x.Level));
+                .Where(i => HasSound(rows[i]))
+                .Select(i => new { Index = i, Row = rows[i], Key = byPressure ? rows[i].DpAsFloat : rows[i].QvAsFloat, Level = CalculationUtils.CalculateCommonSoundLevel(null, rows[i]).Item1 })
+                .Where(x => ValueCheck.IsSet(x.Key));
             foreach (var fanSpeed in measured.GroupBy(x => x.Row.FanSpeedAsFloat))
             {
                 var ordered = fanSpeed.OrderBy(x => x.Key).ToList();
@@ -254,7 +256,7 @@ namespace MCDatabaseValidator.Validators
         /// </summary>
         private static HashSet<float> SoundFanSpeeds(List<QvDpLwPointsGeneral> rows)
         {
-            return new HashSet<float>(rows.Where(row => Bands(row).Any(level => ValueCheck.IsSet(level))).Select(row => row.FanSpeedAsFloat));
+            return new HashSet<float>(rows.Where(HasSound).Select(row => row.FanSpeedAsFloat));
         }
 
         /// <summary>
@@ -275,11 +277,11 @@ namespace MCDatabaseValidator.Validators
         }
 
         /// <summary>
-        /// Total sound level of the row's entered bands; NaN without any.
+        /// True when the row holds any octave band level.
         /// </summary>
-        private static double TotalLevel(QvDpLwPointsGeneral row)
+        private static bool HasSound(QvDpLwPointsGeneral row)
         {
-            return ValueCheck.SumLevel(Bands(row));
+            return Bands(row).Any(level => ValueCheck.IsSet(level));
         }
 
         /// <summary>
@@ -303,7 +305,7 @@ namespace MCDatabaseValidator.Validators
         /// </summary>
         private static bool IsEmpty(QvDpLwPointsGeneral row)
         {
-            return !ValueCheck.IsSet(row.QvAsFloat) && !ValueCheck.IsSet(row.DpAsFloat) && !Bands(row).Any(level => ValueCheck.IsSet(level));
+            return !ValueCheck.IsSet(row.QvAsFloat) && !ValueCheck.IsSet(row.DpAsFloat) && !HasSound(row);
         }
     }
 }

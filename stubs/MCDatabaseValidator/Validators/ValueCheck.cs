@@ -1,8 +1,4 @@
 // Part of the stand-in for the outside MCDatabaseValidator library, which can't be had.
-using System;
-using System.Collections.Generic;
-using System.Linq;
-
 namespace MCDatabaseValidator.Validators
 {
     /// <summary>
@@ -22,19 +18,6 @@ namespace MCDatabaseValidator.Validators
         internal static bool IsSet(double value)
         {
             return value != Unset && !double.IsNaN(value);
-        }
-
-        /// <summary>
-        /// Energetic sum (dB) of the entered band levels; NaN when none is entered.
-        /// </summary>
-        internal static double SumLevel(IEnumerable<double> levels)
-        {
-            List<double> entered = levels.Where(IsSet).ToList();
-            if (entered.Count == 0)
-            {
-                return double.NaN;
-            }
-            return 10 * Math.Log10(entered.Sum(level => Math.Pow(10, level / 10)));
         }
     }
 }
