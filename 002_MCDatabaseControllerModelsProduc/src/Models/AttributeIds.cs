@@ -149,7 +149,6 @@ namespace MCDatabaseController.Models
         ConstPressureValve = 4704,
         QvDpPointsPump = 4705,
         HnDevicePush = 4706,
-        RadiatorValveType = 4707,
         InterpolationAllowed = 4708,
         IntegratedValve = 4709,
         qpdPipeConnectionInfo = 4710,

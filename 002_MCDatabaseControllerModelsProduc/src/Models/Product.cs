@@ -8,9 +8,8 @@ namespace MCDatabaseController.Models
 {
     /// <summary>
     /// A product of a database class, with its variants. Product classes with rules of their
-    /// own derive from it and override the hooks: ClassSpecificInitialization,
-    /// ProductUpdateAfterRead, ProductUpdateBeforeSave, HandleExcludeApplication, SizingModes and
-    /// Clone&lt;T&gt;.
+    /// own derive from it and override the hooks: ProductUpdateAfterRead, ProductUpdateBeforeSave,
+    /// HandleExcludeApplication, SizingModes and Clone&lt;T&gt;.
     /// </summary>
     public class Product : BaseElement
     {
@@ -185,14 +184,6 @@ namespace MCDatabaseController.Models
         #endregion
 
         #region Hooks
-
-        /// <summary>
-        /// Class-specific set-up of a new template; runs after the factory has added the class's
-        /// attributes.
-        /// </summary>
-        public virtual void ClassSpecificInitialization()
-        {
-        }
 
         /// <summary>
         /// Set-up when a product is made in its class, new or copied from another class: the

@@ -32,7 +32,6 @@ namespace MCDatabaseController.QbaseHandlers
             product = product ?? productClass.NewProduct();
             product.ClassID = classId;
             ProductClass.AddAttributes(product, productClass.ProductAttributes.Where(definition => !isLight || definition.IsLight));
-            product.ClassSpecificInitialization();
             return product;
         }
     }

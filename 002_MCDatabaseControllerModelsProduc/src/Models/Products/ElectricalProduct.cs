@@ -1,15 +1,13 @@
 using System.Collections.Generic;
-using System.Linq;
 using MCDatabaseController.Utils;
 
 namespace MCDatabaseController.Models.Products
 {
     /// <summary>
     /// An electrical product (lights, sockets, switches, boxes ...). Its device type is the
-    /// Revit category it is placed in, read and set as text through
-    /// <see cref="IDeviceTypeProduct"/>.
+    /// Revit category it is placed in.
     /// </summary>
-    public class ElectricalProduct : Product, IDeviceTypeProduct
+    public class ElectricalProduct : Product
     {
         private static readonly Dictionary<short, string> revitCategoryTypes = new Dictionary<short, string>
         {
@@ -31,33 +29,8 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public short RevitCategoryType
         {
-            get
-            {
-                TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.RevitCategoryType }), out ProductAttribute attribute);
-                return attribute?.GetValue<short>() ?? 0;
-            }
-            set
-            {
-                if (TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.RevitCategoryType }), out ProductAttribute attribute))
-                {
-                    attribute.SetValue(value);
-                }
-            }
-        }
-
-        public List<string> GetDeviceTypeList()
-        {
-            return revitCategoryTypes.Values.ToList();
-        }
-
-        public string GetDeviceTypeString()
-        {
-            return revitCategoryTypes.TryGetValue(RevitCategoryType, out string category) ? category : string.Empty;
-        }
-
-        public void SetDeviceTypeString(string deviceType)
-        {
-            RevitCategoryType = revitCategoryTypes.FirstOrDefault(pair => pair.Value == deviceType).Key;
+            get { return GetAttributeValue<short>(CommonUtils.GetName(new { QbaseInternalAttributeID.RevitCategoryType })); }
+            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.RevitCategoryType }), value); }
         }
     }
 }
