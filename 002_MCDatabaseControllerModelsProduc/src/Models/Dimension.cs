@@ -1,3 +1,5 @@
+using MCDatabaseController.Models.OverridedMagiQpd;
+
 namespace MCDatabaseController.Models
 {
     /// <summary>
@@ -71,15 +73,7 @@ namespace MCDatabaseController.Models
         /// </summary>
         public override int GetHashCode()
         {
-            unchecked
-            {
-                int hash = Name?.GetHashCode() ?? 0;
-                hash = hash * 31 + (Value?.GetHashCode() ?? 0);
-                hash = hash * 31 + (Description?.GetHashCode() ?? 0);
-                hash = hash * 31 + (OriginalValue?.GetHashCode() ?? 0);
-                hash = hash * 31 + (DrawnValue?.GetHashCode() ?? 0);
-                return hash;
-            }
+            return ValueHash.Of(Name, Value, Description, OriginalValue, DrawnValue);
         }
     }
 }

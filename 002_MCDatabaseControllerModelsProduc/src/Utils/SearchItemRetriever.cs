@@ -123,17 +123,11 @@ namespace MCDatabaseController.Utils
                 case ADpCurvesPiping point:
                     searchItem.addCurvePoint(processId.PI_HEATING, point.AAsFloat, point.QvAsFloat, point.DpAsFloat);
                     return true;
-                case HnDpCurve point:
-                    searchItem.addCurvePoint(processId.PI_HEATING, 0, point.Qv, point.Dp);
-                    return true;
-                case WnDpCurve point:
-                    searchItem.addCurvePoint(processId.PI_HEATING, 0, point.Qv, point.Dp);
-                    return true;
-                case DpCurve point:
-                    searchItem.addCurvePoint(processId.PI_HEATING, 0, point.Qv, point.Dp);
-                    return true;
                 case CnDpCurve point:
                     searchItem.addCurvePoint(processId.PI_COOLING, 0, point.Qv, point.Dp);
+                    return true;
+                case DpCurvePoint point:
+                    searchItem.addCurvePoint(processId.PI_HEATING, 0, point.Qv, point.Dp);
                     return true;
                 case QvL02Points point:
                     searchItem.addCurvePoint(processId.PI_THROWLENGTH, 0, point.Qv, point.L02);

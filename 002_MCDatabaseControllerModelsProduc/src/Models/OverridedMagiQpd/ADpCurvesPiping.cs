@@ -191,14 +191,7 @@ namespace MCDatabaseController.Models.OverridedMagiQpd
         /// </summary>
         public override int GetHashCode()
         {
-            unchecked
-            {
-                int hash = AAsFloat.GetHashCode();
-                hash = hash * 31 + QvAsFloat.GetHashCode();
-                hash = hash * 31 + DpAsFloat.GetHashCode();
-                hash = hash * 31 + Diameter.GetHashCode();
-                return hash;
-            }
+            return ValueHash.Of(AAsFloat, QvAsFloat, DpAsFloat, Diameter);
         }
 
         /// <summary>

@@ -25,17 +25,7 @@ namespace MCDatabaseController.Models.OverridedMagiQpd
         /// </summary>
         public override int GetHashCode()
         {
-            unchecked
-            {
-                int hash = Fnc;
-                hash = hash * 31 + d1;
-                hash = hash * 31 + d2;
-                hash = hash * 31 + dpmin.GetHashCode();
-                hash = hash * 31 + dpmax.GetHashCode();
-                hash = hash * 31 + qvmin.GetHashCode();
-                hash = hash * 31 + qvmax.GetHashCode();
-                return hash;
-            }
+            return ValueHash.Of(Fnc, d1, d2, dpmin, dpmax, qvmin, qvmax);
         }
     }
 }

@@ -130,16 +130,7 @@ namespace MCDatabaseController.Models.OverridedMagiQpd
         /// </summary>
         public override int GetHashCode()
         {
-            unchecked
-            {
-                int hash = MinWidthAsLong.GetHashCode();
-                hash = hash * 31 + MaxWidthAsLong.GetHashCode();
-                hash = hash * 31 + WidthStepAsLong.GetHashCode();
-                hash = hash * 31 + MinHeightAsLong.GetHashCode();
-                hash = hash * 31 + MaxHeightAsLong.GetHashCode();
-                hash = hash * 31 + HeightStepAsLong.GetHashCode();
-                return hash;
-            }
+            return ValueHash.Of(MinWidthAsLong, MaxWidthAsLong, WidthStepAsLong, MinHeightAsLong, MaxHeightAsLong, HeightStepAsLong);
         }
     }
 }

@@ -122,15 +122,7 @@ namespace MCDatabaseController.Models.OverridedMagiQpd
         /// </summary>
         public override int GetHashCode()
         {
-            unchecked
-            {
-                int hash = WidthAsLong.GetHashCode();
-                hash = hash * 31 + HeightAsLong.GetHashCode();
-                hash = hash * 31 + VolumeAsFloat.GetHashCode();
-                hash = hash * 31 + FiiNAsFloat.GetHashCode();
-                hash = hash * 31 + NValueAsFloat.GetHashCode();
-                return hash;
-            }
+            return ValueHash.Of(WidthAsLong, HeightAsLong, VolumeAsFloat, FiiNAsFloat, NValueAsFloat);
         }
     }
 }
