@@ -288,11 +288,12 @@ namespace MCDatabaseController.Models
         }
 
         /// <summary>
-        /// Writes the items into the named attribute as an array of T.
+        /// Writes the items into the named attribute as an array of T; no items remove the value.
         /// </summary>
         protected void SetAttributeItems<T>(string name, IEnumerable<T> items)
         {
-            SetAttributeValue(name, items?.ToArray());
+            T[] array = items?.ToArray();
+            SetAttributeValue(name, array?.Length > 0 ? array : null);
         }
 
         /// <summary>

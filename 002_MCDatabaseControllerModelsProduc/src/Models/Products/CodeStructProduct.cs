@@ -9,7 +9,7 @@ namespace MCDatabaseController.Models.Products
     /// <summary>
     /// A product whose sizes come from a code structure (sizing modes 3 to 5): its shapes
     /// (cylinders in mode 4, rectangles in modes 3 and 5), the distinct rectangles and the
-    /// rectangle ranges. They are stored as object arrays in the attributes McrShapes,
+    /// rectangle ranges. They are stored as arrays in the attributes McrShapes,
     /// McrDistinctShapes and RectangleRange and edited as lists; the *ArrayToList methods read the
     /// arrays, the *ListToArray methods write the lists back. The lists are read after a read and
     /// written back before a save.
@@ -51,7 +51,7 @@ namespace MCDatabaseController.Models.Products
             base.ProductUpdateAfterRead(classId, qbaseController, isCreateMissingQmodelParams);
             UpdateDimensionsFromQmodelParams(isCreateMissingQmodelParams);
             ShapeList = IsSizingMode4() ? CylinderArrayToList().ToList<Shape>() : RectanglesArrayToList().ToList<Shape>();
-            DistinctShapeList = ArrayOf(CommonUtils.GetName(new { QbaseInternalAttributeID.McrDistinctShapes })).OfType<Shape>().ToList();
+            DistinctShapeList = GetAttributeItems<Shape>(CommonUtils.GetName(new { QbaseInternalAttributeID.McrDistinctShapes }));
             RectangleRangeList = RectangleRangeArrayToList();
         }
 
@@ -73,37 +73,37 @@ namespace MCDatabaseController.Models.Products
 
         public List<Cylinder> CylinderArrayToList()
         {
-            return ArrayOf(CommonUtils.GetName(new { QbaseInternalAttributeID.McrShapes })).OfType<Cylinder>().ToList();
+            return GetAttributeItems<Cylinder>(CommonUtils.GetName(new { QbaseInternalAttributeID.McrShapes }));
         }
 
         public List<Rectangles> RectanglesArrayToList()
         {
-            return ArrayOf(CommonUtils.GetName(new { QbaseInternalAttributeID.McrShapes })).OfType<Rectangles>().ToList();
+            return GetAttributeItems<Rectangles>(CommonUtils.GetName(new { QbaseInternalAttributeID.McrShapes }));
         }
 
         public List<Shape> DistinctRectanglesArrayToList()
         {
-            return ArrayOf(CommonUtils.GetName(new { QbaseInternalAttributeID.McrDistinctShapes })).OfType<Rectangles>().ToList<Shape>();
+            return GetAttributeItems<Rectangles>(CommonUtils.GetName(new { QbaseInternalAttributeID.McrDistinctShapes })).ToList<Shape>();
         }
 
         public List<RectangleRange> RectangleRangeArrayToList()
         {
-            return ArrayOf(CommonUtils.GetName(new { QbaseInternalAttributeID.RectangleRange })).OfType<RectangleRange>().ToList();
+            return GetAttributeItems<RectangleRange>(CommonUtils.GetName(new { QbaseInternalAttributeID.RectangleRange }));
         }
 
         public void ShapeListToArray()
         {
-            SetArray(CommonUtils.GetName(new { QbaseInternalAttributeID.McrShapes }), ShapeList);
+            SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.McrShapes }), ShapeList?.ToArray());
         }
 
         public void DistinctShapeListToArray()
         {
-            SetArray(CommonUtils.GetName(new { QbaseInternalAttributeID.McrDistinctShapes }), DistinctShapeList);
+            SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.McrDistinctShapes }), DistinctShapeList?.ToArray());
         }
 
         public void RectangleRangeListToArray()
         {
-            SetArray(CommonUtils.GetName(new { QbaseInternalAttributeID.RectangleRange }), RectangleRangeList);
+            SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.RectangleRange }), RectangleRangeList?.ToArray());
         }
 
         /// <summary>
@@ -120,26 +120,6 @@ namespace MCDatabaseController.Models.Products
         public List<Rectangles> GetRectangleList()
         {
             return ShapeList.OfType<Rectangles>().ToList();
-        }
-
-        /// <summary>
-        /// The items of the object array in the named attribute; none when it's missing.
-        /// </summary>
-        protected object[] ArrayOf(string name)
-        {
-            TryGetAttribute(name, out ProductAttribute attribute);
-            return attribute?.GetValue<object[]>() ?? new object[0];
-        }
-
-        /// <summary>
-        /// Writes the list into the named attribute as an object array.
-        /// </summary>
-        protected void SetArray<T>(string name, List<T> list)
-        {
-            if (TryGetAttribute(name, out ProductAttribute attribute))
-            {
-                attribute.SetValue(list?.Cast<object>().ToArray());
-            }
         }
 
         #endregion

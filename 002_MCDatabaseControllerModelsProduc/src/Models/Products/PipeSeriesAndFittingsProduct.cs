@@ -50,17 +50,12 @@ namespace MCDatabaseController.Models.Products
 
         public override void ProductUpdateBeforeSave(bool andUpdateMainAttributes = true)
         {
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.TubeSeries }), TubeSeries);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.FlexiblePipe }), FlexiblePipes);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.EquivalentLength }), EquivalentLengths);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.Zeta_Value }), ZetaValues);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.FittingParameters }), FittingParameters);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.TubeSeries }), TubeSeries);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.FlexiblePipe }), FlexiblePipes);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.EquivalentLength }), EquivalentLengths);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.Zeta_Value }), ZetaValues);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.FittingParameters }), FittingParameters);
             base.ProductUpdateBeforeSave(andUpdateMainAttributes);
-        }
-
-        private void Write<T>(string name, List<T> list)
-        {
-            SetAttributeItems(name, list?.Count > 0 ? list : null);
         }
 
         /// <summary>

@@ -100,15 +100,10 @@ namespace MCDatabaseController.Models.Products
 
         public override void ProductUpdateBeforeSave(bool andUpdateMainAttributes = true)
         {
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.EffectiveArea }), EffectiveAreas);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.McrThermalOutputs }), ThermalOutputList);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.McrWaterVolumes }), WaterVolumeList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.EffectiveArea }), EffectiveAreas);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.McrThermalOutputs }), ThermalOutputList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.McrWaterVolumes }), WaterVolumeList);
             base.ProductUpdateBeforeSave(andUpdateMainAttributes);
-        }
-
-        private void Write<T>(string name, List<T> list)
-        {
-            SetAttributeItems(name, list?.Count > 0 ? list : null);
         }
 
         #endregion

@@ -52,7 +52,7 @@ namespace MCDatabaseController.Models.Variants
 
         public override void VariantUpdateBeforeSave()
         {
-            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.aDpCurves }), ADpCurvesPipingList?.Count > 0 ? ADpCurvesPipingList : null);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.aDpCurves }), ADpCurvesPipingList);
             base.VariantUpdateBeforeSave();
         }
     }

@@ -70,22 +70,17 @@ namespace MCDatabaseController.Models.Variants
 
         public override void VariantUpdateBeforeSave()
         {
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.McrKoctSupply }), KoctSupplyList);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.McrKoctExtract }), KoctExtractList);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.McrKoctOutdoor }), KoctOutdoorList);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.McrKoctExhaust }), KoctExhaustList);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpLwPointsSupply }), QvDpLwPointsSupplyList);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpLwPointsExtract }), QvDpLwPointsExtractList);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpLwPointsOutdoor }), QvDpLwPointsOutdoorList);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpLwPointsExhaust }), QvDpLwPointsExhaustList);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpPointsSupply }), QvDpPointsSupplyList);
-            Write(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpPointsExtract }), QvDpPointsExtractList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.McrKoctSupply }), KoctSupplyList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.McrKoctExtract }), KoctExtractList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.McrKoctOutdoor }), KoctOutdoorList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.McrKoctExhaust }), KoctExhaustList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpLwPointsSupply }), QvDpLwPointsSupplyList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpLwPointsExtract }), QvDpLwPointsExtractList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpLwPointsOutdoor }), QvDpLwPointsOutdoorList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpLwPointsExhaust }), QvDpLwPointsExhaustList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpPointsSupply }), QvDpPointsSupplyList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpPointsExtract }), QvDpPointsExtractList);
             base.VariantUpdateBeforeSave();
-        }
-
-        private void Write<T>(string name, List<T> list)
-        {
-            SetAttributeItems(name, list?.Count > 0 ? list : null);
         }
 
         #endregion

@@ -198,14 +198,14 @@ namespace MCDatabaseController.Models.Variants
         /// </summary>
         public override void VariantUpdateBeforeSave()
         {
-            WriteList(CommonUtils.GetName(new { QbaseInternalAttributeID.aDpCurves }), ADpCurvesList);
-            WriteList(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpPoints }), QvDpPointsList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.aDpCurves }), ADpCurvesList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpPoints }), QvDpPointsList);
             QvDpLwPointsListToArray();
-            WriteList(CommonUtils.GetName(new { QbaseInternalAttributeID.AdLw }), AdLwList);
-            WriteList(CommonUtils.GetName(new { QbaseInternalAttributeID.McrSoundPointsSupply }), DLwList);
-            WriteList(CommonUtils.GetName(new { QbaseInternalAttributeID.McrKoctSupply }), KoctSupplyList);
-            WriteList(CommonUtils.GetName(new { QbaseInternalAttributeID.QvL02Points }), QvL02PointsList);
-            WriteList(CommonUtils.GetName(new { QbaseInternalAttributeID.kQvL02Points }), KQvL02PointsList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.AdLw }), AdLwList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.McrSoundPointsSupply }), DLwList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.McrKoctSupply }), KoctSupplyList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.QvL02Points }), QvL02PointsList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.kQvL02Points }), KQvL02PointsList);
             base.VariantUpdateBeforeSave();
         }
 
@@ -245,7 +245,7 @@ namespace MCDatabaseController.Models.Variants
         /// </summary>
         public void QvDpLwPointsListToArray()
         {
-            WriteList(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpLwPoints }), QvDpLwPointsList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpLwPoints }), QvDpLwPointsList);
         }
 
         #endregion
@@ -386,11 +386,6 @@ namespace MCDatabaseController.Models.Variants
         private static List<T> ItemsOf<T>(ProductAttribute attribute)
         {
             return (attribute?.Value as System.Collections.IEnumerable)?.OfType<T>().ToList() ?? new List<T>();
-        }
-
-        private void WriteList<T>(string name, List<T> list)
-        {
-            SetAttributeItems(name, list == null || list.Count == 0 ? null : list);
         }
 
         private List<short> ConnectionIds(short first, short last)

@@ -52,7 +52,7 @@ namespace MCDatabaseController.Models.Variants
 
         public override void VariantUpdateBeforeSave()
         {
-            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.aDpCurves }), ADpCurvesPipings?.Count > 0 ? ADpCurvesPipings : null);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.aDpCurves }), ADpCurvesPipings);
             base.VariantUpdateBeforeSave();
         }
     }

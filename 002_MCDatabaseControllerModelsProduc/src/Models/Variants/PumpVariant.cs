@@ -46,9 +46,9 @@ namespace MCDatabaseController.Models.Variants
 
         public override void VariantUpdateBeforeSave()
         {
-            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpPoints }), QvDpPointsList?.Count > 0 ? QvDpPointsList : null);
-            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpPointsPump }), QvDpPointsPumpList?.Count > 0 ? QvDpPointsPumpList : null);
-            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.aDpCurves }), ADpCurvesPipingList?.Count > 0 ? ADpCurvesPipingList : null);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpPoints }), QvDpPointsList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.QvDpPointsPump }), QvDpPointsPumpList);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.aDpCurves }), ADpCurvesPipingList);
             base.VariantUpdateBeforeSave();
         }
     }
