@@ -297,6 +297,23 @@ namespace MCDatabaseController.Models
         }
 
         /// <summary>
+        /// The element's kind, kept by name in the deviceType attribute; fallback when the
+        /// attribute names no kind of T.
+        /// </summary>
+        protected T GetDeviceType<T>(T fallback) where T : struct
+        {
+            return Enum.TryParse(GetAttributeValue<string>(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType })), out T deviceType) ? deviceType : fallback;
+        }
+
+        /// <summary>
+        /// Keeps the element's kind by name in the deviceType attribute.
+        /// </summary>
+        protected void SetDeviceType<T>(T deviceType) where T : struct
+        {
+            SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType }), deviceType.ToString());
+        }
+
+        /// <summary>
         /// The qmodel parameter mapped to the key in the qmodel parameter mapping
         /// (McrQMDParamsMapping, "KEY=PARAMETER;..."); null when not mapped.
         /// </summary>

@@ -35,18 +35,8 @@ namespace MCDatabaseController.Models
         /// </summary>
         public string McrCodeStruct
         {
-            get
-            {
-                TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.McrCodeStruct }), out ProductAttribute attribute);
-                return attribute?.GetValue<string>();
-            }
-            set
-            {
-                if (TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.McrCodeStruct }), out ProductAttribute attribute))
-                {
-                    attribute.SetValue(value);
-                }
-            }
+            get { return GetAttributeValue<string>(CommonUtils.GetName(new { QbaseInternalAttributeID.McrCodeStruct })); }
+            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.McrCodeStruct }), value); }
         }
 
         /// <summary>
@@ -99,6 +89,16 @@ namespace MCDatabaseController.Models
         }
 
         /// <summary>
+        /// The first shape code of the Shape attribute, which some classes keep their device
+        /// type in; 0 when there is none. Setting it makes it the only shape code.
+        /// </summary>
+        protected short ShapeCode
+        {
+            get { return GetAttributeValue<List<short>>(CommonUtils.GetName(new { QbaseInternalAttributeID.Shape }))?.FirstOrDefault() ?? 0; }
+            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.Shape }), new List<short> { value }); }
+        }
+
+        /// <summary>
         /// The product's qmodel parameters are the defaults of its variants' ones.
         /// </summary>
         internal string QmodelParamsText
@@ -145,10 +145,7 @@ namespace MCDatabaseController.Models
 
         private void WriteSizingMode(short mode)
         {
-            if (TryGetAttribute(CommonUtils.GetName(new { ProductQmodelAttrConstants.QMODEL_SIZING_MODE }), out ProductAttribute attribute))
-            {
-                attribute.SetValue(mode);
-            }
+            SetAttributeValue(CommonUtils.GetName(new { ProductQmodelAttrConstants.QMODEL_SIZING_MODE }), mode);
         }
 
         public bool IsSModeTwo()
@@ -202,8 +199,7 @@ namespace MCDatabaseController.Models
         public virtual void ProductUpdateAfterRead(uint classId, QbaseController qbaseController, bool isCreateMissingQmodelParams = true)
         {
             ClassID = classId;
-            TryGetAttribute(CommonUtils.GetName(new { ProductGeneralAttrConstants.EXCLUDE_APPLICATION }), out ProductAttribute exclude);
-            ExcludeApplication = exclude?.GetValue<string>();
+            ExcludeApplication = GetAttributeValue<string>(CommonUtils.GetName(new { ProductGeneralAttrConstants.EXCLUDE_APPLICATION }));
             UpdateDimensionsFromQmodelParams(isCreateMissingQmodelParams);
             Variants.ForEach(variant => variant.VariantUpdateAfterRead());
         }
@@ -238,10 +234,7 @@ namespace MCDatabaseController.Models
                 applications.AddRange(new[] { "CLOUD", "CRV" }.Where(cloud => !applications.Contains(cloud)));
             }
             ExcludeApplication = string.Join(",", applications);
-            if (TryGetAttribute(CommonUtils.GetName(new { ProductGeneralAttrConstants.EXCLUDE_APPLICATION }), out ProductAttribute attribute))
-            {
-                attribute.SetValue(ExcludeApplication);
-            }
+            SetAttributeValue(CommonUtils.GetName(new { ProductGeneralAttrConstants.EXCLUDE_APPLICATION }), ExcludeApplication);
         }
 
         #endregion
@@ -280,8 +273,7 @@ namespace MCDatabaseController.Models
         /// </summary>
         public void GetMappedParameterNamesOfQmdConnectors(ref Dictionary<int, (string name, string description)> mappedConnectors)
         {
-            TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.McrQMDParamsMapping }), out ProductAttribute mapping);
-            foreach (KeyValuePair<string, string> pair in QmodelParams.Parse(mapping?.GetValue<string>()))
+            foreach (KeyValuePair<string, string> pair in QmodelParams.Parse(GetAttributeValue<string>(CommonUtils.GetName(new { QbaseInternalAttributeID.McrQMDParamsMapping }))))
             {
                 if (int.TryParse(pair.Key, out int connectionId))
                 {
@@ -297,11 +289,13 @@ namespace MCDatabaseController.Models
         /// </summary>
         public bool IsThirdPartyProduct()
         {
-            TryGetAttribute(CommonUtils.GetName(new { HVAC_PARAMETER.QMODEL_RENDER_ID }), out ProductAttribute renderId);
-            return string.IsNullOrEmpty(renderId?.GetValue<string>());
+            return string.IsNullOrEmpty(GetAttributeValue<string>(CommonUtils.GetName(new { HVAC_PARAMETER.QMODEL_RENDER_ID })));
         }
 
-        private List<string> QmodelParameterNames()
+        /// <summary>
+        /// The names of the product's qmodel parameters.
+        /// </summary>
+        protected List<string> QmodelParameterNames()
         {
             return QmodelParams.Parse(QmodelParamsText).Select(pair => pair.Key).ToList();
         }

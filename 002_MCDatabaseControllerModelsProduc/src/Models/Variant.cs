@@ -105,8 +105,7 @@ namespace MCDatabaseController.Models
         /// </summary>
         public List<CConnectionPortSizes> GetConnectionPortSizeList()
         {
-            TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.ConnectionPortSizes }), out ProductAttribute attribute);
-            return (attribute?.GetValue<object[]>() ?? new object[0]).OfType<CConnectionPortSizes>().ToList();
+            return GetAttributeItems<CConnectionPortSizes>(CommonUtils.GetName(new { QbaseInternalAttributeID.ConnectionPortSizes }));
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using MCDatabaseController.Utils;
 
 namespace MCDatabaseController.Models.Products
 {
@@ -40,12 +39,8 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public AccessPanelDeviceType DeviceType
         {
-            get
-            {
-                short shape = GetAttributeValue<List<short>>(CommonUtils.GetName(new { QbaseInternalAttributeID.Shape }))?.FirstOrDefault() ?? 0;
-                return deviceTypeDictionary.FirstOrDefault(pair => pair.Value == shape).Key;
-            }
-            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.Shape }), new List<short> { deviceTypeDictionary[value] }); }
+            get { return deviceTypeDictionary.FirstOrDefault(pair => pair.Value == ShapeCode).Key; }
+            set { ShapeCode = deviceTypeDictionary[value]; }
         }
 
         /// <summary>

@@ -1,6 +1,3 @@
-using System;
-using MCDatabaseController.Utils;
-
 namespace MCDatabaseController.Models.Products
 {
     /// <summary>
@@ -25,13 +22,8 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public ValveType SelectedValveType
         {
-            get
-            {
-                return Enum.TryParse(GetAttributeValue<string>(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType })), out ValveType valveType)
-                    ? valveType
-                    : ValveType.BalancingValve;
-            }
-            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType }), value.ToString()); }
+            get { return GetDeviceType(ValveType.BalancingValve); }
+            set { SetDeviceType(value); }
         }
     }
 }

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using MCDatabaseController.Utils;
 
 namespace MCDatabaseController.Models.Products
 {
@@ -62,13 +60,8 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public DeviceType FanDeviceType
         {
-            get
-            {
-                return Enum.TryParse(GetAttributeValue<string>(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType })), out DeviceType deviceType)
-                    ? deviceType
-                    : DeviceType.SUPPLYOUTDOOR;
-            }
-            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType }), value.ToString()); }
+            get { return GetDeviceType(DeviceType.SUPPLYOUTDOOR); }
+            set { SetDeviceType(value); }
         }
 
         protected override Dictionary<short, string> AIDToElemNames

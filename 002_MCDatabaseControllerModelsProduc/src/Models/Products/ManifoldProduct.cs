@@ -47,8 +47,8 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public ValveTypes ValveType
         {
-            get { return (ValveTypes)GetShort(CommonUtils.GetName(new { QbaseInternalAttributeID.ManifoldValveType })); }
-            set { SetShort(CommonUtils.GetName(new { QbaseInternalAttributeID.ManifoldValveType }), (short)value); }
+            get { return (ValveTypes)GetAttributeValue<short>(CommonUtils.GetName(new { QbaseInternalAttributeID.ManifoldValveType })); }
+            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.ManifoldValveType }), (short)value); }
         }
 
         /// <summary>
@@ -56,8 +56,8 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public ValvePositions ValvePosition
         {
-            get { return (ValvePositions)GetShort(CommonUtils.GetName(new { QbaseInternalAttributeID.ManifoldValvePosition })); }
-            set { SetShort(CommonUtils.GetName(new { QbaseInternalAttributeID.ManifoldValvePosition }), (short)value); }
+            get { return (ValvePositions)GetAttributeValue<short>(CommonUtils.GetName(new { QbaseInternalAttributeID.ManifoldValvePosition })); }
+            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.ManifoldValvePosition }), (short)value); }
         }
 
         public bool IsBalancingValve
@@ -109,7 +109,7 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public bool IsOneWayManifold()
         {
-            List<string> names = ParameterNames();
+            List<string> names = QmodelParameterNames();
             return names.Contains("MP") && !IsTwoWayManifold();
         }
 
@@ -118,7 +118,7 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public bool IsTwoWayManifold()
         {
-            List<string> names = ParameterNames();
+            List<string> names = QmodelParameterNames();
             return names.Contains("SMP") && names.Contains("RMP");
         }
 
@@ -186,7 +186,7 @@ namespace MCDatabaseController.Models.Products
         public override void ProductUpdateBeforeSave(bool isUpdate = true)
         {
             UpdateQmodelParamsFromDimensions();
-            List<object> lengths = QmodelParams.Parse(QmodelParams.GetQmodelParams(this)?.GetValue<string>())
+            List<object> lengths = QmodelParams.Parse(QmodelParamsText)
                 .Where(pair => Regex.IsMatch(pair.Key, "^[SR]?MP[0-9]*$") && float.TryParse(pair.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out _))
                 .Select(pair => (object)float.Parse(pair.Value, CultureInfo.InvariantCulture))
                 .ToList();
@@ -199,25 +199,6 @@ namespace MCDatabaseController.Models.Products
             }
             UpdateQpdSubTypeCode();
             base.ProductUpdateBeforeSave(isUpdate);
-        }
-
-        private List<string> ParameterNames()
-        {
-            return QmodelParams.Parse(QmodelParams.GetQmodelParams(this)?.GetValue<string>()).Select(pair => pair.Key).ToList();
-        }
-
-        private short GetShort(string name)
-        {
-            TryGetAttribute(name, out ProductAttribute attribute);
-            return attribute?.GetValue<short>() ?? 0;
-        }
-
-        private void SetShort(string name, short value)
-        {
-            if (TryGetAttribute(name, out ProductAttribute attribute))
-            {
-                attribute.SetValue(value);
-            }
         }
 
         #endregion

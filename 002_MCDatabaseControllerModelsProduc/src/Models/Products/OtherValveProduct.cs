@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using MCDatabaseController.Utils;
 
 namespace MCDatabaseController.Models.Products
 {
@@ -55,15 +54,14 @@ namespace MCDatabaseController.Models.Products
         {
             get
             {
-                List<short> shape = GetAttributeValue<List<short>>(CommonUtils.GetName(new { QbaseInternalAttributeID.Shape }));
-                KeyValuePair<ValveDeviceType, short> match = deviceTypeDictionary.FirstOrDefault(pair => shape?.Count > 0 && pair.Value == shape[0]);
+                KeyValuePair<ValveDeviceType, short> match = deviceTypeDictionary.FirstOrDefault(pair => pair.Value == ShapeCode);
                 return match.Value == 0 ? ValveDeviceType.Other : match.Key;
             }
             set
             {
                 if (deviceTypeDictionary.TryGetValue(value, out short code))
                 {
-                    SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.Shape }), new List<short> { code });
+                    ShapeCode = code;
                 }
             }
         }

@@ -1,4 +1,3 @@
-using System;
 using MCDatabaseController.Utils;
 
 namespace MCDatabaseController.Models.Products
@@ -26,13 +25,8 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public RadiatorValveDeviceType DeviceType
         {
-            get
-            {
-                return Enum.TryParse(GetAttributeValue<string>(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType })), out RadiatorValveDeviceType deviceType)
-                    ? deviceType
-                    : RadiatorValveDeviceType.NormalRadiatorValve;
-            }
-            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType }), value.ToString()); }
+            get { return GetDeviceType(RadiatorValveDeviceType.NormalRadiatorValve); }
+            set { SetDeviceType(value); }
         }
 
         /// <summary>

@@ -1,6 +1,3 @@
-using System;
-using MCDatabaseController.Utils;
-
 namespace MCDatabaseController.Models.Products
 {
     /// <summary>
@@ -22,13 +19,8 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public SewerDeviceType DeviceType
         {
-            get
-            {
-                return Enum.TryParse(GetAttributeValue<string>(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType })), out SewerDeviceType deviceType)
-                    ? deviceType
-                    : SewerDeviceType.FloorDrain;
-            }
-            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType }), value.ToString()); }
+            get { return GetDeviceType(SewerDeviceType.FloorDrain); }
+            set { SetDeviceType(value); }
         }
     }
 }

@@ -1,6 +1,3 @@
-using System;
-using MCDatabaseController.Utils;
-
 namespace MCDatabaseController.Models.Products
 {
     /// <summary>
@@ -26,13 +23,8 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public DeviceType SubstationDeviceType
         {
-            get
-            {
-                return Enum.TryParse(GetAttributeValue<string>(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType })), out DeviceType deviceType)
-                    ? deviceType
-                    : DeviceType.Heating;
-            }
-            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType }), value.ToString()); }
+            get { return GetDeviceType(DeviceType.Heating); }
+            set { SetDeviceType(value); }
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using MCDatabaseController.Models.Products;
@@ -20,13 +19,8 @@ namespace MCDatabaseController.Models.Variants
         /// </summary>
         public FanProduct.DeviceType DeviceType
         {
-            get
-            {
-                return Enum.TryParse(GetAttributeValue<string>(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType })), out FanProduct.DeviceType deviceType)
-                    ? deviceType
-                    : (Parent as FanProduct)?.FanDeviceType ?? FanProduct.DeviceType.SUPPLYOUTDOOR;
-            }
-            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType }), value.ToString()); }
+            get { return GetDeviceType((Parent as FanProduct)?.FanDeviceType ?? FanProduct.DeviceType.SUPPLYOUTDOOR); }
+            set { SetDeviceType(value); }
         }
 
         public List<KoctGeneral> KoctSupplyList { get; set; } = new List<KoctGeneral>();
