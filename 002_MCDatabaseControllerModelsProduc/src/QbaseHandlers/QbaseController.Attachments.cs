@@ -44,10 +44,7 @@ namespace MCDatabaseController.QbaseHandlers
             {
                 return ResultCode.ERR;
             }
-            if (!CurrentQBaseFile.fetchMember(attachmentType, QbaseObjectType.Attachment, id))
-            {
-                CurrentQBaseFile.createMember(attachmentType, QbaseObjectType.Attachment, id);
-            }
+            FetchOrCreateMember(attachmentType, QbaseObjectType.Attachment, id);
             CurrentQBaseFile.setValue((short)QbaseStoreAttributeID.AttachmentData, stream.ToArray());
             return Commit() ? ResultCode.OK : ResultCode.ERR;
         }
@@ -106,15 +103,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// </summary>
         public bool ReadQmodel(uint classId, string id, Qmodel qmodel)
         {
-            if (!CurrentQBaseFile.fetchMember(classId, QbaseObjectType.Attachment, id))
-            {
-                ReportError("3D model " + id + " isn't in the database.");
-                return false;
-            }
-            qmodel.ClassID = classId;
-            qmodel.ID = id;
-            ReadMember(qmodel);
-            return true;
+            return ReadMember(classId, QbaseObjectType.Attachment, id, qmodel, "3D model");
         }
 
         /// <summary>
@@ -138,10 +127,7 @@ namespace MCDatabaseController.QbaseHandlers
                 if (source.fetchMember(Ecid.ecid3DModel, QbaseObjectType.Attachment, id)
                     && source.getValue((short)QbaseStoreAttributeID.AttachmentData) is byte[] data)
                 {
-                    if (!CurrentQBaseFile.fetchMember(Ecid.ecid3DModel, QbaseObjectType.Attachment, id))
-                    {
-                        CurrentQBaseFile.createMember(Ecid.ecid3DModel, QbaseObjectType.Attachment, id);
-                    }
+                    FetchOrCreateMember(Ecid.ecid3DModel, QbaseObjectType.Attachment, id);
                     CurrentQBaseFile.setValue((short)QbaseStoreAttributeID.AttachmentData, data);
                     SetAttachmentGroup(classId, (int)deviceType, isAngle90Degrees);
                     copied++;

@@ -28,7 +28,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// </summary>
         public bool CreateNewDabase()
         {
-            FetchHeader(true);
+            FetchOrCreateMember(EstabConst.HeaderQCls, QbaseObjectType.Header, headerId);
             CurrentQBaseFile.setValue((short)QbaseStoreAttributeID.HeaderQpdType, 0);
             foreach (QbaseStoreAttributeID text in new[] { QbaseStoreAttributeID.HeaderManufacturer, QbaseStoreAttributeID.HeaderManufacturerABBR,
                 QbaseStoreAttributeID.HeaderWeblink, QbaseStoreAttributeID.HeaderDatabasePassword })
@@ -43,7 +43,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// </summary>
         public bool IsProjectQPD()
         {
-            return FetchHeader(false) && Convert.ToInt32(CurrentQBaseFile.getValue((short)QbaseStoreAttributeID.HeaderQpdType) ?? 0) == 1;
+            return FetchHeader() && Convert.ToInt32(CurrentQBaseFile.getValue((short)QbaseStoreAttributeID.HeaderQpdType) ?? 0) == 1;
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace MCDatabaseController.QbaseHandlers
             ref string databaseLocation, out bool isLocalDatabase, ref string versionId)
         {
             isLocalDatabase = false;
-            if (!FetchHeader(false))
+            if (!FetchHeader())
             {
                 return false;
             }
@@ -75,7 +75,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// </summary>
         public bool UpdateFileHeader(MCDatabaseHeader header)
         {
-            FetchHeader(true);
+            FetchOrCreateMember(EstabConst.HeaderQCls, QbaseObjectType.Header, headerId);
             CurrentQBaseFile.setValue((short)QbaseStoreAttributeID.HeaderManufacturer, header.Manufacturer);
             CurrentQBaseFile.setValue((short)QbaseStoreAttributeID.HeaderManufacturerABBR, header.ManufacturerABBR);
             CurrentQBaseFile.setValue((short)QbaseStoreAttributeID.HeaderWeblink, header.Weblink);
@@ -88,12 +88,11 @@ namespace MCDatabaseController.QbaseHandlers
         }
 
         /// <summary>
-        /// Moves the cursor to the header; with create true a missing header is made.
+        /// Moves the cursor to the header; false when the file has none.
         /// </summary>
-        private bool FetchHeader(bool create)
+        private bool FetchHeader()
         {
-            return CurrentQBaseFile.fetchMember(EstabConst.HeaderQCls, QbaseObjectType.Header, headerId)
-                || (create && CurrentQBaseFile.createMember(EstabConst.HeaderQCls, QbaseObjectType.Header, headerId));
+            return CurrentQBaseFile.fetchMember(EstabConst.HeaderQCls, QbaseObjectType.Header, headerId);
         }
 
         private string HeaderText(QbaseStoreAttributeID attributeId)

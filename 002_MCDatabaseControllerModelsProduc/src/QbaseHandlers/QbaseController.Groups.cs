@@ -40,15 +40,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// </summary>
         public bool ReadGroup(uint classId, string id, Group group)
         {
-            if (!CurrentQBaseFile.fetchMember(classId, QbaseObjectType.Group, id))
-            {
-                ReportError("Group " + id + " isn't in the database.");
-                return false;
-            }
-            group.ClassID = classId;
-            group.ID = id;
-            ReadMember(group);
-            return true;
+            return ReadMember(classId, QbaseObjectType.Group, id, group, "Group");
         }
 
         /// <summary>
@@ -71,10 +63,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// </summary>
         public bool SaveGroup(Group group)
         {
-            if (!CurrentQBaseFile.fetchMember(group.ClassID, QbaseObjectType.Group, group.ID))
-            {
-                CurrentQBaseFile.createMember(group.ClassID, QbaseObjectType.Group, group.ID);
-            }
+            FetchOrCreateMember(group.ClassID, QbaseObjectType.Group, group.ID);
             WriteMember(group);
             return Commit();
         }

@@ -243,6 +243,24 @@ namespace MCDatabaseController.QbaseHandlers
         }
 
         /// <summary>
+        /// Reads the member of the class, object type and id into the element, which takes its
+        /// class and id. False, reported with the kind named, when the database has no such
+        /// member.
+        /// </summary>
+        private bool ReadMember(uint classId, short objectType, string id, BaseElement element, string kind)
+        {
+            if (!CurrentQBaseFile.fetchMember(classId, objectType, id))
+            {
+                ReportError(kind + " " + id + " isn't in the database.");
+                return false;
+            }
+            element.ClassID = classId;
+            element.ID = id;
+            ReadMember(element);
+            return true;
+        }
+
+        /// <summary>
         /// Gives a product that has the attribute Variants the ids of its variants.
         /// </summary>
         private static void SetVariantList(Product product, List<string> variantIds)
@@ -269,10 +287,7 @@ namespace MCDatabaseController.QbaseHandlers
             {
                 product.ProductUpdateBeforeSave();
             }
-            if (!CurrentQBaseFile.fetchMember(product.ClassID, QbaseObjectType.Product, product.ID))
-            {
-                CurrentQBaseFile.createMember(product.ClassID, QbaseObjectType.Product, product.ID);
-            }
+            FetchOrCreateMember(product.ClassID, QbaseObjectType.Product, product.ID);
             WriteMember(product);
             if (isSaveVariants)
             {
@@ -340,6 +355,17 @@ namespace MCDatabaseController.QbaseHandlers
                 CurrentQBaseFile.setValue((short)QbaseInternalAttributeID.ParentID, product.ID);
             }
             WriteMember(variant);
+        }
+
+        /// <summary>
+        /// Moves the cursor to the member, made in the database when missing.
+        /// </summary>
+        private void FetchOrCreateMember(uint classId, short objectType, string id)
+        {
+            if (!CurrentQBaseFile.fetchMember(classId, objectType, id))
+            {
+                CurrentQBaseFile.createMember(classId, objectType, id);
+            }
         }
 
         /// <summary>
