@@ -1,5 +1,3 @@
-using MCDatabaseController.Models.OverridedMagiQpd;
-
 namespace MCDatabaseController.Models
 {
     /// <summary>
@@ -55,25 +53,6 @@ namespace MCDatabaseController.Models
                 && Name == other.Name
                 && Value == other.Value
                 && Description == other.Description;
-        }
-
-        /// <summary>
-        /// Field-by-field comparison.
-        /// </summary>
-        public override bool Equals(object obj)
-        {
-            return obj is Dimension other
-                && IsValueEqual(other)
-                && OriginalValue == other.OriginalValue
-                && DrawnValue == other.DrawnValue;
-        }
-
-        /// <summary>
-        /// Hash over the same fields that Equals compares.
-        /// </summary>
-        public override int GetHashCode()
-        {
-            return ValueHash.Of(Name, Value, Description, OriginalValue, DrawnValue);
         }
     }
 }

@@ -26,11 +26,7 @@ namespace MCDatabaseController.Models
         /// </summary>
         public long ParentGroupIDNumber
         {
-            get
-            {
-                TryGetAttribute(nameof(GroupAttributeID.qpdOwnerGroupID), out ProductAttribute parent);
-                return parent?.Value == null ? 0 : parent.GetValue<long>();
-            }
+            get { return GetAttributeValue<long>(nameof(GroupAttributeID.qpdOwnerGroupID)); }
             set
             {
                 ProductAttribute parent = AddAttribute((short)GroupAttributeID.qpdOwnerGroupID, typeof(long), nameof(GroupAttributeID.qpdOwnerGroupID), null);
