@@ -10,16 +10,11 @@ namespace MCDatabaseController.QbaseHandlers
     public class GroupFactory
     {
         /// <summary>
-        /// The class of the database's product groups.
-        /// </summary>
-        internal const uint GroupClassID = 4673584;
-
-        /// <summary>
         /// A group without values.
         /// </summary>
         public Group GetGroupTemplate()
         {
-            var group = new Group { ClassID = GroupClassID };
+            var group = new Group { ClassID = Ecid.ecidLSymbol };
             group.AddAttribute((short)GroupAttributeID.qpdOwnerGroupID, typeof(long), nameof(GroupAttributeID.qpdOwnerGroupID), null);
             foreach (short languageCode in CommonUtils.LanguagesCodes())
             {

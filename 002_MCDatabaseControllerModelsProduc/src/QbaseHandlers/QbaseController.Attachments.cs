@@ -224,7 +224,7 @@ namespace MCDatabaseController.QbaseHandlers
         private IEnumerable<uint> ProductClassIds()
         {
             return CurrentQBaseFile.getClassIds()
-                .Where(classId => classId != Ecid.ecid3DModel && classId != GroupFactory.GroupClassID && classId != EstabConst.HeaderQCls);
+                .Where(classId => classId != Ecid.ecid3DModel && classId != Ecid.ecidLSymbol && classId != EstabConst.HeaderQCls);
         }
 
         /// <summary>

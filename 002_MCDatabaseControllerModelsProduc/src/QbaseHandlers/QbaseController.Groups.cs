@@ -98,7 +98,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// </summary>
         public long FindFirstFreeGroupNumber()
         {
-            var numbers = new HashSet<long>(ReadAllIDs(GroupFactory.GroupClassID, QbaseObjectType.Group).Keys
+            var numbers = new HashSet<long>(ReadAllIDs(Ecid.ecidLSymbol, QbaseObjectType.Group).Keys
                 .Select(id => long.TryParse(id, out long number) ? number : 0));
             long free = 1;
             while (numbers.Contains(free))
