@@ -11,7 +11,14 @@ namespace MCDatabaseController.Models.Products
     {
         #region Fields
 
-        private static readonly Dictionary<short, string> fanElemNames = CreateFanElemNames();
+        private static readonly Dictionary<short, string> fanElemNames = new Dictionary<short, string>(CommonElemNames)
+        {
+            { (short)QbaseInternalAttributeID.FanTypeCode, "fanType" },
+            { (short)QbaseInternalAttributeID.FanNominalAirflow, "nominalAirflow" },
+            { (short)QbaseInternalAttributeID.FanMaxTotalPressure, "maxTotalPressure" },
+            { (short)QbaseInternalAttributeID.FanMotorPower, "motorPower" },
+            { (short)QbaseInternalAttributeID.FanSpeed, "speed" }
+        };
 
         #endregion
 
@@ -95,23 +102,6 @@ namespace MCDatabaseController.Models.Products
                     (short)QbaseInternalAttributeID.FanNominalAirflow
                 };
             }
-        }
-
-        #endregion
-
-        #region Methods
-
-        private static Dictionary<short, string> CreateFanElemNames()
-        {
-            var names = new Dictionary<short, string>(CommonElemNames)
-            {
-                { (short)QbaseInternalAttributeID.FanTypeCode, "fanType" },
-                { (short)QbaseInternalAttributeID.FanNominalAirflow, "nominalAirflow" },
-                { (short)QbaseInternalAttributeID.FanMaxTotalPressure, "maxTotalPressure" },
-                { (short)QbaseInternalAttributeID.FanMotorPower, "motorPower" },
-                { (short)QbaseInternalAttributeID.FanSpeed, "speed" }
-            };
-            return names;
         }
 
         #endregion
