@@ -288,11 +288,29 @@ namespace MCDatabaseController.Models
         }
 
         /// <summary>
-        /// Writes the items into the named attribute as an array of T.
+        /// Writes the items into the named attribute as an array of T; no items remove the value.
         /// </summary>
         protected void SetAttributeItems<T>(string name, IEnumerable<T> items)
         {
-            SetAttributeValue(name, items?.ToArray());
+            T[] array = items?.ToArray();
+            SetAttributeValue(name, array?.Length > 0 ? array : null);
+        }
+
+        /// <summary>
+        /// The element's kind, kept by name in the deviceType attribute; fallback when the
+        /// attribute names no kind of T.
+        /// </summary>
+        protected T GetDeviceType<T>(T fallback) where T : struct
+        {
+            return Enum.TryParse(GetAttributeValue<string>(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType })), out T deviceType) ? deviceType : fallback;
+        }
+
+        /// <summary>
+        /// Keeps the element's kind by name in the deviceType attribute.
+        /// </summary>
+        protected void SetDeviceType<T>(T deviceType) where T : struct
+        {
+            SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType }), deviceType.ToString());
         }
 
         /// <summary>

@@ -54,32 +54,5 @@ namespace MCDatabaseController.Models
                 && Value == other.Value
                 && Description == other.Description;
         }
-
-        /// <summary>
-        /// Field-by-field comparison.
-        /// </summary>
-        public override bool Equals(object obj)
-        {
-            return obj is Dimension other
-                && IsValueEqual(other)
-                && OriginalValue == other.OriginalValue
-                && DrawnValue == other.DrawnValue;
-        }
-
-        /// <summary>
-        /// Hash over the same fields that Equals compares.
-        /// </summary>
-        public override int GetHashCode()
-        {
-            unchecked
-            {
-                int hash = Name?.GetHashCode() ?? 0;
-                hash = hash * 31 + (Value?.GetHashCode() ?? 0);
-                hash = hash * 31 + (Description?.GetHashCode() ?? 0);
-                hash = hash * 31 + (OriginalValue?.GetHashCode() ?? 0);
-                hash = hash * 31 + (DrawnValue?.GetHashCode() ?? 0);
-                return hash;
-            }
-        }
     }
 }

@@ -40,15 +40,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// </summary>
         public bool ReadGroup(uint classId, string id, Group group)
         {
-            if (!CurrentQBaseFile.fetchMember(classId, QbaseObjectType.Group, id))
-            {
-                ReportError("Group " + id + " isn't in the database.");
-                return false;
-            }
-            group.ClassID = classId;
-            group.ID = id;
-            ReadMember(group);
-            return true;
+            return ReadMember(classId, QbaseObjectType.Group, id, group, "Group");
         }
 
         /// <summary>
@@ -71,10 +63,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// </summary>
         public bool SaveGroup(Group group)
         {
-            if (!CurrentQBaseFile.fetchMember(group.ClassID, QbaseObjectType.Group, group.ID))
-            {
-                CurrentQBaseFile.createMember(group.ClassID, QbaseObjectType.Group, group.ID);
-            }
+            FetchOrCreateMember(group.ClassID, QbaseObjectType.Group, group.ID);
             WriteMember(group);
             return Commit();
         }
@@ -109,7 +98,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// </summary>
         public long FindFirstFreeGroupNumber()
         {
-            var numbers = new HashSet<long>(ReadAllIDs(GroupFactory.GroupClassID, QbaseObjectType.Group).Keys
+            var numbers = new HashSet<long>(ReadAllIDs(Ecid.ecidLSymbol, QbaseObjectType.Group).Keys
                 .Select(id => long.TryParse(id, out long number) ? number : 0));
             long free = 1;
             while (numbers.Contains(free))

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using MCDatabaseController.Utils;
 
 namespace MCDatabaseController.Models.Products
 {
@@ -13,7 +11,14 @@ namespace MCDatabaseController.Models.Products
     {
         #region Fields
 
-        private static readonly Dictionary<short, string> fanElemNames = CreateFanElemNames();
+        private static readonly Dictionary<short, string> fanElemNames = new Dictionary<short, string>(CommonElemNames)
+        {
+            { (short)QbaseInternalAttributeID.FanTypeCode, "fanType" },
+            { (short)QbaseInternalAttributeID.FanNominalAirflow, "nominalAirflow" },
+            { (short)QbaseInternalAttributeID.FanMaxTotalPressure, "maxTotalPressure" },
+            { (short)QbaseInternalAttributeID.FanMotorPower, "motorPower" },
+            { (short)QbaseInternalAttributeID.FanSpeed, "speed" }
+        };
 
         #endregion
 
@@ -62,13 +67,8 @@ namespace MCDatabaseController.Models.Products
         /// </summary>
         public DeviceType FanDeviceType
         {
-            get
-            {
-                return Enum.TryParse(GetAttributeValue<string>(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType })), out DeviceType deviceType)
-                    ? deviceType
-                    : DeviceType.SUPPLYOUTDOOR;
-            }
-            set { SetAttributeValue(CommonUtils.GetName(new { QbaseInternalAttributeID.deviceType }), value.ToString()); }
+            get { return GetDeviceType(DeviceType.SUPPLYOUTDOOR); }
+            set { SetDeviceType(value); }
         }
 
         protected override Dictionary<short, string> AIDToElemNames
@@ -102,23 +102,6 @@ namespace MCDatabaseController.Models.Products
                     (short)QbaseInternalAttributeID.FanNominalAirflow
                 };
             }
-        }
-
-        #endregion
-
-        #region Methods
-
-        private static Dictionary<short, string> CreateFanElemNames()
-        {
-            var names = new Dictionary<short, string>(CommonElemNames)
-            {
-                { (short)QbaseInternalAttributeID.FanTypeCode, "fanType" },
-                { (short)QbaseInternalAttributeID.FanNominalAirflow, "nominalAirflow" },
-                { (short)QbaseInternalAttributeID.FanMaxTotalPressure, "maxTotalPressure" },
-                { (short)QbaseInternalAttributeID.FanMotorPower, "motorPower" },
-                { (short)QbaseInternalAttributeID.FanSpeed, "speed" }
-            };
-            return names;
         }
 
         #endregion
