@@ -77,10 +77,15 @@ namespace MCDatabaseController.Models
 
         /// <summary>
         /// Class-specific set-up of a new template; runs after the factory has added the class's
-        /// attributes.
+        /// attributes: a variant whose class keeps qmodel calculation parameters takes its
+        /// product's.
         /// </summary>
         public virtual void ClassSpecificInitializationOfVariant()
         {
+            if (Parent != null && QmodelParams.GetQmodelParams(this) != null)
+            {
+                QmodelParams.CopyQmodelParams(Parent, this);
+            }
         }
 
         /// <summary>
