@@ -1,10 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
-using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -80,20 +80,12 @@ namespace GarnoNex.Utils
 
         /// <summary>
         /// The name of an enum value, of the single property of an anonymous object
-        /// (GetName(new { Holder.NAME }) gives "NAME"), or, for an attribute id given as a number,
-        /// the name of that id in the data library's attribute-name holders.
+        /// (GetName(new { Holder.NAME }) gives "NAME"), or, for an attribute id given as a short,
+        /// the name of the attribute with that id.
         /// </summary>
         public static string GetName<T>(T item)
         {
-            if (item is Enum)
-            {
-                return item.ToString();
-            }
-            if (item is short || item is int || item is long || item is ushort)
-            {
-                return GetAttributeName(Convert.ToInt64(item));
-            }
-            return CommonUtils.GetName(item);
+            return item is short attributeId ? eaid.GetMCName(attributeId) : CommonUtils.GetName(item);
         }
 
         /// <summary>
@@ -103,25 +95,6 @@ namespace GarnoNex.Utils
         {
             System.Linq.Expressions.Expression body = expression.Body is UnaryExpression unary ? unary.Operand : expression.Body;
             return ((MemberExpression)body).Member.Name;
-        }
-
-        /// <summary>
-        /// The name an attribute id has in the data library's attribute-name holders (its enums of
-        /// short), or the id itself as text when no holder names it.
-        /// </summary>
-        private static string GetAttributeName(long attributeId)
-        {
-            foreach (Type holder in typeof(BaseElement).Assembly.GetTypes().Where(t => t.IsEnum && Enum.GetUnderlyingType(t) == typeof(short)))
-            {
-                foreach (object value in Enum.GetValues(holder))
-                {
-                    if (Convert.ToInt64(value) == attributeId)
-                    {
-                        return Enum.GetName(holder, value);
-                    }
-                }
-            }
-            return attributeId.ToString();
         }
 
         #endregion
@@ -287,6 +260,25 @@ namespace GarnoNex.Utils
             return unique;
         }
 
+        /// <summary>
+        /// The number typed in a cell or field (a comma or a dot as decimal separator); null for a
+        /// text that is no number.
+        /// </summary>
+        public static float? ParseNumber(string text)
+        {
+            float number;
+            return float.TryParse((text ?? string.Empty).Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out number) ? number : (float?)null;
+        }
+
+        /// <summary>
+        /// A stored number as shown: up to eight decimals, a dot as decimal separator; empty for
+        /// none or for -999, the mark of a value not entered.
+        /// </summary>
+        public static string FormatNumber(float? value)
+        {
+            return value.HasValue && value.Value != -999 ? value.Value.ToString("0.########", CultureInfo.InvariantCulture) : string.Empty;
+        }
+
         #endregion
 
         #region Streams and colours
@@ -320,12 +312,7 @@ namespace GarnoNex.Utils
         /// </summary>
         public static T FindParent<T>(DependencyObject child) where T : DependencyObject
         {
-            DependencyObject parent = VisualTreeHelper.GetParent(child);
-            while (parent != null && !(parent is T))
-            {
-                parent = VisualTreeHelper.GetParent(parent);
-            }
-            return parent as T;
+            return Views.PipeSeriesAndFittings.VisualTreeHelpers.FindParent<T>(child);
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Globalization;
 using System.Linq;
 using GarnoNex.Interfaces;
 using GarnoNex.Utils;
@@ -63,12 +62,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         public string Adjustment
         {
-            get => Format(aDpCurves.a);
+            get => MCCommonUtils.FormatNumber(aDpCurves.a);
             set
             {
-                aDpCurves.a = Parse(value);
-                OnValueChanged();
-                NotifyPropertyChanged(nameof(Adjustment));
+                aDpCurves.a = MCCommonUtils.ParseNumber(value) ?? Empty;
+                AfterEdit(nameof(Adjustment));
             }
         }
 
@@ -77,12 +75,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         public string AirFlow
         {
-            get => Format(aDpCurves.Qv);
+            get => MCCommonUtils.FormatNumber(aDpCurves.Qv);
             set
             {
-                aDpCurves.Qv = Parse(value);
-                OnValueChanged();
-                NotifyPropertyChanged(nameof(AirFlow));
+                aDpCurves.Qv = MCCommonUtils.ParseNumber(value) ?? Empty;
+                AfterEdit(nameof(AirFlow));
             }
         }
 
@@ -91,12 +88,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         public string PressureDrop
         {
-            get => Format(aDpCurves.Dp);
+            get => MCCommonUtils.FormatNumber(aDpCurves.Dp);
             set
             {
-                aDpCurves.Dp = Parse(value);
-                OnValueChanged();
-                NotifyPropertyChanged(nameof(PressureDrop));
+                aDpCurves.Dp = MCCommonUtils.ParseNumber(value) ?? Empty;
+                AfterEdit(nameof(PressureDrop));
             }
         }
 
@@ -182,15 +178,17 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// Checks the change, updates the attenuation rows that follow the adjustments and redraws.
+        /// After an edit: checks the change, updates the attenuation rows that follow the
+        /// adjustments and redraws, and shows the cell again.
         /// </summary>
-        private void OnValueChanged()
+        private void AfterEdit(string propertyName)
         {
             if (!checkVentilationChanges.IsDisableChangeChecking)
             {
                 checkVentilationChanges.CheckADpCurvesChanges();
                 GeneralVentilationVariantVM.UpdateAdLwRows();
             }
+            NotifyPropertyChanged(propertyName);
         }
 
         /// <summary>
@@ -202,24 +200,6 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 GeneralVentilationVariantVM.MainVM.MainV.Dispatcher.BeginInvoke(new Action(ValidationHandler), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
             }
-        }
-
-        /// <summary>
-        /// The value as shown: empty for -999.
-        /// </summary>
-        private static string Format(float value)
-        {
-            return value == Empty ? string.Empty : value.ToString("0.########", CultureInfo.InvariantCulture);
-        }
-
-        /// <summary>
-        /// The value typed (comma or point as decimal separator); -999 for an empty or unreadable
-        /// text.
-        /// </summary>
-        private static float Parse(string text)
-        {
-            float value;
-            return float.TryParse((text ?? string.Empty).Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out value) ? value : Empty;
         }
 
         #endregion

@@ -1,30 +1,29 @@
-using System.Globalization;
-using MCDatabaseController.Models;
-using MCDatabaseController.Models.OverridedMagiQpd;
-
 namespace GarnoNex.ViewModels.GeneralViewModels
 {
     /// <summary>
-    /// The limits of the device's cooling water side (variant attribute CnDeviceDimData): smallest and
-    /// largest flow and pressure drop, as typed. A text that is a number is stored at once; the
-    /// text itself stays for validation.
+    /// The limits of the device's cooling water side (variant attribute CnDeviceDimData):
+    /// smallest and largest flow and pressure drop, as typed (see WaterCircuitLimits).
     /// </summary>
     public partial class CnDeviceDimDataVM
     {
-        private const string DimDataAttributeName = "CnDeviceDimData";
+        private WaterCircuitLimits limits;
 
-        private string qvMin;
-        private string qvMax;
-        private string dpMin;
-        private string dpMax;
+        /// <summary>
+        /// The typed limits, made at first use.
+        /// </summary>
+        private WaterCircuitLimits Limits => limits ?? (limits = new WaterCircuitLimits(variant, "CnDeviceDimData", checkChanges));
 
         /// <summary>
         /// The smallest flow.
         /// </summary>
         public string QvMin
         {
-            get => qvMin ?? (qvMin = Format(Data?.qvmin));
-            set => SetLimit(ref qvMin, value, (data, limit) => data.qvmin = limit, nameof(QvMin));
+            get => Limits.QvMin;
+            set
+            {
+                Limits.QvMin = value;
+                NotifyPropertyChanged(nameof(QvMin));
+            }
         }
 
         /// <summary>
@@ -32,8 +31,12 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         public string QvMax
         {
-            get => qvMax ?? (qvMax = Format(Data?.qvmax));
-            set => SetLimit(ref qvMax, value, (data, limit) => data.qvmax = limit, nameof(QvMax));
+            get => Limits.QvMax;
+            set
+            {
+                Limits.QvMax = value;
+                NotifyPropertyChanged(nameof(QvMax));
+            }
         }
 
         /// <summary>
@@ -41,8 +44,12 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         public string DpMin
         {
-            get => dpMin ?? (dpMin = Format(Data?.dpmin));
-            set => SetLimit(ref dpMin, value, (data, limit) => data.dpmin = limit, nameof(DpMin));
+            get => Limits.DpMin;
+            set
+            {
+                Limits.DpMin = value;
+                NotifyPropertyChanged(nameof(DpMin));
+            }
         }
 
         /// <summary>
@@ -50,55 +57,12 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         public string DpMax
         {
-            get => dpMax ?? (dpMax = Format(Data?.dpmax));
-            set => SetLimit(ref dpMax, value, (data, limit) => data.dpmax = limit, nameof(DpMax));
-        }
-
-        /// <summary>
-        /// The variant's limits record, or null when it has none.
-        /// </summary>
-        private HnDeviceDimData Data
-        {
-            get
+            get => Limits.DpMax;
+            set
             {
-                ProductAttribute attribute;
-                return variant.TryGetAttribute(DimDataAttributeName, out attribute) ? attribute.GetValue<object>() as HnDeviceDimData : null;
+                Limits.DpMax = value;
+                NotifyPropertyChanged(nameof(DpMax));
             }
-        }
-
-        /// <summary>
-        /// Keeps the typed text and, when it is a number, stores it in the limits record (created
-        /// when the variant has none yet); then checks the change.
-        /// </summary>
-        private void SetLimit(ref string text, string value, System.Action<HnDeviceDimData, float> store, string propertyName)
-        {
-            text = value ?? string.Empty;
-            float limit;
-            ProductAttribute attribute;
-            if (float.TryParse(text.Replace(",", "."), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out limit)
-                && variant.TryGetAttribute(DimDataAttributeName, out attribute))
-            {
-                HnDeviceDimData data = attribute.GetValue<object>() as HnDeviceDimData;
-                if (data == null)
-                {
-                    data = new HnDeviceDimData();
-                    attribute.SetValue<object>(data);
-                }
-                store(data, limit);
-                if (!checkChanges.IsDisableChangeChecking)
-                {
-                    checkChanges.CheckAttributeChanges();
-                }
-            }
-            NotifyPropertyChanged(propertyName);
-        }
-
-        /// <summary>
-        /// A stored limit as text; empty when there is none.
-        /// </summary>
-        private static string Format(float? limit)
-        {
-            return limit.HasValue && limit.Value != -999 ? limit.Value.ToString("0.########", CultureInfo.InvariantCulture) : string.Empty;
         }
     }
 }

@@ -133,7 +133,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
             set
             {
-                kQvL02Points.Qv = ToValue(value);
+                kQvL02Points.Qv = Utils.MCCommonUtils.ParseNumber(value) ?? -999;
                 if (!checkVentilationChanges.IsDisableChangeChecking)
                 {
                     checkVentilationChanges.CheckAL02PointsChanges();
@@ -158,23 +158,13 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
             set
             {
-                kQvL02Points.L02 = ToValue(value);
+                kQvL02Points.L02 = Utils.MCCommonUtils.ParseNumber(value) ?? -999;
                 if (!checkVentilationChanges.IsDisableChangeChecking)
                 {
                     checkVentilationChanges.CheckAL02PointsChanges();
                 }
                 NotifyPropertyChanged("L02");
             }
-        }
-
-        /// <summary>
-        /// A typed number (comma or dot as separator); -999, the empty marker, for a text that is
-        /// no number.
-        /// </summary>
-        private static float ToValue(string text)
-        {
-            float number;
-            return float.TryParse((text ?? string.Empty).Replace(',', '.'), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out number) ? number : -999;
         }
         #endregion
 

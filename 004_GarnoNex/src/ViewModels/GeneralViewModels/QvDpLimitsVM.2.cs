@@ -1,4 +1,5 @@
-using System.Globalization;
+using System;
+using GarnoNex.Utils;
 using MCDatabaseController.Models.OverridedMagiQpd;
 
 namespace GarnoNex.ViewModels.GeneralViewModels
@@ -13,12 +14,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         public string PressureMin
         {
-            get => Format(Limits?.dpmin);
-            set
-            {
-                SetLimit(value, (limits, limit) => limits.dpmin = limit);
-                NotifyPropertyChanged(nameof(PressureMin));
-            }
+            get => MCCommonUtils.FormatNumber(Limits?.dpmin);
+            set => SetLimit(value, (limits, limit) => limits.dpmin = limit, nameof(PressureMin));
         }
 
         /// <summary>
@@ -26,12 +23,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         public string PressureMax
         {
-            get => Format(Limits?.dpmax);
-            set
-            {
-                SetLimit(value, (limits, limit) => limits.dpmax = limit);
-                NotifyPropertyChanged(nameof(PressureMax));
-            }
+            get => MCCommonUtils.FormatNumber(Limits?.dpmax);
+            set => SetLimit(value, (limits, limit) => limits.dpmax = limit, nameof(PressureMax));
         }
 
         /// <summary>
@@ -40,44 +33,17 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         private QvDpLimits Limits => variantVM.Variant.Attributes["QvDpLimits"].GetValue<object>() as QvDpLimits;
 
         /// <summary>
-        /// Stores the typed number (an empty text clears the limit; any other text is ignored) in
-        /// the limits record, created when the variant has none yet, and checks the change.
+        /// Stores the typed limit (see VariantLimits.Store); the valve's clear button follows
+        /// whether a limit is entered.
         /// </summary>
-        private void SetLimit(string text, System.Action<QvDpLimits, float> store)
+        private void SetLimit(string text, Action<QvDpLimits, float> store, string propertyName)
         {
-            text = text ?? string.Empty;
-            float limit;
-            if (text.Trim().Length == 0)
+            if (VariantLimits.Store(variantVM.Variant, "QvDpLimits", text, store, checkChanges))
             {
-                limit = -999;
+                (variantVM as VariantViewModels.BalancingValveVariantVM)?.CheckIfClearPressureDropWorkAreaEnabled();
+                (variantVM as VariantViewModels.RadiatorValveVariantVM)?.CheckIfClearPressureDropWorkAreaEnabled();
             }
-            else if (!float.TryParse(text.Replace(",", "."), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out limit))
-            {
-                return;
-            }
-
-            QvDpLimits limits = Limits;
-            if (limits == null)
-            {
-                limits = new QvDpLimits();
-                variantVM.Variant.Attributes["QvDpLimits"].SetValue<object>(limits);
-            }
-            store(limits, limit);
-            if (!checkChanges.IsDisableChangeChecking)
-            {
-                checkChanges.CheckAttributeChanges();
-            }
-            // The valve's clear button follows whether a limit is entered.
-            (variantVM as VariantViewModels.BalancingValveVariantVM)?.CheckIfClearPressureDropWorkAreaEnabled();
-            (variantVM as VariantViewModels.RadiatorValveVariantVM)?.CheckIfClearPressureDropWorkAreaEnabled();
-        }
-
-        /// <summary>
-        /// A stored limit as text; empty when there is none.
-        /// </summary>
-        private static string Format(float? limit)
-        {
-            return limit.HasValue && limit.Value != -999 ? limit.Value.ToString("0.########", CultureInfo.InvariantCulture) : string.Empty;
+            NotifyPropertyChanged(propertyName);
         }
     }
 }

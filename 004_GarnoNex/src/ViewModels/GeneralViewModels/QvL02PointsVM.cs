@@ -8,7 +8,6 @@ using MCDatabaseValidator.ValidatorEnums;
 
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -85,7 +84,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
             set
             {
-                qvL02Points.Qv = ToValue(value);
+                qvL02Points.Qv = Utils.MCCommonUtils.ParseNumber(value) ?? -999;
                 if (!checkVentilationChanges.IsDisableChangeChecking)
                 {
                     checkVentilationChanges.CheckQvL02PointsChanges();
@@ -110,23 +109,13 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
             set
             {
-                qvL02Points.L02 = ToValue(value);
+                qvL02Points.L02 = Utils.MCCommonUtils.ParseNumber(value) ?? -999;
                 if (!checkVentilationChanges.IsDisableChangeChecking)
                 {
                     checkVentilationChanges.CheckQvL02PointsChanges();
                 }
                 NotifyPropertyChanged("L02");
             }
-        }
-
-        /// <summary>
-        /// A typed number (comma or dot as separator); -999, the empty marker, for a text that is
-        /// no number.
-        /// </summary>
-        private static float ToValue(string text)
-        {
-            float number;
-            return float.TryParse((text ?? string.Empty).Replace(',', '.'), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out number) ? number : -999;
         }
         #endregion
 
