@@ -97,10 +97,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         private void SetDimValue(string text, Action<AirDeviceDimData, float> store, string propertyName)
         {
             AirDeviceDimData cAirDeviceDimData = variant.Attributes["AirDeviceDimData"].GetValue<object>() as AirDeviceDimData;
-            float number;
-            if (cAirDeviceDimData != null && float.TryParse((text ?? string.Empty).Replace(",", "."), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out number))
+            float? number = Utils.MCCommonUtils.ParseNumber(text);
+            if (cAirDeviceDimData != null && number.HasValue)
             {
-                store(cAirDeviceDimData, number);
+                store(cAirDeviceDimData, number.Value);
                 variant.Attributes["AirDeviceDimData"].SetValue<object>(cAirDeviceDimData);
                 if (!checkChanges.IsDisableChangeChecking)
                 {

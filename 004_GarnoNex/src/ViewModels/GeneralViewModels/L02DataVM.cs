@@ -115,15 +115,15 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         private void SetLimit(string text, Action<OverridedMagiQpd.L02Limits, float> store, string propertyName)
         {
-            float number;
-            if (variant.Attributes.ContainsKey("L02Limits") && float.TryParse((text ?? string.Empty).Replace(",", "."), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out number))
+            float? number = MCCommonUtils.ParseNumber(text);
+            if (variant.Attributes.ContainsKey("L02Limits") && number.HasValue)
             {
                 OverridedMagiQpd.L02Limits limits = variant.Attributes["L02Limits"].GetValue<object>() as OverridedMagiQpd.L02Limits ?? new OverridedMagiQpd.L02Limits();
-                store(limits, number);
+                store(limits, number.Value);
                 variant.Attributes["L02Limits"].SetValue<object>(limits);
-                if (!mainVM.CheckChanges.IsDisableChangeChecking)
+                if (!checkChanges.IsDisableChangeChecking)
                 {
-                    mainVM.CheckChanges.CheckAttributeChanges();
+                    checkChanges.CheckAttributeChanges();
                 }
             }
             NotifyPropertyChanged(propertyName);

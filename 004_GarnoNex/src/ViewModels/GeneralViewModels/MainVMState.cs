@@ -837,9 +837,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
             if (IsModified)
             {
-                var dialog = new ConfirmRemoveDialogV(ConfirmQuestion.SAVE_CHANGES, true);
-                PositionDialog(dialog);
-                if (dialog.ShowDialog() != true)
+                if (!Confirm(ConfirmQuestion.SAVE_CHANGES))
                 {
                     return true;
                 }
@@ -853,9 +851,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         public bool ConfirmExitInSingleProductMode()
         {
-            var dialog = new ConfirmRemoveDialogV(ConfirmQuestion.CONFIRM_EXIT_IN_SINGLE_PRODUCT_EDIT_MODE, true);
-            PositionDialog(dialog);
-            return dialog.ShowDialog() == true;
+            return Confirm(ConfirmQuestion.CONFIRM_EXIT_IN_SINGLE_PRODUCT_EDIT_MODE);
         }
 
         #endregion
@@ -1298,7 +1294,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 case 4408899:
                     return new FanCoilVariantVM(productVM, (FanCoilVariant)OwnVariant(productVM, variant), this);
                 case 4277825:
-                    return new FanVariantVM(productVM, (FanVariant)OwnVariant(productVM, variant), this);
+                    return new FanVariantVM((FanVariant)OwnVariant(productVM, variant), this);
                 case 4408129:
                     return new AccessPanelVariantVM((AccessPanelVariant)OwnVariant(productVM, variant), this);
                 case 4342852:
@@ -1439,7 +1435,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
         /// <summary>
         /// Saves the current product's edits: with SaveChanges.Attributes only the product's own
-        /// attributes, otherwise (null, SaveChanges.All or 99) the product with its variants and
+        /// attributes, otherwise (null or 99) the product with its variants and
         /// the changed material colours.
         /// </summary>
         public void SaveChangesCmdExecute(object saveChanges = null)
@@ -1498,7 +1494,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 : productVM.Product.Variants.Cast<BaseElement>().Prepend(productVM.Product);
             foreach (BaseElement element in elements)
             {
-                if (element.TryGetAttribute("qmdMaterialProperties", out ProductAttribute materialAttribute))
+                if (element.TryGetAttribute(VariantVM.MaterialsAttributeName, out ProductAttribute materialAttribute))
                 {
                     materialAttribute.SetValue(materials);
                 }
@@ -1564,9 +1560,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 return;
             }
 
-            var dialog = new ConfirmRemoveDialogV(ConfirmQuestion.SAVE_CHANGES, true);
-            PositionDialog(dialog);
-            if (dialog.ShowDialog() == true && CheckChanges.IsValid)
+            if (Confirm(ConfirmQuestion.SAVE_CHANGES) && CheckChanges.IsValid)
             {
                 SaveChangesCmdExecute(null);
             }
@@ -1588,7 +1582,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             return Guid.NewGuid().ToString("N").Substring(0, 30);
         }
 
-        private bool Confirm(ConfirmQuestion question)
+        /// <summary>
+        /// Asks the question over the main window; true when the user accepts.
+        /// </summary>
+        public bool Confirm(ConfirmQuestion question)
         {
             var dialog = new ConfirmRemoveDialogV(question, true);
             PositionDialog(dialog);
@@ -1864,8 +1861,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 return;
             }
 
-            List<ProductVM> products = IsMultipleProductsSelected ? SelectedProductVMs.ToList()
-                : productVM != null ? new List<ProductVM> { productVM } : new List<ProductVM>();
+            List<ProductVM> products = ProductsToActOn();
             if (products.Count == 0 || !Confirm(products.Count > 1 ? ConfirmQuestion.REMOVE_SELECTED_PRODUCTS : ConfirmQuestion.REMOVE_PRODUCT))
             {
                 return;
@@ -2070,11 +2066,6 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// <summary>
         /// The product's own attributes.
         /// </summary>
-        Attributes = 1,
-
-        /// <summary>
-        /// The product with its variants and material colours.
-        /// </summary>
-        All = 99
+        Attributes = 1
     }
 }

@@ -64,10 +64,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             get => Convert.ToString(TubeSeries.Din, CultureInfo.InvariantCulture);
             set
             {
-                if (value != null && float.TryParse(value.Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out float din))
-                {
-                    TubeSeries.Din = din;
-                }
+                TubeSeries.Din = MCCommonUtils.ParseNumber(value) ?? TubeSeries.Din;
                 AfterEdit(nameof(Din));
             }
         }
@@ -80,10 +77,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             get => Convert.ToString(TubeSeries.Dout, CultureInfo.InvariantCulture);
             set
             {
-                if (value != null && float.TryParse(value.Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out float dout))
-                {
-                    TubeSeries.Dout = dout;
-                }
+                TubeSeries.Dout = MCCommonUtils.ParseNumber(value) ?? TubeSeries.Dout;
                 AfterEdit(nameof(Dout));
             }
         }

@@ -323,13 +323,12 @@ namespace GarnoNex.ViewModels.ProductViewModels
                 return;
             }
 
-            const string materialsName = "qmdMaterialProperties";
             foreach (Variant variant in Product.Variants.Where(variant => variant != currentVariantVM.Variant))
             {
-                if (variant.TryGetAttribute(materialsName, out ProductAttribute materials))
+                if (variant.TryGetAttribute(VariantVM.MaterialsAttributeName, out ProductAttribute materials))
                 {
                     materials.SetValue(MaterialVM.ConvertVmToProperties(currentVariantVM.MaterialVMs).Cast<CqmdMaterialProperties>().ToArray());
-                    mainVM.QbController.SaveAttribute(variant, new List<string> { materialsName });
+                    mainVM.QbController.SaveAttribute(variant, new List<string> { VariantVM.MaterialsAttributeName });
                 }
             }
             CheckChanges.CheckMaterialChanges();

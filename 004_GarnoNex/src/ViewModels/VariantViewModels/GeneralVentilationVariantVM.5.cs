@@ -7,7 +7,6 @@ using GarnoNex.Interfaces;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.ViewModels.ProductViewModels;
-using GarnoNex.Views.GeneralViews;
 using MCDatabaseController.Models;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using MCDatabaseController.Models.Products;
@@ -609,7 +608,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 {
                     return;
                 }
-                if (QvDpLwPointsVMs.Any(row => !row.Lw63.Equals(string.Empty)) && !Confirm(ConfirmQuestion.SOUND_DATA_WILL_BE_REDEFINED))
+                if (QvDpLwPointsVMs.Any(row => !row.Lw63.Equals(string.Empty)) && !MainVM.Confirm(ConfirmQuestion.SOUND_DATA_WILL_BE_REDEFINED))
                 {
                     NotifyPropertyChanged(nameof(IsKoctTableInUse));
                     return;
@@ -906,7 +905,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             List<Variant> variants = GetVariantsToChange();
             bool isAsked = variants.Count > 1 || IsVentilationDataAvailable();
             ConfirmQuestion question = variants.Count > 1 ? ConfirmQuestion.VENTILATION_DATA_WILL_BE_REMOVED_MANY : ConfirmQuestion.VENTILATION_DATA_WILL_BE_REMOVED_SINGLE;
-            if (!isAsked || Confirm(question))
+            if (!isAsked || MainVM.Confirm(question))
             {
                 foreach (Variant variant in variants)
                 {
@@ -926,7 +925,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             List<Variant> variants = GetVariantsToChange();
             bool isAsked = variants.Count > 1 || IsThrowLengthDataAvailable();
             ConfirmQuestion question = variants.Count > 1 ? ConfirmQuestion.THROW_LENGTH_DATA_WILL_BE_REMOVED_ALL : ConfirmQuestion.THROW_LENGTH_DATA_WILL_BE_REMOVED_CURRENT;
-            if (!isAsked || Confirm(question))
+            if (!isAsked || MainVM.Confirm(question))
             {
                 foreach (Variant variant in variants)
                 {
@@ -986,17 +985,6 @@ namespace GarnoNex.ViewModels.VariantViewModels
         }
 
         /// <summary>
-        /// Asks the question; true when the user accepts.
-        /// </summary>
-        private bool Confirm(ConfirmQuestion question)
-        {
-            ConfirmRemoveDialogV dialog = new ConfirmRemoveDialogV(question, true);
-            MainVM.PositionDialog(dialog);
-            dialog.ShowDialog();
-            return dialog.DialogResult == true;
-        }
-
-        /// <summary>
         /// A new attenuation row for the adjustment, with the levels of the given row or empty.
         /// </summary>
         private static QvDpLwPointsGeneral NewAttenuationRow(float adjustment, QvDpLwPointsGeneral levels)
@@ -1018,7 +1006,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             {
                 return string.Empty;
             }
-            return System.Convert.ToSingle(attribute.GetValue<object>(), CultureInfo.InvariantCulture).ToString("0.########", CultureInfo.InvariantCulture);
+            return MCCommonUtils.FormatNumber(System.Convert.ToSingle(attribute.GetValue<object>(), CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -1032,15 +1020,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             {
                 return;
             }
-            float value;
-            if (float.TryParse((text ?? string.Empty).Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out value))
-            {
-                attribute.SetValue(value);
-            }
-            else
-            {
-                attribute.SetValue<object>(null);
-            }
+            attribute.SetValue(MCCommonUtils.ParseNumber(text));
             if (!checkChanges.IsDisableChangeChecking)
             {
                 checkChanges.CheckAttributeChanges();

@@ -30,7 +30,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
         /// <summary>
         /// The attribute that holds the variant's material colours.
         /// </summary>
-        private const string MaterialsAttributeName = "qmdMaterialProperties";
+        internal const string MaterialsAttributeName = "qmdMaterialProperties";
 
         /// <summary>
         /// The attribute that holds the variant's weight (kg).
@@ -199,8 +199,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             {
                 if (Variant != null && Variant.TryGetAttribute(WeightAttributeName, out ProductAttribute weight) && weight.GetValue<object>() != null)
                 {
-                    float value = Convert.ToSingle(weight.GetValue<object>(), CultureInfo.InvariantCulture);
-                    return value == -999 ? string.Empty : value.ToString(CultureInfo.InvariantCulture);
+                    return MCCommonUtils.FormatNumber(Convert.ToSingle(weight.GetValue<object>(), CultureInfo.InvariantCulture));
                 }
                 return string.Empty;
             }
@@ -210,8 +209,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 {
                     return;
                 }
-                float parsed;
-                weight.SetValue(float.TryParse((value ?? string.Empty).Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out parsed) ? parsed : -999f);
+                weight.SetValue(MCCommonUtils.ParseNumber(value) ?? -999f);
                 if (!checkChanges.IsDisableChangeChecking)
                 {
                     checkChanges.CheckAttributeChanges();
