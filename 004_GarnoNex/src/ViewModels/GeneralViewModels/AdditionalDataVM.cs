@@ -272,8 +272,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                         Name = productProperty.Name,
                         Descriptions = productProperty.Descriptions.Select(d =>
                         {
-                            StoredDescription ownText = own?.Descriptions.FirstOrDefault(o => o.LanguageCodeShort == d.LanguageCodeShort && !o.IsAtProductLevel && !string.IsNullOrEmpty(o.Description));
-                            return ownText ?? new StoredDescription { LanguageCodeShort = d.LanguageCodeShort, Language = d.Language, Description = d.Description, IsAtProductLevel = true };
+                            LocalizedDescription ownText = own?.Descriptions.FirstOrDefault(o => o.LanguageCodeShort == d.LanguageCodeShort && !o.IsAtProductLevel && !string.IsNullOrEmpty(o.Description));
+                            return ownText ?? new LocalizedDescription { LanguageCodeShort = d.LanguageCodeShort, Language = d.Language, Description = d.Description, IsAtProductLevel = true };
                         }).ToList()
                     });
                 }
@@ -324,7 +324,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 LocalizedDescriptions = element.LocalizedDescriptions.Select(language =>
                 {
-                    StoredDescription stored = property.Descriptions.FirstOrDefault(d => d.LanguageCodeShort == language.LanguageCodeShort);
+                    LocalizedDescription stored = property.Descriptions.FirstOrDefault(d => d.LanguageCodeShort == language.LanguageCodeShort);
                     return new LocalizedDescription
                     {
                         LanguageCodeShort = language.LanguageCodeShort,
@@ -345,13 +345,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 Type = p.PropertyType,
                 Name = p.Name,
-                Descriptions = p.LocalizedDescriptions.Select(d => new StoredDescription
-                {
-                    LanguageCodeShort = d.LanguageCodeShort,
-                    Language = d.Language,
-                    Description = d.Description,
-                    IsAtProductLevel = d.IsAtProductLevel
-                }).ToList()
+                Descriptions = p.LocalizedDescriptions
             }).ToList());
         }
 
@@ -408,22 +402,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
             public string Name { get; set; }
 
-            public List<StoredDescription> Descriptions { get; set; } = new List<StoredDescription>();
-        }
-
-        /// <summary>
-        /// A property's text in one language; IsAtProductLevel marks a variant's text handed down
-        /// from its product.
-        /// </summary>
-        private class StoredDescription
-        {
-            public short LanguageCodeShort { get; set; }
-
-            public string Language { get; set; }
-
-            public string Description { get; set; }
-
-            public bool IsAtProductLevel { get; set; }
+            /// <summary>
+            /// The property's texts; IsAtProductLevel marks a variant's text handed down from its
+            /// product.
+            /// </summary>
+            public List<LocalizedDescription> Descriptions { get; set; } = new List<LocalizedDescription>();
         }
         #endregion Stored data
     }

@@ -201,12 +201,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         private static bool IsListChanged<T>(IEnumerable<T> current, List<T> original)
         {
-            if (current == null)
-            {
-                return false;
-            }
-            List<T> points = current.ToList();
-            return original == null || points.Count != original.Count || points.Where((point, i) => point == null || !point.Equals(original[i])).Any();
+            return current != null && (original == null || !current.SequenceEqual(original));
         }
 
         public void CheckADpCurvesPipingChanges()

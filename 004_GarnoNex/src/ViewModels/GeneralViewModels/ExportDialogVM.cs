@@ -45,15 +45,14 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// <summary>
         /// Asks where to save and writes the products with the picked datasets and the given
         /// number of empty variant rows per product. Products of several classes go to one
-        /// spreadsheet per class, named after the chosen file and the class. False when there is
-        /// nothing to export or the user cancels.
+        /// spreadsheet per class, named after the chosen file and the class.
         /// </summary>
-        public bool Export(short numberOfEmptyRows)
+        public void Export(short numberOfEmptyRows)
         {
             if (Products.Count == 0)
             {
                 ShowMessage(new ConfirmRemoveDialogV(ConfirmQuestion.EXPORT_NO_PRODUCTS_SELECTED, false));
-                return false;
+                return;
             }
 
             SaveFileDialog saveFileDialog = new SaveFileDialog
@@ -65,7 +64,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             if (saveFileDialog.ShowDialog() != true)
             {
                 SendExportEvent("Canceled");
-                return false;
+                return;
             }
 
             List<IGrouping<uint, Product>> productsByClass = Products.GroupBy(product => product.ClassID).ToList();
@@ -90,7 +89,6 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             completeDialog.ConfirmBlock.Text = App.LocalStr("Message_ExportComplete");
             completeDialog.OkButton.Content = App.LocalStr("Message_OK");
             ShowMessage(completeDialog);
-            return true;
         }
 
         private void ShowMessage(ConfirmRemoveDialogV dialog)

@@ -72,7 +72,7 @@ namespace GarnoNex.ViewModels.ProductViewModels
         /// <summary>
         /// Raises the change of every property the valve type decides.
         /// </summary>
-        public void NotifyValveTypeProperties()
+        private void NotifyValveTypeProperties()
         {
             NotifyPropertyChanged(nameof(SelectedValveType));
             NotifyPropertyChanged(nameof(IsPressureIndependentValve));

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using GarnoNex.Utils;
 using GarnoNex.ViewModels.GeneralViewModels;
-using GarnoNex.ViewModels.ProductViewModels;
 using MCDatabaseController.Models.OverridedMagiQpd;
 using MCDatabaseController.Models.Variants;
 
@@ -54,13 +53,6 @@ namespace GarnoNex.ViewModels.VariantViewModels
         #endregion
 
         #region Constructors
-
-        /// <summary>
-        /// The fan variant of the product's view model (the form MainVM builds it with).
-        /// </summary>
-        public FanVariantVM(ProductVM productVM, FanVariant fanVariant, MainVM mainVM) : this(fanVariant, mainVM)
-        {
-        }
 
         /// <summary>
         /// Wraps the fan variant and builds the rows of every stream; the supply stream is shown
