@@ -25,11 +25,6 @@ namespace GarnoNex.Utils
         COPY_TO_ALL_VARIANTS = 55, RESET_MATERIALS_FROM_QMODEL = 56, CONNECTION_POINT_DISTANCES_SET = 57, 
         THROW_LENGTH_DATA_WILL_BE_REMOVED_CURRENT = 58, THROW_LENGTH_DATA_WILL_BE_REMOVED_ALL = 59,
         /// <summary>
-        /// The name QpdFileHandler and MergeManager use for CANNOT_EDIT_BELVILIX_PROJECT_FILES (the
-        /// same question).
-        /// </summary>
-        CANNOT_EDIT_MAGICAD_PROJECT_FILES = CANNOT_EDIT_BELVILIX_PROJECT_FILES,
-        /// <summary>
         /// Kept apart from the others at 99 so that it does not clash with questions added later.
         /// </summary>
         NOT_DEFINED_IN_CONSTRUCTOR = 99

@@ -300,7 +300,7 @@ namespace GarnoNex.Utils
 
                 if (ddVM.IsProjectQPD)
                 {
-                    var confirmDialog = new ConfirmRemoveDialogV(ConfirmQuestion.CANNOT_EDIT_MAGICAD_PROJECT_FILES, true);
+                    var confirmDialog = new ConfirmRemoveDialogV(ConfirmQuestion.CANNOT_EDIT_BELVILIX_PROJECT_FILES, true);
                     mainVm.PositionDialog(confirmDialog);
                     confirmDialog.ShowDialog();
                     return -1;

@@ -553,7 +553,6 @@ namespace GarnoNex.Utils
                 dialog.ConfirmBlock.Inlines.Add( "No orphan variants to purge." );
             }
 
-            mainVM.PositionDialog( dialog );
             dialog.ShowDialog();
 
             if ( dialog.DialogResult == true && orphanVariants.Count > 0 )
