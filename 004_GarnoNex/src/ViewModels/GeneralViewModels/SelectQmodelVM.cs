@@ -134,10 +134,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             Product tempProduct = productFactory.GetProductTemplate(mainVM.CurrentClass.QbaseClass);
 
             ProductAttribute productAttribute;
-            // The templates name the model in QMODEL_RENDER_ID, which the setting's name also names;
-            // a template without it shows no model.
+            // The result of TryGetAttribute is not checked. The template must contain the model
+            // attachment attribute.
             tempProduct.TryGetAttribute(nameof(Properties.Settings.Default.AttributeID_Model_Attachement), out productAttribute);
-            productAttribute?.SetValue(this.TemporaryProductQmodelId);
+            productAttribute.SetValue(this.TemporaryProductQmodelId);
             this.TemporaryProduct = tempProduct;
         }
 
