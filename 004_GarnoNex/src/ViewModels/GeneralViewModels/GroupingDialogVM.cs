@@ -20,7 +20,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// <summary>
         /// The class of the database's groups.
         /// </summary>
-        public const uint GroupClassID = 4673584u;
+        private const uint GroupClassID = Ecid.ecidLSymbol;
 
         /// <summary>
         /// The number of the tree's root, which is not stored: it shows every product.
