@@ -14,7 +14,7 @@ namespace MCDatabaseController.Models.Products
     public class PipeSeriesAndFittingsProduct : CodeStructProduct
     {
         /// <summary>
-        /// The tube series (attribute TubeSeries).
+        /// The tube series (attribute TubeSerieSize).
         /// </summary>
         public List<TubeSeries> TubeSeries { get; set; } = new List<TubeSeries>();
 
@@ -41,7 +41,7 @@ namespace MCDatabaseController.Models.Products
         public override void ProductUpdateAfterRead(uint classId, QbaseController qbaseController, bool isCreateMissingQmodelParams = true)
         {
             base.ProductUpdateAfterRead(classId, qbaseController, isCreateMissingQmodelParams);
-            TubeSeries = GetAttributeItems<TubeSeries>(CommonUtils.GetName(new { QbaseInternalAttributeID.TubeSeries }));
+            TubeSeries = GetAttributeItems<TubeSeries>(CommonUtils.GetName(new { QbaseInternalAttributeID.TubeSerieSize }));
             FlexiblePipes = GetAttributeItems<FlexiblePipe>(CommonUtils.GetName(new { QbaseInternalAttributeID.FlexiblePipe }));
             EquivalentLengths = GetAttributeItems<EquivalentLength>(CommonUtils.GetName(new { QbaseInternalAttributeID.EquivalentLength }));
             ZetaValues = GetAttributeItems<ZetaValue>(CommonUtils.GetName(new { QbaseInternalAttributeID.Zeta_Value }));
@@ -50,7 +50,7 @@ namespace MCDatabaseController.Models.Products
 
         public override void ProductUpdateBeforeSave(bool andUpdateMainAttributes = true)
         {
-            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.TubeSeries }), TubeSeries);
+            SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.TubeSerieSize }), TubeSeries);
             SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.FlexiblePipe }), FlexiblePipes);
             SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.EquivalentLength }), EquivalentLengths);
             SetAttributeItems(CommonUtils.GetName(new { QbaseInternalAttributeID.Zeta_Value }), ZetaValues);

@@ -21,7 +21,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// <summary>
         /// The product attribute that stores the tube series.
         /// </summary>
-        public const string AttributeName = "TubeSeries";
+        public const string AttributeName = "TubeSerieSize";
 
         private readonly CheckChanges checkChanges;
 

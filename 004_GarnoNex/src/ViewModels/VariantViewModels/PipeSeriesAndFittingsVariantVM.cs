@@ -575,11 +575,11 @@ namespace GarnoNex.ViewModels.VariantViewModels
             TubeSeriesVMs.Add(tubeSeriesVm);
             Product.TubeSeries.Add(tubeSeriesVm.TubeSeries);
             // The change check compares the whole current row list against the stored original
-            // under the "TubeSeries" key, so adding a row counts as a change even while the row
+            // under the "TubeSerieSize" key, so adding a row counts as a change even while the row
             // is blank.
             IsTubeSeriesChanges = checkChanges.RunCustomAttributeChangeCheck<List<TubeSeries>>(
                 TubeSeriesVM.CheckCustomAttributeChanges,
-                "TubeSeries",
+                "TubeSerieSize",
                 TubeSeriesVMs.Select(x => x.TubeSeries).ToList());
             checkChanges.CheckOverallChanges(IsTubeSeriesChanges);
 
@@ -688,7 +688,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
 
                 IsTubeSeriesChanges = checkChanges.RunCustomAttributeChangeCheck<List<TubeSeries>>(
                     TubeSeriesVM.CheckCustomAttributeChanges,
-                    "TubeSeries",
+                    "TubeSerieSize",
                     TubeSeriesVMs.Select(x => x.TubeSeries).ToList());
                 checkChanges.CheckOverallChanges(IsTubeSeriesChanges);
 
