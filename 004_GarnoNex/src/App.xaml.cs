@@ -1,10 +1,16 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows;
+using BelviLixGroup.WcfAPI.MagiCreate;
 using GarnoNex.Utils;
+using GarnoNex.Utils.Telemetry;
 using GarnoNex.ViewModels.GeneralViewModels;
 using GarnoNex.Views.GeneralViews;
+using MCDatabaseController.Models;
+using Newtonsoft.Json;
 
 namespace GarnoNex
 {
@@ -78,26 +84,67 @@ namespace GarnoNex
         }
 
         /// <summary>
-        /// Opens the start dialog, where a database is created or opened; once one is open the
-        /// main window shows it and the program ends when that window closes. If the dialog is
-        /// closed without a database, the program ends.
+        /// Opens the database and the main window; the program ends when that window closes. With no
+        /// arguments the start dialog opens, where a database is created or opened. The host program
+        /// starts the program with its mode and the .qpd file, which is opened without the start
+        /// dialog: "WPF file.qpd" (host mode: the host's message naming the file is what the
+        /// channel's callback holds) or "SingleProduct file.qpd classId productId" (single product
+        /// edit mode: the mode's message is shown and the product selected). Without an open
+        /// database, the program ends.
         /// </summary>
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
 
-            MainVM.Instance.Mode = "MultipleProducts";
-            new StartDialogV(new StartDialogVM(new QpdFileHandler(MainVM.Instance))).ShowDialog();
+            MainVM mainVM = MainVM.Instance;
+            var qpdFileHandler = new QpdFileHandler(mainVM);
+            if (e.Args.Length > 1)
+            {
+                mainVM.Mode = e.Args[0];
+                if (mainVM.Mode == OperationMode.WPF.ToString())
+                {
+                    mainVM.MessageParams = new MessageParams { Status = MessageStatus.Opening, QpdFile = e.Args[1] };
+                    mainVM.WcfClientHandler.Callback.MessageFromServer = JsonConvert.SerializeObject(mainVM.MessageParams);
+                }
+                qpdFileHandler.OpenQpdCmdExecute(e.Args[1]);
+            }
+            else
+            {
+                mainVM.Mode = "MultipleProducts";
+                new StartDialogV(new StartDialogVM(qpdFileHandler)).ShowDialog();
+            }
 
-            if (string.IsNullOrEmpty(MainVM.Instance.QbasePath))
+            if (string.IsNullOrEmpty(mainVM.QbasePath))
             {
                 Shutdown();
                 return;
             }
 
+            TelemetryWrapper.SendEvent(MCTelemetryEvents.MagiCreateStartEventName, new MCTelemetryEvents.MagiCreateStartEvent
+            {
+                ParentSolution = "DOT_NET_LIB",
+                MagiCreateVersion = MagiCreateVersion,
+                AutoUpdateOn = mainVM.DatabaseDefaultsDialogVM.IsAutoUpdate,
+                UILanguage = new CultureInfo(mainVM.SelectedUILanguage).Parent.EnglishName,
+                OnLineDBLocations = string.Join(",", mainVM.DatabaseDefaultsDialogVM.DatabaseLocations.Keys),
+                OperatingSystem64bit = RuntimeInformation.OSArchitecture == Architecture.X64,
+                ApplicationMode = mainVM.Mode,
+                SingleProductModeProductClass = mainVM.IsSingleProductMode ? e.Args[2] : null
+            });
+
             MainWindow = new MainV();
             ShutdownMode = ShutdownMode.OnMainWindowClose;
             MainWindow.Show();
+
+            if (mainVM.IsSingleProductMode)
+            {
+                mainVM.Confirm(ConfirmQuestion.MAGICREATE_STARTS_IN_SINGLE_PRODUCT_EDIT_MODE);
+                Product product = mainVM.QbController.ReadLightProducts(uint.Parse(e.Args[2])).FirstOrDefault(x => x.ID == e.Args[3]);
+                if (product != null)
+                {
+                    mainVM.GoToProduct(product);
+                }
+            }
         }
 
         private static string LeadingDigits(string text)

@@ -14,6 +14,11 @@ namespace BelviLixGroup.WcfAPI.MagiCreate
         /// <summary>
         /// This program ends the connection.
         /// </summary>
-        EndConnection
+        EndConnection,
+
+        /// <summary>
+        /// The host hands this program the product database to open.
+        /// </summary>
+        Opening
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the callback side of the host CAD program's WCF channel, which can't be had: with no
-// host, no message comes.
+// host, it holds only the host's message that the program's start hands it.
 namespace BelviLixGroup.WcfAPI
 {
     /// <summary>

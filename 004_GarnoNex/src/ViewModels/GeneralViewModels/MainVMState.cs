@@ -184,7 +184,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// <summary>
         /// Whether the host program started this program and is connected to it.
         /// </summary>
-        private bool IsHostMode
+        public bool IsHostMode
         {
             get { return OperationMode.WPF.ToString().Equals(Mode); }
         }
@@ -203,7 +203,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         public WcfClientHandler WcfClientHandler { get; }
 
         /// <summary>
-        /// The last message to the host program.
+        /// The last message between the host program and this one: the host's message that started
+        /// it, then the last one sent back.
         /// </summary>
         public MessageParams MessageParams { get; set; }
 
@@ -1049,9 +1050,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// Shows the product's discipline, category and class, and opens the product.
+        /// Shows the product's discipline, category and class, and opens the product (the product
+        /// found, or the one the host program hands in single product edit mode).
         /// </summary>
-        private void GoToProduct(Product product)
+        public void GoToProduct(Product product)
         {
             foreach (Discipline discipline in Disciplines)
             {
