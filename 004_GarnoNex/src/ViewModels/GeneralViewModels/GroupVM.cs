@@ -47,7 +47,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// The group's name. A new name is saved to the database at once and ends the editing.
+        /// The group's name. A new name ends the editing and is saved with the dialog's changes.
         /// </summary>
         public string Name
         {

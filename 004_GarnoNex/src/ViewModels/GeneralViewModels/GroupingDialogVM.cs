@@ -2,6 +2,7 @@ using GarnoNex.Utils;
 using MCDatabaseController.Models;
 using MCDatabaseController.QbaseHandlers;
 using MCDatabaseController.Utils;
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -12,7 +13,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
     /// View model of the grouping dialog: the database's product groups as a tree under a root
     /// that stands for all products, and the products of the current class in the selected
     /// groups. Groups are added, removed, renamed and moved, and products moved between groups;
-    /// each change is saved to the database at once.
+    /// the changes are made on the groups and products read and saved to the database by
+    /// SaveChanges, in the order they were made, when the dialog is closed with OK.
     /// </summary>
     public class GroupingDialogVM : BaseVM
     {
@@ -38,12 +40,23 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         private List<Product> classProducts;
         private string groupFilterString = string.Empty;
         private HashSet<long> groupNumbers = new HashSet<long>();
+
+        /// <summary>
+        /// The groups as the dialog has them: the stored groups read when it opened, with its
+        /// changes.
+        /// </summary>
+        private readonly List<Group> groups = new List<Group>();
+
+        /// <summary>
+        /// The database writes of the changes made, run by SaveChanges.
+        /// </summary>
+        private readonly List<Action> pendingChanges = new List<Action>();
         #endregion Fields
 
         #region Constructors
         /// <summary>
         /// Reads the groups and the products of the current class. A database without the
-        /// product-list group gets it here.
+        /// product-list group gets it here (saved with the other changes).
         /// </summary>
         public GroupingDialogVM(MainVM mainVM)
         {
@@ -55,12 +68,23 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             RemoveDatabaseGroupCmd = new CRelayCommand(param => RemoveDatabaseGroupCmdExecute());
             RenameDatabaseGroupCmd = new CRelayCommand(param => RenameDatabaseGroupCmdExecute());
 
-            if (!mainVM.QbController.ReadAllIDs(GroupClassID, QbaseObjectType.Group).ContainsKey(ProductListGroupNumber.ToString()))
+            GroupFactory groupFactory = new GroupFactory();
+            foreach (string id in mainVM.QbController.ReadAllIDs(GroupClassID, QbaseObjectType.Group).Keys)
             {
-                Group productList = new GroupFactory().GetGroupTemplate();
+                Group group = groupFactory.GetGroupTemplate();
+                if (mainVM.QbController.ReadGroup(GroupClassID, id, group))
+                {
+                    groups.Add(group);
+                }
+            }
+
+            if (groups.All(g => g.IDNumber != ProductListGroupNumber))
+            {
+                Group productList = groupFactory.GetGroupTemplate();
                 productList.IDNumber = ProductListGroupNumber;
                 productList.Name = App.LocalStr("Grouping_ProductList");
-                mainVM.QbController.CreateGroup(productList);
+                groups.Add(productList);
+                pendingChanges.Add(() => mainVM.QbController.CreateGroup(productList));
             }
 
             ReadGroups();
@@ -196,7 +220,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
         /// <summary>
         /// Puts the products in the destination group (the product list when dropped on the
-        /// root) and saves them.
+        /// root); they are saved on OK.
         /// </summary>
         public void MoveProductsToGroup(List<Product> products)
         {
@@ -211,15 +235,15 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 // The dropped products are the light products of this dialog.
                 Product product = classProducts.FirstOrDefault(p => p.ID == dropped.ID) ?? dropped;
                 product.Attributes[ownerGroupName].SetValue(groupNumber);
-                mainVM.QbController.SaveAttribute(product, new List<string> { ownerGroupName });
+                pendingChanges.Add(() => mainVM.QbController.SaveAttribute(product, new List<string> { ownerGroupName }));
             }
 
             DefineGroupProducts();
         }
 
         /// <summary>
-        /// Makes the group belong to the destination (a top group when dropped on the root) and
-        /// saves it. A group is not moved into itself, below itself or into the product list.
+        /// Makes the group belong to the destination (a top group when dropped on the root); it
+        /// is saved on OK. A group is not moved into itself, below itself or into the product list.
         /// </summary>
         public void MoveGroupToAnotherGroup(GroupVM destinationGroupVM, GroupVM groupVM)
         {
@@ -230,7 +254,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
 
             groupVM.DatabaseGroup.ParentGroupIDNumber = destinationGroupVM.DatabaseGroup.IDNumber == RootGroupNumber ? 0 : destinationGroupVM.DatabaseGroup.IDNumber;
-            mainVM.QbController.SaveGroup(groupVM.DatabaseGroup);
+            SaveGroup(groupVM);
             groupVM.Parent.Children.Remove(groupVM);
             groupVM.Parent = destinationGroupVM;
             destinationGroupVM.Children.Add(groupVM);
@@ -238,25 +262,44 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
         /// <summary>
         /// Removes the selected groups; their products and groups go to the group they belonged
-        /// to (top groups' products to the product list).
+        /// to (top groups' products to the product list), here as QbaseController.RemoveGroup
+        /// does it in the database on OK.
         /// </summary>
         public void RemoveDatabaseGroupCmdExecute()
         {
             foreach (GroupVM groupVM in AllGroupVMs().Where(g => g.IsSelected && !IsSpecialGroup(g)).ToList())
             {
-                mainVM.QbController.RemoveGroup(groupVM.DatabaseGroup);
+                Group removed = groupVM.DatabaseGroup;
+                long parentNumber = removed.ParentGroupIDNumber;
+                groups.Where(g => g.ParentGroupIDNumber == removed.IDNumber).ToList().ForEach(g => g.ParentGroupIDNumber = parentNumber);
+                foreach (Product product in classProducts.Where(p => GetGroupNumber(p) == removed.IDNumber))
+                {
+                    product.Attributes[ownerGroupName].SetValue(parentNumber > 0 ? (object)parentNumber : null);
+                }
+                groups.Remove(removed);
+                pendingChanges.Add(() => mainVM.QbController.RemoveGroup(removed));
             }
 
-            ReadProducts();
             ReadGroups();
         }
 
         /// <summary>
-        /// Saves a group whose name changed.
+        /// Keeps a group whose name or place changed, to be saved on OK.
         /// </summary>
         public void SaveGroup(GroupVM groupVM)
         {
-            mainVM.QbController.SaveGroup(groupVM.DatabaseGroup);
+            Group group = groupVM.DatabaseGroup;
+            pendingChanges.Add(() => mainVM.QbController.SaveGroup(group));
+        }
+
+        /// <summary>
+        /// Writes the changes made in the dialog to the database (on OK), in the order they were
+        /// made.
+        /// </summary>
+        public void SaveChanges()
+        {
+            pendingChanges.ForEach(change => change());
+            pendingChanges.Clear();
         }
 
         /// <summary>
@@ -267,10 +310,17 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             GroupVM parentVM = AllGroupVMs().FirstOrDefault(g => g.IsSelected && !IsSpecialGroup(g)) ?? GroupVMs[0];
             Group group = new GroupFactory().GetGroupTemplate();
+            // The number is free in the database and among the groups added here (a number of a
+            // group removed here is removed before the new group is created).
             group.IDNumber = mainVM.QbController.FindFirstFreeGroupNumber();
+            while (groups.Any(g => g.IDNumber == group.IDNumber))
+            {
+                group.IDNumber++;
+            }
             group.Name = App.LocalStr("Grouping_NewGroup");
             group.ParentGroupIDNumber = parentVM == GroupVMs[0] ? 0 : parentVM.DatabaseGroup.IDNumber;
-            mainVM.QbController.CreateGroup(group);
+            groups.Add(group);
+            pendingChanges.Add(() => mainVM.QbController.CreateGroup(group));
             groupNumbers.Add(group.IDNumber);
 
             GroupVM groupVM = new GroupVM(group, parentVM, this);
@@ -295,23 +345,12 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// Builds the tree from the database: the root, the top groups below it by name and the
-        /// product list last, each group with the groups that belong to it. With a group filter,
-        /// only the matching groups and the groups they belong to are shown.
+        /// Builds the tree from the dialog's groups: the root, the top groups below it by name and
+        /// the product list last, each group with the groups that belong to it. With a group
+        /// filter, only the matching groups and the groups they belong to are shown.
         /// </summary>
         private void ReadGroups()
         {
-            GroupFactory groupFactory = new GroupFactory();
-            List<Group> groups = new List<Group>();
-            foreach (string id in mainVM.QbController.ReadAllIDs(GroupClassID, QbaseObjectType.Group).Keys)
-            {
-                Group group = groupFactory.GetGroupTemplate();
-                if (mainVM.QbController.ReadGroup(GroupClassID, id, group))
-                {
-                    groups.Add(group);
-                }
-            }
-
             groupNumbers = new HashSet<long>(groups.Select(g => g.IDNumber));
             Group rootGroup = new Group { ClassID = GroupClassID, IDNumber = RootGroupNumber, Name = App.LocalStr("Grouping_AllProducts") };
             GroupVM rootVM = new GroupVM(rootGroup, null, this);

@@ -1977,8 +1977,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// Shows the database's product groups; the dialog saves each change at once, so the
-        /// products of the current class, whose groups may have changed, are read again.
+        /// Shows the database's product groups; OK saves the dialog's changes, and the products
+        /// of the current class, whose groups may have changed, are read again. Cancel drops them.
         /// </summary>
         private void GroupingCmdExecute()
         {
@@ -1988,10 +1988,14 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
 
             AskForSave();
-            var dialog = new GroupingDialogV(new GroupingDialogVM(this));
+            var groupingDialogVM = new GroupingDialogVM(this);
+            var dialog = new GroupingDialogV(groupingDialogVM);
             PositionDialog(dialog);
-            dialog.ShowDialog();
-            ReloadCurrentClass();
+            if (dialog.ShowDialog() == true)
+            {
+                groupingDialogVM.SaveChanges();
+                ReloadCurrentClass();
+            }
         }
 
         /// <summary>
