@@ -54,6 +54,32 @@ namespace MCDatabaseControllerTest
         }
 
         [TestMethod]
+        public void Test_Groups_RemoveGroupWithItsSubGroup()
+        {
+            // As the grouping dialog removes a group together with its sub-group: the sub-group
+            // passed still names the group removed first.
+            var factory = new GroupFactory();
+            Group parent = factory.GetGroupTemplate();
+            parent.IDNumber = QbaseController.FindFirstFreeGroupNumber();
+            Assert.IsTrue(QbaseController.CreateGroup(parent));
+            Group child = factory.GetGroupTemplate();
+            child.IDNumber = QbaseController.FindFirstFreeGroupNumber();
+            child.ParentGroupIDNumber = parent.IDNumber;
+            Assert.IsTrue(QbaseController.CreateGroup(child));
+            Product duct = QbaseController.ReadLightProducts(4408899).Single(p => p.ID == "FC-DUCT-900");
+            duct.Attributes["qpdOwnerGroupId"].SetValue(child.IDNumber);
+            Assert.IsTrue(QbaseController.SaveAttribute(duct, new List<string> { "qpdOwnerGroupId" }));
+
+            Assert.IsTrue(QbaseController.RemoveGroup(parent));
+            Assert.IsTrue(QbaseController.RemoveGroup(child));
+
+            Reopen();
+            Product read = QbaseController.ReadLightProducts(4408899).Single(p => p.ID == "FC-DUCT-900");
+            Assert.AreEqual(0L, read.Attributes["qpdOwnerGroupId"].GetValue<long>());
+            Assert.IsFalse(QbaseController.ReadAllIDs(groupClass, null).ContainsKey(child.ID));
+        }
+
+        [TestMethod]
         public void Test_Attachments_CopyFromAnotherFile()
         {
             string sourcePath = Path.Combine(Path.GetTempPath(), "AttachmentSource.qpd");

@@ -69,12 +69,15 @@ namespace MCDatabaseController.QbaseHandlers
         }
 
         /// <summary>
-        /// Removes the group. Its products and groups move to the group it belongs to (out of
-        /// every group when it is a top group).
+        /// Removes the group. Its products and groups move to the group it belongs to as stored
+        /// (out of every group when it is a top group); a removal of the group it belonged to may
+        /// have changed that since the group passed was read.
         /// </summary>
         public bool RemoveGroup(Group group)
         {
-            long parentNumber = group.ParentGroupIDNumber;
+            long parentNumber = CurrentQBaseFile.fetchMember(group.ClassID, QbaseObjectType.Group, group.ID)
+                ? System.Convert.ToInt64(CurrentQBaseFile.getValue((short)GroupAttributeID.qpdOwnerGroupID) ?? 0L)
+                : group.ParentGroupIDNumber;
             foreach (uint classId in CurrentQBaseFile.getClassIds())
             {
                 for (bool found = CurrentQBaseFile.fetchFirstMember(classId); found; found = CurrentQBaseFile.fetchNextMember())
