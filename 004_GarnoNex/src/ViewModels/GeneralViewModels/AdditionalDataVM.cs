@@ -242,9 +242,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// Saves the product's properties and hands them down to every variant: a variant's own
-        /// text stays, an empty one gets the product's text, marked as held at product level, and
-        /// properties the product no longer has leave the variants unless they have own texts.
+        /// Saves the product's properties and hands them down to every variant, stored and loaded:
+        /// a variant's own text stays, an empty one gets the product's text, marked as held at
+        /// product level, and properties the product no longer has leave the variants unless they
+        /// have own texts.
         /// </summary>
         private void PublishPropertyChangesCmdExecute()
         {
@@ -282,6 +283,16 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
                 variant.Attributes[AdditionalDataAttributeName].SetValue(JsonConvert.SerializeObject(published));
                 mainVM.QbController.SaveAttribute(variant, new List<string> { AdditionalDataAttributeName });
+
+                // The variant loaded with the product takes the published value too, so the
+                // product's next save doesn't write an older one back.
+                Variant loadedVariant = ((Product)element).Variants.FirstOrDefault(v => v.ID == variant.ID);
+                if (loadedVariant != null)
+                {
+                    ProductAttribute loadedData = loadedVariant.AddAttribute(AdditionalDataAttributeId, typeof(string), AdditionalDataAttributeName, null);
+                    loadedData.SetValue(variant.Attributes[AdditionalDataAttributeName].Value);
+                    loadedData.SetOriginalValue<object>();
+                }
             }
 
             IsUnpublished = false;
