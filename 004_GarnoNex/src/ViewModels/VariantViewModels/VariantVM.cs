@@ -494,19 +494,24 @@ namespace GarnoNex.ViewModels.VariantViewModels
         }
 
         /// <summary>
-        /// Builds the view models of the variant's material colours: those stored with the variant,
-        /// or the ones its product's 3D model defines.
+        /// Builds the view models of the variant's material colours: those stored with the variant
+        /// (which carry no names: each takes the name of the model's material of its id), or the
+        /// ones its product's 3D model defines.
         /// </summary>
         public void SetMaterialVMs()
         {
             object stored = Variant.TryGetAttribute(MaterialsAttributeName, out ProductAttribute materials) ? materials.GetValue<object>() : null;
+            List<MaterialVM> defaults = mainVM.CurrentProductVM?.DefaultMaterialsFromQmodel ?? new List<MaterialVM>();
             if (stored is object[] storedMaterials && storedMaterials.Length > 0)
             {
-                MaterialVMs = MaterialVM.ConvertToMaterial(storedMaterials).Select(material => new MaterialVM(material, checkChanges)).ToList();
+                MaterialVMs = MaterialVM.ConvertToMaterial(storedMaterials).Select(material =>
+                {
+                    material.name = defaults.FirstOrDefault(d => d.Id == material.id)?.Name;
+                    return new MaterialVM(material, checkChanges);
+                }).ToList();
             }
             else
             {
-                List<MaterialVM> defaults = mainVM.CurrentProductVM?.DefaultMaterialsFromQmodel ?? new List<MaterialVM>();
                 MaterialVMs = defaults.Select(material => new MaterialVM(new Qdraw.CQmdMaterialColor
                 {
                     id = material.CQmdMaterialColor.id,
