@@ -1999,8 +1999,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// Replaces a 3D geometry of the current class by another in the products chosen; the
-        /// products are then read again.
+        /// Replaces a 3D geometry of the current class by another in the products chosen, each
+        /// shown in its preview; the products are then read again.
         /// </summary>
         private void Update3DGeometryCmdExecute()
         {
@@ -2010,7 +2010,15 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
 
             AskForSave();
-            var dialog = new Update3DGeometryV(new Update3DGeometryVM(this));
+            var previewFrom = new Product3DGeometryV(this, true, false);
+            var previewTo = new Product3DGeometryV(this, true, false);
+            var dialog = new Update3DGeometryV(new Update3DGeometryVM(this)
+            {
+                Selection3DGeometryVMFrom = previewFrom.Product3DGeometryVM,
+                Selection3DGeometryVMTo = previewTo.Product3DGeometryVM
+            });
+            dialog.SelectQmodelGridFrom.Children.Add(previewFrom);
+            dialog.SelectQmodelGridTo.Children.Add(previewTo);
             PositionDialog(dialog);
             if (dialog.ShowDialog() == true)
             {

@@ -1,6 +1,7 @@
 using GarnoNex.Utils;
 using GarnoNex.Views.GeneralViews;
 using MCDatabaseController.Models;
+using MCDatabaseController.QbaseHandlers;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -10,7 +11,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
     /// <summary>
     /// View model of the dialog that replaces one 3D geometry by another across products: the
     /// geometry the products use now (From) and the one they get instead (To), which can also be
-    /// added from a .qmd file or the product browser first.
+    /// added from a .qmd file or the product browser first. The chosen geometries are shown in
+    /// the previews, as the 3D geometry selection shows its choice.
     /// </summary>
     public class Update3DGeometryVM : BaseVM
     {
@@ -56,6 +58,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             set
             {
                 SetPropertyValue(() => SelectedQmodelIdFrom, value);
+                ShowQmodel(Selection3DGeometryVMFrom, value);
                 CheckIfOkEnabled();
             }
         }
@@ -66,9 +69,20 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             set
             {
                 SetPropertyValue(() => SelectedQmodelIdTo, value);
+                ShowQmodel(Selection3DGeometryVMTo, value);
                 CheckIfOkEnabled();
             }
         }
+
+        /// <summary>
+        /// The preview of the From geometry (in SelectQmodelGridFrom).
+        /// </summary>
+        public Product3DGeometryVM Selection3DGeometryVMFrom { get; set; }
+
+        /// <summary>
+        /// The preview of the To geometry (in SelectQmodelGridTo).
+        /// </summary>
+        public Product3DGeometryVM Selection3DGeometryVMTo { get; set; }
 
         /// <summary>
         /// True when both geometries are chosen and differ.
@@ -169,6 +183,25 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             completeDialog.ShowDialog();
             update3DGeometryV.DialogResult = true;
             update3DGeometryV.Close();
+        }
+
+        /// <summary>
+        /// Shows the geometry in the preview on a template product of the current class, as
+        /// SelectQmodelVM does; only for the classes whose models are shown.
+        /// </summary>
+        private void ShowQmodel(Product3DGeometryVM preview, string qmodelId)
+        {
+            if (preview == null || mainVM.CurrentClass == null || !MCCommonUtils.IsSupportedClass(mainVM.CurrentClass.QbaseClass))
+            {
+                return;
+            }
+
+            Product product = new ProductFactory().GetProductTemplate(mainVM.CurrentClass.QbaseClass);
+            if (product.TryGetAttribute(nameof(Properties.Settings.Default.AttributeID_Model_Attachement), out ProductAttribute qmodelAttribute))
+            {
+                qmodelAttribute.SetValue(qmodelId);
+            }
+            preview.GeometryViewControl.Display(product, null, mainVM.QbController, true);
         }
 
         private void CheckIfOkEnabled()
