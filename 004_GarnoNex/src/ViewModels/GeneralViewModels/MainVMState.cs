@@ -1979,8 +1979,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// Shows the database's product groups; the dialog saves each change at once, so the
-        /// products of the current class, whose groups may have changed, are read again.
+        /// Shows the database's product groups; OK saves the dialog's changes, and the products
+        /// of the current class, whose groups may have changed, are read again. Cancel drops them.
         /// </summary>
         private void GroupingCmdExecute()
         {
@@ -1990,15 +1990,19 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
 
             AskForSave();
-            var dialog = new GroupingDialogV(new GroupingDialogVM(this));
+            var groupingDialogVM = new GroupingDialogVM(this);
+            var dialog = new GroupingDialogV(groupingDialogVM);
             PositionDialog(dialog);
-            dialog.ShowDialog();
-            ReloadCurrentClass();
+            if (dialog.ShowDialog() == true)
+            {
+                groupingDialogVM.SaveChanges();
+                ReloadCurrentClass();
+            }
         }
 
         /// <summary>
-        /// Replaces a 3D geometry of the current class by another in the products chosen; the
-        /// products are then read again.
+        /// Replaces a 3D geometry of the current class by another in the products chosen, each
+        /// shown in its preview; the products are then read again.
         /// </summary>
         private void Update3DGeometryCmdExecute()
         {
@@ -2008,7 +2012,15 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
 
             AskForSave();
-            var dialog = new Update3DGeometryV(new Update3DGeometryVM(this));
+            var previewFrom = new Product3DGeometryV(this, true, false);
+            var previewTo = new Product3DGeometryV(this, true, false);
+            var dialog = new Update3DGeometryV(new Update3DGeometryVM(this)
+            {
+                Selection3DGeometryVMFrom = previewFrom.Product3DGeometryVM,
+                Selection3DGeometryVMTo = previewTo.Product3DGeometryVM
+            });
+            dialog.SelectQmodelGridFrom.Children.Add(previewFrom);
+            dialog.SelectQmodelGridTo.Children.Add(previewTo);
             PositionDialog(dialog);
             if (dialog.ShowDialog() == true)
             {
