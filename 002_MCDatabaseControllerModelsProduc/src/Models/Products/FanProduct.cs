@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MCDatabaseController.QbaseHandlers;
 
 namespace MCDatabaseController.Models.Products
 {
@@ -19,6 +20,8 @@ namespace MCDatabaseController.Models.Products
             { (short)QbaseInternalAttributeID.FanMotorPower, "motorPower" },
             { (short)QbaseInternalAttributeID.FanSpeed, "speed" }
         };
+
+        private DeviceType fanDeviceType;
 
         #endregion
 
@@ -62,13 +65,19 @@ namespace MCDatabaseController.Models.Products
         #region Properties
 
         /// <summary>
-        /// The fan's function (the deviceType attribute, by name); a fan without one supplies
-        /// outdoor air.
+        /// The fan's function as the product was read or created with it: taken from the
+        /// deviceType attribute (by name) after a read, and a set writes it into the attribute
+        /// too. A change of the attribute alone (the editor's type choice) leaves it at the
+        /// previous type until it is set. A fan without one supplies outdoor air.
         /// </summary>
         public DeviceType FanDeviceType
         {
-            get { return GetDeviceType(DeviceType.SUPPLYOUTDOOR); }
-            set { SetDeviceType(value); }
+            get { return fanDeviceType; }
+            set
+            {
+                fanDeviceType = value;
+                SetDeviceType(value);
+            }
         }
 
         protected override Dictionary<short, string> AIDToElemNames
@@ -102,6 +111,19 @@ namespace MCDatabaseController.Models.Products
                     (short)QbaseInternalAttributeID.FanNominalAirflow
                 };
             }
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// As <see cref="Product.ProductUpdateAfterRead"/>; FanDeviceType takes the stored type.
+        /// </summary>
+        public override void ProductUpdateAfterRead(uint classId, QbaseController qbaseController, bool isCreateMissingQmodelParams = true)
+        {
+            fanDeviceType = GetDeviceType(DeviceType.SUPPLYOUTDOOR);
+            base.ProductUpdateAfterRead(classId, qbaseController, isCreateMissingQmodelParams);
         }
 
         #endregion

@@ -119,8 +119,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
         }
         /// <summary>
-        /// The base values are restored first. Then every variant of the product gets the stored
-        /// device type, and only the current fan variant gets its lists back.
+        /// The base values are restored first. Then the product's FanDeviceType follows its
+        /// restored attribute, every variant of the product gets the stored device type, and only
+        /// the current fan variant gets its lists back.
         /// </summary>
         public override void ReturnToOriginalValues()
         {
@@ -131,6 +132,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 // The device type reset runs for every variant, even when the current variant is
                 // not a fan. The list restore needs a FanVariantVM.
                 FanVariantVM currentFanVm = MainVM.CurrentProductVM.CurrentVariantVM as FanVariantVM;
+
+                // The product's FanDeviceType takes the restored stored type again, as after a read.
+                FanProduct fanProduct = (FanProduct)MainVM.CurrentProductVM.Product;
+                fanProduct.FanDeviceType = Enum.TryParse(fanProduct.Attributes["deviceType"].GetValue<string>(), out DeviceType storedType) ? storedType : DeviceType.SUPPLYOUTDOOR;
                 
                 // Reset device type for all variants
                 foreach (Variant variant in MainVM.CurrentProductVM.Product.Variants)

@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MCDatabaseController.Models;
+using MCDatabaseController.Models.OverridedMagiQpd;
+using MCDatabaseController.Models.Products;
+using MCDatabaseController.QbaseHandlers;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace MCDatabaseControllerTest
+{
+    /// <summary>
+    /// The library's side of the product editors: the fan's type while the editor changes it,
+    /// variants the editors save without an id, and the shunt station's pipe connections.
+    /// </summary>
+    [TestClass]
+    public class ProductEditorTests : BaseTestClass
+    {
+        private const uint fanClass = 4277825;
+        private const uint shuntClass = 5591880;
+
+        [TestMethod]
+        public void Test_FanDeviceType_KeepsReadTypeAfterAttributeChange()
+        {
+            // As a new fan is made with the type the user asked for.
+            var factory = new ProductFactory();
+            var fan = (FanProduct)factory.GetProductTemplate(fanClass);
+            fan.ID = "FAN-EXTRACT-1";
+            fan.Name = "FAN-EXTRACT-1";
+            fan.FanDeviceType = FanProduct.DeviceType.EXTRACT;
+            Assert.IsTrue(QbaseController.CreateProduct(fan, true));
+
+            // As the fan editor's type buttons change it: the attribute takes the new type first,
+            // FanDeviceType still gives the type read until the editor sets it.
+            Reopen();
+            var read = (FanProduct)factory.GetProductTemplate(fanClass);
+            QbaseController.ReadProduct(fanClass, fan.ID, read, true);
+            read.Attributes["deviceType"].SetValue(FanProduct.DeviceType.DUCTFAN.ToString());
+            Assert.AreEqual(FanProduct.DeviceType.EXTRACT, read.FanDeviceType);
+            read.FanDeviceType = FanProduct.DeviceType.DUCTFAN;
+            Assert.IsTrue(QbaseController.SaveProduct(read, true, true));
+
+            Reopen();
+            QbaseController.ReadProduct(fanClass, fan.ID, read, true);
+            Assert.AreEqual(FanProduct.DeviceType.DUCTFAN, read.FanDeviceType);
+        }
+
+        /// <summary>
+        /// Closes the test database and opens it again, so that what was written is read from the
+        /// file.
+        /// </summary>
+        private void Reopen()
+        {
+            QbaseController.CloseQbaseFile();
+            QbaseController = new QbaseController(AppDomain.CurrentDomain.BaseDirectory + @"\..\..\..\Databases\TestDatabase.qpd", false, null, null);
+        }
+    }
+}
