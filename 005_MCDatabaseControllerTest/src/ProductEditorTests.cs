@@ -45,6 +45,32 @@ namespace MCDatabaseControllerTest
             Assert.AreEqual(FanProduct.DeviceType.DUCTFAN, read.FanDeviceType);
         }
 
+        [TestMethod]
+        public void Test_SaveVariant_WithoutId()
+        {
+            // As the conversion to sizing mode 2 saves the variants it makes from the template,
+            // without ids, beside the product's stored ones.
+            Product product = new ProductFactory().GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-CASSETTE-600", product, true);
+            List<string> storedIds = product.Variants.Select(variant => variant.ID).ToList();
+            var newVariants = new List<Variant>();
+            foreach (string name in new[] { "FCC-600-6P", "FCC-600-8P" })
+            {
+                Variant variant = new VariantFactory().GetVariantTemplate(4408899, product);
+                variant.Name = name;
+                Assert.IsTrue(QbaseController.SaveVariant(variant, true));
+                newVariants.Add(variant);
+            }
+            Assert.IsTrue(newVariants.All(variant => variant.ID != null && !storedIds.Contains(variant.ID)));
+            Assert.AreNotEqual(newVariants[0].ID, newVariants[1].ID);
+
+            Reopen();
+            QbaseController.ReadProduct(4408899, "FC-CASSETTE-600", product, true);
+            CollectionAssert.AreEquivalent(storedIds.Concat(newVariants.Select(variant => variant.ID)).ToList(), product.Variants.Select(variant => variant.ID).ToList());
+            Assert.AreEqual("FCC-600-2P", product.Variants.Single(variant => variant.ID == "FCC-600-2P").Name);
+            Assert.AreEqual("FCC-600-8P", product.Variants.Single(variant => variant.ID == newVariants[1].ID).Name);
+        }
+
         /// <summary>
         /// Closes the test database and opens it again, so that what was written is read from the
         /// file.

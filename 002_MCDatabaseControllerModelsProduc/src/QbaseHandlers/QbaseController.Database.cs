@@ -254,9 +254,9 @@ namespace MCDatabaseController.QbaseHandlers
         }
 
         /// <summary>
-        /// Saves the variant under its product (made in the database when missing). With
-        /// isUpdateBeforeSave true VariantUpdateBeforeSave runs first. False for a variant without
-        /// a product.
+        /// Saves the variant under its product (made in the database when missing; a variant
+        /// without an id gets a new one). With isUpdateBeforeSave true VariantUpdateBeforeSave runs
+        /// first. False for a variant without a product.
         /// </summary>
         public bool SaveVariant(Variant variant, bool isUpdateBeforeSave = true)
         {

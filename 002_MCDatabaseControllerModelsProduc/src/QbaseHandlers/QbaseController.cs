@@ -331,7 +331,7 @@ namespace MCDatabaseController.QbaseHandlers
             }
             else
             {
-                while (FetchVariant(element.ClassID, null, element.ID))
+                while (FetchVariant(element.ClassID, null, element.ID, true))
                 {
                     CurrentQBaseFile.deleteMember();
                 }
@@ -348,6 +348,10 @@ namespace MCDatabaseController.QbaseHandlers
             if (isUpdateBeforeSave)
             {
                 variant.VariantUpdateBeforeSave();
+            }
+            if (variant.ID == null)
+            {
+                variant.ID = Guid.NewGuid().ToString("N").Substring(0, 30);
             }
             if (!FetchVariant(product.ClassID, variant.ID, product.ID))
             {
@@ -369,14 +373,15 @@ namespace MCDatabaseController.QbaseHandlers
         }
 
         /// <summary>
-        /// Moves the cursor to the variant with this id (any id when null) of the product.
+        /// Moves the cursor to the variant with this id of the product (to any of its variants
+        /// with isAnyVariant true); a null id matches no stored variant.
         /// </summary>
-        private bool FetchVariant(uint classId, string id, string parentId)
+        private bool FetchVariant(uint classId, string id, string parentId, bool isAnyVariant = false)
         {
             for (bool found = CurrentQBaseFile.fetchFirstMember(classId); found; found = CurrentQBaseFile.fetchNextMember())
             {
                 if (CurrentQBaseFile.getObjectType() == QbaseObjectType.Variant
-                    && (id == null || id == CurrentQBaseFile.getId())
+                    && (isAnyVariant || (id != null && id == CurrentQBaseFile.getId()))
                     && Equals(parentId, CurrentQBaseFile.getValue((short)QbaseInternalAttributeID.ParentID)))
                 {
                     return true;

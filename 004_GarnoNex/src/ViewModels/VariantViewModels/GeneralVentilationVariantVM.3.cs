@@ -32,7 +32,9 @@ namespace GarnoNex.ViewModels.VariantViewModels
             oldVariant.TryGetAttribute(MCCommonUtils.GetName(new { VariantAttributeID.QpdElectConnDimData }), out var oldQpdElectConnAttr);
             var QpdElectConnDimData = (QpdElectConnDimData)oldQpdElectConnAttr.GetValue<object>();
             // Both the view-model list and the product's variant list are emptied so that the
-            // rebuilt variants are the only ones saved and shown.
+            // rebuilt variants are the only ones saved and shown; the old variant (the product's
+            // data as one variant, stored with the product once saved) leaves the database too.
+            MainVM.QbController.RemoveProduct(oldVariant);
             productVM.VariantLightVMs.Clear();
             product.Variants.Clear();
             product.TryGetAttribute(MCCommonUtils.GetName(new { AProduct.SizingMode }), out var SizingModeAttrPrd);
