@@ -71,6 +71,30 @@ namespace MCDatabaseControllerTest
             Assert.AreEqual("FCC-600-8P", product.Variants.Single(variant => variant.ID == newVariants[1].ID).Name);
         }
 
+        [TestMethod]
+        public void Test_ShuntPipeConnectionInfo_ReadBack()
+        {
+            // As the shunt editor writes the functions of the pipe connections into the product.
+            var factory = new ProductFactory();
+            Product shunt = factory.GetProductTemplate(shuntClass);
+            shunt.ID = "SHUNT-1";
+            shunt.Name = "SHUNT-1";
+            var connections = new object[]
+            {
+                new QpdPipeConnectionInfo { connId = 301, subItemId = 1, functionId = 10, dn = 25 },
+                new QpdPipeConnectionInfo { connId = 302, subItemId = 1, functionId = 11, dn = 25 }
+            };
+            Assert.IsTrue(shunt.TryGetAttribute("qpdPipeConnectionInfo", out ProductAttribute attribute));
+            attribute.SetValue(connections);
+            Assert.IsTrue(QbaseController.CreateProduct(shunt, true));
+
+            Reopen();
+            Product read = factory.GetProductTemplate(shuntClass);
+            QbaseController.ReadProduct(shuntClass, shunt.ID, read, true);
+            Assert.IsTrue(read.TryGetAttribute("qpdPipeConnectionInfo", out ProductAttribute readAttribute));
+            CollectionAssert.AreEqual(connections, ((object[])readAttribute.GetValue<object>()).OfType<QpdPipeConnectionInfo>().ToArray());
+        }
+
         /// <summary>
         /// Closes the test database and opens it again, so that what was written is read from the
         /// file.

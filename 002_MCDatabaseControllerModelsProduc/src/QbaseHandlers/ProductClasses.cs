@@ -434,6 +434,16 @@ namespace MCDatabaseController.QbaseHandlers
             A(QbaseInternalAttributeID.WnDpCurve, typeof(object), Dataset.Tec)
         }).ToArray();
 
+        /// <summary>
+        /// Shunt stations are edited at product level: the function of each pipe connection of
+        /// their qmodel (and the qmodel's names of the connectors) and their electrical connection.
+        /// </summary>
+        private static readonly AttributeDefinition[] shuntAttributes = electricalConnectionAttributes.Concat(new[]
+        {
+            A(QbaseInternalAttributeID.McrQMDParamsMapping, typeof(string)),
+            A(QbaseInternalAttributeID.qpdPipeConnectionInfo, typeof(QpdPipeConnectionInfo[]), Dataset.Tec)
+        }).ToArray();
+
         private static readonly AttributeDefinition[] otherDeviceAttributes =
         {
             A(QbaseInternalAttributeID.DpCurve, typeof(object), Dataset.Tec)
@@ -567,6 +577,7 @@ namespace MCDatabaseController.QbaseHandlers
             Register("radiatorValves", () => new RadiatorValveProduct(), () => new RadiatorValveVariant(), radiatorValveAttributes, valveVariantAttributes, 4411976, 5396040);
             Register("venturiValves", () => new Product(), () => new VenturiValveVariant(), pumpAttributes, venturiValveVariantAttributes, 5527126);
             Register("substations", () => new SubstationProduct(), () => new Variant(), substationAttributes, substationVariantAttributes, 5460808);
+            Register("shuntStations", () => new Product(), () => new Variant(), shuntAttributes, null, 5591880);
             Register("otherDevices", () => new OtherDeviceProduct(), () => new Variant(), otherDeviceAttributes, otherDeviceVariantAttributes, 4479048);
             Register("radiators", () => new RadiatorsProduct(), () => new Variant(), radiatorAttributes, null, 4477527, 5392456);
             Register("gasDevices", () => new GasProduct(), () => new Variant(), gasAttributes, null, 4409160, 5457736);

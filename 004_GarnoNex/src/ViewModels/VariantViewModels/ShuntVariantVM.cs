@@ -12,8 +12,9 @@ using MCDatabaseController.QbaseHandlers;
 namespace GarnoNex.ViewModels.VariantViewModels
 {
     /// <summary>
-    /// A shunt station: the product's data are edited as one variant. Besides the dimensions it
-    /// edits the function of each pipe connection of its qmodel (kept in the product's
+    /// A shunt station: the product's data are edited as one variant, which shares the product's
+    /// attributes and dimensions. Besides the dimensions and the electrical connection it edits
+    /// the function of each pipe connection of its qmodel (kept in the product's
     /// qpdPipeConnectionInfo attribute): every supply or return connection of the primary and
     /// secondary circuits needs its counterpart (10 with 11, 12 with 13, ... 24 with 25) on the
     /// same sub item.
@@ -40,7 +41,11 @@ namespace GarnoNex.ViewModels.VariantViewModels
             : base(null, mainVM)
         {
             this.productVM = productVM;
-            Variant = new VariantFactory().GetVariantTemplate(productVM.Product.ClassID, productVM.Product);
+            Variant template = new VariantFactory().GetVariantTemplate(productVM.Product.ClassID, productVM.Product);
+            template.Attributes = productVM.Product.Attributes;
+            template.Dimensions = productVM.Product.Dimensions;
+            Variant = template;
+            PowerSupplyVM = new PowerSupplyVM(this);
             IsValidationAllowed = true;
             SetPipeConnections();
             ValidateConnections();
@@ -50,6 +55,15 @@ namespace GarnoNex.ViewModels.VariantViewModels
         /// The shunt product.
         /// </summary>
         public Product Product => productVM.Product;
+
+        /// <summary>
+        /// The electrical connection data of the shunt.
+        /// </summary>
+        public PowerSupplyVM PowerSupplyVM
+        {
+            get => PropertyValue(() => PowerSupplyVM);
+            set => SetPropertyValue(() => PowerSupplyVM, value);
+        }
 
         /// <summary>
         /// The pipe connections of the shunt's qmodel; null when the product has none.
@@ -201,21 +215,25 @@ namespace GarnoNex.ViewModels.VariantViewModels
         }
 
         /// <summary>
-        /// The stored values are back: the rows show them and are checked again.
+        /// The stored values are back: the rows and the connection data show them, and the rows
+        /// are checked again.
         /// </summary>
         public override void InitializeWithOriginalValues()
         {
             base.InitializeWithOriginalValues();
+            PowerSupplyVM?.NotifyAllQpdElectConnDimDataProperties();
             SetPipeConnections();
             ValidateConnections();
         }
 
         /// <summary>
-        /// Another product's data: its connections are shown and checked.
+        /// Another product's data: its connection data are read, its connections shown and
+        /// checked.
         /// </summary>
         public override void OnVariantChange()
         {
             base.OnVariantChange();
+            PowerSupplyVM = new PowerSupplyVM(this);
             SetPipeConnections();
             ValidateConnections();
         }
