@@ -54,6 +54,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
       // Attribute and dimension view models are built after QmodelParams is set, since the mapping
       // getters read it.
       SetAttributeVMs();
+      Variant.Dimensions = productVM.Product.Dimensions;
       SetDimensionVMs();
 
       DLwPointsVMs = new ObservableCollection<DbdLwPointsAttenuationVM>();

@@ -33,6 +33,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             Variant = variantFactory.GetVariantTemplate(4607304, ManifoldProduct, null);
             Variant.ID = ManifoldProduct.ID;
             SetAttributeVMs();
+            Variant.Dimensions = ManifoldProduct.Dimensions;
             SetDimensionVMs();
 
             PowerSupplyVM = new PowerSupplyVM(this);

@@ -33,6 +33,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             Variant = variantfactory.GetVariantTemplate(4479048, otherDeviceProduct, null);
 
             SetAttributeVMs();
+            Variant.Dimensions = otherDeviceProduct.Dimensions;
             SetDimensionVMs();
             PowerSupplyVM = new PowerSupplyVM(this);
             SetVariantViewModels();

@@ -15,6 +15,7 @@ namespace GarnoNex.ViewModels.VariantViewModels {
             this.Variant = variantFactory.GetVariantTemplate(5719635,this.SewerDeviceProduct, null);
 
             this.SetAttributeVMs();
+            this.Variant.Dimensions = this.SewerDeviceProduct.Dimensions;
             this.SetDimensionVMs();
         }
 

@@ -46,6 +46,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             this.Variant = variantFactory.GetVariantTemplate(5460808u, this.SubstationProduct, null);
 
             this.SetAttributeVMs();
+            this.Variant.Dimensions = this.SubstationProduct.Dimensions;
             this.SetDimensionVMs();
             this.PowerSupplyVM = new PowerSupplyVM(this);
 
