@@ -537,6 +537,118 @@ namespace GarnoNex.ViewModels.VariantViewModels
         }
 
         /// <summary>
+        /// The exponent of the heating water pressure drop curve; 2 when not stored.
+        /// </summary>
+        public string QpdHnDpExponent
+        {
+            get
+            {
+                object val = Variant.Attributes["qpdHnDpExponent"].GetValue<object>();
+
+                if (val != null)
+                {
+                    float scrapingDepth = (float) val;
+                    // "0.########" keeps up to eight decimals and drops trailing zeros, so 1.5f
+                    // shows as "1.5" and 2f as "2". The comma replacement keeps the decimal point
+                    // a dot whatever the current culture uses.
+                    string formattedDepth = string.Format("{0:0.########}", scrapingDepth).Replace(",", ".");
+                    return formattedDepth;
+                }
+
+                return "2";
+            }
+
+            set
+            {
+                float numValue;
+                // The comma is turned into a dot before parsing with invariant culture, so "1,8"
+                // and "1.8" both give 1.8.
+                if (float.TryParse(value.Replace(",", "."), NumberStyles.Any, NumberFormatInfo.InvariantInfo,
+                    out numValue))
+                {
+                    // The exponent 2 is the default the getter returns when the attribute is
+                    // absent, so an entered 2 clears the attribute instead of storing it. A stored
+                    // exponent is therefore never exactly 2.
+                    if (numValue != 2)
+                    {
+                        Variant.Attributes["qpdHnDpExponent"].SetValue(numValue);
+                    }
+                    else
+                    {
+                        Variant.ClearAttributeSafe("qpdHnDpExponent");
+                    }
+                }
+                else
+                {
+                    // Text that does not parse, including an empty box, also clears the attribute,
+                    // so the field falls back to showing "2".
+                    Variant.ClearAttributeSafe("qpdHnDpExponent");
+                }
+
+                // Change tracking can be turned off, for example while values load, so attribute
+                // changes are only compared when it is on.
+                if (!MainVM.CheckChanges.IsDisableChangeChecking)
+                {
+                    MainVM.CheckChanges.CheckAttributeChanges();
+                }
+
+                NotifyPropertyChanged("QpdHnDpExponent");
+                // The exponent can change which ventilation buttons are enabled, so their state is
+                // checked again after every set.
+                CheckIfVentilationButtonsEnabled();
+            }
+        }
+
+        /// <summary>
+        /// The exponent of the cooling water pressure drop curve; 2 when not stored.
+        /// </summary>
+        public string QpdCnDpExponent
+        {
+            get
+            {
+                object val = Variant.Attributes["qpdCnDpExponent"].GetValue<object>();
+
+                if (val != null)
+                {
+                    float scrapingDepth = (float) val;
+                    string formattedDepth = string.Format("{0:0.########}", scrapingDepth).Replace(",", ".");
+                    return formattedDepth;
+                }
+
+                return "2";
+            }
+
+            set
+            {
+                float numValue;
+                if (float.TryParse(value.Replace(",", "."), NumberStyles.Any, NumberFormatInfo.InvariantInfo,
+                    out numValue))
+                {
+                    if (numValue != 2)
+                    {
+                        Variant.Attributes["qpdCnDpExponent"].SetValue(numValue);
+                    }
+                    else
+                    {
+                        Variant.ClearAttributeSafe("qpdCnDpExponent");
+                    }
+                }
+                else
+                {
+                    Variant.ClearAttributeSafe("qpdCnDpExponent");
+                }
+
+                if (!MainVM.CheckChanges.IsDisableChangeChecking)
+                {
+                    MainVM.CheckChanges.CheckAttributeChanges();
+                }
+
+                NotifyPropertyChanged("QpdCnDpExponent");
+                CheckIfVentilationButtonsEnabled();
+            }
+        }
+
+        /// <summary>
         /// Whether the throw length data is given per adjustment (as the pressure data of an
         /// adjustable device is).
         /// </summary>
