@@ -171,10 +171,14 @@ namespace GarnoNex.Views.GeneralViews
         /// <summary>
         /// Steps through variants when one is selected, otherwise through product rows, and wraps
         /// at both ends. For example, with 5 items, moving +1 from index 4 gives 0 and moving -1
-        /// from 0 gives 4. With one item or none, nothing moves.
+        /// from 0 gives 4. With one item or none, or with no product open, nothing moves.
         /// </summary>
         private void MoveSelection(int move)
         {
+            if (mainVM.CurrentProductVM == null)
+            {
+                return;
+            }
             if (mainVM.CurrentProductVM.CurrentVariantLightVM != null)
             {
                 // IndexOf returns -1 if the current variant is not in the list. Moving -1 from
@@ -315,8 +319,9 @@ namespace GarnoNex.Views.GeneralViews
             else if ((Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl)) &&
                 Key.A == e.Key)
             {
-                // Select-all applies only to the product grid while no variant is selected.
-                if (mainVM.CurrentProductVM.CurrentVariantLightVM == null)
+                // Select-all applies only to the product grid while a product is open and no
+                // variant is selected.
+                if (mainVM.CurrentProductVM != null && mainVM.CurrentProductVM.CurrentVariantLightVM == null)
                 {
                     ProductDgd.SelectAll();
                 }
