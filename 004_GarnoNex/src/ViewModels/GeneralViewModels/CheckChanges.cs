@@ -165,6 +165,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                             mainVM.CurrentProductVM.VariantLightVMs.Clear();
                             mainVM.CurrentProductVM.VariantVMs.Clear();
                             mainVM.CurrentProductVM.VariantLightVMs.Add(variantVM1);
+                            mainVM.CurrentProductVM.VariantVMs.Add(mainVM.GetVariantViewModelForProduct(mainVM.CurrentProductVM));
                         }
                     }
                 }

@@ -1097,8 +1097,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 QbController.ReadProduct(product.ClassID, product.ID, product, true);
                 productVM.VariantLightVMs.Clear();
                 productVM.VariantVMs.Clear();
-                PopulateVariantVms();
+                // The product's own view models first: the variants' view models read them (the
+                // 3D model's materials, the product's kind).
                 productVM.InitializeIncludedViewModels();
+                PopulateVariantVms();
                 CheckChanges.StoreOriginalProductValues();
                 CheckChanges.ClearOverallChanges();
                 CheckChanges.IsDisableChangeChecking = false;
@@ -1118,7 +1120,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
         /// <summary>
         /// Lists the current product's variants: each variant of a product in sizing mode 2, or the
-        /// product itself for the other modes.
+        /// product itself for the other modes; VariantVMs gets the view model of each, index for
+        /// index, so that product-level changes reach every variant.
         /// </summary>
         public void PopulateVariantVms()
         {
@@ -1133,11 +1136,13 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 foreach (Variant variant in productVM.Product.Variants)
                 {
                     productVM.VariantLightVMs.Add(new VariantLightVM(variant, this));
+                    productVM.VariantVMs.Add(GetVariantViewModel(variant));
                 }
             }
             else
             {
                 productVM.VariantLightVMs.Add(new VariantLightVM(productVM.Product, this));
+                productVM.VariantVMs.Add(GetVariantViewModelForProduct(productVM));
             }
         }
 
@@ -1816,6 +1821,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
             var variantLightVM = new VariantLightVM(variant, this);
             productVM.VariantLightVMs.Add(variantLightVM);
+            productVM.VariantVMs.Add(GetVariantViewModel(variant));
             productVM.CurrentVariantLightVM = variantLightVM;
         }
 

@@ -335,8 +335,8 @@ namespace GarnoNex.ViewModels.ProductViewModels
         }
 
         /// <summary>
-        /// Opens the view model of the chosen list entry, creating the view models MainVM has not
-        /// made yet, and shows it; with no entry chosen the product is shown.
+        /// Opens the view model of the chosen list entry (made by MainVM beside the entry) and
+        /// shows it; with no entry chosen the product is shown.
         /// </summary>
         private void OpenCurrentVariant()
         {
@@ -344,12 +344,6 @@ namespace GarnoNex.ViewModels.ProductViewModels
             {
                 mainVM.ViewLoader?.LoadModellingView(false);
                 return;
-            }
-
-            while (VariantVMs.Count < VariantLightVMs.Count)
-            {
-                BaseElement element = VariantLightVMs[VariantVMs.Count].Variant;
-                VariantVMs.Add(element is Variant variant ? mainVM.GetVariantViewModel(variant) : mainVM.GetVariantViewModelForProduct(this));
             }
 
             VariantVM variantVM = CurrentVariantVM;
