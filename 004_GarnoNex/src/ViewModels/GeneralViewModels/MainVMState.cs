@@ -1359,10 +1359,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     return isOwnVariant ? new AccessoriesVariantVM((AccessoriesVariant)variant, this) : new AccessoriesVariantVM(productVM, this);
                 case 5526342:
                     return isOwnVariant ? new FireSealVariantVM((FireSealVariant)variant, this) : new FireSealVariantVM(productVM, this);
-                case uint id when ElectricalClassIds.Contains(id):
+                case uint id when ElectricalClassIds.Contains(id) || BuildingAutomationClassIds.Contains(id):
                     return new ElectricalVariantVM((GeneralElectricalVariant)OwnVariant(productVM, variant), this);
-                case uint id when BuildingAutomationClassIds.Contains(id):
-                    return new GeneralElectricalVariantVM((GeneralElectricalVariant)OwnVariant(productVM, variant), this);
                 default:
                     return new VariantVM(OwnVariant(productVM, variant), this);
             }
