@@ -437,8 +437,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// The device type chosen for the fan being created (axial or centrifugal); it picks the
-        /// 3D models offered for it.
+        /// The user device type (axial or centrifugal fan) of the open fan, from its stored fan
+        /// type code; None with no fan open. It picks the 3D models listed, offered and grouped
+        /// for the product.
         /// </summary>
         public FanProduct.UserDeviceType SelectedUserDeviceType { get; set; }
 
@@ -1111,6 +1112,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 }
             }
 
+            SelectedUserDeviceType = GetUserDeviceType(productVM?.Product);
             NotifyPropertyChanged(() => IsCreateVariantEnabled);
             NotifyPropertyChanged(() => IsThirdPartyProduct);
             NotifyPropertyChanged(() => DescriptionStringLocalized);
@@ -1144,6 +1146,18 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 productVM.VariantLightVMs.Add(new VariantLightVM(productVM.Product, this));
                 productVM.VariantVMs.Add(GetVariantViewModelForProduct(productVM));
             }
+        }
+
+        /// <summary>
+        /// The user device type of a fan as its stored fan type code gives it (the codes map to
+        /// UserDeviceType as in MergeManager and the library's 3D model groups); None for other
+        /// products and for none.
+        /// </summary>
+        private static FanProduct.UserDeviceType GetUserDeviceType(Product product)
+        {
+            return product is FanProduct && product.TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.FanTypeCode }), out ProductAttribute fanTypeCode)
+                ? (FanProduct.UserDeviceType)fanTypeCode.GetValue<short>()
+                : FanProduct.UserDeviceType.None;
         }
 
         /// <summary>
@@ -1779,7 +1793,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 var ignoredDatasets = templateSelectionVM.IsTechnicalDataSelected ? new List<MCDatabaseController.Dataset>() : new List<MCDatabaseController.Dataset> { MCDatabaseController.Dataset.Tec };
                 Product product = template.Clone(null, null, ignoredDatasets);
                 product.Variants.ForEach(x => x.ID = NewElementId());
-                QbController.CopyAttachmentsFrom(templateQbaseFile, classId, SelectedUserDeviceType, false);
+                QbController.CopyAttachmentsFrom(templateQbaseFile, classId, GetUserDeviceType(template), false);
                 templateQbaseFile.closeDatabase();
                 isOnly3DUsed = !templateSelectionVM.IsTechnicalDataSelected;
                 return product;
