@@ -438,8 +438,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// The device type chosen for the fan being created (axial or centrifugal); it picks the
-        /// 3D models offered for it.
+        /// The user device type (axial or centrifugal fan) of the open fan, from its stored fan
+        /// type code; None with no fan open. It picks the 3D models listed, offered and grouped
+        /// for the product.
         /// </summary>
         public FanProduct.UserDeviceType SelectedUserDeviceType { get; set; }
 
@@ -1099,8 +1100,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 QbController.ReadProduct(product.ClassID, product.ID, product, true);
                 productVM.VariantLightVMs.Clear();
                 productVM.VariantVMs.Clear();
-                PopulateVariantVms();
+                // The product's own view models first: the variants' view models read them (the
+                // 3D model's materials, the product's kind).
                 productVM.InitializeIncludedViewModels();
+                PopulateVariantVms();
                 CheckChanges.StoreOriginalProductValues();
                 CheckChanges.ClearOverallChanges();
                 CheckChanges.IsDisableChangeChecking = false;
@@ -1111,6 +1114,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 }
             }
 
+            SelectedUserDeviceType = GetUserDeviceType(productVM?.Product);
             NotifyPropertyChanged(() => IsCreateVariantEnabled);
             NotifyPropertyChanged(() => IsThirdPartyProduct);
             NotifyPropertyChanged(() => DescriptionStringLocalized);
@@ -1120,7 +1124,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
         /// <summary>
         /// Lists the current product's variants: each variant of a product in sizing mode 2, or the
-        /// product itself for the other modes.
+        /// product itself for the other modes; VariantVMs gets the view model of each, index for
+        /// index, so that product-level changes reach every variant.
         /// </summary>
         public void PopulateVariantVms()
         {
@@ -1135,12 +1140,26 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 foreach (Variant variant in productVM.Product.Variants)
                 {
                     productVM.VariantLightVMs.Add(new VariantLightVM(variant, this));
+                    productVM.VariantVMs.Add(GetVariantViewModel(variant));
                 }
             }
             else
             {
                 productVM.VariantLightVMs.Add(new VariantLightVM(productVM.Product, this));
+                productVM.VariantVMs.Add(GetVariantViewModelForProduct(productVM));
             }
+        }
+
+        /// <summary>
+        /// The user device type of a fan as its stored fan type code gives it (the codes map to
+        /// UserDeviceType as in MergeManager and the library's 3D model groups); None for other
+        /// products and for none.
+        /// </summary>
+        private static FanProduct.UserDeviceType GetUserDeviceType(Product product)
+        {
+            return product is FanProduct && product.TryGetAttribute(CommonUtils.GetName(new { QbaseInternalAttributeID.FanTypeCode }), out ProductAttribute fanTypeCode)
+                ? (FanProduct.UserDeviceType)fanTypeCode.GetValue<short>()
+                : FanProduct.UserDeviceType.None;
         }
 
         /// <summary>
@@ -1356,10 +1375,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     return isOwnVariant ? new AccessoriesVariantVM((AccessoriesVariant)variant, this) : new AccessoriesVariantVM(productVM, this);
                 case 5526342:
                     return isOwnVariant ? new FireSealVariantVM((FireSealVariant)variant, this) : new FireSealVariantVM(productVM, this);
-                case uint id when ElectricalClassIds.Contains(id):
+                case uint id when ElectricalClassIds.Contains(id) || BuildingAutomationClassIds.Contains(id):
                     return new ElectricalVariantVM((GeneralElectricalVariant)OwnVariant(productVM, variant), this);
-                case uint id when BuildingAutomationClassIds.Contains(id):
-                    return new GeneralElectricalVariantVM((GeneralElectricalVariant)OwnVariant(productVM, variant), this);
                 default:
                     return new VariantVM(OwnVariant(productVM, variant), this);
             }
@@ -1778,7 +1795,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 var ignoredDatasets = templateSelectionVM.IsTechnicalDataSelected ? new List<MCDatabaseController.Dataset>() : new List<MCDatabaseController.Dataset> { MCDatabaseController.Dataset.Tec };
                 Product product = template.Clone(null, null, ignoredDatasets);
                 product.Variants.ForEach(x => x.ID = NewElementId());
-                QbController.CopyAttachmentsFrom(templateQbaseFile, classId, SelectedUserDeviceType, false);
+                QbController.CopyAttachmentsFrom(templateQbaseFile, classId, GetUserDeviceType(template), false);
                 templateQbaseFile.closeDatabase();
                 isOnly3DUsed = !templateSelectionVM.IsTechnicalDataSelected;
                 return product;
@@ -1818,6 +1835,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
             var variantLightVM = new VariantLightVM(variant, this);
             productVM.VariantLightVMs.Add(variantLightVM);
+            productVM.VariantVMs.Add(GetVariantViewModel(variant));
             productVM.CurrentVariantLightVM = variantLightVM;
         }
 
