@@ -322,6 +322,24 @@ namespace MCDatabaseControllerTest
             Assert.AreEqual("Kanavapuhallinkonvektori", read.LocalizedDescriptions.Single(d => d.LanguageCodeShort == 2002).Description);
         }
 
+        [TestMethod]
+        public void Test_ReadProduct_IntoAnObjectHoldingOtherValues()
+        {
+            // As the merge's replace: the object that held one product (with an edit of its own)
+            // is read from the file as another, and holds only what the file holds for that one.
+            Product product = new ProductFactory().GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-CASSETTE-600", product, false);
+            product.MarketAreaWebLinks[0].WebLink = "www.cassette.example";
+            Assert.IsTrue(QbaseController.ReadProduct(4408899, "FC-DUCT-900", product, false));
+
+            Assert.AreEqual("Ducted fan coil 900", product.Name);
+            Assert.IsNull(product.Attributes[nameof(HVAC_PARAMETER.QMODEL_RENDER_ID)].Value);
+            Assert.IsNull(product.Attributes[nameof(ProductGeneralAttrConstants.EXCLUDE_APPLICATION)].Value);
+            Assert.AreEqual(string.Empty, product.LocalizedDescriptions.Single(d => d.LanguageCodeShort == 2001).Description);
+            Assert.AreEqual(string.Empty, product.MarketAreaWebLinks[0].WebLink);
+            CollectionAssert.AreEqual(new[] { "FCD-900-S" }, product.Variants.Select(x => x.ID).ToList());
+        }
+
         /// <summary>
         /// Closes the test database and opens it again, so that what a job wrote is read from the
         /// file.

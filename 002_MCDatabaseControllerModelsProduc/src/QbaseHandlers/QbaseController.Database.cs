@@ -226,9 +226,9 @@ namespace MCDatabaseController.QbaseHandlers
 
         /// <summary>
         /// Reads the variant with this id (of the variant's product when it has one) into the
-        /// variant passed, whose earlier values and descriptions are dropped first. With
-        /// isUpdateAfterRead true VariantUpdateAfterRead then runs. False when the database has no
-        /// such variant.
+        /// variant passed, whose earlier values, descriptions and web links are dropped first.
+        /// With isUpdateAfterRead true VariantUpdateAfterRead then runs. False when the database
+        /// has no such variant.
         /// </summary>
         public bool ReadVariant(uint classId, string id, Variant variant, bool isUpdateAfterRead = false)
         {
@@ -239,12 +239,7 @@ namespace MCDatabaseController.QbaseHandlers
             }
             variant.ClassID = classId;
             variant.ID = id;
-            foreach (ProductAttribute attribute in variant.Attributes.Values)
-            {
-                attribute.Clear();
-                attribute.SetOriginalValue<object>();
-            }
-            variant.LocalizedDescriptions.ForEach(description => description.Description = string.Empty);
+            ClearValues(variant);
             ReadMember(variant);
             if (isUpdateAfterRead)
             {

@@ -148,8 +148,9 @@ namespace MCDatabaseController.QbaseHandlers
 
         /// <summary>
         /// Reads the whole product into the product passed (a template or a light product, which
-        /// gets the attributes of the class it lacks), with its variants. With isUpdateAfterRead
-        /// true ProductUpdateAfterRead then runs. False when the product isn't in the database.
+        /// gets the attributes of the class it lacks), with its variants; its earlier values,
+        /// descriptions and web links are dropped first. With isUpdateAfterRead true
+        /// ProductUpdateAfterRead then runs. False when the product isn't in the database.
         /// </summary>
         public bool ReadProduct(uint classId, string id, Product product, bool isUpdateAfterRead = true)
         {
@@ -176,6 +177,7 @@ namespace MCDatabaseController.QbaseHandlers
             product.ClassID = classId;
             product.ID = id;
             ProductClass.AddAttributes(product, productClass.ProductAttributes);
+            ClearValues(product);
             ReadMember(product);
 
             product.Variants.Clear();
@@ -239,6 +241,26 @@ namespace MCDatabaseController.QbaseHandlers
                 {
                     element.GetMarketAreaWebLink(area.WeblinkId).MarketAreaInUse = (bool)value;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Drops the element's values (the original values with them), descriptions, web links
+        /// and local codes, so that a read leaves it holding what the file holds.
+        /// </summary>
+        private static void ClearValues(BaseElement element)
+        {
+            foreach (ProductAttribute attribute in element.Attributes.Values)
+            {
+                attribute.Clear();
+                attribute.SetOriginalValue<object>();
+            }
+            element.LocalizedDescriptions.ForEach(description => description.Description = string.Empty);
+            foreach (MarketAreaWebLink link in element.MarketAreaWebLinks)
+            {
+                link.WebLink = string.Empty;
+                link.Code = string.Empty;
+                link.MarketAreaInUse = false;
             }
         }
 
