@@ -340,6 +340,27 @@ namespace MCDatabaseControllerTest
             CollectionAssert.AreEqual(new[] { "FCD-900-S" }, product.Variants.Select(x => x.ID).ToList());
         }
 
+        [TestMethod]
+        public void Test_LocalProductCode_EditAndSave()
+        {
+            // As the codes and web links view: a local code typed for a market area makes the
+            // product differ from the stored one and is saved with it.
+            var factory = new ProductFactory();
+            Product duct = factory.GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-DUCT-900", duct, true);
+            Product stored = factory.GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-DUCT-900", stored, true);
+            MarketAreaWebLink finland = duct.MarketAreaWebLinks.Single(l => l.MarketAreaCodeString == "FIN");
+            finland.Code = "FCD-900-FI";
+            Assert.IsFalse(finland.IsValueEqual(stored.MarketAreaWebLinks.Single(l => l.MarketAreaCodeString == "FIN")));
+            Assert.IsTrue(QbaseController.SaveProduct(duct, true, true));
+
+            Reopen();
+            Product read = factory.GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-DUCT-900", read, true);
+            Assert.AreEqual("FCD-900-FI", read.MarketAreaWebLinks.Single(l => l.MarketAreaCodeString == "FIN").Code);
+        }
+
         /// <summary>
         /// Closes the test database and opens it again, so that what a job wrote is read from the
         /// file.

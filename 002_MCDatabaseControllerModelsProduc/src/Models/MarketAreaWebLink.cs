@@ -1,12 +1,13 @@
 namespace MCDatabaseController.Models
 {
     /// <summary>
-    /// A product's web link for one market area, and whether the product is sold there.
+    /// A product's web link and local product code for one market area, and whether the product
+    /// is sold there.
     /// </summary>
     public class MarketAreaWebLink
     {
         /// <summary>
-        /// The market area's code, such as "BEL".
+        /// The product's local code in the market area.
         /// </summary>
         public string Code { get; set; }
 
@@ -46,12 +47,12 @@ namespace MCDatabaseController.Models
         public string WebLink { get; set; }
 
         /// <summary>
-        /// True when the area, its use and its link are the same.
+        /// True when the area, its use, its link and the local code are the same.
         /// </summary>
         public bool IsValueEqual(MarketAreaWebLink other)
         {
             return other != null && MarketAreaWeblinkShort == other.MarketAreaWeblinkShort && MarketAreaInUse == other.MarketAreaInUse
-                && (WebLink ?? string.Empty) == (other.WebLink ?? string.Empty);
+                && (WebLink ?? string.Empty) == (other.WebLink ?? string.Empty) && (Code ?? string.Empty) == (other.Code ?? string.Empty);
         }
     }
 }

@@ -211,7 +211,8 @@ namespace MCDatabaseController.QbaseHandlers
 
         /// <summary>
         /// Reads the member under the cursor into the element: its name, the attributes it has,
-        /// descriptions and web links. Stored attributes the element lacks are left out.
+        /// descriptions, web links and local codes. Stored attributes the element lacks are left
+        /// out.
         /// </summary>
         private void ReadMember(BaseElement element)
         {
@@ -219,7 +220,7 @@ namespace MCDatabaseController.QbaseHandlers
             {
                 object value = CurrentQBaseFile.getValue(attributeId);
                 ProductAttribute attribute = element.GetAttribute(attributeId);
-                var area = CommonUtils.MarketAreas.FirstOrDefault(a => a.AreaId == attributeId || a.WeblinkId == attributeId);
+                var area = CommonUtils.MarketAreas.FirstOrDefault(a => a.AreaId == attributeId || a.WeblinkId == attributeId || a.CodeId == attributeId);
                 if (attributeId == (short)QbaseInternalAttributeID.ElementName)
                 {
                     element.Name = (string)value;
@@ -240,6 +241,10 @@ namespace MCDatabaseController.QbaseHandlers
                 else if (area.AreaId == attributeId)
                 {
                     element.GetMarketAreaWebLink(area.WeblinkId).MarketAreaInUse = (bool)value;
+                }
+                else if (area.CodeId == attributeId)
+                {
+                    element.GetMarketAreaWebLink(area.WeblinkId).Code = (string)value;
                 }
             }
         }
@@ -409,8 +414,8 @@ namespace MCDatabaseController.QbaseHandlers
 
         /// <summary>
         /// Writes the element to the member under the cursor: its name, attributes (an attribute
-        /// without a value is removed), descriptions and web links. Attributes without an id and
-        /// a product's variant list (which the variants give) are not stored.
+        /// without a value is removed), descriptions, web links and local codes. Attributes
+        /// without an id and a product's variant list (which the variants give) are not stored.
         /// </summary>
         private void WriteMember(BaseElement element)
         {
@@ -428,6 +433,7 @@ namespace MCDatabaseController.QbaseHandlers
             {
                 CurrentQBaseFile.setValue(link.MarketAreaWeblinkShort, string.IsNullOrEmpty(link.WebLink) ? null : link.WebLink);
                 CurrentQBaseFile.setValue(link.MarketAreaCodeShort, link.MarketAreaInUse ? (object)true : null);
+                CurrentQBaseFile.setValue(CommonUtils.MarketAreas.First(a => a.WeblinkId == link.MarketAreaWeblinkShort).CodeId, string.IsNullOrEmpty(link.Code) ? null : link.Code);
             }
         }
 

@@ -29,16 +29,16 @@ namespace MCDatabaseController.Utils
         };
 
         /// <summary>
-        /// The market areas: code, country, the attribute id of the in-use flag and the attribute
-        /// id of the web link.
+        /// The market areas: code, country, the attribute id of the in-use flag, the attribute
+        /// id of the web link and the attribute id of the local product code.
         /// </summary>
-        internal static readonly List<(string Code, string Country, short AreaId, short WeblinkId)> MarketAreas = new List<(string, string, short, short)>
+        internal static readonly List<(string Code, string Country, short AreaId, short WeblinkId, short CodeId)> MarketAreas = new List<(string, string, short, short, short)>
         {
-            ("BEL", "Belgium", 8410, 8510), ("CHE", "Switzerland", 8411, 8511), ("CZE", "Czech Republic", 8412, 8512),
-            ("DEU", "Germany", 8413, 8513), ("DNK", "Denmark", 8414, 8514), ("ESP", "Spain", 8415, 8515),
-            ("EST", "Estonia", 8416, 8516), ("FIN", "Finland", 8417, 8517), ("FRA", "France", 8418, 8518),
-            ("GBR", "United Kingdom", 8419, 8519), ("NLD", "Netherlands", 8420, 8520), ("NOR", "Norway", 8421, 8521),
-            ("POL", "Poland", 8422, 8522), ("SWE", "Sweden", 8423, 8523)
+            ("BEL", "Belgium", 8410, 8510, 8610), ("CHE", "Switzerland", 8411, 8511, 8611), ("CZE", "Czech Republic", 8412, 8512, 8612),
+            ("DEU", "Germany", 8413, 8513, 8613), ("DNK", "Denmark", 8414, 8514, 8614), ("ESP", "Spain", 8415, 8515, 8615),
+            ("EST", "Estonia", 8416, 8516, 8616), ("FIN", "Finland", 8417, 8517, 8617), ("FRA", "France", 8418, 8518, 8618),
+            ("GBR", "United Kingdom", 8419, 8519, 8619), ("NLD", "Netherlands", 8420, 8520, 8620), ("NOR", "Norway", 8421, 8521, 8621),
+            ("POL", "Poland", 8422, 8522, 8622), ("SWE", "Sweden", 8423, 8523, 8623)
         };
 
         /// <summary>
