@@ -361,6 +361,22 @@ namespace MCDatabaseControllerTest
             Assert.AreEqual("FCD-900-FI", read.MarketAreaWebLinks.Single(l => l.MarketAreaCodeString == "FIN").Code);
         }
 
+        [TestMethod]
+        public void Test_NewProduct_CarriesTheManufacturer()
+        {
+            // As the database defaults set the manufacturer on the open controller before a
+            // product is created.
+            QbaseController.Manufacturer = "Acme";
+            QbaseController.ManufacturerABBR = "ACM";
+            Assert.IsTrue(QbaseController.CreateProduct(NewFanCoil("FC-WALL-500", "Wall fan coil 500", "FCW-500-1"), true));
+
+            Reopen();
+            Product read = new ProductFactory().GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-WALL-500", read, true);
+            Assert.AreEqual("Acme", read.Attributes[nameof(QbaseInternalAttributeID.ProductMainmanufacturer)].GetValue<string>());
+            Assert.AreEqual("ACM", read.Attributes[nameof(ProductAttributeId.ManufacturerABBR)].GetValue<string>());
+        }
+
         /// <summary>
         /// Closes the test database and opens it again, so that what a job wrote is read from the
         /// file.

@@ -304,7 +304,8 @@ namespace MCDatabaseController.QbaseHandlers
         #region Writing
 
         /// <summary>
-        /// Saves the product, made in the database when missing. With isUpdateBeforeSave true
+        /// Saves the product, made in the database when missing, with the database's manufacturer
+        /// (see <see cref="SetManufacturer"/>). With isUpdateBeforeSave true
         /// ProductUpdateBeforeSave (and VariantUpdateBeforeSave) run first; with isSaveVariants
         /// true the product's variants are saved too.
         /// </summary>
@@ -315,6 +316,7 @@ namespace MCDatabaseController.QbaseHandlers
                 product.ProductUpdateBeforeSave();
             }
             FetchOrCreateMember(product.ClassID, QbaseObjectType.Product, product.ID);
+            SetManufacturer(product);
             WriteMember(product);
             if (isSaveVariants)
             {
@@ -324,8 +326,9 @@ namespace MCDatabaseController.QbaseHandlers
         }
 
         /// <summary>
-        /// Adds the product, with its variants, to the database; false when its id is taken.
-        /// With isUpdateBeforeSave true ProductUpdateBeforeSave runs first.
+        /// Adds the product, with its variants and the database's manufacturer (see
+        /// <see cref="SetManufacturer"/>), to the database; false when its id is taken. With
+        /// isUpdateBeforeSave true ProductUpdateBeforeSave runs first.
         /// </summary>
         public bool CreateProduct(Product product, bool isUpdateBeforeSave)
         {
@@ -339,6 +342,7 @@ namespace MCDatabaseController.QbaseHandlers
                 product.ProductUpdateBeforeSave();
             }
             CurrentQBaseFile.createMember(product.ClassID, QbaseObjectType.Product, product.ID);
+            SetManufacturer(product);
             WriteMember(product);
             product.Variants.ForEach(variant => WriteVariant(variant, product, isUpdateBeforeSave));
             return Commit();
@@ -382,6 +386,23 @@ namespace MCDatabaseController.QbaseHandlers
                 CurrentQBaseFile.setValue((short)QbaseInternalAttributeID.ParentID, product.ID);
             }
             WriteMember(variant);
+        }
+
+        /// <summary>
+        /// Gives the product the database's manufacturer and its abbreviation (the attributes
+        /// that UpdateManufacturer and UpdateManufacturerABBR write), each when the controller
+        /// has it.
+        /// </summary>
+        private void SetManufacturer(Product product)
+        {
+            if (!string.IsNullOrEmpty(Manufacturer))
+            {
+                product.GetAttribute((short)QbaseInternalAttributeID.ProductMainmanufacturer)?.SetValue(Manufacturer);
+            }
+            if (!string.IsNullOrEmpty(ManufacturerABBR))
+            {
+                product.GetAttribute((short)ProductAttributeId.ManufacturerABBR)?.SetValue(ManufacturerABBR);
+            }
         }
 
         /// <summary>
