@@ -1,9 +1,15 @@
 // Stand-in for the product server's browser, which can't be had: the user picks a product database
-// file in the settings' folder and names the product in it; the choice is handed to the product search
-// (CProductSearch.getSelectedProduct).
+// file in the settings' folder and names a product of the settings' class in it; a product database
+// holding just that product, its variants and the 3D models they name is handed to the product search
+// (CProductSearch.getSelectedProduct). An id that names no such product, or one outside the attribute
+// filters, is refused and asked again.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Qbase;
 using TorviLix;
 
 namespace QProductBrowse
@@ -13,6 +19,13 @@ namespace QProductBrowse
     /// </summary>
     public static class CQproductBrowser
     {
+        // The engine's object types of products and variants, the attribute that holds a variant's
+        // product id, and the class of the 3D models.
+        private const short productType = 1150;
+        private const short variantType = 1151;
+        private const short parentIdAttribute = 1002;
+        private const uint modelClass = 4476241;
+
         /// <summary>
         /// Shows the browser. True when a product was picked; false when the user cancelled.
         /// </summary>
@@ -29,15 +42,87 @@ namespace QProductBrowse
                     return false;
                 }
 
+                string databaseName = Path.GetFileName(fileDialog.FileName);
                 string filters = string.Join(", ", settings.AttributeFilters.Select(f => f.Key + " = " + f.Value));
-                string productId = askProductId(Path.GetFileName(fileDialog.FileName), filters);
-                if (string.IsNullOrEmpty(productId))
+                while (true)
                 {
-                    return false;
+                    string productId = askProductId(databaseName, filters);
+                    if (string.IsNullOrEmpty(productId))
+                    {
+                        return false;
+                    }
+
+                    byte[] database = copyProduct(fileDialog.FileName, settings, productId);
+                    if (database != null)
+                    {
+                        CProductSearch.setSelectedProduct(productId, database);
+                        return true;
+                    }
+                    MessageBox.Show("The database has no product " + productId + " of class " + settings.ClassId
+                        + (filters.Length == 0 ? "." : " with the attributes " + filters + "."), databaseName);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A product database holding just the product of the settings' class with this id, its
+        /// variants and the 3D models whose ids their values name, copied member by member through
+        /// the database engine into a new file; null when the file has no such product or the
+        /// product fails an attribute filter.
+        /// </summary>
+        private static byte[] copyProduct(string databasePath, CQproductBrowserSettings settings, string productId)
+        {
+            string copyPath = Path.GetTempFileName();
+            using (CQbaseFile source = new CQbaseFile())
+            using (CQbaseFile copy = new CQbaseFile())
+            {
+                if (!source.openDatabase(null, databasePath, false) || !source.fetchMember(settings.ClassId, productType, productId)
+                    || settings.AttributeFilters.Any(f => Convert.ToString(source.getValue((short)f.Key), CultureInfo.InvariantCulture) != f.Value)
+                    || !copy.openDatabase(null, copyPath, true))
+                {
+                    File.Delete(copyPath);
+                    return null;
                 }
 
-                CProductSearch.setSelectedProduct(productId, File.ReadAllBytes(fileDialog.FileName));
-                return true;
+                var modelIds = new HashSet<string>();
+                for (bool found = source.fetchFirstMember(settings.ClassId); found; found = source.fetchNextMember())
+                {
+                    if ((source.getObjectType() == productType && source.getId() == productId)
+                        || (source.getObjectType() == variantType && productId.Equals(source.getValue(parentIdAttribute))))
+                    {
+                        copyMember(source, copy, settings.ClassId, modelIds);
+                    }
+                }
+                for (bool found = source.fetchFirstMember(modelClass); found; found = source.fetchNextMember())
+                {
+                    if (modelIds.Contains(source.getId()))
+                    {
+                        copyMember(source, copy, modelClass, modelIds);
+                    }
+                }
+                copy.saveDatabase();
+            }
+
+            byte[] database = File.ReadAllBytes(copyPath);
+            File.Delete(copyPath);
+            return database;
+        }
+
+        /// <summary>
+        /// Copies the member under the source's cursor, with all its values, into the class of the
+        /// copy, and adds its text values to the ids of the models named.
+        /// </summary>
+        private static void copyMember(CQbaseFile source, CQbaseFile copy, uint classId, ISet<string> modelIds)
+        {
+            copy.createMember(classId, source.getObjectType(), source.getId());
+            foreach (short attributeId in source.getAttributeIds())
+            {
+                object value = source.getValue(attributeId);
+                copy.setValue(attributeId, value);
+                if (value is string text)
+                {
+                    modelIds.Add(text);
+                }
             }
         }
 

@@ -789,11 +789,12 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         }
 
         /// <summary>
-        /// The product browser's settings: it opens in the database location of the defaults.
+        /// The product browser's settings: it opens in the database location of the defaults and
+        /// offers the products of the current class.
         /// </summary>
         public CQproductBrowserSettings InitializeQpdServer()
         {
-            return new CQproductBrowserSettings(SelectedDatabaseLocation);
+            return new CQproductBrowserSettings(SelectedDatabaseLocation, CurrentClass.QbaseClass);
         }
 
         private static void OpenAddress(string address)
