@@ -1,3 +1,5 @@
+// Stand-in for the connection size of the outside product search engine, which can't be had: plain
+// data.
 using System;
 
 namespace TorviLix

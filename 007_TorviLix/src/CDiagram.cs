@@ -1,3 +1,5 @@
+// Stand-in for the diagram area of the outside diagram engine, which can't be had: it turns the
+// pixels of a stand-in chart into the values of its axes.
 namespace TorviLix
 {
     /// <summary>

@@ -1,3 +1,5 @@
+// Stand-in for the search item of the outside product search engine, which can't be had: it keeps
+// the curves, sound, connection and radiator data it is handed for the stand-in calculators.
 using System.Collections.Generic;
 using System.Linq;
 

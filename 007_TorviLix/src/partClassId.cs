@@ -1,3 +1,4 @@
+// Stand-in for the part classes of the outside product search engine, which can't be had.
 namespace TorviLix
 {
     /// <summary>

@@ -1,3 +1,4 @@
+// Stand-in for the processes of the outside calculation engine, which can't be had.
 namespace TorviLix
 {
     /// <summary>

@@ -1,3 +1,4 @@
+// Stand-in for the air systems of the outside calculation engine, which can't be had.
 namespace TorviLix
 {
     /// <summary>
