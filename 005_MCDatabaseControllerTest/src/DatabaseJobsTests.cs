@@ -348,6 +348,61 @@ namespace MCDatabaseControllerTest
             Assert.AreEqual("Kanavapuhallinkonvektori", read.LocalizedDescriptions.Single(d => d.LanguageCodeShort == 2002).Description);
         }
 
+        [TestMethod]
+        public void Test_ReadProduct_IntoAnObjectHoldingOtherValues()
+        {
+            // As the merge's replace: the object that held one product (with an edit of its own)
+            // is read from the file as another, and holds only what the file holds for that one.
+            Product product = new ProductFactory().GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-CASSETTE-600", product, false);
+            product.MarketAreaWebLinks[0].WebLink = "www.cassette.example";
+            Assert.IsTrue(QbaseController.ReadProduct(4408899, "FC-DUCT-900", product, false));
+
+            Assert.AreEqual("Ducted fan coil 900", product.Name);
+            Assert.IsNull(product.Attributes[nameof(HVAC_PARAMETER.QMODEL_RENDER_ID)].Value);
+            Assert.IsNull(product.Attributes[nameof(ProductGeneralAttrConstants.EXCLUDE_APPLICATION)].Value);
+            Assert.AreEqual(string.Empty, product.LocalizedDescriptions.Single(d => d.LanguageCodeShort == 2001).Description);
+            Assert.AreEqual(string.Empty, product.MarketAreaWebLinks[0].WebLink);
+            CollectionAssert.AreEqual(new[] { "FCD-900-S" }, product.Variants.Select(x => x.ID).ToList());
+        }
+
+        [TestMethod]
+        public void Test_LocalProductCode_EditAndSave()
+        {
+            // As the codes and web links view: a local code typed for a market area makes the
+            // product differ from the stored one and is saved with it.
+            var factory = new ProductFactory();
+            Product duct = factory.GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-DUCT-900", duct, true);
+            Product stored = factory.GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-DUCT-900", stored, true);
+            MarketAreaWebLink finland = duct.MarketAreaWebLinks.Single(l => l.MarketAreaCodeString == "FIN");
+            finland.Code = "FCD-900-FI";
+            Assert.IsFalse(finland.IsValueEqual(stored.MarketAreaWebLinks.Single(l => l.MarketAreaCodeString == "FIN")));
+            Assert.IsTrue(QbaseController.SaveProduct(duct, true, true));
+
+            Reopen();
+            Product read = factory.GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-DUCT-900", read, true);
+            Assert.AreEqual("FCD-900-FI", read.MarketAreaWebLinks.Single(l => l.MarketAreaCodeString == "FIN").Code);
+        }
+
+        [TestMethod]
+        public void Test_NewProduct_CarriesTheManufacturer()
+        {
+            // As the database defaults set the manufacturer on the open controller before a
+            // product is created.
+            QbaseController.Manufacturer = "Acme";
+            QbaseController.ManufacturerABBR = "ACM";
+            Assert.IsTrue(QbaseController.CreateProduct(NewFanCoil("FC-WALL-500", "Wall fan coil 500", "FCW-500-1"), true));
+
+            Reopen();
+            Product read = new ProductFactory().GetProductTemplate(4408899);
+            QbaseController.ReadProduct(4408899, "FC-WALL-500", read, true);
+            Assert.AreEqual("Acme", read.Attributes[nameof(QbaseInternalAttributeID.ProductMainmanufacturer)].GetValue<string>());
+            Assert.AreEqual("ACM", read.Attributes[nameof(ProductAttributeId.ManufacturerABBR)].GetValue<string>());
+        }
+
         /// <summary>
         /// Closes the test database and opens it again, so that what a job wrote is read from the
         /// file.

@@ -148,8 +148,9 @@ namespace MCDatabaseController.QbaseHandlers
 
         /// <summary>
         /// Reads the whole product into the product passed (a template or a light product, which
-        /// gets the attributes of the class it lacks), with its variants. With isUpdateAfterRead
-        /// true ProductUpdateAfterRead then runs. False when the product isn't in the database.
+        /// gets the attributes of the class it lacks), with its variants; its earlier values,
+        /// descriptions and web links are dropped first. With isUpdateAfterRead true
+        /// ProductUpdateAfterRead then runs. False when the product isn't in the database.
         /// </summary>
         public bool ReadProduct(uint classId, string id, Product product, bool isUpdateAfterRead = true)
         {
@@ -176,6 +177,7 @@ namespace MCDatabaseController.QbaseHandlers
             product.ClassID = classId;
             product.ID = id;
             ProductClass.AddAttributes(product, productClass.ProductAttributes);
+            ClearValues(product);
             ReadMember(product);
 
             product.Variants.Clear();
@@ -209,7 +211,8 @@ namespace MCDatabaseController.QbaseHandlers
 
         /// <summary>
         /// Reads the member under the cursor into the element: its name, the attributes it has,
-        /// descriptions and web links. Stored attributes the element lacks are left out.
+        /// descriptions, web links and local codes. Stored attributes the element lacks are left
+        /// out.
         /// </summary>
         private void ReadMember(BaseElement element)
         {
@@ -217,7 +220,7 @@ namespace MCDatabaseController.QbaseHandlers
             {
                 object value = CurrentQBaseFile.getValue(attributeId);
                 ProductAttribute attribute = element.GetAttribute(attributeId);
-                var area = CommonUtils.MarketAreas.FirstOrDefault(a => a.AreaId == attributeId || a.WeblinkId == attributeId);
+                var area = CommonUtils.MarketAreas.FirstOrDefault(a => a.AreaId == attributeId || a.WeblinkId == attributeId || a.CodeId == attributeId);
                 if (attributeId == (short)QbaseInternalAttributeID.ElementName)
                 {
                     element.Name = (string)value;
@@ -239,6 +242,30 @@ namespace MCDatabaseController.QbaseHandlers
                 {
                     element.GetMarketAreaWebLink(area.WeblinkId).MarketAreaInUse = (bool)value;
                 }
+                else if (area.CodeId == attributeId)
+                {
+                    element.GetMarketAreaWebLink(area.WeblinkId).Code = (string)value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Drops the element's values (the original values with them), descriptions, web links
+        /// and local codes, so that a read leaves it holding what the file holds.
+        /// </summary>
+        private static void ClearValues(BaseElement element)
+        {
+            foreach (ProductAttribute attribute in element.Attributes.Values)
+            {
+                attribute.Clear();
+                attribute.SetOriginalValue<object>();
+            }
+            element.LocalizedDescriptions.ForEach(description => description.Description = string.Empty);
+            foreach (MarketAreaWebLink link in element.MarketAreaWebLinks)
+            {
+                link.WebLink = string.Empty;
+                link.Code = string.Empty;
+                link.MarketAreaInUse = false;
             }
         }
 
@@ -277,7 +304,8 @@ namespace MCDatabaseController.QbaseHandlers
         #region Writing
 
         /// <summary>
-        /// Saves the product, made in the database when missing. With isUpdateBeforeSave true
+        /// Saves the product, made in the database when missing, with the database's manufacturer
+        /// (see <see cref="SetManufacturer"/>). With isUpdateBeforeSave true
         /// ProductUpdateBeforeSave (and VariantUpdateBeforeSave) run first; with isSaveVariants
         /// true the product's variants are saved too.
         /// </summary>
@@ -288,6 +316,7 @@ namespace MCDatabaseController.QbaseHandlers
                 product.ProductUpdateBeforeSave();
             }
             FetchOrCreateMember(product.ClassID, QbaseObjectType.Product, product.ID);
+            SetManufacturer(product);
             WriteMember(product);
             if (isSaveVariants)
             {
@@ -297,8 +326,9 @@ namespace MCDatabaseController.QbaseHandlers
         }
 
         /// <summary>
-        /// Adds the product, with its variants, to the database; false when its id is taken.
-        /// With isUpdateBeforeSave true ProductUpdateBeforeSave runs first.
+        /// Adds the product, with its variants and the database's manufacturer (see
+        /// <see cref="SetManufacturer"/>), to the database; false when its id is taken. With
+        /// isUpdateBeforeSave true ProductUpdateBeforeSave runs first.
         /// </summary>
         public bool CreateProduct(Product product, bool isUpdateBeforeSave)
         {
@@ -312,6 +342,7 @@ namespace MCDatabaseController.QbaseHandlers
                 product.ProductUpdateBeforeSave();
             }
             CurrentQBaseFile.createMember(product.ClassID, QbaseObjectType.Product, product.ID);
+            SetManufacturer(product);
             WriteMember(product);
             product.Variants.ForEach(variant => WriteVariant(variant, product, isUpdateBeforeSave));
             return Commit();
@@ -362,6 +393,23 @@ namespace MCDatabaseController.QbaseHandlers
         }
 
         /// <summary>
+        /// Gives the product the database's manufacturer and its abbreviation (the attributes
+        /// that UpdateManufacturer and UpdateManufacturerABBR write), each when the controller
+        /// has it.
+        /// </summary>
+        private void SetManufacturer(Product product)
+        {
+            if (!string.IsNullOrEmpty(Manufacturer))
+            {
+                product.GetAttribute((short)QbaseInternalAttributeID.ProductMainmanufacturer)?.SetValue(Manufacturer);
+            }
+            if (!string.IsNullOrEmpty(ManufacturerABBR))
+            {
+                product.GetAttribute((short)ProductAttributeId.ManufacturerABBR)?.SetValue(ManufacturerABBR);
+            }
+        }
+
+        /// <summary>
         /// Moves the cursor to the member, made in the database when missing.
         /// </summary>
         private void FetchOrCreateMember(uint classId, short objectType, string id)
@@ -392,8 +440,8 @@ namespace MCDatabaseController.QbaseHandlers
 
         /// <summary>
         /// Writes the element to the member under the cursor: its name, attributes (an attribute
-        /// without a value is removed), descriptions and web links. Attributes without an id and
-        /// a product's variant list (which the variants give) are not stored.
+        /// without a value is removed), descriptions, web links and local codes. Attributes
+        /// without an id and a product's variant list (which the variants give) are not stored.
         /// </summary>
         private void WriteMember(BaseElement element)
         {
@@ -411,6 +459,7 @@ namespace MCDatabaseController.QbaseHandlers
             {
                 CurrentQBaseFile.setValue(link.MarketAreaWeblinkShort, string.IsNullOrEmpty(link.WebLink) ? null : link.WebLink);
                 CurrentQBaseFile.setValue(link.MarketAreaCodeShort, link.MarketAreaInUse ? (object)true : null);
+                CurrentQBaseFile.setValue(CommonUtils.MarketAreas.First(a => a.WeblinkId == link.MarketAreaWeblinkShort).CodeId, string.IsNullOrEmpty(link.Code) ? null : link.Code);
             }
         }
 
