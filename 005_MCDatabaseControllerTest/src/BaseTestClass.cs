@@ -120,6 +120,16 @@ namespace MCDatabaseControllerTest
             QbaseController = new QbaseController(Path, false, null, null);
         }
 
+        /// <summary>
+        /// Closes the test database and opens it again, so that what a job wrote is read from the
+        /// file.
+        /// </summary>
+        protected void Reopen()
+        {
+            QbaseController.CloseQbaseFile();
+            QbaseController = new QbaseController(testFolderDatabases + @"TestDatabase.qpd", false, null, null);
+        }
+
         [TestCleanup]
         public void MyTestCleanup()
         {

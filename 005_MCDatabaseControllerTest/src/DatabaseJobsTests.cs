@@ -402,15 +402,5 @@ namespace MCDatabaseControllerTest
             Assert.AreEqual("Acme", read.Attributes[nameof(QbaseInternalAttributeID.ProductMainmanufacturer)].GetValue<string>());
             Assert.AreEqual("ACM", read.Attributes[nameof(ProductAttributeId.ManufacturerABBR)].GetValue<string>());
         }
-
-        /// <summary>
-        /// Closes the test database and opens it again, so that what a job wrote is read from the
-        /// file.
-        /// </summary>
-        private void Reopen()
-        {
-            QbaseController.CloseQbaseFile();
-            QbaseController = new QbaseController(AppDomain.CurrentDomain.BaseDirectory + @"\..\..\..\Databases\TestDatabase.qpd", false, null, null);
-        }
     }
 }

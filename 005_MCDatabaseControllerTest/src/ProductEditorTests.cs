@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using MCDatabaseController.Models;
@@ -93,16 +92,6 @@ namespace MCDatabaseControllerTest
             QbaseController.ReadProduct(shuntClass, shunt.ID, read, true);
             Assert.IsTrue(read.TryGetAttribute("qpdPipeConnectionInfo", out ProductAttribute readAttribute));
             CollectionAssert.AreEqual(connections, ((object[])readAttribute.GetValue<object>()).OfType<QpdPipeConnectionInfo>().ToArray());
-        }
-
-        /// <summary>
-        /// Closes the test database and opens it again, so that what was written is read from the
-        /// file.
-        /// </summary>
-        private void Reopen()
-        {
-            QbaseController.CloseQbaseFile();
-            QbaseController = new QbaseController(AppDomain.CurrentDomain.BaseDirectory + @"\..\..\..\Databases\TestDatabase.qpd", false, null, null);
         }
     }
 }

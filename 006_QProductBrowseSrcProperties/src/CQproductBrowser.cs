@@ -9,6 +9,8 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using MCDatabaseController.Models;
+using MCDatabaseController.QbaseHandlers;
 using Qbase;
 using TorviLix;
 
@@ -19,13 +21,6 @@ namespace QProductBrowse
     /// </summary>
     public static class CQproductBrowser
     {
-        // The engine's object types of products and variants, the attribute that holds a variant's
-        // product id, and the class of the 3D models.
-        private const short productType = 1150;
-        private const short variantType = 1151;
-        private const short parentIdAttribute = 1002;
-        private const uint modelClass = 4476241;
-
         /// <summary>
         /// Shows the browser. True when a product was picked; false when the user cancelled.
         /// </summary>
@@ -76,7 +71,7 @@ namespace QProductBrowse
             using (CQbaseFile source = new CQbaseFile())
             using (CQbaseFile copy = new CQbaseFile())
             {
-                if (!source.openDatabase(null, databasePath, false) || !source.fetchMember(settings.ClassId, productType, productId)
+                if (!source.openDatabase(null, databasePath, false) || !source.fetchMember(settings.ClassId, QbaseObjectType.Product, productId)
                     || settings.AttributeFilters.Any(f => Convert.ToString(source.getValue((short)f.Key), CultureInfo.InvariantCulture) != f.Value)
                     || !copy.openDatabase(null, copyPath, true))
                 {
@@ -87,17 +82,17 @@ namespace QProductBrowse
                 var modelIds = new HashSet<string>();
                 for (bool found = source.fetchFirstMember(settings.ClassId); found; found = source.fetchNextMember())
                 {
-                    if ((source.getObjectType() == productType && source.getId() == productId)
-                        || (source.getObjectType() == variantType && productId.Equals(source.getValue(parentIdAttribute))))
+                    if ((source.getObjectType() == QbaseObjectType.Product && source.getId() == productId)
+                        || (source.getObjectType() == QbaseObjectType.Variant && productId.Equals(source.getValue((short)QbaseInternalAttributeID.ParentID))))
                     {
                         copyMember(source, copy, settings.ClassId, modelIds);
                     }
                 }
-                for (bool found = source.fetchFirstMember(modelClass); found; found = source.fetchNextMember())
+                for (bool found = source.fetchFirstMember(Ecid.ecid3DModel); found; found = source.fetchNextMember())
                 {
                     if (modelIds.Contains(source.getId()))
                     {
-                        copyMember(source, copy, modelClass, modelIds);
+                        copyMember(source, copy, Ecid.ecid3DModel, modelIds);
                     }
                 }
                 copy.saveDatabase();
