@@ -10,7 +10,8 @@ namespace MCDatabaseControllerTest
 {
     /// <summary>
     /// The library's side of the product editors: the fan's type while the editor changes it,
-    /// variants the editors save without an id, and the shunt station's pipe connections.
+    /// variants the editors save without an id, and the shunt station's pipe connections and
+    /// electrical connection.
     /// </summary>
     [TestClass]
     public class ProductEditorTests : BaseTestClass
@@ -92,6 +93,29 @@ namespace MCDatabaseControllerTest
             QbaseController.ReadProduct(shuntClass, shunt.ID, read, true);
             Assert.IsTrue(read.TryGetAttribute("qpdPipeConnectionInfo", out ProductAttribute readAttribute));
             CollectionAssert.AreEqual(connections, ((object[])readAttribute.GetValue<object>()).OfType<QpdPipeConnectionInfo>().ToArray());
+        }
+
+        [TestMethod]
+        public void Test_ShuntElectConnDimData_SavedOnProduct()
+        {
+            // As the shunt editor's power supply stores new connection data through its template
+            // variant, which shares the product's attributes and is never stored.
+            var factory = new ProductFactory();
+            Product shunt = factory.GetProductTemplate(shuntClass);
+            shunt.ID = "SHUNT-2";
+            shunt.Name = "SHUNT-2";
+            Assert.IsTrue(QbaseController.CreateProduct(shunt, true));
+            Variant template = new VariantFactory().GetVariantTemplate(shuntClass, shunt);
+            template.Attributes = shunt.Attributes;
+            template.Attributes["qpdElectConnDimData"].SetValue(new QpdElectConnDimData { connId = 7, voltage = 230 });
+
+            Assert.IsTrue(QbaseController.SaveAttribute(template, new List<string> { "qpdElectConnDimData" }));
+            Reopen();
+            Product read = factory.GetProductTemplate(shuntClass);
+            QbaseController.ReadProduct(shuntClass, shunt.ID, read, true);
+            var stored = (QpdElectConnDimData)read.Attributes["qpdElectConnDimData"].GetValue<object>();
+            Assert.AreEqual(7, stored.connId);
+            Assert.AreEqual(230f, stored.voltage);
         }
     }
 }

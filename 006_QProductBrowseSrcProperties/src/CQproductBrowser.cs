@@ -1,8 +1,8 @@
 // Stand-in for the product server's browser, which can't be had: the user picks a product database
 // file in the settings' folder and names a product of the settings' class in it; a product database
 // holding just that product, its variants and the 3D models they name is handed to the product search
-// (CProductSearch.getSelectedProduct). An id that names no such product, or one outside the attribute
-// filters, is refused and asked again.
+// (CProductSearch.getSelectedProduct). An id that names no such product, or one holding a filter's
+// attribute with another value, is refused and asked again.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -63,7 +63,7 @@ namespace QProductBrowse
         /// A product database holding just the product of the settings' class with this id, its
         /// variants and the 3D models whose ids their values name, copied member by member through
         /// the database engine into a new file; null when the file has no such product or the
-        /// product fails an attribute filter.
+        /// product holds a filter's attribute with another value.
         /// </summary>
         private static byte[] copyProduct(string databasePath, CQproductBrowserSettings settings, string productId)
         {
@@ -72,7 +72,7 @@ namespace QProductBrowse
             using (CQbaseFile copy = new CQbaseFile())
             {
                 if (!source.openDatabase(null, databasePath, false) || !source.fetchMember(settings.ClassId, QbaseObjectType.Product, productId)
-                    || settings.AttributeFilters.Any(f => Convert.ToString(source.getValue((short)f.Key), CultureInfo.InvariantCulture) != f.Value)
+                    || settings.AttributeFilters.Any(f => source.getValue((short)f.Key) is object value && Convert.ToString(value, CultureInfo.InvariantCulture) != f.Value)
                     || !copy.openDatabase(null, copyPath, true))
                 {
                     File.Delete(copyPath);

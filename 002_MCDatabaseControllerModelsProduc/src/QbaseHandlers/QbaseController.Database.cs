@@ -274,11 +274,16 @@ namespace MCDatabaseController.QbaseHandlers
         }
 
         /// <summary>
-        /// Saves only the named attributes of a stored product or variant. False when the element
-        /// isn't in the database.
+        /// Saves only the named attributes of a stored product or variant; a variant that shares its
+        /// product's attributes (an editor's template) saves them on the product. False when the
+        /// element isn't in the database.
         /// </summary>
         public bool SaveAttribute(BaseElement element, List<string> attributeNames)
         {
+            if (element is Variant template && template.Parent != null && template.Attributes == template.Parent.Attributes)
+            {
+                element = template.Parent;
+            }
             bool isFound = element is Variant variant
                 ? FetchVariant(element.ClassID, element.ID, variant.Parent?.ID)
                 : CurrentQBaseFile.fetchMember(element.ClassID, QbaseObjectType.Product, element.ID);

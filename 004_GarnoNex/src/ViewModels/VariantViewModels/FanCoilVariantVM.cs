@@ -82,13 +82,11 @@ namespace GarnoNex.ViewModels.VariantViewModels
         }
 
         /// <summary>
-        /// The original values are back: the circuits' tables, exponents and buttons show them.
+        /// The original values are back: the circuits' tables and buttons show them.
         /// </summary>
         public override void InitializeWithOriginalValues()
         {
             base.InitializeWithOriginalValues();
-            NotifyPropertyChanged(nameof(QpdHnDpExponent));
-            NotifyPropertyChanged(nameof(QpdCnDpExponent));
             CheckIfDpCurveButtonsEnabled();
             NotifyPropertyChanged(nameof(IsHeating));
             NotifyPropertyChanged(nameof(IsCooling));

@@ -215,13 +215,11 @@ namespace GarnoNex.ViewModels.VariantViewModels
         }
 
         /// <summary>
-        /// The stored values are back: the rows and the connection data show them, and the rows
-        /// are checked again.
+        /// The stored values are back: the rows show them and are checked again.
         /// </summary>
         public override void InitializeWithOriginalValues()
         {
             base.InitializeWithOriginalValues();
-            PowerSupplyVM?.NotifyAllQpdElectConnDimDataProperties();
             SetPipeConnections();
             ValidateConnections();
         }

@@ -381,11 +381,6 @@ namespace GarnoNex.Views.GeneralViews
                     }
                 }
 
-                if (!ConfirmLeavingSingleProduct(e))
-                {
-                    return;
-                }
-
                 mainVM.CurrentDiscipline = addedDiscipline;
                 var currentProductDiscipline = mainVM.CurrentDiscipline;
                 if (currentProductDiscipline != null)
@@ -436,11 +431,6 @@ namespace GarnoNex.Views.GeneralViews
                     }
                 }
 
-                if (!ConfirmLeavingSingleProduct(e))
-                {
-                    return;
-                }
-
                 mainVM.CurrentCategory = addedCategory;
                 var cat = mainVM.CurrentCategory;
                 if (cat != null)
@@ -488,11 +478,6 @@ namespace GarnoNex.Views.GeneralViews
                     }
                 }
 
-                if (!ConfirmLeavingSingleProduct(e))
-                {
-                    return;
-                }
-
                 mainVM.CurrentClass = addedClass;
             }
 
@@ -533,34 +518,6 @@ namespace GarnoNex.Views.GeneralViews
 
             mainVM.CurrentProductVM = currentProductVm;
             mainVM.CurrentProductVM.CurrentVariantLightVM = mainVM.CurrentProductVM.VariantLightVMs[0];
-        }
-
-        /// <summary>
-        /// In single product edit mode, selecting another discipline, category or class leaves the
-        /// product, so the user is asked first: yes ends the mode, no puts the three lists back on
-        /// the product's. True when the selection may go on.
-        /// </summary>
-        private bool ConfirmLeavingSingleProduct(SelectionChangedEventArgs e)
-        {
-            if (!mainVM.IsSingleProductMode || e.AddedItems.Count == 0)
-            {
-                return true;
-            }
-
-            isDialogAlreadyShown = true;
-            bool isLeaving = mainVM.ConfirmExitInSingleProductMode();
-            if (isLeaving)
-            {
-                mainVM.Mode = "MultipleProducts";
-            }
-            else
-            {
-                DisciplineList.SelectedItem = mainVM.CurrentDiscipline;
-                CategoriesList.SelectedItem = mainVM.CurrentCategory;
-                ClassListView.SelectedItem = mainVM.CurrentClass;
-            }
-            isDialogAlreadyShown = false;
-            return isLeaving;
         }
 
         #endregion
