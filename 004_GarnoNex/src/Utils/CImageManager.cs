@@ -81,8 +81,9 @@ namespace GarnoNex.Utils
         public void LoadProductImages( List<ProductVM> productVMs, uint qbaseClass )
         {
             // This field is replaced rather than cleared, so a task that is still running keeps
-            // iterating the list it captured through the field read in LoadImages.
-            notLoadedImages = new List<ProductVM>();
+            // iterating the list that was passed to it.
+            var images = new List<ProductVM>();
+            notLoadedImages = images;
 
             foreach ( var product in productVMs )
             {
@@ -91,7 +92,7 @@ namespace GarnoNex.Utils
                     continue;
                 }
 
-                notLoadedImages.Add( product );
+                images.Add( product );
             }
 
             tokenSource?.Cancel();
@@ -101,7 +102,7 @@ namespace GarnoNex.Utils
 
             Task.Factory.StartNew( () =>
             {
-                LoadImages( qbaseClass, token );
+                LoadImages( images, qbaseClass, token );
             }, token );
         }
 
@@ -302,9 +303,9 @@ namespace GarnoNex.Utils
         /// Cancellation is checked between products only; a render already in progress always
         /// finishes and is cached.
         /// </summary>
-        private void LoadImages( uint qbaseClass, CancellationToken token )
+        private void LoadImages( List<ProductVM> products, uint qbaseClass, CancellationToken token )
         {
-            foreach ( var productVM in notLoadedImages )
+            foreach ( var productVM in products )
             {
                 if ( !token.IsCancellationRequested )
                 {
