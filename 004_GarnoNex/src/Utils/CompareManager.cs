@@ -776,6 +776,8 @@ namespace GarnoNex.Utils
                     if (currentProduct.LocalizedDescriptions != null)
                         foreach (var currentLocalizedDescription in currentProduct.LocalizedDescriptions)
                         {
+                            if (externalProduct.LocalizedDescriptions == null || j >= externalProduct.LocalizedDescriptions.Count())
+                                break;
                             if (!currentLocalizedDescription
                                 .IsValueEqual(externalProduct.LocalizedDescriptions.ElementAt(j)))
                             {
@@ -933,9 +935,11 @@ namespace GarnoNex.Utils
 
                     // Compare localized descriptions
                     var i = 0;
-                    if (currentProduct.LocalizedDescriptions != null)
+                    if (commonCurrentVariant.LocalizedDescriptions != null)
                         foreach (var currentLocalizedDescription in commonCurrentVariant.LocalizedDescriptions)
                         {
+                            if (commonExternalVariant.LocalizedDescriptions == null || i >= commonExternalVariant.LocalizedDescriptions.Count())
+                                break;
                             if (!currentLocalizedDescription.IsValueEqual(commonExternalVariant.LocalizedDescriptions.ElementAt(i)))
                             {
                                 var currentLocDesc = new ProductAttribute
