@@ -38,12 +38,15 @@ namespace GarnoNex.Utils.Converters
         public bool Inverted { get; set; } = false;
         public Visibility TypeWhenHidden { get; set; } = Visibility.Hidden;
         /// <summary>
-        /// Visible as soon as any value is the bool true; non-bool or unset values count as false,
-        /// and an empty array gives Collapsed.
+        /// Visible as soon as any value is the bool true (reversed when Inverted); non-bool or unset
+        /// values count as false, and the hidden state is TypeWhenHidden.
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return values.Any(v => v is bool t && t) ? Visibility.Visible : Visibility.Collapsed;
+            bool visible = values.Any(v => v is bool t && t);
+            if (Inverted)
+                visible = !visible;
+            return visible ? Visibility.Visible : TypeWhenHidden;
         }
 
 
