@@ -45,7 +45,7 @@ namespace GarnoNex.Utils
                 {
                     // Unselected variants are removed from the source product's own Variants
                     // collection before cloning, so the clone gets only the selected ones.
-                    if (copyDialogVM.IsCrossCopyAllowed && copyDialogVM.SelectedDestinationClass != 0)
+                    if (!copyDialogVM.IsCrossCopyAllowed || copyDialogVM.SelectedDestinationClass != 0)
                     {
                         List<Variant> variantsToRemove = new List<Variant>();
                         // A cross-class copy of a whole product takes the selection from the
