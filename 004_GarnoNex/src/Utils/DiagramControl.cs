@@ -484,6 +484,7 @@ namespace GarnoNex.Utils
         {
             MemoryStream tmpStream = new MemoryStream();
             Properties.Resources.diagram.Save(tmpStream, ImageFormat.Png);
+            tmpStream.Position = 0;
 
             BitmapImage image = new BitmapImage();
             image.BeginInit();
@@ -497,6 +498,7 @@ namespace GarnoNex.Utils
         {
             MemoryStream tmpStream = new MemoryStream();
             Properties.Resources.FanDummyDiagram.Save(tmpStream, ImageFormat.Png);
+            tmpStream.Position = 0;
 
             BitmapImage image = new BitmapImage();
             image.BeginInit();
