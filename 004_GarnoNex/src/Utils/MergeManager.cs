@@ -31,6 +31,7 @@ namespace GarnoNex.Utils
     {
         private ProgressBarVM progressBarVm;
         private MainVM mainVm;
+        private bool qmodelMergeCanceledInDialog;
         public event Action<MergeProgressEventArgs> ProgressUpdateHandler;
 
         /// <summary>
@@ -203,9 +204,11 @@ namespace GarnoNex.Utils
                     // MergeQmodels raises ProgressUpdateHandler on this worker thread.
                     // ProgressUpdate then blocks the worker while a dialog runs on its own STA
                     // thread.
+                    qmodelMergeCanceledInDialog = false;
                     await Task.Run(() => MergeQmodels(currentQbaseController, externalQbaseController,
                        mainVm.QbasePath, externalFilePath, selectedExternalProducts, progressReport, tokenSource.Token));
 
+                    if (qmodelMergeCanceledInDialog) qmodelMergeCanceled = true;
                     progressBarV.Close();
 
                     if (qmodelMergeCanceled == false)
@@ -522,9 +525,10 @@ namespace GarnoNex.Utils
                             mergeAll = mergeProgressEventArgs.DontAskAnyMore;
                         }
 
-                        switch (mergeProgressEventArgs.SelectedOperation)
+                        switch (currentQmodelStream == null ? MergeDialogVM.MergeOperation.MergeAndReplace : mergeProgressEventArgs.SelectedOperation)
                         {
                             case MergeDialogVM.MergeOperation.Cancel:
+                                qmodelMergeCanceledInDialog = true;
                                 return;
 
                             case MergeDialogVM.MergeOperation.DoNotMerge:
@@ -662,9 +666,10 @@ namespace GarnoNex.Utils
                 {
                     if (group.ParentGroupIDNumber > 0)
                     {
-                        // Find returns null, and .IDNumber throws, when the parent is 99999998 or
-                        // another group that was not renumbered.
-                        group.ParentGroupIDNumber = groupsWithNewId.Find(g => g.OldIDNumber == group.ParentGroupIDNumber).IDNumber;
+                        // Find returns null when the parent is 99999998 or another group that was
+                        // not renumbered; the parent number is then kept.
+                        var parentGroup = groupsWithNewId.Find(g => g.OldIDNumber == group.ParentGroupIDNumber);
+                        if (parentGroup != null) group.ParentGroupIDNumber = parentGroup.IDNumber;
                         currentQbaseController.SaveGroup(group);
                     }
                 }
@@ -797,9 +802,9 @@ namespace GarnoNex.Utils
                                     variant.ID = Guid.NewGuid().ToString("N").Substring(0, 30);
                                 }
                             }
-                            // newName is empty when the names differed, so the kept copy is saved
-                            // with an empty name.
-                            lightProductExternal.Name = newName;
+                            // newName is empty when the names differed; the external name is then
+                            // kept.
+                            if (newName != string.Empty) lightProductExternal.Name = newName;
 
                             currentQbaseController.CreateProduct(lightProductExternal, true);
                             mainVm.SaveProductWithVariants(lightProductExternal, false, true);
