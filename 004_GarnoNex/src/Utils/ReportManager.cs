@@ -325,8 +325,8 @@ namespace GarnoNex.Utils
                 existingAttribute = existingBaseElement.Attributes[changedAttribute.Key];
                 importedAttribute = importedBaseElement.Attributes[changedAttribute.Key];
             }
-            else if (productVariant != null && productVariant.Variants[0].Attributes.ContainsKey(changedAttribute.Key) &&
-                     importedProduct != null && importedProduct.Variants[0].Attributes.ContainsKey(changedAttribute.Key))
+            else if (productVariant != null && productVariant.Variants.Count > 0 && productVariant.Variants[0].Attributes.ContainsKey(changedAttribute.Key) &&
+                     importedProduct != null && importedProduct.Variants.Count > 0 && importedProduct.Variants[0].Attributes.ContainsKey(changedAttribute.Key))
             {
                 existingAttribute = productVariant.Variants[0].Attributes[changedAttribute.Key];
                 importedAttribute = importedProduct.Variants[0].Attributes[changedAttribute.Key];
@@ -346,8 +346,8 @@ namespace GarnoNex.Utils
                 object existingValue = BaseElementReadDictionary[existingAttribute.Type].Invoke(existingAttribute);
                 object importedValue = BaseElementReadDictionary[importedAttribute.Type].Invoke(importedAttribute);
 
-                attributes.Add(existingValue.ToString());
-                attributes.Add(importedValue.ToString());
+                attributes.Add(existingValue?.ToString());
+                attributes.Add(importedValue?.ToString());
                 itemType = AttributeReportItem.AttributeReportItemType.FamilyData;
             }
             else
