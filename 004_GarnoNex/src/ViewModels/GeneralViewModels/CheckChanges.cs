@@ -617,7 +617,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             if (originalArray != null)
             {
                 // The size of the lists might be different!
-                if (array.Count != originalArray.Length)
+                if (array == null || array.Count != originalArray.Length)
                 {
                     return true;
                 }
