@@ -207,7 +207,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                         // A different point count is enough to count as a change, so the points
                         // are compared one by one only when the counts match. This keeps ElementAt
                         // within range of the original list.
-                        if (OriginalQvDpPointsSupplyList.Count != currentFanVm.FanVariant.QvDpPointsSupplyList.Count)
+                        if (OriginalQvDpPointsSupplyList == null || OriginalQvDpPointsSupplyList.Count != currentFanVm.FanVariant.QvDpPointsSupplyList.Count)
                         {
                             isModified = true;
                         }
@@ -241,7 +241,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 case FanVariantVM.StructTypes.FAN_EXTRACT:
                     if (currentFanVm != null && currentFanVm.FanVariant.QvDpPointsExtractList != null)
                     {
-                        if (OriginalQvDpPointsExtractList.Count != currentFanVm.FanVariant.QvDpPointsExtractList.Count)
+                        if (OriginalQvDpPointsExtractList == null || OriginalQvDpPointsExtractList.Count != currentFanVm.FanVariant.QvDpPointsExtractList.Count)
                         {
                             isModified = true;
                         }
@@ -291,7 +291,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 case FanVariantVM.StructTypes.FAN_SUPPLY:
                     if (currentFanVm != null && currentFanVm.FanVariant.QvDpLwPointsSupplyList != null)
                     {
-                        if (OriginalQvDpLwPointsSupplyList.Count != currentFanVm.FanVariant.QvDpLwPointsSupplyList.Count)
+                        if (OriginalQvDpLwPointsSupplyList == null || OriginalQvDpLwPointsSupplyList.Count != currentFanVm.FanVariant.QvDpLwPointsSupplyList.Count)
                         {
                             isModified = true;
                         }
@@ -317,7 +317,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 case FanVariantVM.StructTypes.FAN_EXTRACT:
                     if (currentFanVm != null && currentFanVm.FanVariant.QvDpLwPointsExtractList != null)
                     {
-                        if (OriginalQvDpLwPointsExtractList.Count != currentFanVm.FanVariant.QvDpLwPointsExtractList.Count)
+                        if (OriginalQvDpLwPointsExtractList == null || OriginalQvDpLwPointsExtractList.Count != currentFanVm.FanVariant.QvDpLwPointsExtractList.Count)
                         {
                             isModified = true;
                         }
@@ -344,7 +344,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 case FanVariantVM.StructTypes.FAN_OUTDOOR:
                     if (currentFanVm != null && currentFanVm.FanVariant.QvDpLwPointsOutdoorList != null)
                     {
-                        if (OriginalQvDpLwPointsOutdoorList.Count != currentFanVm.FanVariant.QvDpLwPointsOutdoorList.Count)
+                        if (OriginalQvDpLwPointsOutdoorList == null || OriginalQvDpLwPointsOutdoorList.Count != currentFanVm.FanVariant.QvDpLwPointsOutdoorList.Count)
                         {
                             isModified = true;
                         }
@@ -370,7 +370,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 case FanVariantVM.StructTypes.FAN_EXHAUST:
                     if (currentFanVm != null && currentFanVm.FanVariant.QvDpLwPointsExhaustList != null)
                     {
-                        if (OriginalQvDpLwPointsExhaustList.Count != currentFanVm.FanVariant.QvDpLwPointsExhaustList.Count)
+                        if (OriginalQvDpLwPointsExhaustList == null || OriginalQvDpLwPointsExhaustList.Count != currentFanVm.FanVariant.QvDpLwPointsExhaustList.Count)
                         {
                             isModified = true;
                         }
@@ -420,7 +420,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 case FanVariantVM.StructTypes.FAN_SUPPLY:
                     if (currentFanVm != null && currentFanVm.FanVariant.KoctSupplyList != null)
                     {
-                        if (OriginalKoctSupplyList.Count != currentFanVm.FanVariant.KoctSupplyList.Count)
+                        if (OriginalKoctSupplyList == null || OriginalKoctSupplyList.Count != currentFanVm.FanVariant.KoctSupplyList.Count)
                         {
                             isModified = true;
                         }
@@ -446,7 +446,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 case FanVariantVM.StructTypes.FAN_EXTRACT:
                     if (currentFanVm != null && currentFanVm.FanVariant.KoctExtractList != null)
                     {
-                        if (OriginalKoctExtractList.Count != currentFanVm.FanVariant.KoctExtractList.Count)
+                        if (OriginalKoctExtractList == null || OriginalKoctExtractList.Count != currentFanVm.FanVariant.KoctExtractList.Count)
                         {
                             isModified = true;
                         }
@@ -473,7 +473,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 case FanVariantVM.StructTypes.FAN_OUTDOOR:
                     if (currentFanVm != null && currentFanVm.FanVariant.KoctOutdoorList != null)
                     {
-                        if (OriginalKoctOutdoorList.Count != currentFanVm.FanVariant.KoctOutdoorList.Count)
+                        if (OriginalKoctOutdoorList == null || OriginalKoctOutdoorList.Count != currentFanVm.FanVariant.KoctOutdoorList.Count)
                         {
                             isModified = true;
                         }
@@ -499,7 +499,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 case FanVariantVM.StructTypes.FAN_EXHAUST:
                     if (currentFanVm != null && currentFanVm.FanVariant.KoctExhaustList != null)
                     {
-                        if (OriginalKoctExhaustList.Count != currentFanVm.FanVariant.KoctExhaustList.Count)
+                        if (OriginalKoctExhaustList == null || OriginalKoctExhaustList.Count != currentFanVm.FanVariant.KoctExhaustList.Count)
                         {
                             isModified = true;
                         }
@@ -538,7 +538,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
             FanVariantVM currentFanVm = MainVM.CurrentProductVM.CurrentVariantVM as FanVariantVM;
             // Lists are copied only when the current view model is a fan variant. A null source
-            // list leaves the previous Original list in place.
+            // list sets the matching Original list to null.
             if (currentFanVm != null)
             {
                 // QvDp data
@@ -633,6 +633,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         private void StoreFanPressureData(FanVariantVM fanVariantVM)
         {
+            OriginalQvDpPointsSupplyList = null;
+            OriginalQvDpPointsExtractList = null;
             if (fanVariantVM.FanVariant.QvDpPointsSupplyList != null)
             {
                 OriginalQvDpPointsSupplyList = new List<QvDpPointsGeneral>();
@@ -668,6 +670,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         private void StoreFanSoundData(FanVariantVM fanVariantVM)
         {
+            OriginalQvDpLwPointsSupplyList = null;
+            OriginalQvDpLwPointsExtractList = null;
+            OriginalQvDpLwPointsOutdoorList = null;
+            OriginalQvDpLwPointsExhaustList = null;
             if (fanVariantVM.FanVariant.QvDpLwPointsSupplyList != null)
             {
                 OriginalQvDpLwPointsSupplyList = CloneQvDpLwPointsList(fanVariantVM.FanVariant.QvDpLwPointsSupplyList);
@@ -690,6 +696,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         private void StoreFanKoctData(FanVariantVM fanVariantVM)
         {
+            OriginalKoctSupplyList = null;
+            OriginalKoctExtractList = null;
+            OriginalKoctOutdoorList = null;
+            OriginalKoctExhaustList = null;
             if (fanVariantVM.FanVariant.KoctSupplyList != null)
             {
                 OriginalKoctSupplyList = CloneKoctList(fanVariantVM.FanVariant.KoctSupplyList);
