@@ -111,7 +111,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 // A different number of curves counts as a change without comparing elements; the
                 // index-based comparison below relies on equal counts.
-                if (OriginalADpCurvesPipingList.Count != thisProduct.VariantADpCurvesPipingList.Count)
+                if (OriginalADpCurvesPipingList == null || OriginalADpCurvesPipingList.Count != thisProduct.VariantADpCurvesPipingList.Count)
                 {
                     changesHaveBeenMade = true;
                 }

@@ -132,7 +132,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 if (thisProduct.PumpVariant.QvDpPointsList != null)
                 {
-                    if (OriginalQvDpPointsList.Count != thisProduct.PumpVariant.QvDpPointsList.Count)
+                    if (OriginalQvDpPointsList == null || OriginalQvDpPointsList.Count != thisProduct.PumpVariant.QvDpPointsList.Count)
                     {
                         changesHaveBeenMade = true;
                     }
@@ -218,7 +218,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 if (thisProduct.PumpVariant.ADpCurvesPipingList != null)
                 {
-                    if (OriginalADpCurvesPipingList.Count != thisProduct.PumpVariant.ADpCurvesPipingList.Count)
+                    if (OriginalADpCurvesPipingList == null || OriginalADpCurvesPipingList.Count != thisProduct.PumpVariant.ADpCurvesPipingList.Count)
                     {
                         changesHaveBeenMade = true;
                     }
@@ -271,8 +271,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     OriginalQvDpPointsList.Add(newQv);
                 }
 
-                // A null QvDpPointsPumpList or ADpCurvesPipingList throws here, because only
-                // QvDpPointsList was checked.
+                // QvDpPointsPumpList and ADpCurvesPipingList are copied only when they exist.
+                if (thisDevice.PumpVariant.QvDpPointsPumpList != null)
                 foreach (var current in thisDevice.PumpVariant.QvDpPointsPumpList)
                 {
                     var newQv = new QvDpPointsPumpExtension(current);
@@ -280,6 +280,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     OriginalQvDpRpmPointsList.Add(newQv);
                 }
 
+                if (thisDevice.PumpVariant.ADpCurvesPipingList != null)
                 foreach (var current in thisDevice.PumpVariant.ADpCurvesPipingList)
                 {
                     // Piping curves are added as the same instances, not copies, so in-place edits
