@@ -538,6 +538,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             MainVM.DiagramControl.DrawDiagram(MainVM.CurrentProductVM.CurrentVariantVM);
             IsDisableChangeChecking = false;
          }
+         IsDisableChangeChecking = false;
       }
 
       /// <summary>
@@ -613,7 +614,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             OriginalADpCurvesList = new List<ADpCurves>();
             if (!generalVentilationVariantVM.IsAdjustable)
             {
-               // On this branch the Qv/Dp list is iterated without a null check.
+               // On this branch the Qv/Dp list is iterated only when it exists.
+               if (generalVentilationVariantVM.GeneralVentilationVariant.QvDpPointsList != null)
                foreach (var qvDpPoints in generalVentilationVariantVM.GeneralVentilationVariant.QvDpPointsList)
                {
                   var var = new QvDpPointsExtension(qvDpPoints);
@@ -631,19 +633,26 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                   }
                }
             }
-            // A null source list leaves the previously stored originals in place, because no empty
-            // list is assigned here.
+            // A null source list stores an empty list of originals.
             if (generalVentilationVariantVM.GeneralVentilationVariant.QvDpLwPointsList != null)
                OriginalQvDpLwPointsList = CloneQvDpLwPointsList(generalVentilationVariantVM.GeneralVentilationVariant.QvDpLwPointsList);
+            else
+               OriginalQvDpLwPointsList = new List<QvDpLwPointsGeneral>();
 
             if (generalVentilationVariantVM.GeneralVentilationVariant.AdLwList != null)
                OriginalAdLwList = CloneQvDpLwPointsList(generalVentilationVariantVM.GeneralVentilationVariant.AdLwList);
+            else
+               OriginalAdLwList = new List<QvDpLwPointsGeneral>();
 
             if (generalVentilationVariantVM.GeneralVentilationVariant.DLwList != null)
                OriginalDLwList = CloneQvDpLwPointsList(generalVentilationVariantVM.GeneralVentilationVariant.DLwList);
+            else
+               OriginalDLwList = new List<QvDpLwPointsGeneral>();
 
             if (generalVentilationVariantVM.GeneralVentilationVariant.KoctSupplyList != null)
                OriginalKoctSupplyList = CloneKoctList(generalVentilationVariantVM.GeneralVentilationVariant.KoctSupplyList);
+            else
+               OriginalKoctSupplyList = new List<KoctGeneral>();
 
             // Both throw-length originals are reset. Only the list matching
             // IsAdjustableThrowLength is filled, and only when the source is non-null.
@@ -714,7 +723,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
          // The overall flag is an OR of the per-list flags named here, and it is handed to the
          // base class in place of the incoming argument. A list flag left out of this expression
          // does not affect the overall change state.
-         bool flagOverall = IsADpCurvesModified || IsQvDpPointsModified || IsQvDpLwPointsModified || IsKoctSupplyModified || IsAdLwPointsModified || IsDLwPointsModified || IsAL02PointsModified || IsQvL02PointsModified;
+         bool flagOverall = IsADpCurvesModified || IsQvDpPointsModified || IsQvDpLwPointsModified || IsKoctSupplyModified || IsAdLwPointsModified || IsDLwPointsModified || IsAL02PointsModified || IsQvL02PointsModified || IsSystemVolumeModified || IsSafetyDistanceModified;
 
          base.CheckOverallChanges(flagOverall);
       }
