@@ -179,10 +179,15 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             string validationResult = string.Empty;
             if (propertyName.Equals("Diameter"))
             {
-                // Empty text is skipped because double.Parse would throw on it.
+                // Empty text is skipped; text that is not a number is reported.
                 if (Diameter != string.Empty)
                 {
-                    if (double.Parse(Diameter, CultureInfo.InvariantCulture) < 0.0)
+                    double diameterValue;
+                    if (!double.TryParse(Diameter, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out diameterValue))
+                    {
+                        validationResult += App.LocalStr("Tooltip_Input_Number");
+                    }
+                    else if (diameterValue < 0.0)
                     {
                         validationResult += App.LocalStr("Tooltip_Value_Negative");
                     }

@@ -465,9 +465,12 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 if (Width != String.Empty)
                 {
-                    // double.Parse throws on non-numeric text, so this relies on the cell holding
-                    // an empty string or a number in invariant format.
-                    if (double.Parse(Width, CultureInfo.InvariantCulture) < 0)
+                    // Text that is not a number is reported rather than parsed.
+                    if (!double.TryParse(Width, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double widthValue))
+                    {
+                        validationNegative += App.LocalStr("Tooltip_Input_Number");
+                    }
+                    else if (widthValue < 0)
                     {
                         validationNegative += App.LocalStr("Tooltip_Value_Negative");
                     }
@@ -477,7 +480,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 if (Height != String.Empty)
                 {
-                    if (double.Parse(Height, CultureInfo.InvariantCulture) < 0)
+                    if (!double.TryParse(Height, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double heightValue))
+                    {
+                        validationNegative += App.LocalStr("Tooltip_Input_Number");
+                    }
+                    else if (heightValue < 0)
                     {
                         validationNegative += App.LocalStr("Tooltip_Value_Negative");
                     }
@@ -487,7 +494,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 if (FiiN != String.Empty)
                 {
-                    if (double.Parse(FiiN, CultureInfo.InvariantCulture) < 0)
+                    if (!double.TryParse(FiiN, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double fiiNValue))
+                    {
+                        validationNegative += App.LocalStr("Tooltip_Input_Number");
+                    }
+                    else if (fiiNValue < 0)
                     {
                         validationNegative += App.LocalStr("Tooltip_Value_Negative");
                     }
@@ -497,7 +508,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 if (NValue != String.Empty)
                 {
-                    if (double.Parse(NValue, CultureInfo.InvariantCulture) < 0)
+                    if (!double.TryParse(NValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double nValueValue))
+                    {
+                        validationNegative += App.LocalStr("Tooltip_Input_Number");
+                    }
+                    else if (nValueValue < 0)
                     {
                         validationNegative += App.LocalStr("Tooltip_Value_Negative");
                     }
@@ -507,7 +522,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 if (Volume != String.Empty)
                 {
-                    if (double.Parse(Volume, CultureInfo.InvariantCulture) < 0)
+                    if (!double.TryParse(Volume, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double volumeValue))
+                    {
+                        validationNegative += App.LocalStr("Tooltip_Input_Number");
+                    }
+                    else if (volumeValue < 0)
                     {
                         validationNegative += App.LocalStr("Tooltip_Value_Negative");
                     }
