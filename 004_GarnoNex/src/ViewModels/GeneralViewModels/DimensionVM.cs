@@ -48,7 +48,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 var isNumeric = float.TryParse(value.Replace(",", "."), System.Globalization.NumberStyles.Any, NumberFormatInfo.InvariantInfo, out _);
                 // The format has at most eight decimal places, so further digits are rounded away.
                 // The trailing Replace ensures a dot is used as the decimal separator.
-                dimension.Value = isNumeric ? $"{float.Parse(value.Replace(",", "."), NumberFormatInfo.InvariantInfo):0.########}".Replace(",", ".") : value;
+                dimension.Value = isNumeric ? $"{double.Parse(value.Replace(",", "."), NumberFormatInfo.InvariantInfo):0.########}".Replace(",", ".") : value;
                 NotifyPropertyChanged("Value");
                 // Change tracking can be switched off, for example while data is being loaded, so
                 // that filling in values is not counted as an edit.
