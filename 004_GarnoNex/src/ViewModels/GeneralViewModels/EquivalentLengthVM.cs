@@ -290,7 +290,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// <summary>
         /// Treats the row as empty for its fitting type. -999 counts as unset for most fields, but
         /// for reductions and elbows Leqv2 must be exactly 0. Pipe joints look only at DN1 and
-        /// Leqv2. A variant that matches no fitting type always returns false.
+        /// Leqv1. A variant that matches no fitting type always returns false.
         /// </summary>
         private bool IsValuesZero()
         {
@@ -324,7 +324,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
             if (VariantVM.IsPipeJointType)
             {
-                if ((dn1.Equals(0) || dn1.Equals(-999)) && (leqv2.Equals(0) || leqv2.Equals(-999)))
+                if ((dn1.Equals(0) || dn1.Equals(-999)) && (leqv1.Equals(0) || leqv1.Equals(-999)))
                 {
                     result = true;
                 }
