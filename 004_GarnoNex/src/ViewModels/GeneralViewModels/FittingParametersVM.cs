@@ -249,6 +249,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             // to parse and leaves 0, which passes the negative check.
             float.TryParse(Weight, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out var value);
             validationErrors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(value));
+            weightErrors = validationErrors;
             ValidateByClass();
             ValidationHandler();
             return validationErrors;
