@@ -310,12 +310,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         #endregion
         #region Private method
         /// <summary>
-        /// Must run after ValidateSystemVolume has set systemVolumeValidationErrors; before that
-        /// the field is null and Equals would throw.
+        /// Before ValidateSystemVolume has stored a message, no error is reported.
         /// </summary>
         public void ValidateByClass()
         {
-            bool isError = !systemVolumeValidationErrors.Equals(string.Empty);
+            bool isError = !string.IsNullOrEmpty(systemVolumeValidationErrors);
             // The current variant view model must implement ICnSystemVolumeDevice, otherwise the
             // cast throws.
             ICnSystemVolumeDevice device = (ICnSystemVolumeDevice)mainVM.CurrentProductVM.CurrentVariantVM;

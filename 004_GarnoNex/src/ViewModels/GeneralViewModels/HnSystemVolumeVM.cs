@@ -300,11 +300,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
         /// <summary>
         /// Pushes the error state to the current variant view model, which is cast to
-        /// IHnSystemVolumeDevice. It relies on ValidateSystemVolume having stored a message first.
+        /// IHnSystemVolumeDevice. Before ValidateSystemVolume has stored a message, no error is reported.
         /// </summary>
         public void ValidateByClass()
         {
-            bool hasError = !systemVolumeValidationErrors.Equals(string.Empty);
+            bool hasError = !string.IsNullOrEmpty(systemVolumeValidationErrors);
 
             var hnSystemVolumeDevice = (Interfaces.IHnSystemVolumeDevice)mainVM.CurrentProductVM.CurrentVariantVM;
             hnSystemVolumeDevice.IsHnSystemVolumeValidationErrors = hasError;
