@@ -414,14 +414,14 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                         {
                             double k = generalVm.GeneralVentilationVariant.CalculateKValue(qv,
                                 QvDpLwPointsGeneral.FanSpeedAsFloat);
-                            if (k != -999d)
+                            if (k != -999d && QvDpLwPointsGeneral.DpAsFloat >= 0)
                             {
                                 var dp = QvDpLwPointsGeneral.DpAsFloat;
                                 double n = generalVm.GeneralVentilationVariant.DefineExponent();
                                 // This inverts the power law used in the Qv setter: qv = (dp /
                                 // 100000 / k)^(1/n) / 3.6. For example, dp = 1296, k = 1e-7 and n
                                 // = 2 give sqrt(12960) / 3.6 = 113.84 / 3.6, about 31.6. A
-                                // negative or zero dp gives NaN or zero here.
+                                // negative dp would give NaN, so only non-negative dp reaches here.
                                 double qvNew = Math.Pow(dp / 100000f / k, 1 / n) /
                                                3.6;
                                 QvDpLwPointsGeneral.QvAsFloat = (float) Math.Round(qvNew, 8);
@@ -523,6 +523,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
             set
             {
+                // If initial values are empty, then default all other values.
+                SetDefaultValuesIfDummy();
                 QvDpLwPointsGeneral.Lw250 = value;
 
                 CheckQvDpLwChanges();
