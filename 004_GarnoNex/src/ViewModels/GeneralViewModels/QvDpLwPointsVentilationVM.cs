@@ -157,6 +157,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     qvdpVM.FanSpeedMissingInKoctTableError = string.Empty;
                     qvdpVM.ZeroSoundLevelError = string.Empty;
                     qvdpVM.SoundLevelOutOfRangeError = string.Empty;
+                    qvdpVM.QvMinMaxError = string.Empty;
+                    qvdpVM.TwoPressurePointsReqError = string.Empty;
                 }
 
                 // This variant-level error is built by appending, so it has to start empty on
