@@ -203,7 +203,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
         /// <summary>
         /// Runs only when validation is allowed. Equal-flow errors of all rows are reset before
-        /// this row's errors are recomputed and combined.
+        /// this row's errors are recomputed; every row's combined message is then rewritten.
         /// </summary>
         public void ValidationHandler()
         {
@@ -222,7 +222,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     MCCommonUtils.JoinStringsWithCR(ref temp, qvdpPointsVentilationVM.EqualFlowError);
                     MCCommonUtils.JoinStringsWithCR(ref temp, qvdpPointsVentilationVM.ZeroValueError);
                     MCCommonUtils.JoinStringsWithCR(ref temp, qvdpPointsVentilationVM.StaticPressureError);
-                    IndependentRowError = temp;
+                    qvdpPointsVentilationVM.IndependentRowError = temp;
                 }
 
                 // The variant flag is true if at least one row has an error message.
