@@ -104,7 +104,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             string error;
             MCDatabaseController.Models.OverridedMagiQpd.HnDeviceDimData hnDnAtrVal = VariantVM.Variant.Attributes["HnDeviceDimData"].Value as MCDatabaseController.Models.OverridedMagiQpd.HnDeviceDimData;
-            short hnDnVal = hnDnAtrVal.DN;
+            short hnDnVal = hnDnAtrVal != null ? hnDnAtrVal.DN : (short)0;
 
             // Validations are needed only if value is not empty and is convertible to short value.
             // The attribute is readonly from database and inherent from connectors, but it is for backwards compatibility.
