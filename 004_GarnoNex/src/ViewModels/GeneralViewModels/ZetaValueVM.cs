@@ -174,9 +174,12 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("TA");
                 }
-                // An empty or null entry fails to parse here, so clearing this column keeps the
-                // previous stored value instead of writing -999.
-                if (float.TryParse(value!=null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                // Clearing the cell stores the -999 marker rather than zero.
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.TA = -999;
+                }
+                else if (float.TryParse(value!=null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.TA = res;
                 }
@@ -201,7 +204,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("TD");
                 }
-                if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.TD = -999;
+                }
+                else if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.TD = res;
                 }
@@ -226,7 +233,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("TG");
                 }
-                if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.TG = -999;
+                }
+                else if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.TG = res;
                 }
@@ -251,7 +262,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("TVA");
                 }
-                if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.TVA = -999;
+                }
+                else if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.TVA = res;
                 }
@@ -276,7 +291,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("TVD");
                 }
-                if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.TVD = -999;
+                }
+                else if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.TVD = res;
                 }
@@ -301,7 +320,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("TVG");
                 }
-                if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.TVG = -999;
+                }
+                else if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.TVG = res;
                 }
@@ -330,7 +353,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("WS");
                 }
-                if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.WS = -999;
+                }
+                else if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.WS = res;
                 }
@@ -355,7 +382,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("WSA");
                 }
-                if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.WSA = -999;
+                }
+                else if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.WSA = res;
                 }
@@ -380,7 +411,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("WSD");
                 }
-                if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.WSD = -999;
+                }
+                else if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.WSD = res;
                 }
@@ -405,7 +440,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("STV");
                 }
-                if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.STV = -999;
+                }
+                else if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.STV = res;
                 }
@@ -430,7 +469,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("K");
                 }
-                if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.K = -999;
+                }
+                else if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.K = res;
                 }
@@ -455,7 +498,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("KST");
                 }
-                if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.KST = -999;
+                }
+                else if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.KST = res;
                 }
@@ -483,7 +530,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("EPD");
                 }
-                if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.EPD = -999;
+                }
+                else if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.EPD = res;
                 }
@@ -511,7 +562,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ZetaValue = new ZetaValue();
                     NotifyPropertyChanged("RED");
                 }
-                if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
+                if (value != null && value.Equals(string.Empty))
+                {
+                    if (ZetaValue != null) ZetaValue.RED = -999;
+                }
+                else if (float.TryParse(value != null ? value.Replace(",", ".") : string.Empty, NumberStyles.Any, CultureInfo.InvariantCulture, out float res))
                 {
                     if (ZetaValue != null) ZetaValue.RED = res;
                 }
@@ -646,11 +701,11 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         protected override string OnValidate(string propertyName)
         {
-            // A row whose relevant coefficients are all zero or unset is not validated. Only the
-            // DN error is cleared here; the other column errors keep their last text.
+            // A row whose relevant coefficients are all zero or unset is not validated. All
+            // column errors are cleared here.
             if (IsValuesZero())
             {
-                dnErrors = string.Empty;
+                dnErrors = w90Errors = w45Errors = taErrors = tdErrors = tgErrors = tvaErrors = tvdErrors = tvgErrors = wsErrors = wsaErrors = wsdErrors = stvErrors = kErrors = kstErrors = epdErrors = redErrors = string.Empty;
             }
             else
             {
