@@ -117,7 +117,7 @@ namespace GarnoNex.ViewModels.ProductViewModels
                 // Accumulators and expansion vessels get one fresh pressure-drop curve per
                 // variant, replacing any curves the variants had; -999 fills the values other than
                 // the first.
-                if ((OtherPipeComponentProduct.ComponentDeviceType)item.ItemEnum == OtherPipeComponentProduct.ComponentDeviceType.Accumulator || (OtherPipeComponentProduct.ComponentDeviceType)item.ItemEnum == OtherPipeComponentProduct.ComponentDeviceType.ExpansionVessel)
+                if (!disableCheck && ((OtherPipeComponentProduct.ComponentDeviceType)item.ItemEnum == OtherPipeComponentProduct.ComponentDeviceType.Accumulator || (OtherPipeComponentProduct.ComponentDeviceType)item.ItemEnum == OtherPipeComponentProduct.ComponentDeviceType.ExpansionVessel))
                 {
                     CommonUtils.ForEach(this.VariantVMs, x => ((PipeComponentVariantVM)x).DpCurvesPipeComponentVMs = new System.Collections.ObjectModel.ObservableCollection<DpCurvesPipeComponentVM>
                     {
