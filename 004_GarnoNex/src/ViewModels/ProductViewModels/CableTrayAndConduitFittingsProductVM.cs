@@ -49,8 +49,7 @@ namespace GarnoNex.ViewModels.ProductViewModels
         {
             get
             {
-                // Products without this attribute show an empty name, but the setter indexes the
-                // key directly and throws when it is absent.
+                // Products without this attribute show an empty name; the setter adds the attribute.
                 if (Product.Attributes.ContainsKey("qpdRfaFileName"))
                 {
                     return Product.Attributes["qpdRfaFileName"].GetValue<string>();
@@ -60,7 +59,7 @@ namespace GarnoNex.ViewModels.ProductViewModels
             }
             set
             {
-                Product.Attributes["qpdRfaFileName"].SetValue(value);
+                Product.AddAttribute((short)QbaseInternalAttributeID.qpdRfaFileName, typeof(string), "qpdRfaFileName", null).SetValue(value);
                 // Change tracking runs before the notification so the UI sees the updated change
                 // state.
                 CheckChanges.CheckAttributeChanges();

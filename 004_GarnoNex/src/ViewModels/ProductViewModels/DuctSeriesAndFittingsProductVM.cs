@@ -27,9 +27,8 @@ namespace GarnoNex.ViewModels.ProductViewModels
             }
             set
             {
-                // Unlike the getter, the setter assumes the attribute already exists and will
-                // throw if the product has none.
-                base.Product.Attributes["qpdRfaFileName"].SetValue<string>(value);
+                // The setter adds the attribute when the product has none.
+                base.Product.AddAttribute((short)QbaseInternalAttributeID.qpdRfaFileName, typeof(string), "qpdRfaFileName", null).SetValue<string>(value);
                 // The change check runs before the notification, so bound views see the updated
                 // modified state.
                 CheckChanges.CheckAttributeChanges();

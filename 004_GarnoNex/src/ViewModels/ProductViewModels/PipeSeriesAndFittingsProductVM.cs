@@ -15,8 +15,7 @@ namespace GarnoNex.ViewModels.ProductViewModels
         {
             get
             {
-                // Returns an empty string when the attribute is missing, but the setter assumes it
-                // exists.
+                // Returns an empty string when the attribute is missing; the setter then adds it.
                 if (base.Product.Attributes.ContainsKey("qpdRfaFileName"))
                     return base.Product.Attributes["qpdRfaFileName"].GetValue<string>();
                 else
@@ -24,7 +23,7 @@ namespace GarnoNex.ViewModels.ProductViewModels
             }
             set
             {
-                base.Product.Attributes["qpdRfaFileName"].SetValue<string>(value);
+                base.Product.AddAttribute((short)QbaseInternalAttributeID.qpdRfaFileName, typeof(string), "qpdRfaFileName", null).SetValue<string>(value);
                 CheckChanges.CheckAttributeChanges();
                 NotifyPropertyChanged("RfaFileName");
             }
