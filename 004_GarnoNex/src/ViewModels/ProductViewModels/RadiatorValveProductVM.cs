@@ -104,7 +104,9 @@ namespace GarnoNex.ViewModels.ProductViewModels
                         return;
                     radiatorValveProduct.IsWithoutValve = true;
                     CommonUtils.ForEach(VariantVMs, x => ((RadiatorValveVariantVM)x).SetVariantViewModels());
+                    RemoveVendorParams();
                     NotifyPropertyChanged(nameof(IsWithoutValve));
+                    NotifyPropertyChanged(nameof(IsSubTypeSelectionEnabled));
                     MainVM.SaveChangesCmdExecute();
                 }
             }
