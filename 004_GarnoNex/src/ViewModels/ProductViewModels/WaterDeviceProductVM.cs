@@ -94,6 +94,7 @@ namespace GarnoNex.ViewModels.ProductViewModels
                     attributeVM.SetValue(tempValue, true);
                 // Stores the parsed form, so "0050" is kept as "50".
                 _fireHydrantDistanceToOutlet = tempValue.ToString();
+                NotifyPropertyChanged(nameof(FireHydrantDistanceToOutlet));
             }
         }
 
@@ -199,9 +200,9 @@ namespace GarnoNex.ViewModels.ProductViewModels
         public void UpdateConstantFlowVisibility()
         {
             // Cold-and-hot and fire hydrant have no constant-flow variant here, so the flag is
-            // cleared and the checkbox disabled. The names are compared with localized strings,
-            // while the dictionaries are keyed by the raw names.
-            if(SelectedItem.Name == App.LocalStr("DeviceType_ColdAndHotWater") || SelectedItem.Name == App.LocalStr("DeviceType_FireHydrant"))
+            // cleared and the checkbox disabled. The names are compared with the raw names,
+            // the same keys the dictionaries use.
+            if(SelectedItem.Name == "DeviceType_ColdAndHotWater" || SelectedItem.Name == "DeviceType_FireHydrant")
             {
                 isConstantFlow = false;
                 IsConstantFlowEnabled = false;
