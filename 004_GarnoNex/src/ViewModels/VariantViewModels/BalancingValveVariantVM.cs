@@ -266,9 +266,9 @@ namespace GarnoNex.ViewModels.VariantViewModels
                     QvDpLimitsVM = new QvDpLimitsVM(this, mainVM.CheckChanges);
                     // The flow limits are copied from the dimension data. If either value fails to
                     // parse, that limit is set to 0.
-                    float.TryParse(HnDeviceDimDataVM.QvMin, out float flowMin);
+                    float.TryParse(HnDeviceDimDataVM.QvMin?.Replace(",", "."), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out float flowMin);
                     QvDpLimitsVM.FlowMin = flowMin;
-                    float.TryParse(HnDeviceDimDataVM.QvMax, out float flowMax);
+                    float.TryParse(HnDeviceDimDataVM.QvMax?.Replace(",", "."), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out float flowMax);
                     QvDpLimitsVM.FlowMax = flowMax;
                 }
 
