@@ -348,11 +348,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 {
                     dlwAttributeval = (CdLw)dynamicManyAttrList.GetValue<object>();
                 }
-                // The change-check result is stored in IsAttenuationValidationErrors, the same
-                // flag ValidationHandler sets for validation errors; whichever runs last wins.
-                DistributionBoxVariantVM.IsAttenuationValidationErrors = CheckChanges.RunCustomAttributeChangeCheckObject<CdLw>(CheckCustomAttributeChanges, "dLw", dlwAttributeval);
+                bool isChanged = CheckChanges.RunCustomAttributeChangeCheckObject<CdLw>(CheckCustomAttributeChanges, "dLw", dlwAttributeval);
 
-                CheckChanges.CheckOverallChanges(DistributionBoxVariantVM.IsAttenuationValidationErrors);
+                CheckChanges.CheckOverallChanges(isChanged);
                 DistributionBoxVariantVM.CheckIfAttenuationNonAdjButtonsEnabled();
             }
         }

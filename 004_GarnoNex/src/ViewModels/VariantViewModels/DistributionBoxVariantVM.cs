@@ -279,7 +279,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
     /// </summary>
     public override void CheckSummaryValidationErrors()
     {
-      IsTabErrors = false;
+      IsTabErrors = IsAttenuationValidationErrors;
       // Attenuation Table Sound data validation error check
 
       IsErrorsOutsideTabs = IsWeightNegativeError;
