@@ -325,7 +325,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             }
 
             // RPERD and Rin validation can only be done if they are used
-            // IsValid can set always to true as isNumbersOnly command in xaml already prevents any invalid string
+            // A valid value leaves IsValid following the earlier errors, as isNumbersOnly command in xaml already prevents any invalid string
             // value from entering product weight or air weight field
             if (validateRPerD == true)
             {
@@ -335,7 +335,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 }
                 else
                 {
-                    checkChanges.IsValid = true;
+                    checkChanges.IsValid = !IsTabErrors && !IsErrorsOutsideTabs;
                 }
             }
 
@@ -349,7 +349,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 }
                 else
                 {
-                    checkChanges.IsValid = true;
+                    checkChanges.IsValid = !IsTabErrors && !IsErrorsOutsideTabs;
                 }
             }
         }
