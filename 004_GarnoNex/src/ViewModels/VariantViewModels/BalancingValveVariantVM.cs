@@ -330,9 +330,9 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 }
             }
 
-            // Only the selected tab is evaluated, so errors on a tab that is not shown are not
-            // reflected until it is selected.
-            if (IsThirdTabSelected)
+            // Only the selected tab is evaluated, except that power errors are applied even while
+            // another tab is open.
+            if (IsThirdTabSelected || IsPowerTabValidationErrors)
             {
                 if (IsPowerTabValidationErrors)
                 {

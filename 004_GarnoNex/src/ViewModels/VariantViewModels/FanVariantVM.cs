@@ -667,7 +667,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 VentilationTabDynamicStyle = (Style)Application.Current.FindResource(isErrors ? "ValidationErrorTab" : "ValidationOkTab");
                 IsTabErrors = isErrors;
             }
-            if (IsThirdTabSelected)
+            if (IsThirdTabSelected || IsPowerTabValidationErrors)
             {
                 PowerTabDynamicStyle = (Style)Application.Current.FindResource(IsPowerTabValidationErrors ? "ValidationErrorTab" : "ValidationOkTab");
                 IsTabErrors = IsPowerTabValidationErrors;

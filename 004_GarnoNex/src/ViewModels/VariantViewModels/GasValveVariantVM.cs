@@ -59,9 +59,9 @@ namespace GarnoNex.ViewModels.VariantViewModels
             IsTabErrors = false;
             IsErrorsOutsideTabs = IsWeightNegativeError;
 
-            // Power errors are ignored while another tab is open; the result is only refreshed
-            // when the power tab is shown.
-            if (IsThirdTabSelected) // PowerTab
+            // Power errors are applied even while another tab is open; the ok state is only
+            // refreshed when the power tab is shown.
+            if (IsThirdTabSelected || IsPowerTabValidationErrors) // PowerTab
             {
                 if (IsPowerTabValidationErrors)
                 {

@@ -164,7 +164,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                     MainVM.SaveButtonDynamicStyle = (System.Windows.Style)System.Windows.Application.Current.FindResource("PMButton");
                 }
             }
-            if (IsThirdTabSelected)
+            if (IsThirdTabSelected || IsPowerTabValidationErrors)
             {
                 if (IsPowerTabValidationErrors)
                 {

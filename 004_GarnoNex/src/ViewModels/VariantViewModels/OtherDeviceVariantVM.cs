@@ -208,7 +208,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 }
             }
 
-            if (IsThirdTabSelected)
+            if (IsThirdTabSelected || IsPowerTabValidationErrors)
             {
                 if (IsPowerTabValidationErrors)
                 {

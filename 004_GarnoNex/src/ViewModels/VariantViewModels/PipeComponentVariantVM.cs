@@ -136,7 +136,7 @@ namespace GarnoNex.ViewModels.VariantViewModels {
                     this.MainVM.SaveButtonDynamicStyle = (System.Windows.Style)System.Windows.Application.Current.FindResource("PMButton");
                 }
             }
-            if (this.IsThirdTabSelected)
+            if (this.IsThirdTabSelected || this.IsPowerTabValidationErrors)
             {
                 if (this.IsPowerTabValidationErrors)
                 {

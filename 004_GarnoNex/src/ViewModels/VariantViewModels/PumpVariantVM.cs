@@ -286,7 +286,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                     MainVM.SaveButtonDynamicStyle = (Style)Application.Current.FindResource("PMButton");
                 }
             }
-            if (IsThirdTabSelected)
+            if (IsThirdTabSelected || IsPowerTabValidationErrors)
             {
                 if (IsPowerTabValidationErrors)
                 {

@@ -329,7 +329,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 }
             }
 
-            if (IsThirdTabSelected)
+            if (IsThirdTabSelected || IsPowerTabValidationErrors)
             {
                 if (IsPowerTabValidationErrors)
                 {

@@ -548,7 +548,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 }
             }
 
-            if (this.IsThirdTabSelected)
+            if (this.IsThirdTabSelected || this.IsPowerTabValidationErrors)
             {
                 if (this.IsPowerTabValidationErrors)
                 {
