@@ -554,7 +554,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
 
 				if (IsDimensionsTabSelected)
 				{
-					if (IsDimensionErrors)
+					if (IsDimensionErrors || IsTabErrors)
 					{
 						ValidationErrors = App.LocalStr("Tooltip_ValidationErrors");
 						CheckVentilationChanges.IsValid = false;
