@@ -55,18 +55,17 @@ namespace GarnoNex.ViewModels.VariantViewModels
             if (balancingValveProductVM.Product.IsThirdPartyProduct())
             {
                 ThirdPartyPipingProductVM = new ThirdPartyPipingProductVM(this, this.mainVM.CheckChanges);
-                // For third-party products, if any limit is empty, all four limits get default
-                // values together. This means a single missing value also overwrites the others.
+                // For third-party products, each empty limit gets its default value.
                 if (HnDeviceDimDataVM != null &&
                     (HnDeviceDimDataVM.DpMax == "" ||
                      HnDeviceDimDataVM.DpMin == "" ||
                      HnDeviceDimDataVM.QvMax == "" ||
                      HnDeviceDimDataVM.QvMin == ""))
                 {
-                    HnDeviceDimDataVM.QvMin = "0.5";
-                    HnDeviceDimDataVM.QvMax = "10";
-                    HnDeviceDimDataVM.DpMin = "1";
-                    HnDeviceDimDataVM.DpMax = "100";
+                    if (HnDeviceDimDataVM.QvMin == "") HnDeviceDimDataVM.QvMin = "0.5";
+                    if (HnDeviceDimDataVM.QvMax == "") HnDeviceDimDataVM.QvMax = "10";
+                    if (HnDeviceDimDataVM.DpMin == "") HnDeviceDimDataVM.DpMin = "1";
+                    if (HnDeviceDimDataVM.DpMax == "") HnDeviceDimDataVM.DpMax = "100";
                 }
             }
         }

@@ -19,16 +19,15 @@ namespace GarnoNex.ViewModels.VariantViewModels
             {
                 ThirdPartyPipingProductVM = new ThirdPartyPipingProductVM(this, mainVM.CheckChanges);
 
-                // If any one of the four flow and pressure range fields is empty, all four get
-                // defaults, overwriting values already filled: flow 0.01 to 50 and pressure drop
-                // 0.01 to 10.
+                // Each empty flow and pressure range field gets its default: flow 0.01 to 50 and
+                // pressure drop 0.01 to 10.
                 if (HnDeviceDimDataVM != null && 
                     (HnDeviceDimDataVM.DpMax == "" || HnDeviceDimDataVM.DpMin == "" || HnDeviceDimDataVM.QvMax == "" || HnDeviceDimDataVM.QvMin == ""))
                 {
-                    HnDeviceDimDataVM.QvMin = "0.01";
-                    HnDeviceDimDataVM.QvMax = "50";
-                    HnDeviceDimDataVM.DpMin = "0.01";
-                    HnDeviceDimDataVM.DpMax = "10";
+                    if (HnDeviceDimDataVM.QvMin == "") HnDeviceDimDataVM.QvMin = "0.01";
+                    if (HnDeviceDimDataVM.QvMax == "") HnDeviceDimDataVM.QvMax = "50";
+                    if (HnDeviceDimDataVM.DpMin == "") HnDeviceDimDataVM.DpMin = "0.01";
+                    if (HnDeviceDimDataVM.DpMax == "") HnDeviceDimDataVM.DpMax = "10";
                 }
             }
         }

@@ -20,10 +20,10 @@ namespace GarnoNex.ViewModels.VariantViewModels {
                 this.ThirdPartyPipingProductVM = new GarnoNex.ViewModels.GeneralViewModels.ThirdPartyPipingProductVM(this, mainVM.CheckChanges);
                 if (HnDeviceDimDataVM != null && (HnDeviceDimDataVM.DpMax == "" || HnDeviceDimDataVM.DpMin == "" || HnDeviceDimDataVM.QvMax == "" || HnDeviceDimDataVM.QvMin == ""))
                 {
-                    HnDeviceDimDataVM.QvMin = "0.01";
-                    HnDeviceDimDataVM.QvMax = "50";
-                    HnDeviceDimDataVM.DpMin = "0.01";
-                    HnDeviceDimDataVM.DpMax = "10";
+                    if (HnDeviceDimDataVM.QvMin == "") HnDeviceDimDataVM.QvMin = "0.01";
+                    if (HnDeviceDimDataVM.QvMax == "") HnDeviceDimDataVM.QvMax = "50";
+                    if (HnDeviceDimDataVM.DpMin == "") HnDeviceDimDataVM.DpMin = "0.01";
+                    if (HnDeviceDimDataVM.DpMax == "") HnDeviceDimDataVM.DpMax = "10";
                 }
             }
             

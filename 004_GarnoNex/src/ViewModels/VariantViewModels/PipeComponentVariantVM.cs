@@ -27,14 +27,13 @@ namespace GarnoNex.ViewModels.VariantViewModels {
             if (this.mainVM.IsThirdPartyProduct)
             {
                 this.ThirdPartyPipingProductVM = new GarnoNex.ViewModels.GeneralViewModels.ThirdPartyPipingProductVM(this, this.mainVM.CheckChanges);
-                // Empty range limits are filled with defaults only when at least one of the four
-                // is blank, and then all four are overwritten together.
+                // Only the blank range limits are filled with defaults.
                 if (HnDeviceDimDataVM != null && (HnDeviceDimDataVM.DpMax == "" || HnDeviceDimDataVM.DpMin == "" || HnDeviceDimDataVM.QvMax == "" || HnDeviceDimDataVM.QvMin == ""))
                 {
-                    HnDeviceDimDataVM.QvMin = "0.5";
-                    HnDeviceDimDataVM.QvMax = "10";
-                    HnDeviceDimDataVM.DpMin = "1";
-                    HnDeviceDimDataVM.DpMax = "100";
+                    if (HnDeviceDimDataVM.QvMin == "") HnDeviceDimDataVM.QvMin = "0.5";
+                    if (HnDeviceDimDataVM.QvMax == "") HnDeviceDimDataVM.QvMax = "10";
+                    if (HnDeviceDimDataVM.DpMin == "") HnDeviceDimDataVM.DpMin = "1";
+                    if (HnDeviceDimDataVM.DpMax == "") HnDeviceDimDataVM.DpMax = "100";
                 }
                 // Runs after the defaults so the variant's own initialization sees the filled
                 // range values.

@@ -58,15 +58,14 @@ namespace GarnoNex.ViewModels.VariantViewModels
             {
                 ThirdPartyPipingProductVM = new ThirdPartyPipingProductVM(this, this.mainVM.CheckChanges);
 
-                // Any single empty limit triggers the defaults, so all four are overwritten
-                // together, for example Qv 0.5 to 10 and Dp 1 to 100.
+                // Each empty limit gets its default, for example Qv 0.5 to 10 and Dp 1 to 100.
                 if (HnDeviceDimDataVM != null &&
                     (HnDeviceDimDataVM.DpMax == "" || HnDeviceDimDataVM.DpMin == "" || HnDeviceDimDataVM.QvMax == "" || HnDeviceDimDataVM.QvMin == ""))
                 {
-                    HnDeviceDimDataVM.QvMin = "0.5";
-                    HnDeviceDimDataVM.QvMax = "10";
-                    HnDeviceDimDataVM.DpMin = "1";
-                    HnDeviceDimDataVM.DpMax = "100";
+                    if (HnDeviceDimDataVM.QvMin == "") HnDeviceDimDataVM.QvMin = "0.5";
+                    if (HnDeviceDimDataVM.QvMax == "") HnDeviceDimDataVM.QvMax = "10";
+                    if (HnDeviceDimDataVM.DpMin == "") HnDeviceDimDataVM.DpMin = "1";
+                    if (HnDeviceDimDataVM.DpMax == "") HnDeviceDimDataVM.DpMax = "100";
                 }
 
                 radiatorValveVariant.ClassSpecificInitializationOfVariant();
