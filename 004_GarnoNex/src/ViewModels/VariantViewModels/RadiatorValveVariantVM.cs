@@ -253,9 +253,9 @@ namespace GarnoNex.ViewModels.VariantViewModels
             {
                 QvDpLimitsVM = new QvDpLimitsVM(this, mainVM.CheckChanges);
                 // A failed parse leaves the limit at 0.
-                float.TryParse(HnDeviceDimDataVM.QvMin, out float flowMin);
+                float.TryParse(HnDeviceDimDataVM.QvMin, NumberStyles.Float, CultureInfo.InvariantCulture, out float flowMin);
                 QvDpLimitsVM.FlowMin = flowMin;
-                float.TryParse(HnDeviceDimDataVM.QvMax, out float flowMax);
+                float.TryParse(HnDeviceDimDataVM.QvMax, NumberStyles.Float, CultureInfo.InvariantCulture, out float flowMax);
                 QvDpLimitsVM.FlowMax = flowMax;
             }
             SetADpCurvesPipingVMs();
