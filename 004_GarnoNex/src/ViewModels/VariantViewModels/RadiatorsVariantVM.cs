@@ -652,6 +652,9 @@ namespace GarnoNex.ViewModels.VariantViewModels
         public void ClearEffectiveAreaRowsCmdExecute()
         {
             EffectiveAreaVMs.Clear();
+            RadiatorsProduct.EffectiveAreas.Clear();
+            RadiatorsProduct.Attributes["EffectiveArea"].Clear();
+            CheckEffectiveAreaChanges();
             CheckIfEffectiveAreaButtonsEnabled();
         }
 
@@ -671,7 +674,12 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 {
                     indexToFocus = EffectiveAreaVMs.IndexOf(vm);
                     EffectiveAreaVMs.Remove(vm);
+                    if (indexToFocus >= 0)
+                    {
+                        RadiatorsProduct.EffectiveAreas.RemoveAt(indexToFocus);
+                    }
                 }
+                CheckEffectiveAreaChanges();
                 CheckIfEffectiveAreaButtonsEnabled();
 
                 //Set the grid focus on the same place after the remove
