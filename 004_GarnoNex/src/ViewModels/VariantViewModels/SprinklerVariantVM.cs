@@ -42,6 +42,8 @@ namespace GarnoNex.ViewModels.VariantViewModels
             this.Variant = factory.GetVariantTemplate(5264215, product);
             this.Variant.Attributes = product.Attributes;
             SetAttributeVMs();
+            string storedInstallationDef = Variant.Attributes["InstallationDef"].GetValue<string>();
+            installationPointCount = string.IsNullOrEmpty(storedInstallationDef) ? 0 : storedInstallationDef.Split(',').Length;
 
             this.Variant.Dimensions = product.Dimensions;
             SetDimensionVMs();
@@ -196,8 +198,8 @@ namespace GarnoNex.ViewModels.VariantViewModels
         public bool IsWBInstallation { get; set; }
         public bool IsFDInstallation { get; set; }
         /// <summary>
-        /// installationPointCount only counts Add and Remove calls made since construction and
-        /// starts at zero. With a count of 0 or 1, the checkbox for a mounting that is already set
+        /// installationPointCount starts at the number of mountings in InstallationDef and then
+        /// follows Add and Remove calls. With a count of 0 or 1, the checkbox for a mounting that is already set
         /// is disabled, which keeps at least one mounting selected.
         /// </summary>
         public bool IsCUInstallationCheckBoxEnabled
@@ -389,15 +391,16 @@ namespace GarnoNex.ViewModels.VariantViewModels
 
 
         /// <summary>
-        /// Save stays blocked while any error exists. A Qv error is only re-evaluated while the
-        /// second tab is selected, and a weight error counts whatever tab is open. When only the
+        /// Save stays blocked while any error exists. A Qv error is checked by the tab check while the
+        /// second tab is selected and otherwise counts as an error outside the tabs, and a weight
+        /// error counts whatever tab is open. When only the
         /// weight error applies, the block after the tab check overrides whatever the tab check
         /// set.
         /// </summary>
         public override void CheckSummaryValidationErrors()
         {
             IsTabErrors = false;
-            IsErrorsOutsideTabs = IsWeightNegativeError;
+            IsErrorsOutsideTabs = IsWeightNegativeError || (IsQvNegativeError && !IsSecondTabSelected);
 
             if (IsSecondTabSelected)
             {
@@ -480,11 +483,18 @@ namespace GarnoNex.ViewModels.VariantViewModels
             SelectedResponseClass = string.Empty;
             // The values are cleared through their properties, so each setter still runs change
             // checking and notification. InstallationDef is set directly and
-            // installationPointCount is not changed, so the count can drift from the string.
+            // installationPointCount is reset along with it.
             AttributeVMs["DpCurve"].SetValue<object>(null);
             NotifyPropertyChanged("Qv");
 
             Variant.Attributes["InstallationDef"].SetValue(string.Empty);
+            installationPointCount = 0;
+            NotifyPropertyChanged("IsCeilingUp");
+            NotifyPropertyChanged("IsCeilingDown");
+            NotifyPropertyChanged("IsCeilingHorizontal");
+            NotifyPropertyChanged("IsCUInstallationCheckBoxEnabled");
+            NotifyPropertyChanged("IsWBInstallationCheckBoxEnabled");
+            NotifyPropertyChanged("IsFDInstallationCheckBoxEnabled");
             NotifyPropertyChanged("Qv");
 
             CheckIfButtonsEnabled();
