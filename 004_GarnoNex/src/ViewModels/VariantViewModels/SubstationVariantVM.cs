@@ -193,7 +193,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 if (0 < ((CqpdPipeConnectionInfo)conInfo).subItemId && ((CqpdPipeConnectionInfo)conInfo).subItemId < 100) { continue; }
 
                 // Ignore other data
-                if (300 > ((CqpdPipeConnectionInfo)conInfo).connId && 330 < ((CqpdPipeConnectionInfo)conInfo).connId) { continue; }
+                if (300 >= ((CqpdPipeConnectionInfo)conInfo).connId || 330 <= ((CqpdPipeConnectionInfo)conInfo).connId) { continue; }
 
                 // An empty title means no rule below matched, and line 224 then drops the entry.
                 var connTitle = string.Empty;
