@@ -31,13 +31,13 @@ namespace GarnoNex.ViewModels.VariantViewModels
 				base.ThirdPartyPipingProductVM = new ThirdPartyPipingProductVM(this, mainVM.CheckChanges);
 				// Defaults are written only when at least one of the four limits is an empty
 				// string; if all four already hold text, none is touched, so partly filled data
-				// has every limit replaced.
+				// has only its empty limits filled.
 				if (base.HnDeviceDimDataVM != null && (base.HnDeviceDimDataVM.DpMax == "" || base.HnDeviceDimDataVM.DpMin == "" || base.HnDeviceDimDataVM.QvMax == "" || base.HnDeviceDimDataVM.QvMin == ""))
 				{
-					base.HnDeviceDimDataVM.QvMin = "0.01";
-					base.HnDeviceDimDataVM.QvMax = "50";
-					base.HnDeviceDimDataVM.DpMin = "0.01";
-					base.HnDeviceDimDataVM.DpMax = "10";
+					if (base.HnDeviceDimDataVM.QvMin == "") base.HnDeviceDimDataVM.QvMin = "0.01";
+					if (base.HnDeviceDimDataVM.QvMax == "") base.HnDeviceDimDataVM.QvMax = "50";
+					if (base.HnDeviceDimDataVM.DpMin == "") base.HnDeviceDimDataVM.DpMin = "0.01";
+					if (base.HnDeviceDimDataVM.DpMax == "") base.HnDeviceDimDataVM.DpMax = "10";
 				}
 			}
 		}
