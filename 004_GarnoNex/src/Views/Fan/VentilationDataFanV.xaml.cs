@@ -46,9 +46,9 @@ namespace GarnoNex.Views.Fan
                 }
                 else if (KoctDataGrid.IsKeyboardFocusWithin)
                 {
-                    // In the Koct grid, Enter discards the pending cell edit instead of committing
-                    // it as the points grid does.
-                    KoctDataGrid.CancelEdit();
+                    // In the Koct grid, Enter commits the pending cell edit as the points grid
+                    // does.
+                    KoctDataGrid.CommitEdit();
                     e.Handled = true;
                 }
             }
@@ -91,7 +91,7 @@ namespace GarnoNex.Views.Fan
                     }
                     else if (KoctDataGrid.IsKeyboardFocusWithin)
                     {
-                        KoctDataGrid.CancelEdit();
+                        KoctDataGrid.CommitEdit();
                         e.Handled = true;
                     }
                     break;
