@@ -72,8 +72,8 @@ namespace GarnoNex.Views.GeneralViews
                     string stringOfColor = new string(Clipboard.GetText().ToList().Where(c => char.IsDigit(c) || c == ',' || c == '.').ToArray());
                     string[] substrings = stringOfColor.Split(',', '.');
                     // Commas and dots both separate values. Anything other than exactly three
-                    // parts, or a part longer than three digits, is ignored.
-                    if (substrings.Any(x => x.Length > 3) || substrings.Length != 3)
+                    // parts, or an empty part, a part longer than three digits or above 255, is ignored.
+                    if (substrings.Any(x => x.Length == 0 || x.Length > 3 || Int16.Parse(x) > 255) || substrings.Length != 3)
                     {
                         return;
                     }
