@@ -70,11 +70,11 @@ namespace GarnoNex.Views.GeneralViews
         private void TxtNum_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
             if (txtNum == null) return;
-            // Parses straight into the field, bypassing the setter; only values over 100 go back
-            // through it.
-            if (!int.TryParse(txtNum.Text, out numberOfCopies))
+            // Parses straight into the field, bypassing the setter; only values outside 1 to 100
+            // go back through it.
+            if (!int.TryParse(txtNum.Text, out numberOfCopies) || numberOfCopies < 1)
             {
-                txtNum.Text = numberOfCopies.ToString();
+                NumberOfCopies = 1;
 
             }
             else if (numberOfCopies > 100) NumberOfCopies = 100;
