@@ -97,7 +97,7 @@ public partial class GeometryAndParamsMode45V
 
         if (mainVM != null)
         {
-            CodeStructVariantVM codeStructVariantVM = mainVM.CurrentProductVM.CurrentVariantVM as CodeStructVariantVM;
+            CodeStructVariantVM codeStructVariantVM = mainVM.CurrentProductVM?.CurrentVariantVM as CodeStructVariantVM;
 
             if (codeStructVariantVM != null)
             {
@@ -271,7 +271,7 @@ public partial class GeometryAndParamsMode45V
 
         if (mainVM != null)
         {
-            CodeStructVariantVM codeStructVariantVM = mainVM.CurrentProductVM.CurrentVariantVM as CodeStructVariantVM;
+            CodeStructVariantVM codeStructVariantVM = mainVM.CurrentProductVM?.CurrentVariantVM as CodeStructVariantVM;
 
             if (codeStructVariantVM != null)
             {

@@ -191,13 +191,13 @@ namespace GarnoNex.Views.GeneralViews
 
         /// <summary>
         /// Turns off the range remove button unless focus went to that button, which would
-        /// otherwise be disabled before its click. Expects CurrentProductVM to be set.
+        /// otherwise be disabled before its click. Does nothing without a current product.
         /// </summary>
         private void RectangleRangeListBox_LostFocus(object sender, RoutedEventArgs e)
         {
             if (this.DataContext is MainVM mainVM)
             {
-                if (mainVM.CurrentProductVM.CurrentVariantVM is CodeStructVariantVM currentVariant)
+                if (mainVM.CurrentProductVM?.CurrentVariantVM is CodeStructVariantVM currentVariant)
                 {
                     // Matched by element Name, so renaming the button in XAML changes this
                     // behaviour.
@@ -368,13 +368,13 @@ namespace GarnoNex.Views.GeneralViews
 
         /// <summary>
         /// Turns off the rectangles remove button unless focus went to that button. The check is by
-        /// element Name and expects CurrentProductVM to be set.
+        /// element Name; does nothing without a current product.
         /// </summary>
         private void DistinctRectanglesDataGrid_LostFocus(object sender, RoutedEventArgs e)
         {
             if (this.DataContext is MainVM mainVM)
             {
-                if (mainVM.CurrentProductVM.CurrentVariantVM is CodeStructVariantVM currentVariant)
+                if (mainVM.CurrentProductVM?.CurrentVariantVM is CodeStructVariantVM currentVariant)
                 {
                     if (!this.focusAfterRectanglesDataGrid.Equals("RemoveRectanglesRow"))
                     {
