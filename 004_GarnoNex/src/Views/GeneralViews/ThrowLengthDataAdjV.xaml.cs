@@ -165,8 +165,10 @@ public partial class ThrowLengthDataAdjV : UserControl
                 AL02PointsDataGrid.Focus();
 
                 //Index of the new row
-                var index = 0;
-                // Items[0] needs at least one row in the grid after the add.
+                var index = AL02PointsDataGrid.Items.IndexOf(
+                    generalVentilationVariantVM.KQvL02PointsVMs[
+                        generalVentilationVariantVM.KQvL02PointsVMs.Count - 1]);
+                // The new row is the last one in the variant's collection.
                 var cellInfo = new DataGridCellInfo(AL02PointsDataGrid.Items[index], AL02PointsDataGrid.Columns[0]);
 
                 //Set the current cell
