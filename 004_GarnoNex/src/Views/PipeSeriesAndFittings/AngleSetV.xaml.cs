@@ -87,7 +87,6 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
                             if (!((System.ComponentModel.IEditableCollectionView)AngleSetDataGrid.Items).IsEditingItem)
                             {
                                 selectedAngleSet.Parent?.RemoveAngleSetRow((AngleSetVMBase)AngleSetDataGrid.SelectedItem);
-                                selectedAngleSet.Parent?.RemoveAngleSetRow((AngleSetVMBase)AngleSetDataGrid.SelectedItem);
 
                                 // After removal, SelectedIndex is -1 if no row is selected.
                                 // Otherwise the current cell is moved to the selected row so
