@@ -332,7 +332,7 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
             {
                 if (item is Dictionary<string, string> row)
                 {
-                    if (row.TryGetValue("", out string val))
+                    if (row.TryGetValue(headers[0], out string val))
                     {
                         parsedData[newY][0] = val;
                     }
