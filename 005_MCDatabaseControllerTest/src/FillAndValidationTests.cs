@@ -364,9 +364,9 @@ namespace MCDatabaseControllerTest
             XElement variantsXml = cbelem.Element(XName.Get("variants", "MCDatabaseConnection"));
             if (variantsXml == null)
             {
-                // If the cooling beam file has no variants element, the fan file's variants are
-                // used in its place; if neither has one, the next line throws.
-                variantsXml = TestFanElem.Element("variants");
+                // If the cooling beam file has no namespaced variants element, the plain one is
+                // used in its place; if neither exists, the next line throws.
+                variantsXml = cbelem.Element("variants");
             }
             List<XElement> variantsXmlList = variantsXml.Elements(XName.Get("variant", "MCDatabaseConnection")).ToList();
             if (variantsXmlList == null || variantsXmlList.Count == 0)
@@ -732,7 +732,7 @@ namespace MCDatabaseControllerTest
                 branch = "second";
                 if (currentDirectory.Contains(unittest))
                 {
-                    index = currentDirectory.IndexOf(unittest) + unittest.Length;
+                    index = currentDirectory.IndexOf(unittest);
                     currentDirectory = currentDirectory.Substring(0, index) + testproject + "\\" + importsFolder;
                 }
                 else
