@@ -55,18 +55,17 @@ namespace GarnoNex.ViewModels.VariantViewModels
             if (balancingValveProductVM.Product.IsThirdPartyProduct())
             {
                 ThirdPartyPipingProductVM = new ThirdPartyPipingProductVM(this, this.mainVM.CheckChanges);
-                // For third-party products, if any limit is empty, all four limits get default
-                // values together. This means a single missing value also overwrites the others.
+                // For third-party products, each empty limit gets its default value.
                 if (HnDeviceDimDataVM != null &&
                     (HnDeviceDimDataVM.DpMax == "" ||
                      HnDeviceDimDataVM.DpMin == "" ||
                      HnDeviceDimDataVM.QvMax == "" ||
                      HnDeviceDimDataVM.QvMin == ""))
                 {
-                    HnDeviceDimDataVM.QvMin = "0.5";
-                    HnDeviceDimDataVM.QvMax = "10";
-                    HnDeviceDimDataVM.DpMin = "1";
-                    HnDeviceDimDataVM.DpMax = "100";
+                    if (HnDeviceDimDataVM.QvMin == "") HnDeviceDimDataVM.QvMin = "0.5";
+                    if (HnDeviceDimDataVM.QvMax == "") HnDeviceDimDataVM.QvMax = "10";
+                    if (HnDeviceDimDataVM.DpMin == "") HnDeviceDimDataVM.DpMin = "1";
+                    if (HnDeviceDimDataVM.DpMax == "") HnDeviceDimDataVM.DpMax = "100";
                 }
             }
         }
@@ -266,9 +265,9 @@ namespace GarnoNex.ViewModels.VariantViewModels
                     QvDpLimitsVM = new QvDpLimitsVM(this, mainVM.CheckChanges);
                     // The flow limits are copied from the dimension data. If either value fails to
                     // parse, that limit is set to 0.
-                    float.TryParse(HnDeviceDimDataVM.QvMin, out float flowMin);
+                    float.TryParse(HnDeviceDimDataVM.QvMin?.Replace(",", "."), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out float flowMin);
                     QvDpLimitsVM.FlowMin = flowMin;
-                    float.TryParse(HnDeviceDimDataVM.QvMax, out float flowMax);
+                    float.TryParse(HnDeviceDimDataVM.QvMax?.Replace(",", "."), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out float flowMax);
                     QvDpLimitsVM.FlowMax = flowMax;
                 }
 
@@ -330,9 +329,9 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 }
             }
 
-            // Only the selected tab is evaluated, so errors on a tab that is not shown are not
-            // reflected until it is selected.
-            if (IsThirdTabSelected)
+            // Only the selected tab is evaluated, except that power errors are applied even while
+            // another tab is open.
+            if (IsThirdTabSelected || IsPowerTabValidationErrors)
             {
                 if (IsPowerTabValidationErrors)
                 {
