@@ -46,7 +46,7 @@ namespace GarnoNex.Views.GeneralViews
 			}
 		}
 
-		// For Issue 2103612: VariantNamesNotImmediatelyEditable
+		// So that variant names can be edited at once.
 		private void DataChanged(object sender, TextChangedEventArgs e)
 		{
 			MainVM viewModel = (MainVM)this.DataContext;
@@ -84,7 +84,7 @@ namespace GarnoNex.Views.GeneralViews
 			}
 		}
 
-		// For Issue 2103612: VariantNamesNotImmediatelyEditable
+		// So that variant names can be edited at once.
 		private void VariantListHeader_KeyUp(object sender, KeyEventArgs e)
 		{
 			MainVM viewModel = (MainVM)this.DataContext;
