@@ -39,15 +39,15 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             this.product = product;
             this.variants = new List<SelectableVariantVM>();
 
-            // For S Mode 2 products the variant list stays empty, so IsNoVariants is true and only
-            // technical data can be chosen.
+            // Only S Mode 2 products list their variants; for other products the list stays empty,
+            // so IsNoVariants is true and only technical data can be chosen.
             if(!product.IsNotSModeTwo())
             {
                 product.Variants.ForEach(variant => variants.Add(new SelectableVariantVM(true, variant.Name)));
             }
             else
             {
-                /* For S Mode 2 We only have the option for Technical Data. No variants are needed. */
+                /* Not S Mode 2: We only have the option for Technical Data. No variants are needed. */
             }
      
             // Technical data starts selected to match allSelected, which also starts true.
