@@ -22,7 +22,7 @@ namespace MCDatabaseControllerTest
     [TestClass]
     public class DatabaseJobsTests : BaseTestClass
     {
-        private const uint groupClass = 4673584;
+        private const uint groupClass = Ecid.ecidLSymbol;
 
         [TestMethod]
         public void Test_Groups_SaveAndReadBack()
@@ -121,7 +121,7 @@ namespace MCDatabaseControllerTest
             var used = new SortedSet<string>();
             var unused = new SortedSet<string>();
             var missing = new SortedSet<string>();
-            QbaseController.CheckQmodleAttachments(used, unused, missing);
+            QbaseController.CheckQmodelAttachments(used, unused, missing);
             CollectionAssert.AreEqual(new[] { "FAN-BACKDRAFT", "FC-CASSETTE" }, used.ToList());
             CollectionAssert.AreEqual(new[] { "FC-CASSETTE-OLD" }, unused.ToList());
             Assert.AreEqual(0, missing.Count);
@@ -135,7 +135,7 @@ namespace MCDatabaseControllerTest
             compact = new QbaseController(compactPath);
             used.Clear();
             unused.Clear();
-            compact.CheckQmodleAttachments(used, unused, null);
+            compact.CheckQmodelAttachments(used, unused, null);
             int compactProducts = compact.ReadLightProducts(4408899).Count();
             compact.CloseQbaseFile();
 
@@ -169,7 +169,7 @@ namespace MCDatabaseControllerTest
             var creator = new QbaseController(path, true, null, null);
             Assert.IsTrue(creator.IsInitialized);
             var program = new QbaseController(path, false, null, null);
-            Assert.IsTrue(creator.CreateNewDabase());
+            Assert.IsTrue(creator.CreateNewDatabase());
             creator.CloseQbaseFile();
             string manufacturer = "-", abbreviation = "-", weblink = "-", password = "-", location = "-", version = "-";
             Assert.IsTrue(program.ReadFileHeader(ref manufacturer, ref abbreviation, ref weblink, ref password, ref location, out bool isLocal, ref version));
@@ -325,7 +325,7 @@ namespace MCDatabaseControllerTest
             Reopen();
             var used = new SortedSet<string>();
             var unused = new SortedSet<string>();
-            QbaseController.CheckQmodleAttachments(used, unused, null);
+            QbaseController.CheckQmodelAttachments(used, unused, null);
             CollectionAssert.AreEqual(new[] { "FC-CASSETTE-OLD" }, used.ToList());
             CollectionAssert.AreEqual(new[] { "FC-CASSETTE" }, unused.ToList());
         }

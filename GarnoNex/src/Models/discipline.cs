@@ -48,7 +48,7 @@ namespace GarnoNex.Models
                 {
                     // With no open controller the count stays 0, so the label reads like "Text
                     // (0)".
-                    MCDatabaseController.Utils.CommonUtils.ForEach(Classes.Select(x => x.QbaseClass), x => productCount += QbaseController.Current.ReadAllIDs(QbaseClass: x, objTypeProdDatabase: (short)1150).Count);
+                    MCDatabaseController.Utils.CommonUtils.ForEach(Classes.Select(x => x.QbaseClass), x => productCount += QbaseController.Current.ReadAllIDs(QbaseClass: x, objTypeProdDatabase: QbaseObjectType.Product).Count);
                 }
                 // Child labels are refreshed so the class counts in the tree match the total just
                 // read.
@@ -108,7 +108,7 @@ namespace GarnoNex.Models
                 int productCount = 0;
                 if (QbaseController.Current != null)
                 {
-                    Categories.SelectMany(z => z.Classes).Select(y => y.QbaseClass).ForEach(x => productCount += QbaseController.Current.ReadAllIDs(QbaseClass: x, objTypeProdDatabase: (short)1150).Count);
+                    Categories.SelectMany(z => z.Classes).Select(y => y.QbaseClass).ForEach(x => productCount += QbaseController.Current.ReadAllIDs(QbaseClass: x, objTypeProdDatabase: QbaseObjectType.Product).Count);
                 }
                 // Categories are told to refresh, and each of them in turn refreshes its own
                 // classes.
@@ -184,7 +184,7 @@ namespace GarnoNex.Models
                 int productCount = 0;
                 if (QbaseController.Current != null)
                 {
-                    productCount = QbaseController.Current.ReadAllIDs(QbaseClass: QbaseClass, objTypeProdDatabase: (short)1150).Count;
+                    productCount = QbaseController.Current.ReadAllIDs(QbaseClass: QbaseClass, objTypeProdDatabase: QbaseObjectType.Product).Count;
                 }
                 return ShortText + string.Format(" ({0})", productCount);
             }

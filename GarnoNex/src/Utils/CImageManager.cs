@@ -206,7 +206,7 @@ namespace GarnoNex.Utils
                                 // IsNotSModeTwo, take DirectoryPN from a variant: the current one
                                 // if set, otherwise the first listed variant read from the file.
                                 if ( productVm.Product.IsNotSModeTwo() && qbaseClass != MCCommonUtils.PackageModule &&
-                                     qbaseClass != MCCommonUtils.AccessoryRype &&
+                                     qbaseClass != MCCommonUtils.AccessoryType &&
                                      qbaseClass != MCCommonUtils.AccessoryGroup && 
                                      qbaseClass != MCCommonUtils.AccessoryFamily &&
                                      qbaseClass != MCCommonUtils.PackageFamily  )
@@ -278,8 +278,7 @@ namespace GarnoNex.Utils
             }
 
             // Base image on database 
-            var modelName = modelNameAttr?.GetValue<string>();
-            return modelName;
+            return modelNameAttr?.GetValue<string>();
         }
 
         // Check the cache if the image is already loaded. If it is, it sets it on the product and returns true, if not it returns false.

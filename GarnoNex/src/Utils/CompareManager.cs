@@ -22,7 +22,7 @@ namespace GarnoNex.Utils
     public class CompareManager
     {
         private const int InitialProgressBarMax = 999999;
-        private const uint GroupClassID = 4673584u;
+        private const uint GroupClassID = Ecid.ecidLSymbol;
 
         private ProgressBarVM progressBarVm;
         private MainVM mainVm;
@@ -376,13 +376,11 @@ namespace GarnoNex.Utils
             }
 
 
-            var externalOwnerGroupsInCommon = new List<Group>();
-            // Despite its name, this list holds the external groups that have no matching ID in
-            // the current file.
-            externalOwnerGroupsInCommon.AddRange(externalOwnerGroups.FindAll(ge => currentOwnerGroups.FirstOrDefault(gc => gc.ID.Equals(ge.ID)) == null));
+            var externalOwnerGroupsNotInCommon = new List<Group>();
+            externalOwnerGroupsNotInCommon.AddRange(externalOwnerGroups.FindAll(ge => currentOwnerGroups.FirstOrDefault(gc => gc.ID.Equals(ge.ID)) == null));
 
             var groupsOnlyInExternalDatabase = new List<ItemCompareModel>();
-            foreach (var groupNotInCommon in externalOwnerGroupsInCommon)
+            foreach (var groupNotInCommon in externalOwnerGroupsNotInCommon)
             {
                 var productCompareModel = new ItemCompareModel(groupNotInCommon, mainVm);
                 groupsOnlyInExternalDatabase.Add(productCompareModel);
@@ -477,12 +475,12 @@ namespace GarnoNex.Utils
             var qmodelFactory = new QmodelFactory();
 
             var currentQmodels = new List<Qmodel>();
-            var currentSmat = new SortedSet<string>();
-            var currentSsym = new SortedSet<string>();
+            var currentUsedQmodelIds = new SortedSet<string>();
+            var currentUnusedQmodelIds = new SortedSet<string>();
             // The 3D models are not listed by class. Their IDs come from the two sorted name sets
             // this call fills, and both sets are merged into one model list. A name found in both
             // sets gives two entries with the same ID.
-            currentQbaseController.CheckQmodleAttachments(currentSmat, currentSsym, null);
+            currentQbaseController.CheckQmodelAttachments(currentUsedQmodelIds, currentUnusedQmodelIds, null);
 
             int progress = 0;
             // As in the group step, a placeholder maximum is used until the number of common
@@ -491,39 +489,39 @@ namespace GarnoNex.Utils
             progressReport.Report(progress);
             progressBarVm.Title = App.LocalStr("Compare3DGeometry_ProgressBarTitle");
 
-            foreach (var smat in currentSmat)
+            foreach (var usedId in currentUsedQmodelIds)
             {
                 Qmodel currentQmodelElement = qmodelFactory.GetQmodelTemplate();
-                currentQmodelElement.ID = smat;
+                currentQmodelElement.ID = usedId;
                 currentQmodels.Add(currentQmodelElement);
             }
 
-            foreach (var ssym in currentSsym)
+            foreach (var unusedId in currentUnusedQmodelIds)
             {
                 Qmodel currentQmodelElement = qmodelFactory.GetQmodelTemplate();
-                currentQmodelElement.ID = ssym;
+                currentQmodelElement.ID = unusedId;
                 currentQmodels.Add(currentQmodelElement);
             }
 
 
             var externalQmodels = new List<Qmodel>();
             
-            var externalSmat = new SortedSet<string>();
-            var externalSsym = new SortedSet<string>();
-            externalQbaseController.CheckQmodleAttachments(externalSmat, externalSsym, null);
+            var externalUsedQmodelIds = new SortedSet<string>();
+            var externalUnusedQmodelIds = new SortedSet<string>();
+            externalQbaseController.CheckQmodelAttachments(externalUsedQmodelIds, externalUnusedQmodelIds, null);
 
 
-            foreach (var smat in externalSmat)
+            foreach (var usedId in externalUsedQmodelIds)
             {
                 Qmodel externalQmodel = qmodelFactory.GetQmodelTemplate();
-                externalQmodel.ID = smat;
+                externalQmodel.ID = usedId;
                 externalQmodels.Add(externalQmodel);
             }
 
-            foreach (var ssym in externalSsym)
+            foreach (var unusedId in externalUnusedQmodelIds)
             {
                 Qmodel externalQmodel = qmodelFactory.GetQmodelTemplate();
-                externalQmodel.ID = ssym;
+                externalQmodel.ID = unusedId;
                 externalQmodels.Add(externalQmodel);
             }
 
@@ -658,8 +656,7 @@ namespace GarnoNex.Utils
             var itemCount = 0;
             foreach (var qbaseClass in qbaseClasses)
             {
-                var externalProductCount = externalQbaseController.ReadLightProducts(qbaseClass);
-                itemCount += externalProductCount.ToList().Count;
+                itemCount += externalQbaseController.ReadLightProducts(qbaseClass).ToList().Count;
             }
 
             progressReport.Report(progress);
@@ -677,27 +674,25 @@ namespace GarnoNex.Utils
                 commonLightProducts.AddRange(lightProductsCurrent.FindAll(pe => lightProductsExternal.FirstOrDefault(pc => pc.ID.Equals(pe.ID)) != null));
 
                 var productsNotInCommon = new List<Product>();
-                // Despite their names, currentItemsInCommon and externalItemsInCommon hold the
-                // products that exist in only one of the two files.
                 productsNotInCommon.AddRange(lightProductsCurrent.FindAll(pc => lightProductsExternal.FirstOrDefault(pe => pe.ID.Equals(pc.ID)) == null));
 
-                var currentItemsInCommon = new List<ItemCompareModel>();
+                var currentItemsNotInCommon = new List<ItemCompareModel>();
                 foreach (var productNotInCommon in productsNotInCommon)
                 {
                     var productCompareModel = new ItemCompareModel(productNotInCommon, mainVm);
-                    currentItemsInCommon.Add(productCompareModel);
+                    currentItemsNotInCommon.Add(productCompareModel);
                 }
 
                 var externalProductsNotInCommon = new List<Product>();
                 externalProductsNotInCommon.AddRange(lightProductsExternal.FindAll(pe => lightProductsCurrent.FirstOrDefault(pc => pc.ID.Equals(pe.ID)) == null));
-                var externalItemsInCommon = new List<ItemCompareModel>();
+                var externalItemsNotInCommon = new List<ItemCompareModel>();
                 foreach (var productNotInCommon in externalProductsNotInCommon)
                 {
                     var productCompareModel = new ItemCompareModel(productNotInCommon, mainVm);
-                    externalItemsInCommon.Add(productCompareModel);
+                    externalItemsNotInCommon.Add(productCompareModel);
                 }
 
-                var classCompareModel = new ClassCompareModel(qbaseClass, null, currentItemsInCommon, externalItemsInCommon) // Product isn't really used in this case, so it is given as null.
+                var classCompareModel = new ClassCompareModel(qbaseClass, null, currentItemsNotInCommon, externalItemsNotInCommon) // Product isn't really used in this case, so it is given as null.
                 {
                     ItemCompareModels = new List<ItemCompareModel>()
                 };

@@ -62,9 +62,7 @@ namespace GarnoNex.Utils
                 bool drawCooling = true;
 
                 #region Draw product diagram
-                var typeId = variant.ClassID;
-
-                switch (typeId)
+                switch (variant.ClassID)
                 {
                     // Heating is drawn only when attribute 1649 has a value and cooling only when
                     // 1648 has one. If 1632 is empty while heating is drawn, cooling is dropped

@@ -84,14 +84,14 @@ namespace GarnoNex.Utils
 
             // With CanContentScroll true, the offset is counted in items rather than pixels, hence
             // the smaller step and the longer interval.
-            bool scrollOverpassDragDroped = (bool)container.GetValue(ScrollViewer.CanContentScrollProperty);
+            bool canContentScroll = (bool)container.GetValue(ScrollViewer.CanContentScrollProperty);
 
             /*
              1. scroll через некоторый интервал времени. иначе при наползании слишком быстро скроллиться.
              2. для ScrollOverpassDataGrid разный шаг таймингов. иначе конфликтует с AWSelectionDataGrid_PreviewKeyDown - если поставить на скролл-1секунда,
              то прокрутка не сработает из-за задержек между нажатия и исполнения команды.
             */
-            if ((DateTime.UtcNow - s_lastTime).TotalMilliseconds < (scrollOverpassDragDroped ? 300 : 20))
+            if ((DateTime.UtcNow - s_lastTime).TotalMilliseconds < (canContentScroll ? 300 : 20))
                 return;
             // The timestamp is static, so one throttle is shared by all containers.
             s_lastTime = DateTime.UtcNow;
@@ -110,7 +110,7 @@ namespace GarnoNex.Utils
             double dragPosition = e.GetPosition(scrollViewer).Y;
 
             // 1 date - 30ms. настройка скорости прокрутки при наведении. у Datagrid - в 10 раз медленнее.
-            double scrollStep = scrollOverpassDragDroped ? 3.35 : 30.0;
+            double scrollStep = canContentScroll ? 3.35 : 30.0;
 
             // The step grows toward the edge. With a margin of 40 and the pointer at 10, it is 30
             // * 30/40 = 22.5; at the edge it is the full 30.

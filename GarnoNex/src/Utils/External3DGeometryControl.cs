@@ -105,7 +105,7 @@ namespace GarnoNex.Utils
             using (CQbaseFile qbFile = new CQbaseFile())
             {
                 qbFile.readStreamFile(fileName);
-                qbFile.fetchFirstMember(0x3030);
+                qbFile.fetchFirstMember(Ecid.cid3DModel);
                 qbFile.getLong(1204, ref oldVersion); // Get the version of the old qmodel file
             }
             return oldVersion;
@@ -129,9 +129,9 @@ namespace GarnoNex.Utils
         private ResultCode ReplaceAttachment(bool updateModelGrp, string qmodelId, MemoryStream ms)
         {
             ResultCode resultCode;
-            resultCode = mainVm.QbController.SetAttachment(0x444D51, qmodelId, ms);
+            resultCode = mainVm.QbController.SetAttachment(Ecid.ecid3DModel, qmodelId, ms);
             bool isAngle90degrees = false;
-            if (mainVm.CurrentClass.QbaseClass == 0x535841)
+            if (mainVm.CurrentClass.QbaseClass == (uint)CONSTANS.PROD_CLASS_IDS.EIE)
             {
                 var product = new ComponentsProduct()
                 {
@@ -143,7 +143,7 @@ namespace GarnoNex.Utils
             // The group number is set whether or not SetAttachment succeeded, and only the
             // SetAttachment result is returned.
             if (updateModelGrp)
-                mainVm.QbController.SetQmodelAttachmentGroupNumber(qmodelId, mainVm.CurrentClass.QbaseClass, (FanProduct.UserDeviceType)mainVm.SelectedUserDeviceType, isAngle90degrees);
+                mainVm.QbController.SetQmodelAttachmentGroupNumber(qmodelId, mainVm.CurrentClass.QbaseClass, mainVm.SelectedUserDeviceType, isAngle90degrees);
             return resultCode;
         }
 
@@ -189,10 +189,10 @@ namespace GarnoNex.Utils
             var qpdSettings = mainVm.InitializeQpdServer();
             // For class 0x414641 the browser is filtered on attribute 1517: axial and centrifugal
             // fans use their own device type name, and every other type uses "FAN_".
-            if (mainVm.CurrentClass.QbaseClass == 0x414641)
+            if (mainVm.CurrentClass.QbaseClass == (uint)CONSTANS.PROD_CLASS_IDS.FAN)
             {
-                var tempDeviceType = (((FanProduct.UserDeviceType)mainVm.SelectedUserDeviceType == FanProduct.UserDeviceType.AxialFan) ||
-                    ((FanProduct.UserDeviceType)mainVm.SelectedUserDeviceType == FanProduct.UserDeviceType.CentrifugalFan))
+                var tempDeviceType = ((mainVm.SelectedUserDeviceType == FanProduct.UserDeviceType.AxialFan) ||
+                    (mainVm.SelectedUserDeviceType == FanProduct.UserDeviceType.CentrifugalFan))
                     ? mainVm.SelectedUserDeviceType.ToString()
                     : "FAN_";
                 qpdSettings.addAttributeFilter(1517, tempDeviceType);
@@ -245,12 +245,12 @@ namespace GarnoNex.Utils
                             if (success)
                             {
                                 var isAngle90degrees = false;
-                                if (mainVm.CurrentClass.QbaseClass == 0x535841)
+                                if (mainVm.CurrentClass.QbaseClass == (uint)CONSTANS.PROD_CLASS_IDS.EIE)
                                 {
                                     var componentsProduct = (ComponentsProduct)product;
                                     isAngle90degrees = componentsProduct.IsDuctAngle90Degrees(lightProduct);
                                 }
-                                mainVm.QbController.CopyAttachmentsFrom(readFile, mainVm.CurrentClass.QbaseClass, (FanProduct.UserDeviceType)mainVm.SelectedUserDeviceType, isAngle90degrees);
+                                mainVm.QbController.CopyAttachmentsFrom(readFile, mainVm.CurrentClass.QbaseClass, mainVm.SelectedUserDeviceType, isAngle90degrees);
                                 lightProduct.CloseQbaseFile();
                                 return qmodelId;
                             }

@@ -43,7 +43,7 @@ namespace GarnoNex.Utils
         /// <summary>
         /// Class id of accessory types ("ACT", the accessories class).
         /// </summary>
-        public const uint AccessoryRype = 5522241;
+        public const uint AccessoryType = 5522241;
 
         /// <summary>
         /// Class id of accessory groups ("ACG").

@@ -587,14 +587,14 @@ namespace GarnoNex.Utils
             //db object factory
             GroupFactory groupFactory = new GroupFactory();
             //Read all current database groups
-            var currentGroupIds = currentQbaseController.ReadAllIDs(4673584u, null);
+            var currentGroupIds = currentQbaseController.ReadAllIDs(Ecid.ecidLSymbol, null);
             // Check if group with Number 99999998 already exist in current db - if yes they are already initialized
-            var groupsIdsWithIdNumber9999998 = currentGroupIds.Where(e => e.Key == 99999998L.ToString());
-            isGroupsInCurrentDatabase = groupsIdsWithIdNumber9999998.Any();
+            var productListGroupIds = currentGroupIds.Where(e => e.Key == GroupingDialogVM.ProductListGroupNumber.ToString());
+            isGroupsInCurrentDatabase = productListGroupIds.Any();
 
             //Read all external database groups
             Dictionary<string, uint> externalDbGroups = externalQbaseController.ReadAllIDs(
-                      4673584u, null);  //4673584
+                      Ecid.ecidLSymbol, null);
             bool groupsInExternalDbExist = externalDbGroups.Count > 0;
 
             isMergeGroups = false;
@@ -632,8 +632,8 @@ namespace GarnoNex.Utils
                 foreach (var kvp in externalDbGroups.OrderBy(kvp => kvp.Key))
                 {
                     Group group = groupFactory.GetGroupTemplate();
-                    group.ClassID = 4673584u;
-                    externalQbaseController.ReadGroup(4673584u, kvp.Key, group);
+                    group.ClassID = Ecid.ecidLSymbol;
+                    externalQbaseController.ReadGroup(Ecid.ecidLSymbol, kvp.Key, group);
 
                     var dbOwnerGroupId = group.Attributes["qpdOwnerGroupID"].GetValue<long>();
                     if (dbOwnerGroupId > 0)
@@ -643,19 +643,19 @@ namespace GarnoNex.Utils
                         group.ParentGroupIDNumber = dbOwnerGroupId;
                     }
                     //create ext backdraft groups in the current db
-                    if (!isGroupsInCurrentDatabase && group.IDNumber == 99999998L)
+                    if (!isGroupsInCurrentDatabase && group.IDNumber == GroupingDialogVM.ProductListGroupNumber)
                     {
                         currentQbaseController.CreateGroup(group);
                     }
                     //create ext groups with new id number in the current db
-                    if (group.IDNumber != 99999998L)
+                    if (group.IDNumber != GroupingDialogVM.ProductListGroupNumber)
                     {
                         // Read through mainVm.QbController rather than currentQbaseController, and
                         // called once per group after the previous CreateGroup, so consecutive
                         // groups get distinct numbers.
-                        long freeGroupNubmer = mainVm.QbController.FindFirstFreeGroupNumber();
+                        long freeGroupNumber = mainVm.QbController.FindFirstFreeGroupNumber();
                         group.OldIDNumber = group.IDNumber;
-                        group.IDNumber = freeGroupNubmer;
+                        group.IDNumber = freeGroupNumber;
                         groupsWithNewId.Add(group);
                         currentQbaseController.CreateGroup(group);
                     }
@@ -892,7 +892,7 @@ namespace GarnoNex.Utils
                 if (product.TryGetAttribute(CommonUtils.GetName(new { QpdAttributesNames.qpdOwnerGroupId }), out MCDatabaseController.Models.ProductAttribute ownerGroupId))
                 {
                     var gID = ownerGroupId.GetValue<long>();
-                    if (gID > 0 && gID != 99999998L)
+                    if (gID > 0 && gID != GroupingDialogVM.ProductListGroupNumber)
                     {
                         // Find returns null, and this throws, if the product points to a group
                         // that was not read from the external file.
@@ -906,7 +906,7 @@ namespace GarnoNex.Utils
                 {
                    if (product.TryGetAttribute(CommonUtils.GetName(new { QpdAttributesNames.qpdOwnerGroupId }), out MCDatabaseController.Models.ProductAttribute ownerGroupId))
                    {
-                            ownerGroupId.SetValue<long>(99999998L);
+                            ownerGroupId.SetValue<long>(GroupingDialogVM.ProductListGroupNumber);
                    }
                 }
                 else

@@ -49,9 +49,9 @@ namespace GarnoNex.Utils
 
                 // A false return means no diagram could be drawn, and a bundled placeholder image
                 // is shown instead.
-                bool type = calculator.drawPowerDiagramPng(ref diagram, ref image, 30f, 50f, (short)width_, (short)height_);
+                bool isDrawn = calculator.drawPowerDiagramPng(ref diagram, ref image, 30f, 50f, (short)width_, (short)height_);
 
-                if (type == true){
+                if (isDrawn == true){
                     var myImage = new System.Windows.Media.Imaging.BitmapImage();
                     myImage.BeginInit();
                     myImage.StreamSource = image;
@@ -60,8 +60,7 @@ namespace GarnoNex.Utils
                 }
                 else
                 {
-                    var image1 = GetDummyDiagram();
-                    radiatorsVariantVM.PowerDiagram = image1;
+                    radiatorsVariantVM.PowerDiagram = GetDummyDiagram();
                 }
             }
         }

@@ -103,7 +103,7 @@ namespace GarnoNex.Utils
                 // Defaults are cleared before the schema is written and read back afterwards, so
                 // the header reflects the new file rather than the one that was open before.
                 mainVM.DatabaseDefaultsDialogVM.ClearDatabaseDefaults();
-                tmpQbController.CreateNewDabase();
+                tmpQbController.CreateNewDatabase();
                 // The temporary controller is closed before the header update so that only
                 // mainVM.QbController holds the file while it writes.
                 tmpQbController.CloseQbaseFile();
@@ -128,7 +128,7 @@ namespace GarnoNex.Utils
                     };
 
                     if (!mainVM.IsAdminUser)
-						MagiTelemetry.Lib.MagiTelemetryClient.SendEvent( "MAGICREATE_DATABASE_CREATE", magiCreateDbCreateEvent );
+						MagiTelemetry.Lib.MagiTelemetryClient.SendEvent( MCTelemetryEvents.MagiCreateDatabaseCreateEventName, magiCreateDbCreateEvent );
 				}
                 catch ( Exception )
                 {
@@ -371,7 +371,7 @@ namespace GarnoNex.Utils
                     Manufacturer = this.mainVM.DatabaseDefaultsDialogVM.Manufacturer,
                     ManufacturerABBR = this.mainVM.DatabaseDefaultsDialogVM.ManufacturerABBR,
                 };
-                qpdController.ReorderQmodelAttachmenGroups();
+                qpdController.ReorderQmodelAttachmentGroups();
                 qpdController.UpdateFileHeader( ( mainVM.DatabaseDefaultsDialogVM.DatabaseHeader ) );
             }
 
@@ -411,7 +411,7 @@ namespace GarnoNex.Utils
                     DatabaseVersionID = this.mainVM.DatabaseDefaultsDialogVM.DatabaseHeader.VersionIDFromDatabase
                 };
 
-                Telemetry.TelemetryWrapper.SendEvent( "MAGICREATE_DATABASE_OPEN", magiCreateOpenEvent );
+                Telemetry.TelemetryWrapper.SendEvent( MCTelemetryEvents.MagiCreateDatabaseOpenEventName, magiCreateOpenEvent );
             }
             catch ( Exception )
             {
@@ -423,12 +423,12 @@ namespace GarnoNex.Utils
         /// Removes model attachments that no product uses. It then compacts the file by copying all
         /// data into a fresh file and swapping that copy in place of the original.
         /// </summary>
-        public void PurgeUnsedModelsCmdExecute()
+        public void PurgeUnusedModelsCmdExecute()
         {
             SortedSet<string> attachmentIds = new SortedSet<string>();
             SortedSet<string> unusedAttachments = new SortedSet<string>();
             SortedSet<string> missingAttachmentIds = new SortedSet<string>();
-            mainVM.QbController.CheckQmodleAttachments( attachmentIds, unusedAttachments, missingAttachmentIds );
+            mainVM.QbController.CheckQmodelAttachments( attachmentIds, unusedAttachments, missingAttachmentIds );
             string debugStr = string.Empty;
             foreach ( string missingId in missingAttachmentIds )
             {

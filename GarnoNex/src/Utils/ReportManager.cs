@@ -189,26 +189,25 @@ namespace GarnoNex.Utils
                 Product baseProduct = importedBaseElement.BaseElement as Product;
                 List<AttributeReportItem> productAttributesList = new List<AttributeReportItem>();
 
-                Product importedProduct = new Product();
+                Product storedProduct = new Product();
                 GroupFactory groupFactory = new GroupFactory();
-                Group importedGroup = groupFactory.GetGroupTemplate();
+                Group storedGroup = groupFactory.GetGroupTemplate();
 
-                importedProduct.ClassID = baseElement.ClassID;
-                importedGroup.ClassID = baseElement.ClassID;
+                storedProduct.ClassID = baseElement.ClassID;
+                storedGroup.ClassID = baseElement.ClassID;
 
                 // Holds the stored version read back from the database below. It is a Product when
                 // the imported element is a Product, otherwise the Group template. All
                 // Add*ReportItem helpers compare it with the imported element.
-                BaseElement currentBaseElement = (baseProduct != null) ? (BaseElement)importedProduct : importedGroup;
+                BaseElement currentBaseElement = (baseProduct != null) ? (BaseElement)storedProduct : storedGroup;
                 switch (importedBaseElement.BaseElement)
                 {
                     case Product currentProduct:
-                        // Despite its name, importedProduct receives the stored product here, so
-                        // the later variant lookup by index reads stored variants.
-                        QbaseController.Current.ReadProduct(baseElement.ClassID, baseElement.ID, importedProduct, false);
+                        // The later variant lookup by index reads these stored variants.
+                        QbaseController.Current.ReadProduct(baseElement.ClassID, baseElement.ID, storedProduct, false);
                         break;
                     case Group currentGroup:                
-                        QbaseController.Current.ReadGroup(baseElement.ClassID, baseElement.ID, importedGroup);
+                        QbaseController.Current.ReadGroup(baseElement.ClassID, baseElement.ID, storedGroup);
                         break;
                 }
 
@@ -277,7 +276,7 @@ namespace GarnoNex.Utils
                         // attribute key to exist on the variant.
                         if (changedAttribute.Key == "aDpCurves")
                         {
-                            if (importedVariant.BaseElement.ClassID == 5920328u)
+                            if (importedVariant.BaseElement.ClassID == CDataInfo.BalancingValve.ClassID)
                             {
                                 var deviceDimData = importedVariant.BaseElement.Attributes["HnDeviceDimData"].GetValue<Mct.HnDeviceDimData>();
                                 if (deviceDimData?.Func == 40)
@@ -291,9 +290,9 @@ namespace GarnoNex.Utils
                         // Imported variants are paired with stored variants purely by position. If
                         // there are fewer stored variants, no pairing happens and a Description
                         // change falls back to the generic "changed" entry.
-                        if (importedProduct.Variants.Count > variantItemNumber)
+                        if (storedProduct.Variants.Count > variantItemNumber)
                         {
-                            currentBaseVariant = importedProduct.Variants[variantItemNumber];
+                            currentBaseVariant = storedProduct.Variants[variantItemNumber];
                         }
 
                         if (changedAttribute.Key.Contains("Description") && currentBaseVariant != null)

@@ -207,8 +207,8 @@ namespace MCDatabaseController.Models
                 }
                 return copy;
             }
-            var clone = value.GetType().GetMethod("Clone", Type.EmptyTypes);
-            return clone == null ? value : clone.Invoke(value, null);
+            var cloneMethod = value.GetType().GetMethod("Clone", Type.EmptyTypes);
+            return cloneMethod == null ? value : cloneMethod.Invoke(value, null);
         }
 
         #endregion

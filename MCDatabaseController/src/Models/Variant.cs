@@ -150,7 +150,7 @@ namespace MCDatabaseController.Models
             Dimension dimension = Dimensions.FirstOrDefault(d => d.Name == "DN") ?? Dimensions.FirstOrDefault(d => d.Name == "D");
             return dimension != null && double.TryParse(dimension.Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double diameter)
                 ? diameter
-                : -999d;
+                : NumberText.Unset;
         }
 
         private short? ElectricalConnectionId()

@@ -554,11 +554,11 @@ namespace MCDatabaseController.QbaseHandlers
 
         static ProductClasses()
         {
-            Register("fanCoils", () => new GeneralVentilationProduct(), () => new FanCoilVariant(), airProductAttributes, airVariantAttributes.Concat(fanCoilVariantAttributes).ToArray(), 4408899);
-            Register("fans", () => new FanProduct(), () => new FanVariant(), fanAttributes, fanVariantAttributes, 4277825);
+            Register("fanCoils", () => new GeneralVentilationProduct(), () => new FanCoilVariant(), airProductAttributes, airVariantAttributes.Concat(fanCoilVariantAttributes).ToArray(), Helpers.WellknownIdentifier.ClassQBaseClassFanCoilUnit);
+            Register("fans", () => new FanProduct(), () => new FanVariant(), fanAttributes, fanVariantAttributes, BaseClassBelvilix.Fan);
             Register("climateBeams", () => new ClimateBeamsProduct(), () => new ClimateBeamsVariant(), climateBeamAttributes, climateBeamVariantAttributes, 4342595);
             Register("airTerminalDevices", () => new AirTerminalDevicesProduct(), () => new AirTerminalDevicesVariant(), airTerminalDeviceAttributes, airVariantAttributes,
-                4474177, 4476737, 4477761, 5784897);
+                BaseClassBelvilix.AirDevice, BaseClassBelvilix.AirDeviceWithIO, BaseClassBelvilix.AirTerminalDevice, BaseClassBelvilix.RadialFan);
             Register("ductComponents", () => new ComponentsProduct(), () => new ComponentsVariant(), airProductAttributes, airVariantAttributes,
                 4474433, 4610113, 5462081, 5724225);
             Register("accessPanels", () => new AccessPanelProduct(), () => new AccessPanelVariant(), qmodelMappingAttributes, qmodelMappingAttributes, 4408129);
@@ -566,14 +566,14 @@ namespace MCDatabaseController.QbaseHandlers
             Register("ductSeriesAndFittings", () => new DuctSeriesAndFittingsProduct(), () => new DuctSeriesAndFittingsVariant(), ductFittingAttributes, null,
                 6242882, 6243394, 6244930, 6246210, 6246466, 6246978, 6247234, 6247490, 6248514, 6248770);
             Register("manifolds", () => new ManifoldProduct(), () => new Variant(), manifoldAttributes, pipeComponentVariantAttributes, 4607304);
-            Register("pumps", () => new PumpProduct(), () => new PumpVariant(), pumpAttributes, pumpVariantAttributes, 5591112);
+            Register("pumps", () => new PumpProduct(), () => new PumpVariant(), pumpAttributes, pumpVariantAttributes, CDataInfo.PressurizationUnits.ClassID);
             Register("stopValves", () => new Product(), () => new PipeComponentVariant(), pipeComponentAttributes, pipeComponentVariantAttributes, 5461576);
             Register("otherPipeComponents", () => new OtherPipeComponentProduct(), () => new OtherPipeComponentVariant(), otherPipeComponentAttributes, pipeComponentVariantAttributes, 5724232);
             Register("otherValves", () => new OtherValveProduct(), () => new OtherValveVariant(), pipeComponentAttributes, pipeComponentVariantAttributes, 6248008);
             Register("threeWayValves", () => new ThreePortValveProduct(), () => new ThreePortValveVariant(), pipeComponentAttributes, pipeComponentVariantAttributes, 5649224);
             Register("mixingValves", () => new MixingValveProduct(), () => new MixingValveVariant(), pipeComponentAttributes, pipeComponentVariantAttributes, 5655895);
             Register("filters", () => new Product(), () => new Filter(), pipeComponentAttributes, filterVariantAttributes, CDataInfo.Filter.ClassID);
-            Register("balancingValves", () => new BalancingValveProduct(), () => new BalancingValveVariant(), valveProductAttributes, valveVariantAttributes, 5920328);
+            Register("balancingValves", () => new BalancingValveProduct(), () => new BalancingValveVariant(), valveProductAttributes, valveVariantAttributes, CDataInfo.BalancingValve.ClassID);
             Register("radiatorValves", () => new RadiatorValveProduct(), () => new RadiatorValveVariant(), radiatorValveAttributes, valveVariantAttributes, 4411976, 5396040);
             Register("venturiValves", () => new Product(), () => new VenturiValveVariant(), pumpAttributes, venturiValveVariantAttributes, 5527126);
             Register("substations", () => new SubstationProduct(), () => new Variant(), substationAttributes, substationVariantAttributes, 5460808);

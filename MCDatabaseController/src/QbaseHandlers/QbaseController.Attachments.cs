@@ -145,7 +145,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// Sorts the 3D models: those that products or variants use, those that none uses, and
         /// (when a set is passed) the ids that products or variants name but the database lacks.
         /// </summary>
-        public void CheckQmodleAttachments(SortedSet<string> usedAttachments, SortedSet<string> unusedAttachments, SortedSet<string> missingAttachments)
+        public void CheckQmodelAttachments(SortedSet<string> usedAttachments, SortedSet<string> unusedAttachments, SortedSet<string> missingAttachments)
         {
             var referenced = new SortedSet<string>();
             foreach (uint classId in ProductClassIds())
@@ -183,7 +183,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// Puts every used 3D model into the group of the first product that uses it: the
         /// product's class and fan type code (files written before 2015.06 kept no such groups).
         /// </summary>
-        public bool ReorderQmodelAttachmenGroups()
+        public bool ReorderQmodelAttachmentGroups()
         {
             var groups = new Dictionary<string, (uint ClassId, int DeviceType)>();
             foreach (uint classId in ProductClassIds())

@@ -26,7 +26,7 @@ namespace MCDatabaseController.QbaseHandlers
         /// Makes the file a new, empty product database: it gets a header with no manufacturer,
         /// web link or password.
         /// </summary>
-        public bool CreateNewDabase()
+        public bool CreateNewDatabase()
         {
             FetchOrCreateMember(EstabConst.HeaderQCls, QbaseObjectType.Header, headerId);
             CurrentQBaseFile.setValue((short)QbaseStoreAttributeID.HeaderQpdType, 0);

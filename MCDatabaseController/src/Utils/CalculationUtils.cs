@@ -23,7 +23,7 @@ namespace MCDatabaseController.Utils
         public static Tuple<double, double> CalculateCommonSoundLevel(Variant variant, QvDpLwPointsGeneral row)
         {
             long[] bands = { row.Lw63AsLong, row.Lw125AsLong, row.Lw250AsLong, row.Lw500AsLong, row.Lw1000AsLong, row.Lw2000AsLong, row.Lw4000AsLong, row.Lw8000AsLong };
-            int[] entered = Enumerable.Range(0, bands.Length).Where(i => bands[i] != -999).ToArray();
+            int[] entered = Enumerable.Range(0, bands.Length).Where(i => bands[i] != NumberText.Unset).ToArray();
             if (entered.Length == 0)
             {
                 return Tuple.Create(0.0, 0.0);

@@ -114,7 +114,7 @@ namespace MCDatabaseController.Utils
         {
             foreach (ADpCurves row in curves ?? Enumerable.Empty<ADpCurves>())
             {
-                if (row.a != -999f)
+                if (row.a != NumberText.Unset)
                 {
                     min = Math.Min(min, row.a);
                     max = Math.Max(max, row.a);

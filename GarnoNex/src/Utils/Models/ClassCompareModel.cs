@@ -53,15 +53,15 @@ namespace GarnoNex.Utils.Models
         /// </summary>
         public List<ItemCompareModel> ItemCompareModels { get; set; }
 
-        public bool IsGroupClass => QbaseClass == 4673584u;
+        public bool IsGroupClass => QbaseClass == Ecid.ecidLSymbol;
 
-        public bool Is3DModelClass => QbaseClass == 4476241u;
+        public bool Is3DModelClass => QbaseClass == Ecid.ecid3DModel;
 
         /// <summary>
         /// Any class that is neither the group class nor the 3D model class counts as a product
         /// class, so the three flags are mutually exclusive.
         /// </summary>
-        public bool IsProductClass => (QbaseClass != 4673584u && QbaseClass != 4476241u);
+        public bool IsProductClass => (QbaseClass != Ecid.ecidLSymbol && QbaseClass != Ecid.ecid3DModel);
 
         public bool HasItemsOnlyInCurrentDatabase => ItemsOnlyInCurrentDatabase != null && ItemsOnlyInCurrentDatabase.Count > 0;
 

@@ -58,7 +58,7 @@ namespace GarnoNex.Utils.Models
             get
             {
                 string variantCount = string.Empty;
-                if (ProductOrVariant.ClassID != 4476241u && ProductOrVariant.ClassID != 3158064u && ProductOrVariant.ClassID != 3158064u)
+                if (ProductOrVariant.ClassID != Ecid.ecid3DModel && ProductOrVariant.ClassID != EstabConst.HeaderQCls && ProductOrVariant.ClassID != EstabConst.HeaderQCls)
                 {
                     if (ProductOrVariant.TryGetAttribute(MCCommonUtils.GetName(Ecid.ecidVariantProductData), out ProductAttribute variantsAttr))
                     {

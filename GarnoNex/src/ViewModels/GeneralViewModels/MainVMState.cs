@@ -703,7 +703,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         private void PurgeUnusedModelsCmdExecute()
         {
             AskForSave();
-            qpdFileHandler.PurgeUnsedModelsCmdExecute();
+            qpdFileHandler.PurgeUnusedModelsCmdExecute();
             ReloadCurrentClass();
         }
 

@@ -28,7 +28,7 @@ namespace MCDatabaseController.Models.OverridedMagiQpd
         /// </summary>
         internal static string FromFloat(float value)
         {
-            return value == -999f ? string.Empty : value.ToString("R", CultureInfo.InvariantCulture);
+            return value == Unset ? string.Empty : value.ToString("R", CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace MCDatabaseController.Models.OverridedMagiQpd
         /// </summary>
         internal static string FromLong(long value)
         {
-            return value == -999L ? string.Empty : value.ToString(CultureInfo.InvariantCulture);
+            return value == Unset ? string.Empty : value.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>

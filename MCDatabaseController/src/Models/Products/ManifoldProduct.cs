@@ -141,7 +141,7 @@ namespace MCDatabaseController.Models.Products
             Dimension diameter = Dimensions.Find(dimension => dimension.Name == "BD");
             return diameter != null && double.TryParse(diameter.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double value)
                 ? value
-                : -999d;
+                : NumberText.Unset;
         }
 
         /// <summary>
