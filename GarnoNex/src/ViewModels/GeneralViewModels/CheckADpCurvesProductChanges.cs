@@ -41,8 +41,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 // The flag is held in the base property store rather than a field, so change
                 // notification comes from SetPropertyValue.
-                bool getIsADpCurvesModified = PropertyValue(() => IsADpCurvesModified);
-                return getIsADpCurvesModified;
+                return PropertyValue(() => IsADpCurvesModified);
             }
             set
             {

@@ -161,10 +161,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                         }
                         else
                         {
-                            VariantLightVM variantVM1 = new VariantLightVM(mainVM.CurrentProductVM.Product, this.MainVM);
+                            VariantLightVM variantLightVM = new VariantLightVM(mainVM.CurrentProductVM.Product, this.MainVM);
                             mainVM.CurrentProductVM.VariantLightVMs.Clear();
                             mainVM.CurrentProductVM.VariantVMs.Clear();
-                            mainVM.CurrentProductVM.VariantLightVMs.Add(variantVM1);
+                            mainVM.CurrentProductVM.VariantLightVMs.Add(variantLightVM);
                             mainVM.CurrentProductVM.VariantVMs.Add(mainVM.GetVariantViewModelForProduct(mainVM.CurrentProductVM));
                         }
                     }
@@ -210,9 +210,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 }
 
                 // Electrical Panel -tuotteen Revit-kategoria ja IP-luokka
-                if (mainVM.CurrentProductVM is ElectricalProductVM epp)
+                if (mainVM.CurrentProductVM is ElectricalProductVM electricalProductVM)
                 {
-                    epp.SetRevitCategoryTypeAndIPClass();
+                    electricalProductVM.SetRevitCategoryTypeAndIPClass();
                 }
             }
         }
@@ -224,13 +224,13 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 mainVM.CurrentProductVM.CurrentVariantVM.DimensionVMs == null)
                 return;
 
-            VariantVM wk = mainVM.CurrentProductVM.CurrentVariantVM;
+            VariantVM currentVariantVM = mainVM.CurrentProductVM.CurrentVariantVM;
 
             // Comparing against OriginalValue sets the modified flag used for saving. Comparing
             // against DrawnValue further down decides only whether the 3D model must be redrawn,
             // so the two results can differ.
-            this.IsDimensionsModified = wk.DimensionVMs.Any(x => !x.Value.Equals(x.OriginalValue)) || wk.SaDimensionVMs.Any(p => !p.Value.Equals(p.OriginalValue));
-            if ((wk is ManifoldVariantVM mVm) && IsDimensionsModified)
+            this.IsDimensionsModified = currentVariantVM.DimensionVMs.Any(x => !x.Value.Equals(x.OriginalValue)) || currentVariantVM.SaDimensionVMs.Any(p => !p.Value.Equals(p.OriginalValue));
+            if ((currentVariantVM is ManifoldVariantVM mVm) && IsDimensionsModified)
             {
                 mVm.ManifoldProduct.UpdateQmodelParamsFromDimensions();
                 mVm.ManifoldProduct.InitializeADpCurvesManifoldList();
@@ -239,15 +239,15 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
             // DrawnValue is refreshed by AfterDimensionChangesCheckedAndSet at the end of this
             // method. Repeated checks with unchanged values therefore skip the redraw.
-            bool isDimensionsChanged = wk.DimensionVMs.Any(x => !x.Value.Equals(x.DrawnValue)) || wk.SaDimensionVMs.Any(p => !p.Value.Equals(p.DrawnValue));
+            bool isDimensionsChanged = currentVariantVM.DimensionVMs.Any(x => !x.Value.Equals(x.DrawnValue)) || currentVariantVM.SaDimensionVMs.Any(p => !p.Value.Equals(p.DrawnValue));
             
             if (isDimensionsChanged)
             {
                 // Pyydä piirtäjä piirtämään 3D-malli uudelleen
                 GeometryViewControl vari3DGeometryViewControl = mainVM.Vari3DGeometryV.Product3DGeometryVM.GeometryViewControl;
                 GeometryViewControl vari3DGeometryServiceAreaViewControl = mainVM.Vari3DGeometryServiceAreaV.Product3DGeometryVM.GeometryViewControl;
-                vari3DGeometryViewControl.SetQmodelParameters(wk.Variant);
-                vari3DGeometryServiceAreaViewControl.SetQmodelParameters(wk.Variant);
+                vari3DGeometryViewControl.SetQmodelParameters(currentVariantVM.Variant);
+                vari3DGeometryServiceAreaViewControl.SetQmodelParameters(currentVariantVM.Variant);
                 vari3DGeometryViewControl.DrawModel(mainVM.Vari3DGeometryV.Product3DGeometryVM.IsLabelsShown ? Qdraw.viewMode.mode_ModelWithLabels : Qdraw.viewMode.mode_Model);
                 vari3DGeometryServiceAreaViewControl.DrawModel(mainVM.Vari3DGeometryServiceAreaV.Product3DGeometryVM.IsLabelsShown ? Qdraw.viewMode.mode_ModelWithLabels : Qdraw.viewMode.mode_Model);
 
@@ -257,7 +257,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     // A direct cast is used here, so a variant view model of another type throws
                     // InvalidCastException instead of producing null. The null checks that follow
                     // only guard against a null current value.
-                    GeneralVentilationVariantVM gventvm = (GeneralVentilationVariantVM)wk;
+                    GeneralVentilationVariantVM gventvm = (GeneralVentilationVariantVM)currentVariantVM;
                     if (gventvm != null)
                     {
                         gventvm.IsDimensionErrors = false;
@@ -267,9 +267,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                             // Only connection points with IDs from 200 to 299 are counted. For
                             // example, IDs 201, 205 and 310 give a count of 2, which is compared
                             // against NofDuctConnections.
-                            List<CConnectionPortSizes> cpswh = gventvariant.GetConnectionPortSizeList().FindAll(cps => cps.connectionpointID > 199 && cps.connectionpointID < 300);
+                            List<CConnectionPortSizes> ductPortSizes = gventvariant.GetConnectionPortSizeList().FindAll(portSize => portSize.connectionpointID > 199 && portSize.connectionpointID < 300);
 
-                            if (cpswh.Count != gventprod.NofDuctConnections)
+                            if (ductPortSizes.Count != gventprod.NofDuctConnections)
                             {
                                 // Useammalla variantilla kanavaliitäntöjen määrä ei täsmää, merkitään virhe
                                 if (gventprod.Variants.Count > 1)
@@ -294,9 +294,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 else
                 {
                     // Tuoteryhmällä päivitetään vain variantin dimensiot
-                    if (wk.Variant.ID.Equals(mainVM.CurrentProductVM.VariantLightVMs[0].Variant.ID))
+                    if (currentVariantVM.Variant.ID.Equals(mainVM.CurrentProductVM.VariantLightVMs[0].Variant.ID))
                     {
-                        wk.Variant.UpdateQmodelParamsFromDimensions();
+                        currentVariantVM.Variant.UpdateQmodelParamsFromDimensions();
                         updateImage = true;
                     }
                 }
@@ -309,7 +309,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
 
             // Dimension-attribuutit vertailuarvoa varten
-            wk.AfterDimensionChangesCheckedAndSet();           
+            currentVariantVM.AfterDimensionChangesCheckedAndSet();           
         }
 
         public void CheckAttributeChanges()

@@ -15,8 +15,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                var value = PropertyValue(() => IsRectanglesModified);
-                return value;
+                return PropertyValue(() => IsRectanglesModified);
             }
             set
             {
@@ -31,8 +30,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                var value = PropertyValue(() => IsRectangleRangeModified);
-                return value;
+                return PropertyValue(() => IsRectangleRangeModified);
             }
             set
             {

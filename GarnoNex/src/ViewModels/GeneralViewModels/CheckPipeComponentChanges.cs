@@ -23,8 +23,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                var val = PropertyValue(() => IsADpCurvesModified);
-                return val;
+                return PropertyValue(() => IsADpCurvesModified);
             }
             set
             {

@@ -47,8 +47,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                bool getIsQvDpPointsModified = PropertyValue(() => IsQvDpPointsModified);
-                return getIsQvDpPointsModified;
+                return PropertyValue(() => IsQvDpPointsModified);
             }
             set
             {
@@ -63,8 +62,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                bool getIsADpCurvesModified = PropertyValue(() => IsADpCurvesModified);
-                return getIsADpCurvesModified;
+                return PropertyValue(() => IsADpCurvesModified);
             }
             set
             {

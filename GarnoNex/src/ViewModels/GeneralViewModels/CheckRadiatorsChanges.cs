@@ -28,8 +28,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                bool getIsProductPowerCoefficientsModified = PropertyValue(() => IsThermalOutputCoefficientsModified);
-                return getIsProductPowerCoefficientsModified;
+                return PropertyValue(() => IsThermalOutputCoefficientsModified);
             }
             set
             {
@@ -50,8 +49,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                bool getIsVolumeCoefficientsModified = PropertyValue(() => IsWaterVolumeModified);
-                return getIsVolumeCoefficientsModified;
+                return PropertyValue(() => IsWaterVolumeModified);
             }
             set
             {
@@ -75,8 +73,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                bool getIsEffectiveAreaModified = PropertyValue(() => IsEffectiveAreasModified);
-                return getIsEffectiveAreaModified;
+                return PropertyValue(() => IsEffectiveAreasModified);
             }
             set
             {

@@ -306,7 +306,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             // The attribute is looked up by the name of the anonymous-type member, produced by
             // CommonUtils.GetName. The short value in the initializer does not take part in that
             // lookup, so renaming the member changes which attribute is found.
-            if (generalVentilationVariantVM != null && generalVentilationVariantVM.GeneralVentilationVariant.TryGetAttribute(CommonUtils.GetName(new { GeneralVentilation_a__d_p_curve_with_relative_vane_area__dynamic_list_ = (short)1652 }), out ProductAttribute prodAttribute1))
+            if (generalVentilationVariantVM != null && generalVentilationVariantVM.GeneralVentilationVariant.TryGetAttribute(CommonUtils.GetName(new { GeneralVentilation_a__d_p_curve_with_relative_vane_area__dynamic_list_ = (short)QbaseInternalAttributeID.aDpCurves }), out ProductAttribute prodAttribute1))
             {
                // The attribute is written only while the curves differ from the originals. A
                // change back to equal values leaves the attribute holding the last array written.
@@ -526,7 +526,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             // This lookup uses the anonymous member name, just as the curve attribute does. The
             // value is a snapshot of the current throw-length list, written only when it differs
             // from the originals.
-            if (generalVentilationVariantVM != null && generalVentilationVariantVM.GeneralVentilationVariant.TryGetAttribute(CommonUtils.GetName(new { GeneralVentilation_a_L02_v_Q_pointpairs__dynamic_list_ = (short)1659 }), out ProductAttribute prodAttribute1))
+            if (generalVentilationVariantVM != null && generalVentilationVariantVM.GeneralVentilationVariant.TryGetAttribute(CommonUtils.GetName(new { GeneralVentilation_a_L02_v_Q_pointpairs__dynamic_list_ = (short)QbaseInternalAttributeID.QvL02Points }), out ProductAttribute prodAttribute1))
             {
                prodAttribute1.SetValue<object[]>(generalVentilationVariantVM.GeneralVentilationVariant.QvL02PointsList.ToArray());
             }
@@ -584,7 +584,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
          {
             // This lookup uses the anonymous member name for the adjustable throw-length points.
             // It is written only while they differ from the stored originals.
-            if (generalVentilationVariantVM != null && generalVentilationVariantVM.GeneralVentilationVariant.TryGetAttribute(CommonUtils.GetName(new { GeneralVentilation_a__a_L02_v_Q_pointpairs__dynamic_list__ = (short)1660 }), out ProductAttribute prodAttribute1))
+            if (generalVentilationVariantVM != null && generalVentilationVariantVM.GeneralVentilationVariant.TryGetAttribute(CommonUtils.GetName(new { GeneralVentilation_a__a_L02_v_Q_pointpairs__dynamic_list__ = (short)QbaseInternalAttributeID.kQvL02Points }), out ProductAttribute prodAttribute1))
             {
                prodAttribute1.SetValue<object[]>(generalVentilationVariantVM.GeneralVentilationVariant.KQvL02PointsList.ToArray());
             }

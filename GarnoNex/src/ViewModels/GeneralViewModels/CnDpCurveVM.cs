@@ -231,8 +231,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
 		public void ValidationHandler()
 		{
-			// True when any message is present, in spite of the variable's name.
-			bool noerrors = !(qvvalidationerrors + dpvalidationerrors).Equals(string.Empty);
+			// True when any message is present.
+			bool hasErrors = !(qvvalidationerrors + dpvalidationerrors).Equals(string.Empty);
 			if (variantVM.MainVM.CurrentClass != null && variantVM.MainVM.CurrentProductVM != null)
 			{
 				switch (variantVM.MainVM.CurrentClass.QbaseClass)
@@ -243,7 +243,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 						SubstationVariantVM substationVariantVM = (SubstationVariantVM)variantVM.MainVM.CurrentProductVM.CurrentVariantVM;
 						if (substationVariantVM != null)
 						{
-							substationVariantVM.IsDpCurvesValidationErrors = noerrors;
+							substationVariantVM.IsDpCurvesValidationErrors = hasErrors;
 							substationVariantVM.CheckSummaryValidationErrors();
 						}
 						break;
@@ -251,7 +251,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 						FanCoilVariantVM FancoilVariantVM = (FanCoilVariantVM)variantVM.MainVM.CurrentProductVM.CurrentVariantVM;
 						if (FancoilVariantVM != null)
 						{
-							FancoilVariantVM.IsHnDeviceDimDataValidationErrors = noerrors;
+							FancoilVariantVM.IsHnDeviceDimDataValidationErrors = hasErrors;
 							FancoilVariantVM.CheckSummaryValidationErrors();
 							// The row error is only set when the technical grid has children. The
 							// Qv message comes before the Dp message.
@@ -269,7 +269,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 						ClimateBeamsVariantVM climatebeamsVariantVM = (ClimateBeamsVariantVM)variantVM.MainVM.CurrentProductVM.CurrentVariantVM;
 						if (climatebeamsVariantVM != null)
 						{
-							climatebeamsVariantVM.IsHnDeviceDimDataValidationErrors = noerrors;
+							climatebeamsVariantVM.IsHnDeviceDimDataValidationErrors = hasErrors;
 							climatebeamsVariantVM.CheckSummaryValidationErrors();
 							if (climatebeamsVariantVM.MainVM.MainV.TechnicalGrid.Children.Count > 0)
 							{

@@ -107,13 +107,13 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                         }
                         for (int i = 0; i < objs.Length; i++)
                         {
-                            if (objs[i] is SystemVolume qdraw && (qdraw.ConnectPointSupplyID > 340 && qdraw.ConnectPointSupplyID < 350))
+                            if (objs[i] is SystemVolume systemVolume && (systemVolume.ConnectPointSupplyID > 340 && systemVolume.ConnectPointSupplyID < 350))
                             {
-                                if (qdraw.Volume > 0)
+                                if (systemVolume.Volume > 0)
                                 {
                                     // Format keeps up to eight decimals with no trailing zeros,
                                     // and commas become dots: 2.5f shows as "2.5".
-                                    return string.Format("{0:0.########}", qdraw.Volume).Replace(",", ".");
+                                    return string.Format("{0:0.########}", systemVolume.Volume).Replace(",", ".");
                                 }
                             }
                         }
@@ -130,14 +130,14 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     SystemVolume systemVol = null;
                     for (int i = 0; i < att.Length; i++)
                     {
-                        if (att[i] is SystemVolume qdraw)
+                        if (att[i] is SystemVolume systemVolume)
                         {
                             // Entries outside both ID ranges are dropped when the array is rebuilt
                             // below.
-                            if (qdraw.ConnectPointSupplyID > 340 && qdraw.ConnectPointSupplyID < 350)
-                                systemVol = qdraw;
-                            if (qdraw.ConnectPointSupplyID > 330 && qdraw.ConnectPointSupplyID < 340)
-                                valueSV = qdraw;
+                            if (systemVolume.ConnectPointSupplyID > 340 && systemVolume.ConnectPointSupplyID < 350)
+                                systemVol = systemVolume;
+                            if (systemVolume.ConnectPointSupplyID > 330 && systemVolume.ConnectPointSupplyID < 340)
+                                valueSV = systemVolume;
                         }
                     }
                     // An empty or blank value removes the edited entry while keeping the 331–339

@@ -76,7 +76,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 		{
 			get
 			{
-				var uintClassID = (uint)(_productVM?.Product?.ClassID).GetValueOrDefault();
+				var uintClassID = (_productVM?.Product?.ClassID).GetValueOrDefault();
 				var uintNullable = _productVM?.Product?.ClassID;
 				if (uintNullable != null)
 				{

@@ -369,7 +369,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         protected override string OnValidate(string propertyName)
         {
-            string csvContent = string.Empty;
+            string validationErrors = string.Empty;
             if (!MinSecondaryPressure.Equals(string.Empty))
             {
                 float minSecondaryPressureValue;
@@ -377,50 +377,50 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 // expected to succeed. If it did fail, the value would be 0, which passes the
                 // negative check.
                 float.TryParse(MinSecondaryPressure, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out minSecondaryPressureValue);
-                csvContent += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(minSecondaryPressureValue));
+                validationErrors += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(minSecondaryPressureValue));
             }
             if (!MaxSecondaryPressure.Equals(string.Empty))
             {
                 float maxSecondaryPressureValue;
                 float.TryParse(MaxSecondaryPressure, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out maxSecondaryPressureValue);
-                csvContent += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(maxSecondaryPressureValue));
+                validationErrors += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(maxSecondaryPressureValue));
             }
             if (!MaxPrimaryPressure.Equals(string.Empty))
             {
                 float maxPrimaryPressureValue;
                 float.TryParse(MaxPrimaryPressure, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out maxPrimaryPressureValue);
-                csvContent += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(maxPrimaryPressureValue));
+                validationErrors += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(maxPrimaryPressureValue));
             }
             if (!MinQv.Equals(string.Empty))
             {
                 float minQvValue;
                 float.TryParse(MinQv, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out minQvValue);
-                csvContent += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(minQvValue));
+                validationErrors += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(minQvValue));
             }
             if (!MaxQv.Equals(string.Empty))
             {
                 float maxQvValue;
                 float.TryParse(MaxQv, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out maxQvValue);
-                csvContent += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(maxQvValue));
+                validationErrors += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(maxQvValue));
             }
             if (!MinDp.Equals(string.Empty))
             {
                 float minDpValue;
                 float.TryParse(MinDp, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out minDpValue);
-                csvContent += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(minDpValue));
+                validationErrors += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(minDpValue));
             }
             if (!FactoryPressure.Equals(string.Empty))
             {
                 float factoryPressureValue;
                 float.TryParse(FactoryPressure, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out factoryPressureValue);
-                csvContent += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(factoryPressureValue));
+                validationErrors += ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(factoryPressureValue));
             }
 
             // The text is stored before ValidateByClass runs, because that method reads the field
             // to decide whether errors exist.
-            constantPressureValveValidationErrors = csvContent;
+            constantPressureValveValidationErrors = validationErrors;
             ValidateByClass();
-            return csvContent;
+            return validationErrors;
         }
 
         /// <summary>
@@ -432,7 +432,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             if (variantVM.MainVM.CurrentClass != null && variantVM.MainVM.CurrentProductVM != null)
             {
-                if (variantVM.MainVM.CurrentClass.QbaseClass == 5920328u)
+                if (variantVM.MainVM.CurrentClass.QbaseClass == CDataInfo.BalancingValve.ClassID)
                 {
                     // A direct cast is used, so a current variant of another type throws here
                     // rather than giving null. The null check below covers only a missing variant.

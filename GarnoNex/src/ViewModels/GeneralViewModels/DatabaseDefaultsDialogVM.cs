@@ -110,7 +110,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             string dataBasePassword = string.Empty;
             string databaseLocation = string.Empty;
             bool local;
-            string appDataFolderPath = string.Empty;
+            string databaseLocationName = string.Empty;
             string versionID = string.Empty;
 
             qController.ReadFileHeader(ref manufacturer, ref abbreviation, ref weblink, ref dataBasePassword, ref databaseLocation, out local, ref versionID);
@@ -126,14 +126,14 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             DatabasePassword = dataBasePassword;
 
             string descLanguage = string.Empty;
-            string databaseFolderPath = string.Empty;
+            string localDatabaseText = string.Empty;
             string uilanguage = string.Empty;
             string auto = string.Empty;
 
             CRegistry.ReadStringFromRegistry(App.RegistryFolder + "\\DefaultLanguage", "DefaultLanguage", ref descLanguage);
             CRegistry.ReadStringFromRegistry(App.RegistryFolder + "\\InterfaceLng", "InterfaceLng", ref uilanguage);
-            CRegistry.ReadStringFromRegistry(App.RegistryFolder + "\\LocalDatabase", "LocalDatabase", ref databaseFolderPath);
-            CRegistry.ReadStringFromRegistry(App.RegistryFolder + "\\DatabaseLocation", "DatabaseLocation", ref appDataFolderPath);
+            CRegistry.ReadStringFromRegistry(App.RegistryFolder + "\\LocalDatabase", "LocalDatabase", ref localDatabaseText);
+            CRegistry.ReadStringFromRegistry(App.RegistryFolder + "\\DatabaseLocation", "DatabaseLocation", ref databaseLocationName);
             // A missing AutoUpdate entry means auto update is on.
             if (!CRegistry.ReadStringFromRegistry(App.RegistryFolder + "\\AutoUpdate", "AutoUpdate", ref auto))
             {
@@ -142,9 +142,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             App.ErrorH.AddDebug("Defaults values are read in registry.");
             // Empty registry values fall back to English and Europe.
             if (descLanguage.Equals(string.Empty)) descLanguage = "English";
-            if (appDataFolderPath.Equals(string.Empty)) appDataFolderPath = "Europe";
+            if (databaseLocationName.Equals(string.Empty)) databaseLocationName = "Europe";
 
-            SelectedDatabaseLocation = appDataFolderPath;
+            SelectedDatabaseLocation = databaseLocationName;
 
             mainViewModel.DescriptionString = "Description (" + descLanguage + ")";
             // The descriptions are kept by culture name ("en-GB"); the registry keeps the
@@ -152,7 +152,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             mainViewModel.SelectedDescriptionLanguage = CommonUtils.UILanguages().FirstOrDefault(x => x.Value == descLanguage).Key ?? descLanguage;
             // Throws KeyNotFoundException when the stored location is not a key of
             // DatabaseLocations.
-            mainViewModel.SelectedDatabaseLocation = DatabaseLocations[appDataFolderPath];
+            mainViewModel.SelectedDatabaseLocation = DatabaseLocations[databaseLocationName];
             SelectedLanguage = descLanguage;
             // bool.Parse accepts only "true" or "false" in any case and throws on any other stored
             // text.
@@ -167,7 +167,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
             // Only the exact text "True" selects the local database. Anything else, including
             // "true", selects the general one.
-            if (databaseFolderPath.Equals("True"))
+            if (localDatabaseText.Equals("True"))
             {
                 LocalDatabase = true;
                 GeneralDatabase = false;

@@ -340,7 +340,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 //For Qdp Lw value changes Check.
                 DistributionBoxVariantVM.DistributionBoxProduct.DLwListToArray();
                 ProductAttribute dynamicManyAttrList;
-                DistributionBoxVariantVM.DistributionBoxProduct.TryGetAttribute(CommonUtils.GetName<AttributeKey<short>>(new AttributeKey<short>(1654)), out dynamicManyAttrList);
+                DistributionBoxVariantVM.DistributionBoxProduct.TryGetAttribute(CommonUtils.GetName<AttributeKey<short>>(new AttributeKey<short>((short)QbaseInternalAttributeID.dLw)), out dynamicManyAttrList);
                 CdLw dlwAttributeval = null;
                 // A null attribute value leaves dlwAttributeval null, which is passed on as the
                 // comparison value.

@@ -164,8 +164,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// </summary>
         public void ValidationHandler()
         {
-            string csvContent = string.Empty;
-            IndependentRowError = csvContent;
+            string validationErrors = string.Empty;
+            IndependentRowError = validationErrors;
             HasValidationErrors = !IndependentRowError.Equals(string.Empty);
             this.variantVM.CheckSummaryValidationErrors();
         }

@@ -68,19 +68,19 @@ public class GuidedVanesVM : BaseVM, IDataGridValidator
     /// </summary>
     public void ValidationHandler()
     {
-        string csvContent = string.Empty;
+        string validationErrors = string.Empty;
 
-        if (maxWidthErrors != null && !csvContent.Contains(maxWidthErrors))
+        if (maxWidthErrors != null && !validationErrors.Contains(maxWidthErrors))
         {
-            MCCommonUtils.JoinStringsWithCR(ref csvContent, maxWidthErrors);
+            MCCommonUtils.JoinStringsWithCR(ref validationErrors, maxWidthErrors);
         }
         
-        if (countOfVanesErrors != null && !csvContent.Contains(countOfVanesErrors))
+        if (countOfVanesErrors != null && !validationErrors.Contains(countOfVanesErrors))
         {
-            MCCommonUtils.JoinStringsWithCR(ref csvContent, countOfVanesErrors);
+            MCCommonUtils.JoinStringsWithCR(ref validationErrors, countOfVanesErrors);
         }
 
-        IndependentRowError = csvContent;
+        IndependentRowError = validationErrors;
         VariantVM?.CheckSummaryValidationErrors();
     }
 

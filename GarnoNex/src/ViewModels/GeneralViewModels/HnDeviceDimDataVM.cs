@@ -78,7 +78,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     // reported for all others; the maximum check in ValidateFlowMax has no such
                     // exception.
                     case ErrorMessage.Zero:
-                        if (mainVM.CurrentClass.QbaseClass != 5591112u)
+                        if (mainVM.CurrentClass.QbaseClass != CDataInfo.PressurizationUnits.ClassID)
                         {
                             errors = App.LocalStr("Tooltip_Value_Zero");
                         }
@@ -164,7 +164,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     case ErrorMessage.ValueNegative: errors = App.LocalStr("Tooltip_Value_Negative"); break;
                     case ErrorMessage.NotANumber: errors = App.LocalStr("Tooltip_Input_Number"); break;
                     case ErrorMessage.Zero:
-                        if (mainVM.CurrentClass.QbaseClass != 5591112u)
+                        if (mainVM.CurrentClass.QbaseClass != CDataInfo.PressurizationUnits.ClassID)
                         {
                             errors = App.LocalStr("Tooltip_Value_Zero");
                         }

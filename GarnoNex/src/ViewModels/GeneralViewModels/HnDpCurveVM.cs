@@ -231,8 +231,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
 		public void ValidationHandler()
 		{
-			// Despite its name, this is true when at least one of the two messages is non-empty.
-			bool noerrors = !(qvvalidationerrors + dpvalidationerrors).Equals(string.Empty);
+			// True when at least one of the two messages is non-empty.
+			bool hasErrors = !(qvvalidationerrors + dpvalidationerrors).Equals(string.Empty);
 			// The target is the product's current variant, cast by the class code. A variant of
 			// another type would throw here.
 			if (variantVM.MainVM.CurrentClass != null && variantVM.MainVM.CurrentProductVM != null)
@@ -243,7 +243,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 						SubstationVariantVM substationVariantVM = (SubstationVariantVM)variantVM.MainVM.CurrentProductVM.CurrentVariantVM;
 						if (substationVariantVM != null)
 						{
-							substationVariantVM.IsDpCurvesValidationErrors = noerrors;
+							substationVariantVM.IsDpCurvesValidationErrors = hasErrors;
 							substationVariantVM.CheckSummaryValidationErrors();
 						}
 						break;
@@ -251,7 +251,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 						FanCoilVariantVM FancoilVariantVM = (FanCoilVariantVM)variantVM.MainVM.CurrentProductVM.CurrentVariantVM;
 						if (FancoilVariantVM != null)
 						{
-							FancoilVariantVM.IsHnDeviceDimDataValidationErrors = noerrors;
+							FancoilVariantVM.IsHnDeviceDimDataValidationErrors = hasErrors;
 							FancoilVariantVM.CheckSummaryValidationErrors();
 							// The combined row message is published only when the technical grid
 							// has content. Qv comes first, then Dp, joined by JoinStringsWithCR.
@@ -269,7 +269,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 						ClimateBeamsVariantVM climatebeamsVariantVM = (ClimateBeamsVariantVM)variantVM.MainVM.CurrentProductVM.CurrentVariantVM;
 						if (climatebeamsVariantVM != null)
 						{
-							climatebeamsVariantVM.IsHnDeviceDimDataValidationErrors = noerrors;
+							climatebeamsVariantVM.IsHnDeviceDimDataValidationErrors = hasErrors;
 							climatebeamsVariantVM.CheckSummaryValidationErrors();
 							if (climatebeamsVariantVM.MainVM.MainV.TechnicalGrid.Children.Count > 0)
 							{

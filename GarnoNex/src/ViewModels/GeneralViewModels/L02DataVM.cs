@@ -356,12 +356,12 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             });
 
             //Separate zero validation since VAV is the only AHU family that accepts zero value
-            //enumeration 4277825 is VAV
+            //enumeration 4277825 is fan
             if (propertyName.Equals("L02Min"))
             {
                 // Only the field being validated gets the zero check, so a zero in the other field
                 // does not raise an error on this one.
-                if (mainVM.CurrentClass.QbaseClass != 4277825)
+                if (mainVM.CurrentClass.QbaseClass != BaseClassBelvilix.Fan)
                 {
                     if (DeviceDimDataValidator.ValidateZeroFlow((float)minimumFlow).Equals(ErrorMessage.ValueCantBeZero))
                     {
@@ -372,7 +372,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
             if (propertyName.Equals("L02Max"))
             {
-                if (mainVM.CurrentClass.QbaseClass != 4277825)
+                if (mainVM.CurrentClass.QbaseClass != BaseClassBelvilix.Fan)
                 {
                     if (DeviceDimDataValidator.ValidateZeroFlow((float)maximumFlow).Equals(ErrorMessage.ValueCantBeZero))
                     {

@@ -301,7 +301,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 blue = (short)m.blue,
                 green = (short)m.green,
-                id = (short)m.mtrId,
+                id = m.mtrId,
                 red = (short)m.red,
                 shininess = (short)m.shinessPrs,
                 transparency = (short)m.transparencyPrs
@@ -348,14 +348,12 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             // Every element must be a CqmdMaterialProperties or the cast throws; the name is not
             // carried over.
-            CQmdMaterialColor[] convert = materials.ToList().ConvertAll(x => ConvertToMaterialColor((CqmdMaterialProperties)x)).ToArray();
-            return convert;
+            return materials.ToList().ConvertAll(x => ConvertToMaterialColor((CqmdMaterialProperties)x)).ToArray();
         }
 
         public static object[] ConvertVmToProperties(List<MaterialVM> mats)
         {
-            object[] list = mats.ConvertAll(x => ConvertToMaterialProp(x.cQmdMaterial)).ToArray();
-            return list;
+            return mats.ConvertAll(x => ConvertToMaterialProp(x.cQmdMaterial)).ToArray();
         }
     }
 

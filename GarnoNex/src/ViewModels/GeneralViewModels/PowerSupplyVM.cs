@@ -326,8 +326,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         protected override string OnValidate(string propertyName)
         {
             string error = string.Empty;
-            string error2 = this.ValidateNegative(propertyName);
-            string error3 = this.ValidateElectricalZero(propertyName);
+            string negativeError = this.ValidateNegative(propertyName);
+            string zeroError = this.ValidateElectricalZero(propertyName);
 
             // The tab flag is based on the cached errors of all four fields, not just the one
             // being validated.
@@ -337,8 +337,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 	            validationErrorPower +
 	            validationErrorCosPhi) != string.Empty;
 
-			MCCommonUtils.JoinStringsWithCR(ref error, error2);
-			MCCommonUtils.JoinStringsWithCR(ref error, error3);
+			MCCommonUtils.JoinStringsWithCR(ref error, negativeError);
+			MCCommonUtils.JoinStringsWithCR(ref error, zeroError);
 
 			this.variantVM.CheckSummaryValidationErrors();
 

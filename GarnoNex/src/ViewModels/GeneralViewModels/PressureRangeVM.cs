@@ -45,16 +45,16 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 {
                     // Only this class value sets the variant flag; other classes leave it
                     // untouched.
-                    case 5920328u:
+                    case MCDatabaseController.Models.CDataInfo.BalancingValve.ClassID:
 
-                        VariantViewModels.BalancingValveVariantVM pcivVVM = variantVM.MainVM.CurrentProductVM.CurrentVariantVM as VariantViewModels.BalancingValveVariantVM;
-                        if (pcivVVM != null)
+                        VariantViewModels.BalancingValveVariantVM balancingValveVariantVM = variantVM.MainVM.CurrentProductVM.CurrentVariantVM as VariantViewModels.BalancingValveVariantVM;
+                        if (balancingValveVariantVM != null)
                         {
                             // The stored results are concatenated. Null fields concatenate to an
                             // empty string, so fields never validated count as no error. Any
                             // non-empty message sets the flag.
-                            pcivVVM.IsPressureRangeValidationErrors = !String.IsNullOrEmpty(pressureMaxValidationErrors + pressureMinValidationErrors + pressureMinEqualMaxError + pressureMinHigherThanMaxError);
-                            pcivVVM.CheckSummaryValidationErrors();
+                            balancingValveVariantVM.IsPressureRangeValidationErrors = !String.IsNullOrEmpty(pressureMaxValidationErrors + pressureMinValidationErrors + pressureMinEqualMaxError + pressureMinHigherThanMaxError);
+                            balancingValveVariantVM.CheckSummaryValidationErrors();
                         }
 
                         break;

@@ -68,8 +68,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                var result = PropertyValue(() => IsLabelsShown);
-                return result;
+                return PropertyValue(() => IsLabelsShown);
             }
             set
             {
@@ -88,8 +87,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                var result = PropertyValue(() => IsWireframeShown);
-                return result;
+                return PropertyValue(() => IsWireframeShown);
             }
             set => SetPropertyValue(() => IsWireframeShown, value);
         }
@@ -98,8 +96,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                var result = PropertyValue(() => Is3DShown);
-                return result;
+                return PropertyValue(() => Is3DShown);
             }
             set => SetPropertyValue(() => Is3DShown, value);
         }
@@ -108,8 +105,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                var result = PropertyValue(() => IsQModelAvailable);
-                return result;
+                return PropertyValue(() => IsQModelAvailable);
             }
 
             set => SetPropertyValue(() => IsQModelAvailable, value);
@@ -119,8 +115,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                var result = PropertyValue(() => IsSelect3DShown);
-                return result;
+                return PropertyValue(() => IsSelect3DShown);
             }
 
             set => SetPropertyValue(() => IsSelect3DShown, value);
@@ -130,8 +125,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             get
             {
-                var result = PropertyValue(() => IsNotDialog);
-                return result;
+                return PropertyValue(() => IsNotDialog);
             }
 
             set => SetPropertyValue(() => IsNotDialog, value);

@@ -251,7 +251,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 uint subVarClass = substationVariantVM.MainVM.CurrentClass.QbaseClass;
                 switch (subVarClass)
                 {
-                    case 5460808:
+                    case (uint)Enums.QbaseClass.SUBSTATION:
                         if (substationVariantVM.MainVM.CurrentProductVM.CurrentVariantVM is SubstationVariantVM subVar)
                         {
                             subVar.IsDpCurvesValidationErrors = dpQvPipeConnectionsHasErrors;
@@ -637,9 +637,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         /// Reassigns SubItemID only when the current one lies outside the band for the connector
         /// type. A connector already inside its band keeps its pairing.
         /// </summary>
-        void SetSubItemId(string connecterType)
+        void SetSubItemId(string connectorType)
         {
-            switch (connecterType)
+            switch (connectorType)
             {
                 case "Primary":
                     if (SubItemID is < 101 or > 129) SubItemID = GetNextSubItemID();
@@ -672,9 +672,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     break;
             }
         }
-        void SetConnectorTypeExtensions(string connecterType)
+        void SetConnectorTypeExtensions(string connectorType)
         {
-            switch (connecterType)
+            switch (connectorType)
             {
                 case "Primary":
                     ConnectorTypeExtentions = primaryFunctionsForMapping;
@@ -816,7 +816,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             // The count is maxAllowed - minAllowed + 1, so both ends are included. For example,
             // 101..129 is 29 candidates.
             int availableId = Enumerable.Range(minAllowed, maxAllowed - minAllowed + 1)
-                                        .FirstOrDefault(ConnID => !usedSet.Contains((short)ConnID));
+                                        .FirstOrDefault(id => !usedSet.Contains((short)id));
 
             // FirstOrDefault yields 0 when nothing is free. 0 can only mean "none" because every
             // band passed in starts at 1 or higher.

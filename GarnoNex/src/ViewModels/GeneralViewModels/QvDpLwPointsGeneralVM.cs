@@ -992,10 +992,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         {
             // Slot order: 0 FanSpeed, 1 RefLw, 2 Qv, 3 Dp, 4 to 11 Lw63 to Lw8000. Pasted values
             // overwrite slots from startIndex onward.
-            string[] testArray = new string[] { FanSpeed, RefLw, Qv, Dp, Lw63, Lw125, Lw250, Lw500, Lw1000, Lw2000, Lw4000, Lw8000 };
+            string[] cellValues = new string[] { FanSpeed, RefLw, Qv, Dp, Lw63, Lw125, Lw250, Lw500, Lw1000, Lw2000, Lw4000, Lw8000 };
             for (int i = 0; i < endIndex; i++)
             {
-                testArray[startIndex] = clipBoardContentArray[i];
+                cellValues[startIndex] = clipBoardContentArray[i];
                 //Limit condition is not allowed to enter fanspeed if the KOCT is present.
                 if (startIndex == 0 && !( (GeneralVentilationVariantVM)VariantVM).IsKoctTableInUse)
                 {
@@ -1010,25 +1010,25 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             // Change checking is turned off while the setters below run. Each setter calls
             // CheckQvDpLwChanges, and the single call at the end does the check once.
             this.CheckChanges.IsDisableChangeChecking = true;
-            FanSpeed = testArray[0];
-            Qv = testArray[2];
-            Dp = testArray[3];
+            FanSpeed = cellValues[0];
+            Qv = cellValues[2];
+            Dp = cellValues[3];
             // Without a KOCT table the eight bands are pasted. With one, only RefLw is pasted,
             // because the band levels are then calculated.
             if (!((GeneralVentilationVariantVM)VariantVM).IsKoctTableInUse)
             {
-                Lw63 = testArray[4];
-                Lw125 = testArray[5];
-                Lw250 = testArray[6];
-                Lw500 = testArray[7];
-                Lw1000 = testArray[8];
-                Lw2000 = testArray[9];
-                Lw4000 = testArray[10];
-                Lw8000 = testArray[11];
+                Lw63 = cellValues[4];
+                Lw125 = cellValues[5];
+                Lw250 = cellValues[6];
+                Lw500 = cellValues[7];
+                Lw1000 = cellValues[8];
+                Lw2000 = cellValues[9];
+                Lw4000 = cellValues[10];
+                Lw8000 = cellValues[11];
             }
             else
             {
-                RefLw = testArray[1];
+                RefLw = cellValues[1];
             }
             this.CheckChanges.IsDisableChangeChecking = false;
             CheckQvDpLwChanges();           

@@ -271,10 +271,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         private void ValidateQvDp()
         {
             var QvZero = ValidateZero(nameof(AirFlow), this);
-            var DoubleSlidePressureDropZero = ValidateZero(nameof(PressureDrop), this);
+            var pressureDropZero = ValidateZero(nameof(PressureDrop), this);
             string ValueZeroErrors = string.Empty;
             MCCommonUtils.JoinStringsWithCR(ref ValueZeroErrors, QvZero);
-            MCCommonUtils.JoinStringsWithCR(ref ValueZeroErrors, DoubleSlidePressureDropZero);
+            MCCommonUtils.JoinStringsWithCR(ref ValueZeroErrors, pressureDropZero);
             this.ZeroValueError = ValueZeroErrors;
             ValidateForEqualFlow();
             ValidateForMinimumValuePairs();

@@ -175,8 +175,8 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             // Static pressure is checked only for these two product classes, and only when static
             // pressure drop is on. The velocity and flow checks can both apply and add to the same
             // message.
-            if ((GeneralVentilationVariantVM.GeneralVentilationProduct.ClassID == 4476737u ||
-                GeneralVentilationVariantVM.GeneralVentilationProduct.ClassID == 4474177u) &&
+            if ((GeneralVentilationVariantVM.GeneralVentilationProduct.ClassID == BaseClassBelvilix.AirDeviceWithIO ||
+                GeneralVentilationVariantVM.GeneralVentilationProduct.ClassID == BaseClassBelvilix.AirDevice) &&
                 GeneralVentilationVariantVM.IsStaticPressureDrop)
             {
                 if (GeneralVentilationVariantVM.IsUsingVelocity)

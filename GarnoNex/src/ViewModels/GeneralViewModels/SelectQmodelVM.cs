@@ -147,7 +147,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         public void ReadQmodelAttachments()
         {
             List<string> qmodelAttachments = new List<string>();
-            this.mainVM.QbController.ReadQmodelAttachments(qmodelAttachments, this.mainVM.CurrentClass.QbaseClass, (MCDatabaseController.Models.Products.FanProduct.UserDeviceType)this.mainVM.SelectedUserDeviceType);
+            this.mainVM.QbController.ReadQmodelAttachments(qmodelAttachments, this.mainVM.CurrentClass.QbaseClass, this.mainVM.SelectedUserDeviceType);
             // The collection is cleared and refilled instead of replaced, so bindings keep the
             // same instance.
             this.QmodelAttachments.Clear();

@@ -46,7 +46,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             {
                 ProductAttribute dnDAtr;
                 // The attribute key is built from the member name of the anonymous object.
-                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { HnDeviceDimData = (short)1649 }), out dnDAtr);
+                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { HnDeviceDimData = (short)QbaseInternalAttributeID.HnDeviceDimData }), out dnDAtr);
                 MCDatabaseController.Models.OverridedMagiQpd.HnDeviceDimData dnDValue = (MCDatabaseController.Models.OverridedMagiQpd.HnDeviceDimData)dnDAtr.GetValue<object>();
                 if (dnDValue != null)
                 {
@@ -67,7 +67,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     // OverflowException.
                     short convertedValue = Convert.ToInt16(tempVal);
                     ProductAttribute dnDAtr;
-                    VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { HnDeviceDimData = (short)1649 }), out dnDAtr);
+                    VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { HnDeviceDimData = (short)QbaseInternalAttributeID.HnDeviceDimData }), out dnDAtr);
                     MCDatabaseController.Models.OverridedMagiQpd.HnDeviceDimData dnDValue = (MCDatabaseController.Models.OverridedMagiQpd.HnDeviceDimData)dnDAtr.GetValue<object>();
                     // Only existing dimension data is updated. When the attribute holds none, the
                     // edit is dropped.
@@ -133,7 +133,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         public void ReturnOriginalValues()
         {
             ProductAttribute hnDnAtr;
-            VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { HnDeviceDimData = (short)1649 }), out hnDnAtr);
+            VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { HnDeviceDimData = (short)QbaseInternalAttributeID.HnDeviceDimData }), out hnDnAtr);
             MCDatabaseController.Models.OverridedMagiQpd.HnDeviceDimData dnDValue = (MCDatabaseController.Models.OverridedMagiQpd.HnDeviceDimData)hnDnAtr.GetValue<object>();
             // With no dimension data, assigning empty text fails the parse and changes nothing.
             if (dnDValue != null)

@@ -88,7 +88,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             get
             {
                 ProductAttribute productAtr;
-                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)1650 }), out productAtr);
+                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)QbaseInternalAttributeID.AirDeviceDimData }), out productAtr);
                 AirDeviceDimData flowDimValue = (AirDeviceDimData)productAtr.GetValue<object>();
                 if (flowDimValue != null)
                 {
@@ -99,7 +99,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             set
             {
                 ProductAttribute productAtr;
-                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)1650 }), out productAtr);
+                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)QbaseInternalAttributeID.AirDeviceDimData }), out productAtr);
                 AirDeviceDimData flowDimValue = (AirDeviceDimData)productAtr.GetValue<object>();
                 if (flowDimValue != null)
                 {
@@ -123,7 +123,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             get
             {
                 ProductAttribute productAtr;
-                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)1650 }), out productAtr);
+                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)QbaseInternalAttributeID.AirDeviceDimData }), out productAtr);
                 AirDeviceDimData flowDimValue = (AirDeviceDimData)productAtr.GetValue<object>();
                 if (flowDimValue != null)
                 {
@@ -134,7 +134,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             set
             {
                 ProductAttribute productAtr;
-                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)1650 }), out productAtr);
+                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)QbaseInternalAttributeID.AirDeviceDimData }), out productAtr);
                 AirDeviceDimData flowDimValue = (AirDeviceDimData)productAtr.GetValue<object>();
                 if (flowDimValue != null)
                 {
@@ -155,7 +155,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             get
             {
                 ProductAttribute productAtr;
-                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)1650 }), out productAtr);
+                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)QbaseInternalAttributeID.AirDeviceDimData }), out productAtr);
                 AirDeviceDimData flowDimValue = (AirDeviceDimData)productAtr.GetValue<object>();
                 if (flowDimValue != null)
                 {
@@ -166,7 +166,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             set
             {
                 ProductAttribute productAtr;
-                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)1650 }), out productAtr);
+                VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)QbaseInternalAttributeID.AirDeviceDimData }), out productAtr);
                 AirDeviceDimData flowDimValue = (AirDeviceDimData)productAtr.GetValue<object>();
                 if (flowDimValue != null)
                 {
@@ -271,7 +271,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
         public void ReturnOriginalValues()
         {
             ProductAttribute productAtr;
-            VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)1650 }), out productAtr);
+            VariantVM.Variant.TryGetAttribute(MCCommonUtils.GetName(new { AirDeviceDimData = (short)QbaseInternalAttributeID.AirDeviceDimData }), out productAtr);
             AirDeviceDimData flowDimValue = (AirDeviceDimData)productAtr.GetValue<object>();
             if (flowDimValue != null)
             {

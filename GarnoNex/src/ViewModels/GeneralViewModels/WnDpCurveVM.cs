@@ -154,7 +154,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 			{
 				// Only this class id sends curve errors to the substation variant. Any other class
 				// leaves the flag as it is.
-				case 5460808u:
+				case (uint)Enums.QbaseClass.SUBSTATION:
                     // This is a hard cast: if the current variant is not a SubstationVariantVM, it
                     // throws instead of returning null.
                     SubstationVariantVM substationVariantVM = (SubstationVariantVM)this.variantVM.MainVM.CurrentProductVM.CurrentVariantVM;

@@ -709,51 +709,51 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             }
             else
             {
-                string erros = string.Empty;
+                string errors = string.Empty;
                 // DN is checked for negative first, and for zero only when that passes, so a row
                 // shows at most one of the two messages for it. An empty DN is not validated and
                 // leaves the error empty.
-                if (!DN.Equals(string.Empty)) { short.TryParse(DN, NumberStyles.Any, CultureInfo.InvariantCulture, out short res); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(res, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(res, "")); }
-                dnErrors = erros;
+                if (!DN.Equals(string.Empty)) { short.TryParse(DN, NumberStyles.Any, CultureInfo.InvariantCulture, out short res); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(res, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(res, "")); }
+                dnErrors = errors;
                 // Only the columns of the fitting kind set on the variant are validated and
                 // assigned. Error fields of other kinds keep whatever text they last held.
-                if (VariantVM.IsElbow) { if (!W90.Equals(string.Empty)) { float.TryParse(W90, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsElbow) w90Errors = erros;
-                if (VariantVM.IsElbow) { if (!W45.Equals(string.Empty)) { float.TryParse(W45, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsElbow) w45Errors = erros;
+                if (VariantVM.IsElbow) { if (!W90.Equals(string.Empty)) { float.TryParse(W90, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsElbow) w90Errors = errors;
+                if (VariantVM.IsElbow) { if (!W45.Equals(string.Empty)) { float.TryParse(W45, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsElbow) w45Errors = errors;
                 // Joint rows validate EPD alone, using the same negative-then-zero order as DN.
-                if (VariantVM.IsPipeJointType) { if (!EPD.Equals(string.Empty)) { float.TryParse(EPD, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsPipeJointType) epdErrors = erros;
+                if (VariantVM.IsPipeJointType) { if (!EPD.Equals(string.Empty)) { float.TryParse(EPD, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsPipeJointType) epdErrors = errors;
                 // Reduction rows validate RED alone, in the same way.
-                if (VariantVM.IsReduction) { if (!RED.Equals(string.Empty)) { float.TryParse(RED, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsReduction) redErrors = erros;
+                if (VariantVM.IsReduction) { if (!RED.Equals(string.Empty)) { float.TryParse(RED, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsReduction) redErrors = errors;
                 // T-branch rows validate the six columns TA, TD, TG, TVA, TVD and TVG in this
                 // order.
-                if (VariantVM.IsTBranch) { if (!TA.Equals(string.Empty)) { float.TryParse(TA, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsTBranch) taErrors = erros;
-                if (VariantVM.IsTBranch) { if (!TD.Equals(string.Empty)) { float.TryParse(TD, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsTBranch) tdErrors = erros;
-                if (VariantVM.IsTBranch) { if (!TG.Equals(string.Empty)) { float.TryParse(TG, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsTBranch) tgErrors = erros;
-                if (VariantVM.IsTBranch) { if (!TVA.Equals(string.Empty)) { float.TryParse(TVA, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsTBranch) tvaErrors = erros;
-                if (VariantVM.IsTBranch) { if (!TVD.Equals(string.Empty)) { float.TryParse(TVD, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsTBranch) tvdErrors = erros;
-                if (VariantVM.IsTBranch) { if (!TVG.Equals(string.Empty)) { float.TryParse(TVG, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsTBranch) tvgErrors = erros;
+                if (VariantVM.IsTBranch) { if (!TA.Equals(string.Empty)) { float.TryParse(TA, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsTBranch) taErrors = errors;
+                if (VariantVM.IsTBranch) { if (!TD.Equals(string.Empty)) { float.TryParse(TD, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsTBranch) tdErrors = errors;
+                if (VariantVM.IsTBranch) { if (!TG.Equals(string.Empty)) { float.TryParse(TG, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsTBranch) tgErrors = errors;
+                if (VariantVM.IsTBranch) { if (!TVA.Equals(string.Empty)) { float.TryParse(TVA, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsTBranch) tvaErrors = errors;
+                if (VariantVM.IsTBranch) { if (!TVD.Equals(string.Empty)) { float.TryParse(TVD, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsTBranch) tvdErrors = errors;
+                if (VariantVM.IsTBranch) { if (!TVG.Equals(string.Empty)) { float.TryParse(TVG, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsTBranch) tvgErrors = errors;
                 // Rows of the other kind validate WS, WSA, WSD, STV, K and KST in this order.
-                if (VariantVM.IsOtherType) { if (!WS.Equals(string.Empty)) { float.TryParse(WS, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsOtherType) wsErrors = erros;
-                if (VariantVM.IsOtherType) { if (!WSA.Equals(string.Empty)) { float.TryParse(WSA, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsOtherType) wsaErrors = erros;
-                if (VariantVM.IsOtherType) { if (!WSD.Equals(string.Empty)) { float.TryParse(WSD, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsOtherType) wsdErrors = erros;
-                if (VariantVM.IsOtherType) { if (!STV.Equals(string.Empty)) { float.TryParse(STV, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsOtherType) stvErrors = erros;
-                if (VariantVM.IsOtherType) { if (!K.Equals(string.Empty)) { float.TryParse(K, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsOtherType) kErrors = erros;
-                if (VariantVM.IsOtherType) { if (!KST.Equals(string.Empty)) { float.TryParse(KST, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (erros.Equals(string.Empty)) erros = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
-                if (VariantVM.IsOtherType) kstErrors = erros;
+                if (VariantVM.IsOtherType) { if (!WS.Equals(string.Empty)) { float.TryParse(WS, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsOtherType) wsErrors = errors;
+                if (VariantVM.IsOtherType) { if (!WSA.Equals(string.Empty)) { float.TryParse(WSA, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsOtherType) wsaErrors = errors;
+                if (VariantVM.IsOtherType) { if (!WSD.Equals(string.Empty)) { float.TryParse(WSD, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsOtherType) wsdErrors = errors;
+                if (VariantVM.IsOtherType) { if (!STV.Equals(string.Empty)) { float.TryParse(STV, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsOtherType) stvErrors = errors;
+                if (VariantVM.IsOtherType) { if (!K.Equals(string.Empty)) { float.TryParse(K, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsOtherType) kErrors = errors;
+                if (VariantVM.IsOtherType) { if (!KST.Equals(string.Empty)) { float.TryParse(KST, NumberStyles.Any, CultureInfo.InvariantCulture, out float r); errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForNegativeValue(r, "")); if (errors.Equals(string.Empty)) errors = ValidationUtils.GetValidationError(GeneralValidations.ValidateForZero(r, "")); } }
+                if (VariantVM.IsOtherType) kstErrors = errors;
             }
             // Must run after all column errors are set, because it joins them into the row message
             // and triggers the summary check on the variant.
