@@ -197,11 +197,11 @@ namespace GarnoNex.ViewModels.ProductViewModels
             // fewer, every direction reads as not set.
             if (Product.Attributes.Count > 18)
             {
-                string iTypes = Product.Attributes["InstallationDef"].GetValue<string>();
-                if (!string.IsNullOrEmpty(iTypes))
+                string installationDef = Product.Attributes["InstallationDef"].GetValue<string>();
+                if (!string.IsNullOrEmpty(installationDef))
                 {
                     // Contains does a substring match on the codes, not an exact token comparison.
-                    if (iTypes.Contains(installation))
+                    if (installationDef.Contains(installation))
                     {
                         return true;
                     }

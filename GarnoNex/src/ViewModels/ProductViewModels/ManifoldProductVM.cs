@@ -157,14 +157,14 @@ namespace GarnoNex.ViewModels.ProductViewModels
 
             ManifoldVariantVM currentVariantVM = (ManifoldVariantVM)CurrentVariantVM;
 
-            ProductAttribute bpi, dpCurvesManifoldArray, dpCurvesPipingArray;
+            ProductAttribute branchPressureLossAttr, dpCurvesManifoldArray, deviceDimDataAttr;
 
-            ManifoldProduct.TryGetAttribute(MCCommonUtils.GetName(() => ManifoldProduct.BranchPressureLossInstance), out bpi);
+            ManifoldProduct.TryGetAttribute(MCCommonUtils.GetName(() => ManifoldProduct.BranchPressureLossInstance), out branchPressureLossAttr);
             ManifoldProduct.TryGetAttribute(MCCommonUtils.GetName(() => ManifoldProduct.DpCurvesManifoldArray), out dpCurvesManifoldArray);
-            ManifoldProduct.TryGetAttribute(MCCommonUtils.GetName(() => ManifoldProduct.HvacHmGTDeviceDimData), out dpCurvesPipingArray);
+            ManifoldProduct.TryGetAttribute(MCCommonUtils.GetName(() => ManifoldProduct.HvacHmGTDeviceDimData), out deviceDimDataAttr);
 
             //These attributes should never be null,but just in case: 
-            if (bpi == null || dpCurvesManifoldArray == null || dpCurvesPipingArray == null)
+            if (branchPressureLossAttr == null || dpCurvesManifoldArray == null || deviceDimDataAttr == null)
             {
                 MainVM.ErrorH.AddError(new PException("Some attributes are missing for manifold"));
                 return -1;
@@ -172,7 +172,7 @@ namespace GarnoNex.ViewModels.ProductViewModels
 
             // Read before the switch; Func is set below to 10 for stop valves and 20 for balancing
             // valves.
-            HnDeviceDimData hvacHmGTDeviceDimData = (HnDeviceDimData)dpCurvesPipingArray.GetValue<object>();
+            HnDeviceDimData hvacHmGTDeviceDimData = (HnDeviceDimData)deviceDimDataAttr.GetValue<object>();
 
             switch (ValveType)
             {
@@ -184,7 +184,7 @@ namespace GarnoNex.ViewModels.ProductViewModels
                         Qv = -999,
                         Dp = -999
                     });
-                    bpi.SetValue<object[]>(null);
+                    branchPressureLossAttr.SetValue<object[]>(null);
                     ((ManifoldProduct)Product).ADpCurvesPipingList.Clear();
                     if (currentVariantVM != null)
                         currentVariantVM.SetVariantViewModels();
@@ -194,11 +194,11 @@ namespace GarnoNex.ViewModels.ProductViewModels
                     break;
                 case ManifoldProduct.ValveTypes.BALANCING:
                     // Balancing valve: branch losses start empty and the manifold curve is cleared
-                    // before the list is rebuilt from bpi.
+                    // before the list is rebuilt from branchPressureLossAttr.
                     List<ADpCurves> pipes = new List<ADpCurves>();
-                    bpi.SetValue<object[]>(pipes.ToArray());
+                    branchPressureLossAttr.SetValue<object[]>(pipes.ToArray());
                     dpCurvesManifoldArray.SetValue<object>(null);
-                    ((ManifoldProduct)Product).ADpCurvesManifoldArrayToList(bpi);
+                    ((ManifoldProduct)Product).ADpCurvesManifoldArrayToList(branchPressureLossAttr);
                     if (currentVariantVM != null)
                         currentVariantVM.SetVariantViewModels();
                     hvacHmGTDeviceDimData.Func = 20;

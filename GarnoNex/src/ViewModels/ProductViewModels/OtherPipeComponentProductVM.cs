@@ -134,33 +134,33 @@ namespace GarnoNex.ViewModels.ProductViewModels
         /// </summary>
         protected static List<short> CheckShapeCode(OtherPipeComponentProduct product)
         {
-            short num = 0;
+            short shapeCode = 0;
             switch (product.DeviceType) 
             { 
                 case OtherPipeComponentProduct.ComponentDeviceType.Accumulator:
-                    num = 506;
+                    shapeCode = 506;
                     break;
                 case OtherPipeComponentProduct.ComponentDeviceType.AirSeparator:
-                    num = 510;
+                    shapeCode = 510;
                     break;
                 case OtherPipeComponentProduct.ComponentDeviceType.ExpansionVessel:
-                    num = 505;
+                    shapeCode = 505;
                     break;
                 case OtherPipeComponentProduct.ComponentDeviceType.Filter:
-                    num = 530;
+                    shapeCode = 530;
                     break;
                 case OtherPipeComponentProduct.ComponentDeviceType.FlowMeter:
-                    num = 500;
+                    shapeCode = 500;
                     break;
                 case OtherPipeComponentProduct.ComponentDeviceType.Joint:
-                    num = 520;
+                    shapeCode = 520;
                     break;
                 case OtherPipeComponentProduct.ComponentDeviceType.OtherSingleResistance:
-                    num = 590;
+                    shapeCode = 590;
                     break;
             }
 
-            return new List<short> { num };
+            return new List<short> { shapeCode };
         }
         /// <summary>
         /// Makes sure the ScopeShape attribute exists, then always overwrites it with the code for

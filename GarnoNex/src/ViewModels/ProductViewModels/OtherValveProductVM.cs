@@ -124,7 +124,7 @@ namespace GarnoNex.ViewModels.ProductViewModels
             {
                 // Attribute 1110 holds the selected shape as a list of shorts; only the first
                 // entry is used.
-                otherValveProduct.TryGetAttribute(1110, out ProductAttribute shapeAttr);
+                otherValveProduct.TryGetAttribute((int)QbaseInternalAttributeID.Shape, out ProductAttribute shapeAttr);
                 if (shapeAttr != null && shapeAttr.GetValue<List<short>>().Count > 0)
                 {
                     short selectedShape = shapeAttr.GetValue<List<short>>()[0];

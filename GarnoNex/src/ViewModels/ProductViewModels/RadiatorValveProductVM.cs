@@ -270,9 +270,8 @@ namespace GarnoNex.ViewModels.ProductViewModels
             {
                 bool hasValidDeviceDimData = false;
 
-                foreach (Variant _rawVariant in Product.Variants)
+                foreach (Variant variant in Product.Variants)
                 {
-                    Variant variant = _rawVariant;
                     // A single variant with a non-null HnDeviceDimData value is enough to ask for
                     // confirmation.
                     if ((variant.Attributes["HnDeviceDimData"].GetValue<object>()) != null)

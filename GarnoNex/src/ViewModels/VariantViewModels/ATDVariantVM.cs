@@ -202,7 +202,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
       get
       {
         // Supply air is recognised by the current class's Qbase class number only.
-        return MainVM.CurrentClass.QbaseClass == 4477761u;
+        return MainVM.CurrentClass.QbaseClass == BaseClassBelvilix.AirTerminalDevice;
       }
     }
   }

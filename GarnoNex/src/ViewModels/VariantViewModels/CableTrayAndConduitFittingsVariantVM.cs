@@ -195,9 +195,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
         }
         protected override string OnValidate(string propertyName)
         {
-            string result = string.Empty;
-
-            return result;
+            return string.Empty;
         }
         private void SetVariantViewModels()
         {

@@ -413,8 +413,8 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 foreach (Shape shape in CodeStructProduct.ShapeList)
                 {
                     Cylinder newCylinder = (Cylinder)shape;
-                    CylinderVM newCylinderNewCylinderVM = new CylinderVM(newCylinder, this, CheckCodeStructChanges);
-                    ShapeVMs.Add(newCylinderNewCylinderVM);
+                    CylinderVM newCylinderVM = new CylinderVM(newCylinder, this, CheckCodeStructChanges);
+                    ShapeVMs.Add(newCylinderVM);
                 }
             }
         }
@@ -454,16 +454,16 @@ namespace GarnoNex.ViewModels.VariantViewModels
                     foreach (Shape shape in CodeStructProduct.DistinctShapeList)
                     {
                         Cylinder newCylinder = (Cylinder)shape;
-                        CylinderVM novCylinderVM = new CylinderVM(newCylinder, this, CheckCodeStructChanges);
-                        DistinctShapesVMs.Add(novCylinderVM);
+                        CylinderVM newCylinderVM = new CylinderVM(newCylinder, this, CheckCodeStructChanges);
+                        DistinctShapesVMs.Add(newCylinderVM);
                     }
                 }
                 else
                 {
                     Cylinder newCylinder = new Cylinder(-999);
                     CodeStructProduct.DistinctShapeList.Add(newCylinder);
-                    CylinderVM novCylinderVM = new CylinderVM(newCylinder, this, CheckCodeStructChanges);
-                    DistinctShapesVMs.Add(novCylinderVM);
+                    CylinderVM newCylinderVM = new CylinderVM(newCylinder, this, CheckCodeStructChanges);
+                    DistinctShapesVMs.Add(newCylinderVM);
                 }
             }
         }
@@ -480,8 +480,8 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 foreach (var rectangleRange in CodeStructProduct.RectangleRangeList)
                 {
                     string range = App.LocalStr("Label_Range") + (RectangleRangeVMs.Count + 1).ToString();
-                    RectangleRangeVM novRectangleRangeVM = new RectangleRangeVM(rectangleRange, this, CheckCodeStructChanges, range);
-                    RectangleRangeVMs.Add(novRectangleRangeVM);
+                    RectangleRangeVM newRectangleRangeVM = new RectangleRangeVM(rectangleRange, this, CheckCodeStructChanges, range);
+                    RectangleRangeVMs.Add(newRectangleRangeVM);
                 }
             }
             else
@@ -489,8 +489,8 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 RectangleRange newRectangleRange = new RectangleRange(-999, -999, -999, -999, -999, -999);
                 CodeStructProduct.RectangleRangeList.Add(newRectangleRange);
                 string range = App.LocalStr("Label_Range") + (RectangleRangeVMs.Count + 1).ToString();
-                RectangleRangeVM novRectangleRangeVM = new RectangleRangeVM(newRectangleRange, this, CheckCodeStructChanges, range);
-                RectangleRangeVMs.Add(novRectangleRangeVM);
+                RectangleRangeVM newRectangleRangeVM = new RectangleRangeVM(newRectangleRange, this, CheckCodeStructChanges, range);
+                RectangleRangeVMs.Add(newRectangleRangeVM);
             }
         }
 
@@ -501,24 +501,24 @@ namespace GarnoNex.ViewModels.VariantViewModels
         public void AddRectanglesRow()
         {
             IsValidationAllowed = false;
-            Shape canvasCalculation = null;
-            ShapeVM novRectanglesVM = null;
+            Shape newShape = null;
+            ShapeVM newShapeVM = null;
 
             if (sizingMode == 5 || sizingMode == 3)
             {
-                canvasCalculation = new Rectangles(-999, -999, -999);
-                novRectanglesVM = new RectanglesVM((Rectangles)canvasCalculation, this, CheckCodeStructChanges, RectangleTypes.Distinct);
+                newShape = new Rectangles(-999, -999, -999);
+                newShapeVM = new RectanglesVM((Rectangles)newShape, this, CheckCodeStructChanges, RectangleTypes.Distinct);
 
             }
             else if (sizingMode == 4)
             {
-                canvasCalculation = new Cylinder(-999);
-                novRectanglesVM = new CylinderVM((Cylinder)canvasCalculation, this, CheckCodeStructChanges);
+                newShape = new Cylinder(-999);
+                newShapeVM = new CylinderVM((Cylinder)newShape, this, CheckCodeStructChanges);
             }
 
             // The product list and the grid are appended together, so their indexes stay aligned.
-            CodeStructProduct.DistinctShapeList.Add(canvasCalculation);
-            DistinctShapesVMs.Add(novRectanglesVM);
+            CodeStructProduct.DistinctShapeList.Add(newShape);
+            DistinctShapesVMs.Add(newShapeVM);
 
             CheckCodeStructChanges.CheckRectanglesChanges();
             CheckIfRectanglesButtonsEnabled();
@@ -550,8 +550,8 @@ namespace GarnoNex.ViewModels.VariantViewModels
             }
             string newRangeNumber = (maxRange + 1).ToString();
             string range = App.LocalStr("Label_Range") + newRangeNumber;
-            RectangleRangeVM novRectangleRangeVM = new RectangleRangeVM(newRectangleRange, this, CheckCodeStructChanges, range);
-            RectangleRangeVMs.Add(novRectangleRangeVM);
+            RectangleRangeVM newRectangleRangeVM = new RectangleRangeVM(newRectangleRange, this, CheckCodeStructChanges, range);
+            RectangleRangeVMs.Add(newRectangleRangeVM);
 
 
             CheckCodeStructChanges.CheckRectangleRangeChanges();

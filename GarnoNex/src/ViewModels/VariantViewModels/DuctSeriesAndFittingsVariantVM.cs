@@ -75,7 +75,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
         /// 13 is the only length-class code that switches the form to Rin input (see deduceIsRin).
         /// Every predefined class stays on RPerD.
         /// </summary>
-        private const short RectangularLenghtRinCustom = 13;
+        private const short RectangularLengthRinCustom = 13;
 
         private const short CircularShapeNotDefined = 0;
         private const short CircularShapeSmooth = 1;
@@ -1420,7 +1420,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
         {
             get
             {
-                return Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[3]
+                return Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[SubtypeIndexFourthConnection]
                     .Equals(CircularShapeNotDefined);
             }
 
@@ -1437,7 +1437,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
         {
             get
             {
-                return Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[3].Equals(CircularShapeSmooth);
+                return Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[SubtypeIndexFourthConnection].Equals(CircularShapeSmooth);
             }
 
             set
@@ -1552,14 +1552,14 @@ namespace GarnoNex.ViewModels.VariantViewModels
         {
             get
             {
-                var guidedVanesIndex = Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[3];
-                return guidedVanesIndex != CircularShapeNotDefined;
+                var circularShape = Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[SubtypeIndexFourthConnection];
+                return circularShape != CircularShapeNotDefined;
             }
 
             set
             {
-                var value1 = value ? CircularShapeSmooth : CircularShapeNotDefined;
-                SetQpdSubTypeValueAtIndex(value1, SubtypeIndexFourthConnection);
+                var circularShape = value ? CircularShapeSmooth : CircularShapeNotDefined;
+                SetQpdSubTypeValueAtIndex(circularShape, SubtypeIndexFourthConnection);
                 NotifyPropertyChanged("HasVanes");
             }
         }
@@ -1575,7 +1575,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             // CheckSummaryValidationErrors use the flag as of the last read or set.
             get
             {
-                var lengthClass = Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[4];
+                var lengthClass = Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[SubtypeIndexLengthClass];
 
                 var result = deduceIsRPerD(lengthClass);
 
@@ -1613,7 +1613,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
         {
             get
             {
-                var lengthClass = Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[4];
+                var lengthClass = Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[SubtypeIndexLengthClass];
 
                 var result = deduceIsRin(lengthClass);
 
@@ -1637,7 +1637,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                     NotifyPropertyChanged("RPerD");
                     NotifyPropertyChanged("Rin");
                     // Code 13 is what IsUsingRin reads back as true.
-                    SetQpdSubTypeValueAtIndex(RectangularLenghtRinCustom, SubtypeIndexLengthClass);
+                    SetQpdSubTypeValueAtIndex(RectangularLengthRinCustom, SubtypeIndexLengthClass);
                     NotifyPropertyChanged("IsUsingRin");
                     NotifyPropertyChanged("IsUsingRPerD");
                     ValidateRin();
@@ -1667,7 +1667,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
         {
             // If this proprety comes true then isUsingRin comes true
 
-            return lengthClass.Equals(RectangularLenghtRinCustom);
+            return lengthClass.Equals(RectangularLengthRinCustom);
         }
 
         /// <summary>
@@ -2196,7 +2196,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             // codes Short, Medium and Long.
             get
             {
-                return Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[4]
+                return Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[SubtypeIndexLengthClass]
                     .Equals(BranchOutletOrSPartPortSizeSupportedForZeroOne);
             }
 
@@ -2214,7 +2214,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
         {
             get
             {
-                return Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[4]
+                return Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[SubtypeIndexLengthClass]
                     .Equals(BranchOutletOrSPartPortSizeSupportedForTwoThree);
             }
 
@@ -2232,7 +2232,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
         {
             get
             {
-                return Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[4]
+                return Product.Attributes["qpdSubTypeCode"].GetValue<List<short>>()[SubtypeIndexLengthClass]
                     .Equals(BranchOutletOrSPartPortSizeSupportedForAll);
             }
 

@@ -153,9 +153,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
 
         protected override string OnValidate(string propertyName)
         {
-            string errorMessage = String.Empty;
-
-            return errorMessage;
+            return String.Empty;
         }
 
         public override void SetVariantViewModels()

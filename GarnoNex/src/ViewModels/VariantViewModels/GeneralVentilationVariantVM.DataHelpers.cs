@@ -100,7 +100,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 SetVariantViewModels();
             }
         }
-        private void VerifysSoundDataRemove()
+        private void VerifySoundDataRemove()
         {
             //verify if data need to be erased 
             bool isADpCurvesListEmpty = IsEmptyADpCurvesList(GeneralVentilationVariant.ADpCurvesList);
@@ -111,12 +111,13 @@ namespace GarnoNex.ViewModels.VariantViewModels
 
             // Removal is offered only when pressure data existed originally and has now been
             // emptied, and the check uses the list that matches the adjustable mode.
-            bool conditionA = IsAdjustable && isADpCurvesListEmpty && !isOriginalADpCurvesListEmpty;
-            bool conditionB = !IsAdjustable && isQvDpPointsListEmpty && !isOriginalQvDpPointsListEmpty;
-            if (conditionA || conditionB)
+            bool isAdjustablePressureDataRemoved = IsAdjustable && isADpCurvesListEmpty && !isOriginalADpCurvesListEmpty;
+            bool isNonAdjustablePressureDataRemoved = !IsAdjustable && isQvDpPointsListEmpty && !isOriginalQvDpPointsListEmpty;
+            if (isAdjustablePressureDataRemoved || isNonAdjustablePressureDataRemoved)
             {
-                // Only the adjustable case asks for confirmation. When conditionB holds for a
-                // non-adjustable variant, nothing is cleared or restored here.
+                // Only the adjustable case asks for confirmation. When
+                // isNonAdjustablePressureDataRemoved holds for a non-adjustable variant, nothing is
+                // cleared or restored here.
                 if (IsAdjustable)
                 {
 
@@ -471,7 +472,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
 			{
 				// When the attribute is missing, it is created with ID 1650 and then fetched
 				// again, because the out value is still null after the first lookup.
-				GeneralVentilationVariant.AddAttribute(1650,
+				GeneralVentilationVariant.AddAttribute((short)QbaseInternalAttributeID.AirDeviceDimData,
 					typeof(object), AttributeName.SODimensioning,
 					typeof(AirDeviceDimData).Name);
 				GeneralVentilationVariant.TryGetAttribute(AttributeName.SODimensioning, out sODimensions);

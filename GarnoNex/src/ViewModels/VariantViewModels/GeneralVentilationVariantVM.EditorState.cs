@@ -547,12 +547,11 @@ namespace GarnoNex.ViewModels.VariantViewModels
 
                 if (val != null)
                 {
-                    float scrapingDepth = (float) val;
+                    float exponent = (float) val;
                     // "0.########" keeps up to eight decimals and drops trailing zeros, so 1.5f
                     // shows as "1.5" and 2f as "2". The comma replacement keeps the decimal point
                     // a dot whatever the current culture uses.
-                    string formattedDepth = string.Format("{0:0.########}", scrapingDepth).Replace(",", ".");
-                    return formattedDepth;
+                    return string.Format("{0:0.########}", exponent).Replace(",", ".");
                 }
 
                 return "2";
@@ -610,9 +609,8 @@ namespace GarnoNex.ViewModels.VariantViewModels
 
                 if (val != null)
                 {
-                    float scrapingDepth = (float) val;
-                    string formattedDepth = string.Format("{0:0.########}", scrapingDepth).Replace(",", ".");
-                    return formattedDepth;
+                    float exponent = (float) val;
+                    return string.Format("{0:0.########}", exponent).Replace(",", ".");
                 }
 
                 return "2";

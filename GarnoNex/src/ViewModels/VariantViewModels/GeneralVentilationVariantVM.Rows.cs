@@ -156,10 +156,10 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 // The shared change tracker is cast here rather than passed as
                 // CheckVentilationChanges; if MainVM.CheckChanges is some other type, the rows get
                 // null.
-                GarnoNex.ViewModels.GeneralViewModels.CheckVentilationChanges main = ((object)MainVM.CheckChanges) as GarnoNex.ViewModels.GeneralViewModels.CheckVentilationChanges;
+                GarnoNex.ViewModels.GeneralViewModels.CheckVentilationChanges checkVentilationChanges = MainVM.CheckChanges as GarnoNex.ViewModels.GeneralViewModels.CheckVentilationChanges;
                 foreach (MCDatabaseController.Models.OverridedMagiQpd.ADpCurves ADpCurves in GeneralVentilationVariant.ADpCurvesList)
                 {
-                    GarnoNex.ViewModels.GeneralViewModels.ADpCurvesVM ADpCurveRow = new GarnoNex.ViewModels.GeneralViewModels.ADpCurvesVM(ADpCurves, this, main);
+                    GarnoNex.ViewModels.GeneralViewModels.ADpCurvesVM ADpCurveRow = new GarnoNex.ViewModels.GeneralViewModels.ADpCurvesVM(ADpCurves, this, checkVentilationChanges);
                     ADpCurvesVMs.Add(ADpCurveRow);
                 }
             }
@@ -842,7 +842,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             // Validation is switched off so that removing sound data does not raise errors on the
             // way, and switched back on afterwards.
             IsValidationAllowed = false;
-            VerifysSoundDataRemove();
+            VerifySoundDataRemove();
             IsValidationAllowed = true;
         }
 

@@ -38,7 +38,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
             productVM.VariantLightVMs.Clear();
             product.Variants.Clear();
             product.TryGetAttribute(MCCommonUtils.GetName(new { AProduct.SizingMode }), out var SizingModeAttrPrd);
-            SizingModeAttrPrd?.SetValue((short)2);
+            SizingModeAttrPrd?.SetValue((short)MCCommonUtils.CalcMode.MODE2Q);
             // Drawing stays disabled for the whole rebuild and is enabled again only at the end of
             // the method; an exception in between leaves it disabled and may leave the wait cursor
             // showing.
@@ -265,46 +265,46 @@ namespace GarnoNex.ViewModels.VariantViewModels
             newProduct.McrCodeStruct = string.Empty;
             // Each attribute is added to the product and then nulled or cleared, so it exists on
             // the product with no value before the product is saved.
-            newProduct.AddAttribute((short)1650, typeof(object), MCCommonUtils.GetName(new { CVariantAttrId.Qmin_Qmax_dpmin_dpmax }), typeof(AirDeviceDimData).Name);
+            newProduct.AddAttribute((short)CVariantAttrId.Qmin_Qmax_dpmin_dpmax, typeof(object), MCCommonUtils.GetName(new { CVariantAttrId.Qmin_Qmax_dpmin_dpmax }), typeof(AirDeviceDimData).Name);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { CVariantAttrId.Qmin_Qmax_dpmin_dpmax }), out var QminAndQmaxAttrNew);
             QminAndQmaxAttrNew?.SetValue<object>(null);
-            newProduct.AddAttribute((short)1651, typeof(object), MCCommonUtils.GetName(new { CVariantAttrId.QvDpPoints }), typeof(DpCurve).Name);
+            newProduct.AddAttribute((short)CVariantAttrId.QvDpPoints, typeof(object), MCCommonUtils.GetName(new { CVariantAttrId.QvDpPoints }), typeof(DpCurve).Name);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { CVariantAttrId.QvDpPoints }), out var oldQvDpPointsAttr);
             oldQvDpPointsAttr?.SetValue<object>(null);
-            newProduct.AddAttribute((short)1657, typeof(object[]), MCCommonUtils.GetName(new { VariantAttributeID.QvDpLwPoints }), typeof(QvDpPoints).Name);
+            newProduct.AddAttribute((short)VariantAttributeID.QvDpLwPoints, typeof(object[]), MCCommonUtils.GetName(new { VariantAttributeID.QvDpLwPoints }), typeof(QvDpPoints).Name);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { VariantAttributeID.QvDpLwPoints }), out var QvDpLwPointsAttr);
             QvDpLwPointsAttr?.SetValue<object[]>(null);
-            newProduct.AddAttribute((short)1652, typeof(object[]), MCCommonUtils.GetName(new { VariantAttributeID.ADpCurves }), typeof(ADpCurves).Name);
+            newProduct.AddAttribute((short)VariantAttributeID.ADpCurves, typeof(object[]), MCCommonUtils.GetName(new { VariantAttributeID.ADpCurves }), typeof(ADpCurves).Name);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { VariantAttributeID.ADpCurves }), out var ADpCurvesAttr);
             ADpCurvesAttr?.SetValue<object[]>(null);
-            newProduct.AddAttribute((short)1653, typeof(object[]), MCCommonUtils.GetName(new { VariantAttributeID.QvDpPoints66 }), typeof(CQvDpLwPoints).Name);
+            newProduct.AddAttribute((short)VariantAttributeID.QvDpPoints66, typeof(object[]), MCCommonUtils.GetName(new { VariantAttributeID.QvDpPoints66 }), typeof(CQvDpLwPoints).Name);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { VariantAttributeID.QvDpPoints66 }), out var QvDpPoints66Attr);
             QvDpPoints66Attr?.SetValue<object[]>(null);
-            newProduct.AddAttribute((short)1655, typeof(object[]), MCCommonUtils.GetName(new { VariantAttributeID.AdLw }), typeof(CadLw).Name);
+            newProduct.AddAttribute((short)VariantAttributeID.AdLw, typeof(object[]), MCCommonUtils.GetName(new { VariantAttributeID.AdLw }), typeof(CadLw).Name);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { VariantAttributeID.AdLw }), out var AdLwAttr);
             AdLwAttr?.SetValue<object[]>(null);
-            newProduct.AddAttribute((short)1654, typeof(object), MCCommonUtils.GetName(new { VariantAttributeID.dLw }), typeof(CdLw).Name);
+            newProduct.AddAttribute((short)VariantAttributeID.dLw, typeof(object), MCCommonUtils.GetName(new { VariantAttributeID.dLw }), typeof(CdLw).Name);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { VariantAttributeID.dLw }), out var dLwAttr);
             dLwAttr?.SetValue<object>(null);
-            newProduct.AddAttribute((short)6602, typeof(object[]), MCCommonUtils.GetName(new { CVariantAttrId.KoctSupplyList }), typeof(CMcrKoctSupply).Name);
+            newProduct.AddAttribute((short)CVariantAttrId.KoctSupplyList, typeof(object[]), MCCommonUtils.GetName(new { CVariantAttrId.KoctSupplyList }), typeof(CMcrKoctSupply).Name);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { CVariantAttrId.KoctSupplyList }), out var KoctSupplyListAttr);
             KoctSupplyListAttr?.SetValue<object[]>(null);
-            newProduct.AddAttribute((short)6606, typeof(object[]), MCCommonUtils.GetName(new { CVariantAttrId.DLwList }), typeof(CMcrSoundPointsSupply).Name);
+            newProduct.AddAttribute((short)CVariantAttrId.DLwList, typeof(object[]), MCCommonUtils.GetName(new { CVariantAttrId.DLwList }), typeof(CMcrSoundPointsSupply).Name);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { CVariantAttrId.DLwList }), out var DLwListAttr);
             DLwListAttr?.SetValue<object[]>(null);
-            newProduct.AddAttribute((short)6600, typeof(object), MCCommonUtils.GetName(new { CVariantAttrId.McrUseKoct }), typeof(CMcrUseKoct).Name);
+            newProduct.AddAttribute((short)CVariantAttrId.McrUseKoct, typeof(object), MCCommonUtils.GetName(new { CVariantAttrId.McrUseKoct }), typeof(CMcrUseKoct).Name);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { CVariantAttrId.McrUseKoct }), out var McrUseKoctAttr);
             McrUseKoctAttr?.SetValue<object>(null);
-            newProduct.AddAttribute((short)6601, typeof(object), MCCommonUtils.GetName(new { CVariantAttrId.McrUseSupExtrSData }), typeof(CMcrUseSupExtrSData).Name);
+            newProduct.AddAttribute((short)CVariantAttrId.McrUseSupExtrSData, typeof(object), MCCommonUtils.GetName(new { CVariantAttrId.McrUseSupExtrSData }), typeof(CMcrUseSupExtrSData).Name);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { CVariantAttrId.McrUseSupExtrSData }), out var McrUseSupExtrSDataAttr);
             McrUseSupExtrSDataAttr?.SetValue<object>(null);
-            newProduct.AddAttribute((short)1694, typeof(object), MCCommonUtils.GetName(new { VariantAttributeID.QpdElectConnDimData }), typeof(QpdElectConnDimData).Name);
+            newProduct.AddAttribute((short)VariantAttributeID.QpdElectConnDimData, typeof(object), MCCommonUtils.GetName(new { VariantAttributeID.QpdElectConnDimData }), typeof(QpdElectConnDimData).Name);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { VariantAttributeID.QpdElectConnDimData }), out var QpdElectConnDimDataAttr);
             QpdElectConnDimDataAttr?.SetValue<object>(null);
-            newProduct.AddAttribute((short)1365, typeof(float), MCCommonUtils.GetName(new { CVariantAttrId.SafetyDistanceRound }), string.Empty);
+            newProduct.AddAttribute((short)CVariantAttrId.SafetyDistanceRound, typeof(float), MCCommonUtils.GetName(new { CVariantAttrId.SafetyDistanceRound }), string.Empty);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { CVariantAttrId.SafetyDistanceRound }), out var SafetyDistanceRoundAttr);
             SafetyDistanceRoundAttr?.Clear();
-            newProduct.AddAttribute((short)1302, typeof(float), MCCommonUtils.GetName(new { CVariantAttrId.SafetyDistanceRect }), string.Empty);
+            newProduct.AddAttribute((short)CVariantAttrId.SafetyDistanceRect, typeof(float), MCCommonUtils.GetName(new { CVariantAttrId.SafetyDistanceRect }), string.Empty);
             newProduct.TryGetAttribute(MCCommonUtils.GetName(new { CVariantAttrId.SafetyDistanceRect }), out var SafetyDistanceRectAttr);
             SafetyDistanceRectAttr?.Clear();
             // The product is saved only after all variants have been saved and the product-level

@@ -104,7 +104,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
 
 			// L02 data exists only for the product class with this ID, or for climate beams that
 			// are not passive.
-			if (productVM.Product.ClassID == 4477761 || this is ClimateBeamsVariantVM && ((ClimateBeamsVariantVM)this).IsNonPassiveClimateBeam)
+			if (productVM.Product.ClassID == BaseClassBelvilix.AirTerminalDevice || this is ClimateBeamsVariantVM && ((ClimateBeamsVariantVM)this).IsNonPassiveClimateBeam)
 			{
 				L02DataVM = new L02DataVM(MainVM, Variant, CheckVentilationChanges);
 				NotifyPropertyChanged("L02DataVM");

@@ -293,10 +293,10 @@ namespace GarnoNex.ViewModels.VariantViewModels
             // once, with one row, one is added, and with two or more only a single row is
             // appended. The return value is how many rows were added, for example 2 when the table
             // was empty.
-            int histRowCount = 2 - ADpCurvesPipingVMs.Count;
-            if (histRowCount > 0)
+            int needRowsToAdd = 2 - ADpCurvesPipingVMs.Count;
+            if (needRowsToAdd > 0)
             {
-                for (int i = 0; i < histRowCount; i++)
+                for (int i = 0; i < needRowsToAdd; i++)
                 {
                     ADpCurvesPiping adpcurvesPiping = new ADpCurvesPiping(-999, -999, -999, ManifoldProduct.GetBranchPipeDiameter());
                     AddSingleADpCurvesRow(adpcurvesPiping);

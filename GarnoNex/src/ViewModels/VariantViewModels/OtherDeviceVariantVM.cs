@@ -99,12 +99,11 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 object value = Variant.Attributes["qpdHnDpExponent"].GetValue<object>();
                 if (value != null)
                 {
-                    float stringvalue = (float)value;
+                    float exponent = (float)value;
                     // Up to eight decimals are kept and trailing zeros dropped, and a culture
                     // comma becomes a dot so the setter parses the text back. For example, 1.5
                     // displays as "1.5" and 2.0 as "2".
-                    string floatvalue = string.Format("{0:0.########}", stringvalue).Replace(",", ".");
-                    return floatvalue;
+                    return string.Format("{0:0.########}", exponent).Replace(",", ".");
                 }
                 else
                 {

@@ -469,8 +469,7 @@ namespace GarnoNex.ViewModels.VariantViewModels
                 // The flag is stored as a short; only 1 counts as true, and any other stored value
                 // reads as false.
                 var value = Product.Attributes["FlexibleDuctP"].GetValue<short>();
-                bool result = (value == 1) ? true : false;
-                return result;
+                return value == 1;
             }
             set
             {

@@ -73,10 +73,10 @@ namespace GarnoNex.ViewModels.VariantViewModels
 
         #region Methods
 
-        public VenturiValveVariantVM(VenturiValveVariant VenturiValvevariant, MainVM mainVM)
-            : base(VenturiValvevariant, mainVM)
+        public VenturiValveVariantVM(VenturiValveVariant venturiValveVariant, MainVM mainVM)
+            : base(venturiValveVariant, mainVM)
         {
-            variant = VenturiValvevariant;
+            variant = venturiValveVariant;
             // Starts empty so InitializeVariantAttributes can fill it; the property setter is
             // bypassed, so no change notification is raised here.
             dpCurvesPipeComponentVMs = new ObservableCollection<QvDpPointsVM>();
