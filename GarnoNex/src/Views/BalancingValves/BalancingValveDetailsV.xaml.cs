@@ -55,8 +55,8 @@ namespace GarnoNex.Views.BalancingValves
 	        // too.
 	        ADpCurvesPipingVM selectedRow = null;
 
-            var reLines = e.AddedItems;
-            if (reLines.Count > 0)
+            var addedItems = e.AddedItems;
+            if (addedItems.Count > 0)
             {
                 // Only the first newly added item becomes the selected row.
                 selectedRow = (ADpCurvesPipingVM)e.AddedItems[0];
@@ -70,10 +70,10 @@ namespace GarnoNex.Views.BalancingValves
 			        {
 				        // Only variants implementing IADpCurvesPipingDevice track the selected row
 				        // and button state.
-				        if (mainVM.CurrentProductVM.CurrentVariantVM is IADpCurvesPipingDevice reduceDevice)
+				        if (mainVM.CurrentProductVM.CurrentVariantVM is IADpCurvesPipingDevice adpCurvesDevice)
 				        {
-					        reduceDevice.SelectedADpCurvesRow = selectedRow;
-					        reduceDevice.CheckIfADpCurvesButtonsEnabled();
+					        adpCurvesDevice.SelectedADpCurvesRow = selectedRow;
+					        adpCurvesDevice.CheckIfADpCurvesButtonsEnabled();
 				        }
 
 			        }
@@ -89,10 +89,10 @@ namespace GarnoNex.Views.BalancingValves
             // Both casts throw unless DataContext is a MainVM and the current variant a
             // BalancingValveVariantVM.
             var mainVM = (MainVM)DataContext;
-            var reducerVariant = (BalancingValveVariantVM)mainVM.CurrentProductVM.CurrentVariantVM;
+            var balancingValveVariantVM = (BalancingValveVariantVM)mainVM.CurrentProductVM.CurrentVariantVM;
 
             int necessaryScroll = 0;
-            if (reducerVariant is not null) necessaryScroll = reducerVariant.AddADpCurvesRow();
+            if (balancingValveVariantVM is not null) necessaryScroll = balancingValveVariantVM.AddADpCurvesRow();
             BalancingValveDpCurvesGrid.Focus();
 
             int i = 0;
@@ -111,7 +111,7 @@ namespace GarnoNex.Views.BalancingValves
             BalancingValveDpCurvesGrid.BeginEdit();
 
             //Trigger validationHandler for timer
-            reducerVariant?.ADpCurvesPipingVMs[reducerVariant.ADpCurvesPipingVMs.Count-1].ValidationHandler();
+            balancingValveVariantVM?.ADpCurvesPipingVMs[balancingValveVariantVM.ADpCurvesPipingVMs.Count-1].ValidationHandler();
         }
 
         /// <summary>
@@ -132,15 +132,15 @@ namespace GarnoNex.Views.BalancingValves
                     if (BalancingValveDpCurvesGrid.SelectedItem != null)
                     {
                         var mainVm = (MainVM)DataContext;
-                        var reducerVariant = (BalancingValveVariantVM)mainVm.CurrentProductVM.CurrentVariantVM;
-                        if (reducerVariant is not null)
+                        var balancingValveVariantVM = (BalancingValveVariantVM)mainVm.CurrentProductVM.CurrentVariantVM;
+                        if (balancingValveVariantVM is not null)
                         {
                             // While a cell is being edited, Delete is left to the cell editor and
                             // no row is removed.
                             var isEditingItem = ((System.ComponentModel.IEditableCollectionView)BalancingValveDpCurvesGrid.Items).IsEditingItem;
                             if (isEditingItem == false)
                             {
-                                reducerVariant.RemoveADpCurvesRow.Execute(null);
+                                balancingValveVariantVM.RemoveADpCurvesRow.Execute(null);
                                 if (BalancingValveDpCurvesGrid.SelectedIndex > -1)
                                 {
                                     // Keeps the current item in step with the selection after

@@ -37,13 +37,13 @@ public partial class ComponentsVentilationDiagramV
     {
         // The casts throw if DataContext or the variant has another type.
         var mainVM = (MainVM)DataContext;
-        var vari = (TreeView)sender;
+        var treeView = (TreeView)sender;
         var currentVM = (CodeStructVariantVM)mainVM.CurrentProductVM.CurrentVariantVM;
 
         // Items expand automatically only for 1 to 9 shapes, so longer lists stay collapsed.
         if (currentVM.ShapeVMs.Count <= 9 && currentVM.ShapeVMs.Count > 0)
         {
-            foreach (TreeViewItem item in vari.Items) 
+            foreach (TreeViewItem item in treeView.Items) 
                 item.IsExpanded = true;
         }
     }
@@ -64,8 +64,8 @@ public partial class ComponentsVentilationDiagramV
         // With no variant loaded the click is ignored.
         if (mainVM.CurrentProductVM?.CurrentVariantVM == null) return;
 
-        var hgig = (int)(VentilationDiagramImage.ActualHeight * 2);
-        var wigi = (int)(VentilationDiagramImage.ActualWidth * 2);
+        var imageHeight = (int)(VentilationDiagramImage.ActualHeight * 2);
+        var imageWidth = (int)(VentilationDiagramImage.ActualWidth * 2);
         //Here, we send the click coordinates to be seen if we are over some diagram, then that coordinates must send the click, 
         //so the diagram is changed and the new diagram is loaded into the picture.
         if (mainVM.CurrentProductVM.CurrentVariantVM is FanVariantVM currentFanVM)
@@ -73,20 +73,20 @@ public partial class ComponentsVentilationDiagramV
             // Each flag is tested separately; every set flag sends its own click with its airflow
             // side.
             if (currentFanVM.IsSoundSupplyTabSelected)
-                mainVM.DiagramControl.ProcessDiagramClick(x, y, systemTypeId.supply, currentFanVM, wigi, hgig);
+                mainVM.DiagramControl.ProcessDiagramClick(x, y, systemTypeId.supply, currentFanVM, imageWidth, imageHeight);
             if (currentFanVM.IsSoundOutdoorTabSelected)
-                mainVM.DiagramControl.ProcessDiagramClick(x, y, systemTypeId.outside, currentFanVM, wigi, hgig);
+                mainVM.DiagramControl.ProcessDiagramClick(x, y, systemTypeId.outside, currentFanVM, imageWidth, imageHeight);
             if (currentFanVM.IsSoundExtractTabSelected)
-                mainVM.DiagramControl.ProcessDiagramClick(x, y, systemTypeId.extract, currentFanVM, wigi, hgig);
+                mainVM.DiagramControl.ProcessDiagramClick(x, y, systemTypeId.extract, currentFanVM, imageWidth, imageHeight);
             if (currentFanVM.IsSoundExhaustTabSelected)
-                mainVM.DiagramControl.ProcessDiagramClick(x, y, systemTypeId.exhaust, currentFanVM, wigi, hgig);
+                mainVM.DiagramControl.ProcessDiagramClick(x, y, systemTypeId.exhaust, currentFanVM, imageWidth, imageHeight);
         }
         else
         {
             //Here, we send the click coordinates to be seen if we are over some diagram, then that coordinates must send the click, 
             //so the diagram is changed and the new diagram is loaded into the picture.
             if (mainVM.CurrentProductVM.CurrentVariantVM is GeneralVentilationVariantVM currentGeneralVM)
-                mainVM.DiagramControl.ProcessDiagramClick(x, y, systemTypeId.supply, currentGeneralVM, wigi, hgig);
+                mainVM.DiagramControl.ProcessDiagramClick(x, y, systemTypeId.supply, currentGeneralVM, imageWidth, imageHeight);
         }
     }
 }

@@ -42,11 +42,11 @@ namespace GarnoNex.Views.FanCoil
         {
             // A press on an unfocused text box is swallowed and replaced by focus, so the first
             // click does not place the caret.
-            var splitButton = sender as TextBox;
-            if (splitButton != null && !splitButton.IsKeyboardFocusWithin)
+            var textBox = sender as TextBox;
+            if (textBox != null && !textBox.IsKeyboardFocusWithin)
             {
                 e.Handled = true;
-                splitButton.Focus();
+                textBox.Focus();
             }
         }
     }

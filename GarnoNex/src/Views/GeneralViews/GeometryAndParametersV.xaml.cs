@@ -189,11 +189,11 @@ namespace GarnoNex.Views.GeneralViews
             MainVM mainVM = (MainVM)this.DataContext;
             if (mainVM.CurrentProductVM != null && mainVM.CurrentProductVM.CurrentVariantVM != null)
             {
-                var x = mainVM.CurrentProductVM.CurrentVariantVM as CodeStructVariantVM;
-                if (x != null)
+                var codeStructVariantVM = mainVM.CurrentProductVM.CurrentVariantVM as CodeStructVariantVM;
+                if (codeStructVariantVM != null)
                 {
-                    x.IsRemoveRectangleRangeRowEnabled = false;
-                    x.IsRemoveRectanglesRowEnabled = false;
+                    codeStructVariantVM.IsRemoveRectangleRangeRowEnabled = false;
+                    codeStructVariantVM.IsRemoveRectanglesRowEnabled = false;
                 }
             }
         }

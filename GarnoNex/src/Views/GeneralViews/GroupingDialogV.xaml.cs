@@ -90,8 +90,8 @@ namespace GarnoNex.Views.GeneralViews
             // clicked one is deselected.
             treeView.MouseLeftButtonUp += (a, b) =>
             {
-                GroupVM treeViewItem = treeView.SelectedItem as GroupVM;
-                if (treeViewItem == null)
+                GroupVM clickedGroup = treeView.SelectedItem as GroupVM;
+                if (clickedGroup == null)
                 {
                     return;
                 }
@@ -114,38 +114,38 @@ namespace GarnoNex.Views.GeneralViews
                 else
                 {
                     // set all selected items focus to false
-                    selectedItems.ForEach(item => item.IsSelected = (item == treeViewItem));
+                    selectedItems.ForEach(item => item.IsSelected = (item == clickedGroup));
 
                     // clear all selected previously selected items 
                     selectedItems.Clear();
                 }
 
                 // single selection
-                if (!selectedItems.Contains(treeViewItem))
+                if (!selectedItems.Contains(clickedGroup))
                 {
                     // GroupVMs[0] is taken as the root group, so the list must not be empty when a
                     // click arrives.
-                    GroupVM rootGroup = treeViewItem.GroupingDialogVm.GroupVMs[0];
+                    GroupVM rootGroup = clickedGroup.GroupingDialogVm.GroupVMs[0];
 
                     // Any other group can always join the selection. The group with IDNumber
                     // 99999998 and the root are accepted only while nothing else is selected.
                     // Example: with A selected, a Ctrl-click on the root is refused and A stays
                     // selected.
                     if (
-                        (treeViewItem.DatabaseGroup.IDNumber != 99999998 && treeViewItem != rootGroup) || //it is possible to deselect Produktliste
-                        (treeViewItem.DatabaseGroup.IDNumber == 99999998 && selectedItems.Count == 0) ||  // allow select Produktliste
-                        (treeViewItem == rootGroup && selectedItems.Count == 0)
+                        (clickedGroup.DatabaseGroup.IDNumber != GroupingDialogVM.ProductListGroupNumber && clickedGroup != rootGroup) || //it is possible to deselect Produktliste
+                        (clickedGroup.DatabaseGroup.IDNumber == GroupingDialogVM.ProductListGroupNumber && selectedItems.Count == 0) ||  // allow select Produktliste
+                        (clickedGroup == rootGroup && selectedItems.Count == 0)
                        )
                     {
-                        treeViewItem.IsSelected = true;
-                        selectedItems.Add(treeViewItem);
+                        clickedGroup.IsSelected = true;
+                        selectedItems.Add(clickedGroup);
 
                         // if we select any group different from Produktliste -> deselect Produktliste
                         if (selectedItems.Count > 1)
                         {
                             // Once a second group is added, the 99999998 group is dropped, so it
                             // never stays in a multi-selection.
-                            GroupVM productList = selectedItems.FirstOrDefault(item => item.DatabaseGroup.IDNumber == 99999998);
+                            GroupVM productList = selectedItems.FirstOrDefault(item => item.DatabaseGroup.IDNumber == GroupingDialogVM.ProductListGroupNumber);
                             if (productList != null)
                             {
                                 productList.IsSelected = false;
@@ -170,8 +170,8 @@ namespace GarnoNex.Views.GeneralViews
                     {
                         // On a refused click the TreeView has already selected the item, so that
                         // is undone here.
-                        treeViewItem.IsSelected = false;
-                        selectedItems.Remove(treeViewItem);
+                        clickedGroup.IsSelected = false;
+                        selectedItems.Remove(clickedGroup);
                     }
                     
                 }
@@ -179,12 +179,12 @@ namespace GarnoNex.Views.GeneralViews
                 {
                     // This is reachable only with Ctrl held, because without Ctrl the list was
                     // just cleared. A Ctrl-click on a selected group toggles it off.
-                    treeViewItem.IsSelected = false;               
-                    selectedItems.Remove(treeViewItem);
+                    clickedGroup.IsSelected = false;               
+                    selectedItems.Remove(clickedGroup);
                 }
 
                 // Das Produkt in der Produkt-Liste färben
-                treeViewItem.GroupingDialogVm.DefineGroupProducts();
+                clickedGroup.GroupingDialogVm.DefineGroupProducts();
             };
         }
 
@@ -388,8 +388,8 @@ namespace GarnoNex.Views.GeneralViews
                 if (e.LeftButton == MouseButtonState.Pressed
                     && (Math.Abs(diff.X) > SystemParameters.MinimumHorizontalDragDistance
                         || Math.Abs(diff.Y) > SystemParameters.MinimumVerticalDragDistance)
-                    && (this.selectedGroup.DatabaseGroup.IDNumber != 99999999
-                        && this.selectedGroup.DatabaseGroup.IDNumber != 99999998))
+                    && (this.selectedGroup.DatabaseGroup.IDNumber != GroupingDialogVM.RootGroupNumber
+                        && this.selectedGroup.DatabaseGroup.IDNumber != GroupingDialogVM.ProductListGroupNumber))
                 {
                     FrameworkElement fe = (FrameworkElement)sender;
                     ((GroupingDialogVM)this.DataContext).IsLastDraggedObjectGroup = true;

@@ -84,12 +84,11 @@ namespace GarnoNex.Views.GeneralViews
                             currentClass.QbaseClass == 4474177 ||
                             currentClass.QbaseClass == 4477761)
                         {
-                            var currentProductVm = currentProduct;
                             if (currentProduct.Product.IsSizingMode5())
                             {
                                 // The cast throws if the current variant is not an ATDVariantVM;
                                 // under the check above it is expected to be one.
-                                var ATDVariantWrapper = (ATDVariantVM)currentProductVm.CurrentVariantVM;
+                                var ATDVariantWrapper = (ATDVariantVM)currentProduct.CurrentVariantVM;
 
                                 // With no variant loaded, the first variant is selected and
                                 // closing is cancelled, so the next close attempt can ask for
@@ -365,14 +364,13 @@ namespace GarnoNex.Views.GeneralViews
                         currentClass.QbaseClass == 4474177 ||
                         currentClass.QbaseClass == 4477761)
                     {
-                        var currentProductVm = currentProduct;
                         if (currentProduct.Product.IsSizingMode5())
                         {
                             // The flag must be set before AskForConversion and cleared after it,
                             // because the selection resets inside it fire this handler and its
                             // siblings synchronously.
                             isDialogAlreadyShown = true;
-                            AskForConversion(currentProductVm);
+                            AskForConversion(currentProduct);
                             isDialogAlreadyShown = false;
                             // The new selection is dropped. AskForConversion has already put the
                             // lists back on the current discipline, category and class.
@@ -420,11 +418,10 @@ namespace GarnoNex.Views.GeneralViews
                         currentClass.QbaseClass == 4474177 ||
                         currentClass.QbaseClass == 4477761)
                     {
-                        var currentProductVm = currentProduct;
                         if (currentProduct.Product.IsSizingMode5())
                         {
                             isDialogAlreadyShown = true;
-                            AskForConversion(currentProductVm);
+                            AskForConversion(currentProduct);
                             isDialogAlreadyShown = false;
                             return;
                         }
@@ -467,11 +464,10 @@ namespace GarnoNex.Views.GeneralViews
                         currentClass.QbaseClass == 4474177 ||
                         currentClass.QbaseClass == 4477761)
                     {
-                        var currentProductVm = currentProduct;
                         if (currentProduct.Product.IsSizingMode5())
                         {
                             isDialogAlreadyShown = true;
-                            AskForConversion(currentProductVm);
+                            AskForConversion(currentProduct);
                             isDialogAlreadyShown = false;
                             return;
                         }
@@ -600,9 +596,9 @@ namespace GarnoNex.Views.GeneralViews
 
             // The IsSelected flags are kept in step with the grid before the view model rebuilds
             // its selected-products set.
-            foreach (ProductVM productr in e.RemovedItems)
+            foreach (ProductVM removedProduct in e.RemovedItems)
             {
-                productr.IsSelected = false;
+                removedProduct.IsSelected = false;
             }
 
             foreach (ProductVM product in e.AddedItems)

@@ -73,14 +73,14 @@ namespace GarnoNex.Views.GeneralViews
         {
             this.DistinctRectanglesDataGrid.Focus();
             // Index of the last row, e.g. 5 items give 4.
-            int rowCount = this.DistinctRectanglesDataGrid.Items.Count - 1;
-            object newObject = this.DistinctRectanglesDataGrid.Items[rowCount];
+            int lastItemIndex = this.DistinctRectanglesDataGrid.Items.Count - 1;
+            object newObject = this.DistinctRectanglesDataGrid.Items[lastItemIndex];
             this.DistinctRectanglesDataGrid.SelectedItem = newObject;
             DataGridCellInfo dci = new DataGridCellInfo(
-                this.DistinctRectanglesDataGrid.Items[rowCount],
+                this.DistinctRectanglesDataGrid.Items[lastItemIndex],
                 this.DistinctRectanglesDataGrid.Columns[0]);
             this.DistinctRectanglesDataGrid.CurrentCell = dci;
-            this.DistinctRectanglesDataGrid.ScrollIntoView(this.DistinctRectanglesDataGrid.Items[rowCount]);
+            this.DistinctRectanglesDataGrid.ScrollIntoView(this.DistinctRectanglesDataGrid.Items[lastItemIndex]);
             this.DistinctRectanglesDataGrid.BeginEdit();
         }
 
@@ -90,14 +90,14 @@ namespace GarnoNex.Views.GeneralViews
         private void FocusCylinderDataGrid()
         {
             this.DistinctCylinderDataGrid.Focus();
-            int rowCount = this.DistinctCylinderDataGrid.Items.Count - 1;
-            object newObject = this.DistinctCylinderDataGrid.Items[rowCount];
+            int lastItemIndex = this.DistinctCylinderDataGrid.Items.Count - 1;
+            object newObject = this.DistinctCylinderDataGrid.Items[lastItemIndex];
             this.DistinctCylinderDataGrid.SelectedItem = newObject;
             DataGridCellInfo dci = new DataGridCellInfo(
-                this.DistinctCylinderDataGrid.Items[rowCount],
+                this.DistinctCylinderDataGrid.Items[lastItemIndex],
                 this.DistinctCylinderDataGrid.Columns[0]);
             this.DistinctCylinderDataGrid.CurrentCell = dci;
-            this.DistinctCylinderDataGrid.ScrollIntoView(this.DistinctCylinderDataGrid.Items[rowCount]);
+            this.DistinctCylinderDataGrid.ScrollIntoView(this.DistinctCylinderDataGrid.Items[lastItemIndex]);
             this.DistinctCylinderDataGrid.BeginEdit();
         }
 
@@ -417,8 +417,8 @@ namespace GarnoNex.Views.GeneralViews
 
                 this.RectangleRangeListBox.Focus();
                 // Index of the last range, e.g. 3 ranges give 2.
-                int rowCount = this.RectangleRangeListBox.Items.Count - 1;
-                object newObject = this.RectangleRangeListBox.Items[rowCount];
+                int lastItemIndex = this.RectangleRangeListBox.Items.Count - 1;
+                object newObject = this.RectangleRangeListBox.Items[lastItemIndex];
                 this.RectangleRangeListBox.SelectedItem = newObject;
             }
         }

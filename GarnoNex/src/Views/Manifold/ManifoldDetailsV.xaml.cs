@@ -44,11 +44,11 @@ namespace GarnoNex.Views.Manifold
 
         private void OnPreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            var splitButton = sender as TextBox;
-            if (splitButton != null && !splitButton.IsKeyboardFocusWithin)
+            var textBox = sender as TextBox;
+            if (textBox != null && !textBox.IsKeyboardFocusWithin)
             {
                 e.Handled = true;
-                splitButton.Focus();
+                textBox.Focus();
             }
         }
 
@@ -59,10 +59,10 @@ namespace GarnoNex.Views.Manifold
             // The current variant must be a ManifoldVariantVM or null, because any other type
             // throws at this cast.
             ManifoldVariantVM? variantVM = (ManifoldVariantVM?)mainVM.CurrentProductVM.CurrentVariantVM;
-            int listDpSize = 0;
+            int addedRowCount = 0;
             if (variantVM != null)
             {
-                listDpSize = variantVM.AddADpCurvesRow();
+                addedRowCount = variantVM.AddADpCurvesRow();
             }
 
             // The grid takes focus first so that BeginEdit acts on the grid that now has keyboard
@@ -70,16 +70,16 @@ namespace GarnoNex.Views.Manifold
             DpCurvesGrid.Focus();
             // Row 0 is used by default. When the returned size is 1, the last grid item is used
             // instead, so 3 grid items give index 2.
-            var selectSecondColumn = 0;
-            if (listDpSize == 1)
-                selectSecondColumn = DpCurvesGrid.Items.Count - 1;
+            var rowIndex = 0;
+            if (addedRowCount == 1)
+                rowIndex = DpCurvesGrid.Items.Count - 1;
 
             // Editing starts in the first column. The grid must hold at least one item, or
             // indexing throws.
-            DataGridCellInfo dataGridCellInfo = new DataGridCellInfo(DpCurvesGrid.Items[selectSecondColumn],
+            DataGridCellInfo dataGridCellInfo = new DataGridCellInfo(DpCurvesGrid.Items[rowIndex],
                 DpCurvesGrid.Columns[0]);
             DpCurvesGrid.CurrentCell = dataGridCellInfo;
-            DpCurvesGrid.ScrollIntoView(DpCurvesGrid.Items[selectSecondColumn]);
+            DpCurvesGrid.ScrollIntoView(DpCurvesGrid.Items[rowIndex]);
             DpCurvesGrid.BeginEdit();
             // Validation runs on the last row of the list and is skipped when there is no manifold
             // variant.
@@ -151,11 +151,11 @@ namespace GarnoNex.Views.Manifold
             {
                 if (mainVM.CurrentProductVM.CurrentVariantVM is ManifoldVariantVM
                     {
-                    } fancoilVariantVM)
+                    } manifoldVariantVM)
                 {
                     // Each time focus arrives here, the curve-row remove button is disabled. Only
                     // manifold variants are affected.
-                    fancoilVariantVM.IsRemoveADpCurvesRowEnabled = false;
+                    manifoldVariantVM.IsRemoveADpCurvesRowEnabled = false;
                 }
             }
         }

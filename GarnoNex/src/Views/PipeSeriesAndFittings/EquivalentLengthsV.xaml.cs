@@ -71,14 +71,14 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
                 {
                     if (EquivalentLengthsDataGrid.SelectedItem != null)
                     {
-                            EquivalentLengthVM angleRowVM = EquivalentLengthsDataGrid.SelectedItem as EquivalentLengthVM;
-                        if (angleRowVM != null)
+                            EquivalentLengthVM selectedRow = EquivalentLengthsDataGrid.SelectedItem as EquivalentLengthVM;
+                        if (selectedRow != null)
                             {
                                 System.ComponentModel.IEditableCollectionView collectionView = EquivalentLengthsDataGrid.Items;
                                 // declines the suppression of delete key if the datagrid is in editing mode (while editing a cell)
                                 if (!collectionView.IsEditingItem)
                                 {
-                                    angleRowVM.VariantVM.RemoveEquivalentLengthRow((EquivalentLengthVM)EquivalentLengthsDataGrid.SelectedItem);
+                                    selectedRow.VariantVM.RemoveEquivalentLengthRow((EquivalentLengthVM)EquivalentLengthsDataGrid.SelectedItem);
                                     // loosing the selection of the last row
                                     if (EquivalentLengthsDataGrid.SelectedIndex > -1)
                                     {
@@ -100,13 +100,13 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
         private void EquivalentLengthsDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             EquivalentLengthVM equivalentLengthRowVM = null;
-            IList<object> enums = (IList<object>)e.AddedItems;
+            IList<object> addedItems = (IList<object>)e.AddedItems;
 
-            if (enums.Count > 0)
+            if (addedItems.Count > 0)
             {
                 // Only the first newly selected row is used. With none, the selection is cleared
                 // to null.
-                equivalentLengthRowVM = (EquivalentLengthVM)enums[0];
+                equivalentLengthRowVM = (EquivalentLengthVM)addedItems[0];
             }
 
             if (DataContext is MainVM mainVM)

@@ -88,8 +88,7 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
                 {
                     if (mapParametersV.MapParametersData != null)
                     {
-                        string[][] MapParametersData = mapParametersV.MapParametersData;
-                        LoadGridData(MapParametersData);
+                        LoadGridData(mapParametersV.MapParametersData);
                     }
                 }
             };

@@ -76,10 +76,10 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
                 {
                     TransferCommonUtils.CloseExcelWorkbook(fileInfo.Name);
                     var all = Process.GetProcesses();
-                    var devExpres = all.FirstOrDefault(x => x.ProcessName == "GarnoNex");
-                    if (devExpres != null)
+                    var garnoNexProcess = all.FirstOrDefault(x => x.ProcessName == "GarnoNex");
+                    if (garnoNexProcess != null)
                     {
-                        TransferCommonUtils.BringToFront(devExpres.MainWindowHandle);
+                        TransferCommonUtils.BringToFront(garnoNexProcess.MainWindowHandle);
                     }
                 }
                 FilePathTextBox.Text = fileDialog.FileName;

@@ -29,12 +29,12 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
 
         private void AddZetaValueRow_Click(object sender, RoutedEventArgs e)
         {
-            var currentProductVM = (MainVM)DataContext;
+            var mainVM = (MainVM)DataContext;
             // With no product or variant there is nothing to add to. Any variant that is not a
             // PipeSeriesAndFittingsVariantVM makes the cast below throw.
-            if (currentProductVM.CurrentProductVM is null || currentProductVM.CurrentProductVM.CurrentVariantVM is null) return;
+            if (mainVM.CurrentProductVM is null || mainVM.CurrentProductVM.CurrentVariantVM is null) return;
             var currentProductVariantVM =
-                (PipeSeriesAndFittingsVariantVM)currentProductVM.CurrentProductVM.CurrentVariantVM;
+                (PipeSeriesAndFittingsVariantVM)mainVM.CurrentProductVM.CurrentVariantVM;
             currentProductVariantVM.AddZetaValueRow();
         }
 
@@ -100,11 +100,11 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
                 addedRow = (ZetaValueVM)addedItemList[0];
             }
 
-            if (DataContext is MainVM currentProductVM
-                && currentProductVM.CurrentProductVM != null
-                && currentProductVM.CurrentProductVM.CurrentVariantVM != null)
+            if (DataContext is MainVM mainVM
+                && mainVM.CurrentProductVM != null
+                && mainVM.CurrentProductVM.CurrentVariantVM != null)
             {
-                if (currentProductVM.CurrentProductVM?.CurrentVariantVM is
+                if (mainVM.CurrentProductVM?.CurrentVariantVM is
                     PipeSeriesAndFittingsVariantVM currentPipeSeriesAndFittingsVariantVM)
                 {
                     currentPipeSeriesAndFittingsVariantVM.SelectedZetaValueRow = addedRow;
@@ -120,11 +120,11 @@ namespace GarnoNex.Views.PipeSeriesAndFittings
 
         private void ZetaValuesDataGrid_OnGotFocus(object sender, RoutedEventArgs e)
         {
-            if (DataContext is MainVM currentProductVM
-                && currentProductVM.CurrentProductVM != null
-                && currentProductVM.CurrentProductVM.CurrentVariantVM != null)
+            if (DataContext is MainVM mainVM
+                && mainVM.CurrentProductVM != null
+                && mainVM.CurrentProductVM.CurrentVariantVM != null)
             {
-                if (currentProductVM.CurrentProductVM?.CurrentVariantVM is
+                if (mainVM.CurrentProductVM?.CurrentVariantVM is
                     PipeSeriesAndFittingsVariantVM currentPipeSeriesAndFittingsVariantVM)
                 {
                     // Removal is enabled on any focus, even with no row selected.
