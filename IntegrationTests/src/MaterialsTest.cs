@@ -21,22 +21,22 @@ namespace IntegrationTests
         {
             // First throws if no product has code "MaterialsLOD", failing the test before any
             // edits.
-            var coldStructProduct = products.First(x => x.Attributes["ProductCodeALL"].GetValue<string>().Equals("MaterialsLOD"));
+            var materialsProduct = products.First(x => x.Attributes["ProductCodeALL"].GetValue<string>().Equals("MaterialsLOD"));
             // Fills the product taken from the light list, so the checks below can read its
             // variants.
-            mainVM.QbController.ReadProduct(coldStructProduct.ClassID, coldStructProduct.ID, coldStructProduct, false);
+            mainVM.QbController.ReadProduct(materialsProduct.ClassID, materialsProduct.ID, materialsProduct, false);
 
             // Precondition: neither the product nor any variant has material properties yet, so
             // any value found after saving came from this test.
-            Assert.IsTrue(coldStructProduct.Attributes["qmdMaterialProperties"].GetValue<CqmdMaterialProperties>() == null);
-            foreach (var v in coldStructProduct.Variants)
+            Assert.IsTrue(materialsProduct.Attributes["qmdMaterialProperties"].GetValue<CqmdMaterialProperties>() == null);
+            foreach (var v in materialsProduct.Variants)
             {
                 Assert.IsTrue(v.Attributes["qmdMaterialProperties"].GetValue<CqmdMaterialProperties>() == null);
             }
 
             mainVM.CurrentDiscipline = new Discipline("2", "ASD");
-            mainVM.CurrentClass = new ProductClass(mainVM, coldStructProduct.ClassID, "ASd");
-            ProductVM prVm = mainVM.GetProductViewModel(coldStructProduct, coldStructProduct.ClassID);
+            mainVM.CurrentClass = new ProductClass(mainVM, materialsProduct.ClassID, "ASd");
+            ProductVM prVm = mainVM.GetProductViewModel(materialsProduct, materialsProduct.ClassID);
             mainVM.CurrentProductVM = prVm;
             mainVM.CurrentProductVM.CurrentVariantLightVM = prVm.VariantLightVMs.First();
 

@@ -258,7 +258,7 @@ namespace MCDatabaseControllerTest
             // factory create its own template.
             FanProduct freshProduct = factory.GetProductTemplate(4277825,null) as FanProduct;
 
-            if ((freshProduct as BaseElement).Fill(TestFanElem) != true)
+            if (freshProduct.Fill(TestFanElem) != true)
             {
                 throw new Exception("Filling the test product failed.");
             }
@@ -280,7 +280,7 @@ namespace MCDatabaseControllerTest
                 throw new Exception("Unfilled fan passed validation. This should not happen.");
             }
 
-            bool filledOK = (freshProduct as BaseElement).Fill(TestFanElem) == true;
+            bool filledOK = freshProduct.Fill(TestFanElem) == true;
             bool isValid = freshProduct.Validate() == true;
 
             // The single & is a plain boolean AND here and gives the same result as && for these
@@ -405,7 +405,7 @@ namespace MCDatabaseControllerTest
         /// The test should fail when the schema is updated.
         /// </summary>
         [TestMethod]
-        public void Test_XML_Agaist_Schema()
+        public void Test_XML_Against_Schema()
         {
             ValidateFanXml(XDocument.Load(GetTestFanXMLUri()), GetFanSchemaUri());
         }
@@ -415,7 +415,7 @@ namespace MCDatabaseControllerTest
         /// The test should fail when the schema is updated.
         /// </summary>
         [TestMethod]
-        public void Test_XML_Agaist_SchemaSet()
+        public void Test_XML_Against_SchemaSet()
         {
             ValidateXml(XDocument.Load(GetTestFanXMLUri()), GetSchemaFolderUri());
         }
@@ -449,10 +449,10 @@ namespace MCDatabaseControllerTest
 
             foreach (string[] versions in CorrectversionIDs)
             {
-                (fan_1 as BaseElement).SetAttributeValueAccordingToAttributeType(1504, versions[0]);
-                (fan_2 as BaseElement).SetAttributeValueAccordingToAttributeType(1504, versions[1]);
+                fan_1.SetAttributeValueAccordingToAttributeType((int)QbaseInternalAttributeID.VersionID, versions[0]);
+                fan_2.SetAttributeValueAccordingToAttributeType((int)QbaseInternalAttributeID.VersionID, versions[1]);
 
-                if (!(fan_1 as BaseElement).IsNewerThan(fan_2))
+                if (!fan_1.IsNewerThan(fan_2))
                 {
                     throw new Exception("IsNewerThan comparison at BaseElement doesn't work!");
                 }
@@ -478,12 +478,12 @@ namespace MCDatabaseControllerTest
             int counter = 0;
             foreach (string[] versions in wrongversionIDs)
             {
-                (fan_1 as BaseElement).SetAttributeValueAccordingToAttributeType(1504, versions[0]);
-                (fan_2 as BaseElement).SetAttributeValueAccordingToAttributeType(1504, versions[1]);
+                fan_1.SetAttributeValueAccordingToAttributeType((int)QbaseInternalAttributeID.VersionID, versions[0]);
+                fan_2.SetAttributeValueAccordingToAttributeType((int)QbaseInternalAttributeID.VersionID, versions[1]);
 
                 try
                 {
-                    (fan_1 as BaseElement).IsNewerThan(fan_2);
+                    fan_1.IsNewerThan(fan_2);
                     // The counter is reached only when IsNewerThan returns without throwing, so a
                     // nonzero count means some malformed version was accepted.
                     counter++;
@@ -515,7 +515,7 @@ namespace MCDatabaseControllerTest
             XElement x1 = new XElement(
                 "derived_fan_product",
                 new XElement(
-                    derivedNames[20006],
+                    derivedNames[(short)QbaseInternalAttributeID.MarketAreaWebLinks],
                     new XElement("BEL", "BEL test"),
                     new XElement("CZE", "CZE test")
                 )
@@ -668,15 +668,15 @@ namespace MCDatabaseControllerTest
         /// <returns>Test cooling beam xml uri</returns>
         private static string GetTestCoolingBeamXMLUri()
         {
-            string testFanXMLFileName = "CoolingBeamXML.xml";
-            string testFanXMLPath = GetImportsFolderUri() + "\\" + testFanXMLFileName;
-            if (File.Exists(testFanXMLPath))
+            string coolingBeamXMLFileName = "CoolingBeamXML.xml";
+            string coolingBeamXMLPath = GetImportsFolderUri() + "\\" + coolingBeamXMLFileName;
+            if (File.Exists(coolingBeamXMLPath))
             {
-                return testFanXMLPath;
+                return coolingBeamXMLPath;
             }
             else
             {
-                throw new Exception("File " + testFanXMLFileName + " doesn't exist in Imports folder.");
+                throw new Exception("File " + coolingBeamXMLFileName + " doesn't exist in Imports folder.");
             }
         }
 
@@ -687,15 +687,15 @@ namespace MCDatabaseControllerTest
         private static string GetCorrectFWMCDBCUri()
         {
             // This returns the cooling beam file path, the same as GetTestCoolingBeamXMLUri.
-            string testFanXMLFileName = "CoolingBeamXML.xml";
-            string testFanXMLPath = GetImportsFolderUri() + "\\" + testFanXMLFileName;
-            if (File.Exists(testFanXMLPath))
+            string coolingBeamXMLFileName = "CoolingBeamXML.xml";
+            string coolingBeamXMLPath = GetImportsFolderUri() + "\\" + coolingBeamXMLFileName;
+            if (File.Exists(coolingBeamXMLPath))
             {
-                return testFanXMLPath;
+                return coolingBeamXMLPath;
             }
             else
             {
-                throw new Exception("File " + testFanXMLFileName + " doesn't exist in Imports folder.");
+                throw new Exception("File " + coolingBeamXMLFileName + " doesn't exist in Imports folder.");
             }
         }
 
@@ -706,7 +706,7 @@ namespace MCDatabaseControllerTest
         private static string GetImportsFolderUri()
         {
             string currentDirectory = Directory.GetCurrentDirectory();
-            string unittest = "MCDatabaseController";
+            string mainProject = "MCDatabaseController";
             string testproject = "MCDatabaseControllerTest";
             string importsFolder = "\\Databases\\Imports";
             // The path is rebuilt from the working directory so tests work whether they run from
@@ -730,9 +730,9 @@ namespace MCDatabaseControllerTest
             else
             {
                 branch = "second";
-                if (currentDirectory.Contains(unittest))
+                if (currentDirectory.Contains(mainProject))
                 {
-                    index = currentDirectory.IndexOf(unittest);
+                    index = currentDirectory.IndexOf(mainProject);
                     currentDirectory = currentDirectory.Substring(0, index) + testproject + "\\" + importsFolder;
                 }
                 else

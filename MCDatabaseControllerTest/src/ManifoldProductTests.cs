@@ -38,20 +38,20 @@ namespace MCDatabaseControllerTest
             ManifoldProduct p = pf.GetProductTemplate(4607304, null) 
                 as ManifoldProduct;
 
-            ProductAttribute productMountingAttribute;
+            ProductAttribute calculationParamsAttribute;
             // The attribute is fetched once and then written in place, so each SetValue below
             // changes what IsOneWayManifold reads without setting it on the product again.
-            p.TryGetAttribute(CommonUtils.GetName(new { VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS }), out productMountingAttribute);
+            p.TryGetAttribute(CommonUtils.GetName(new { VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS }), out calculationParamsAttribute);
 
             // Each case keeps MP and varies only the keys around it, so one-way detection must
             // hold whether or not PRE and POST are present.
-            productMountingAttribute.SetValue<string>("MP=999;");
+            calculationParamsAttribute.SetValue<string>("MP=999;");
             Assert.IsTrue(p.IsOneWayManifold());
 
-            productMountingAttribute.SetValue<string>("PRE=1;MP=999;");
+            calculationParamsAttribute.SetValue<string>("PRE=1;MP=999;");
             Assert.IsTrue(p.IsOneWayManifold());
 
-            productMountingAttribute.SetValue<string>("PRE=1;MP=999;POST=33;");
+            calculationParamsAttribute.SetValue<string>("PRE=1;MP=999;POST=33;");
             Assert.IsTrue(p.IsOneWayManifold());
         }
 
@@ -68,18 +68,18 @@ namespace MCDatabaseControllerTest
             ManifoldProduct p = pf.GetProductTemplate(4607304, null) 
                 as ManifoldProduct;
 
-            ProductAttribute productMountingAttribute;
-            p.TryGetAttribute(CommonUtils.GetName(new { VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS }), out productMountingAttribute);
+            ProductAttribute calculationParamsAttribute;
+            p.TryGetAttribute(CommonUtils.GetName(new { VariantQModelAttrConstants.QMODEL_CALCULATION_PARAMETERS }), out calculationParamsAttribute);
 
             // The same three strings as the one-way test, so a manifold must never count as both
             // one-way and two-way.
-            productMountingAttribute.SetValue<string>("MP=999;");
+            calculationParamsAttribute.SetValue<string>("MP=999;");
             Assert.IsTrue(!p.IsTwoWayManifold());
 
-            productMountingAttribute.SetValue<string>("PRE=1;MP=999;");
+            calculationParamsAttribute.SetValue<string>("PRE=1;MP=999;");
             Assert.IsTrue(!p.IsTwoWayManifold());
 
-            productMountingAttribute.SetValue<string>("PRE=1;MP=999;POST=33;");
+            calculationParamsAttribute.SetValue<string>("PRE=1;MP=999;POST=33;");
             Assert.IsTrue(!p.IsTwoWayManifold());
         }
 
@@ -108,9 +108,9 @@ namespace MCDatabaseControllerTest
 
             // A product counts here only when TryGetAttribute finds the sub-type code, so the
             // count equal to the full list proves every product got one.
-            ProductAttribute productNumberAttribute;
+            ProductAttribute subTypeCodeAttribute;
             List<Product> subProductsOfManifold =
-                products.FindAll(manip => manip.TryGetAttribute(CommonUtils.GetName(new { QpdAttrConstants.QPD_SUBTYPE_CODE }), out productNumberAttribute));
+                products.FindAll(manip => manip.TryGetAttribute(CommonUtils.GetName(new { QpdAttrConstants.QPD_SUBTYPE_CODE }), out subTypeCodeAttribute));
 
             // Checks to make sure all products have product numbers
             Assert.IsTrue(subProductsOfManifold.Count == products.Count);
@@ -283,14 +283,14 @@ namespace MCDatabaseControllerTest
             // A non-manifold product, a missing attribute or a code list that isn't exactly two
             // long all give false.
             ManifoldProduct manifoldProduct = product as ManifoldProduct;
-            ProductAttribute productNumberAttribute;
+            ProductAttribute subTypeCodeAttribute;
             if ( manifoldProduct != null &&
-                 manifoldProduct.TryGetAttribute(CommonUtils.GetName(new { QpdAttrConstants.QPD_SUBTYPE_CODE }), out productNumberAttribute) &&
-                 productNumberAttribute.GetValue<List<short>>().Count == 2)
+                 manifoldProduct.TryGetAttribute(CommonUtils.GetName(new { QpdAttrConstants.QPD_SUBTYPE_CODE }), out subTypeCodeAttribute) &&
+                 subTypeCodeAttribute.GetValue<List<short>>().Count == 2)
             {
-                if (productNumberAttribute.GetValue<List<short>>()[0] == 1 || productNumberAttribute.GetValue<List<short>>()[0] == 2)
+                if (subTypeCodeAttribute.GetValue<List<short>>()[0] == 1 || subTypeCodeAttribute.GetValue<List<short>>()[0] == 2)
                 {
-                    if (productNumberAttribute.GetValue<List<short>>()[1] == 1)
+                    if (subTypeCodeAttribute.GetValue<List<short>>()[1] == 1)
                         return true;
                 }
             }

@@ -16,7 +16,7 @@ namespace MCDatabaseControllerTest
     [TestClass]
     public class ProductEditorTests : BaseTestClass
     {
-        private const uint fanClass = 4277825;
+        private const uint fanClass = BaseClassBelvilix.Fan;
         private const uint shuntClass = 5591880;
 
         [TestMethod]
