@@ -366,12 +366,12 @@ namespace GarnoNex.Utils
             variantVM.VentilationDiagram = null;
             variantVM.ThrowLengthDiagram = null;
 
-            // These classes let the user size the connection. The cast assumes a
-            // general-ventilation view model. The size is applied only when a shape row is chosen
-            // and the second mode is not active, and it must be set before any diagram is drawn.
+            // These classes let the user size the connection. The size is applied only when a
+            // shape row is chosen and the second mode is not active, and it must be set before any
+            // diagram is drawn.
             if (variantVM.Variant.ClassID == 5462081 ||
                 variantVM.Variant.ClassID == 4610113 ||
-                variantVM.Variant.ClassID == 5724243 ||
+                variantVM.Variant.ClassID == 5724225 ||
                 variantVM.Variant.ClassID == 4474433)
             {
                 // Set custom connection size
@@ -431,8 +431,6 @@ namespace GarnoNex.Utils
 
             }
 
-            // This list differs from the connection-size list in DrawFlowProduct by one class ID.
-            // The two are kept separately.
             if (variantVM.Variant.ClassID == 4474433 ||
                 variantVM.Variant.ClassID == 4610113 ||
                 variantVM.Variant.ClassID == 5462081 ||

@@ -281,9 +281,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 if (thisDevice.PumpVariant.ADpCurvesPipingList != null)
                 foreach (var current in thisDevice.PumpVariant.ADpCurvesPipingList)
                 {
-                    // Piping curves are added as the same instances, not copies, so in-place edits
-                    // to a curve also change the stored originals.
-                    OriginalADpCurvesPipingList.Add(current);
+                    // Piping curves are copied, so in-place edits to a curve leave the originals.
+                    OriginalADpCurvesPipingList.Add(new ADpCurvesPiping(current.AAsFloat, current.QvAsFloat,
+                        current.DpAsFloat, current.Diameter));
                 }
 
             }

@@ -213,12 +213,9 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
                 IsWaterVolumeModified = changesHaveBeenMade;
 
-                // Volume parameters are only recalculated when the table differs from the
-                // original.
-                if (IsWaterVolumeModified)
-                {
-                    thisProduct.UpdateVolumeParameters();
-                }
+                // Volume parameters are recalculated after every edit, so editing the table back
+                // to the original also brings them back.
+                thisProduct.UpdateVolumeParameters();
 
             }
 
@@ -297,14 +294,16 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             //Effective Area factor
             if(thisProduct != null && thisProduct.RadiatorsProduct != null)
             {
-                // Only the list is new; the EffectiveArea items are the same instances the variant
-                // holds, so edits made to them in place are also seen in the originals and go
-                // undetected.
+                // The EffectiveArea items are copied, so edits made to them in place are detected.
                 OriginalEffectiveAreasList = new List<MCDatabaseController.Models.OverridedMagiQpd.EffectiveArea>();
 
                 foreach (var current in thisProduct.RadiatorsProduct.EffectiveAreas)
                 {
-                    OriginalEffectiveAreasList.Add(current);
+                    OriginalEffectiveAreasList.Add(new MCDatabaseController.Models.OverridedMagiQpd.EffectiveArea(current.TotalLength, current.TotalHeight)
+                    {
+                        TotalDepth = current.TotalDepth, B = current.B, H = current.H, EffectiveLength = current.EffectiveLength,
+                        EffectiveHeight = current.EffectiveHeight, EffectiveDepth = current.EffectiveDepth
+                    });
                 }
             }
 

@@ -910,7 +910,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
 		private void MoveCodeStructStringUpCmdExecute()
 		{
-			if (_currentCodeStructTableIndex != 0)
+			if (_currentCodeStructTableIndex > 0)
 			{
 				CodeStructTableStrings.Move(_currentCodeStructTableIndex, _currentCodeStructTableIndex - 1);
 				_currentCodeStructTableIndex--;
@@ -921,7 +921,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
 
 		private void MoveCodeStructStringDownCmdExecute()
 		{
-			if (!(_currentCodeStructTableIndex == CodeStructTableStrings.Count - 1))
+			if (_currentCodeStructTableIndex != -1 && !(_currentCodeStructTableIndex == CodeStructTableStrings.Count - 1))
 			{
 				CodeStructTableStrings.Move(_currentCodeStructTableIndex, _currentCodeStructTableIndex + 1);
 				_currentCodeStructTableIndex++;

@@ -499,7 +499,7 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                 }
                 NotifyPropertyChanged(() => AllowedFunctions);
                 NotifyPropertyChanged(() => SelectedFunctionID);
-                shuntVariantVM.ValidateConnections();
+                shuntVariantVM?.ValidateConnections();
             }
         }
         /// <summary>
@@ -654,10 +654,10 @@ namespace GarnoNex.ViewModels.GeneralViewModels
                     ConnectorTypeExtentions = internalTankFunctionsForMapping;
                     break;
                 case "Domestic water":
-                    // Functions 40 and 41 always share SubItemID 300. 300 lies inside the 300..329
-                    // check below, so it is kept rather than replaced.
+                    // Functions 40 and 41 always share SubItemID 300; the other domestic water
+                    // functions keep or get an id in 301..329.
                     if (FunctionID == 40 || FunctionID == 41) SubItemID = 300;
-                    if (SubItemID is < 300 or > 329) SubItemID = GetNextSubItemID();
+                    else if (SubItemID is < 301 or > 329) SubItemID = GetNextSubItemID();
                     ConnectorTypeExtentions = domesticWaterFunctionsForMapping;
                     break;
                 case "Drainage":

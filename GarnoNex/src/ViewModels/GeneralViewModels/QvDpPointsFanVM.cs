@@ -561,13 +561,13 @@ namespace GarnoNex.ViewModels.GeneralViewModels
             if (!checkFanChanges.IsDisableChangeChecking)
             {
                 // The structure whose change state is updated depends on the selected sound tab.
-                // The supply or outdoor tab selects FAN_SUPPLY.
+                // The supply or outdoor tab selects FAN_SUPPLY, the extract or exhaust tab FAN_EXTRACT.
                 if (this.FanVariantVM.IsSoundSupplyTabSelected || this.fanVariantVM.IsSoundOutdoorTabSelected)
                 {
                     checkFanChanges.CheckQvDpPointsChangesFan(FanVariantVM.StructTypes.FAN_SUPPLY);
                 }
 
-                if (this.FanVariantVM.IsSoundExtractTabSelected || this.fanVariantVM.IsSoundExtractTabSelected)
+                if (this.FanVariantVM.IsSoundExtractTabSelected || this.fanVariantVM.IsSoundExhaustTabSelected)
                 {
                     checkFanChanges.CheckQvDpPointsChangesFan(FanVariantVM.StructTypes.FAN_EXTRACT);
                 }

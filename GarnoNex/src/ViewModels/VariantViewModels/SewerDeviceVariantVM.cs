@@ -139,7 +139,7 @@ namespace GarnoNex.ViewModels.VariantViewModels {
         }
 
         /// <summary>
-        /// This resets IsDeviceFlowErrors but refreshes the summary only when an error is found.
+        /// This resets IsDeviceFlowErrors and refreshes the summary, so a corrected value clears it.
         /// Text that cannot be parsed, such as an empty value, counts as valid.
         /// </summary>
         private string ValidateNegativeDeviceFlow()
@@ -154,9 +154,9 @@ namespace GarnoNex.ViewModels.VariantViewModels {
                 {
                     error = App.LocalStr("Tooltip_Value_Negative");
                     this.IsDeviceFlowErrors = true;
-                    this.CheckSummaryValidationErrors();
                 }
             }
+            this.CheckSummaryValidationErrors();
             return error;
 
         }

@@ -128,10 +128,10 @@ namespace GarnoNex.Views.GeneralViews
                 // cancelled close still persists them.
                 Properties.Settings.Default.Save();
 
-                // The end-of-connection message is only sent when the window runs in WPF mode and
-                // no insert is under way; ButtonInsert_OnClick sets Status to Refreshing before it
-                // closes, so that path does not send a second message here.
-                if (mainVM.Mode.Equals(OperationMode.WPF.ToString()))
+                // The end-of-connection message is only sent when the close goes ahead, the window
+                // runs in WPF mode and no insert is under way; ButtonInsert_OnClick sets Status to
+                // Refreshing before it closes, so that path does not send a second message here.
+                if (!e.Cancel && mainVM.Mode.Equals(OperationMode.WPF.ToString()))
                 {
                     if (mainVM.MessageParams != null)
                         if (!(mainVM.MessageParams.Status == MessageStatus.Refreshing))
@@ -170,15 +170,11 @@ namespace GarnoNex.Views.GeneralViews
         /// <summary>
         /// Steps through variants when one is selected, otherwise through product rows, and wraps
         /// at both ends. For example, with 5 items, moving +1 from index 4 gives 0 and moving -1
-        /// from 0 gives 4. With one item or none, or with no product open, nothing moves.
+        /// from 0 gives 4. With one item or none, nothing moves.
         /// </summary>
         private void MoveSelection(int move)
         {
-            if (mainVM.CurrentProductVM == null)
-            {
-                return;
-            }
-            if (mainVM.CurrentProductVM.CurrentVariantLightVM != null)
+            if (mainVM.CurrentProductVM?.CurrentVariantLightVM != null)
             {
                 // IndexOf returns -1 if the current variant is not in the list. Moving -1 from
                 // there wraps to the last item, and moving +1 goes to index 0.
@@ -203,7 +199,7 @@ namespace GarnoNex.Views.GeneralViews
             }
             else
             {
-                var totalCount = mainVM.FilteredProductVMs.Count;
+                var totalCount = mainVM.FilteredProductVMs?.Count ?? 0;
                 if (totalCount > 1)
                 {
                     // SelectedIndex is -1 with no selected row, so stepping left wraps to the last
